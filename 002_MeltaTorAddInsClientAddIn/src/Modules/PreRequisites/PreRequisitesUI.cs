@@ -1,0 +1,23 @@
+namespace MeltaTor.AddIns.ClientAddIn.Modules.PreRequisites
+{
+    public partial class PreRequisitesUI : PreRequisitesUIBase
+    {
+        public PreRequisitesUI()
+        {
+            InitializeComponent();
+
+            // Replaces the designer placeholders with localized text; this list should stay in
+            // step with Storage.IsInvalidOperatingSystemInstalled.
+            preReqOS.PreName = Shared.Helpers.ResourceSharedHelper.OperatingSystem;
+            preReqOS.PreDesc = Shared.Helpers.ResourceSharedHelper.FormatOS
+            (
+                Shared.Helpers.ResourceSharedHelper.Win2012,
+                Shared.Helpers.ResourceSharedHelper.Win2012R264,
+                Shared.Helpers.ResourceSharedHelper.Win201664,
+                Shared.Helpers.ResourceSharedHelper.Win201964,
+                Shared.Helpers.ResourceSharedHelper.Win8164,
+                Shared.Helpers.ResourceSharedHelper.Win1064
+            );
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace FennoRen.Bpa.BpaApi.NoExternalDependencies
+{
+    /// <summary>
+    /// Kept behind an interface so the working directory can be substituted.
+    /// </summary>
+    internal interface IEnvironmentInformation
+    {
+        string GetWorkingDirectory();
+    }
+}

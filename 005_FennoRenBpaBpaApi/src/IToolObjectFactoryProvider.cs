@@ -1,0 +1,9 @@
+using System;
+
+namespace FennoRen.Bpa.BpaApi
+{
+    internal interface IToolObjectFactoryProvider
+    {
+        ToolActivatedObject GetObject(Guid inProviderGlobalClassGuid);
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace FennoRen.Bpa.BpaApi.Scopes.Connections
+{
+    internal interface IToolConnectionRepositoryProvider
+    {
+        IGlobalConnectionRepository GetConnectionRepository(Guid providerGlobalClassGuid);
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+
+namespace FennoRen.Bpa.BpaApi.Scopes.Connections
+{
+    using static RALVANO.StrongTypes.BpaApi.EConnectionCreationMode;
+
+    internal delegate IToolConnectionEnvelope CreateConnectionDelegate(
+        Guid providerGuid,
+        string providerName,
+        IToolConnection connection,
+        IGlobalConnectionRepository connectionRepository);
+
+    internal delegate IGlobalConnectionMatch GlobalConnectionMatchFactory(IToolConnectionHeader toolConnectionHeader);
+}

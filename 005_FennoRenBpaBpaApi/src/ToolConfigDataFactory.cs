@@ -1,0 +1,4 @@
+namespace FennoRen.Bpa.BpaApi
+{
+    internal delegate IToolConfigData ToolConfigDataFactory(IEntryId taskId, IEntryId stepId, IEntryChunksSet stepData);
+}

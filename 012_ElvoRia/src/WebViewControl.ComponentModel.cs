@@ -1,0 +1,8 @@
+using System.ComponentModel;
+
+namespace ElvoRia
+{
+    partial class WebViewControl : INotifyPropertyChanged
+    {
+    }
+}

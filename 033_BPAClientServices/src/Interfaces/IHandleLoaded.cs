@@ -1,0 +1,10 @@
+namespace BPAClientServices.Interfaces
+{
+	public interface IHandleLoaded
+	{
+		/// <summary>
+		/// Called once the view has finished loading.
+		/// </summary>
+		void Loaded();
+	}
+}

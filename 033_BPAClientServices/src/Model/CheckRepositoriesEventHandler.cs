@@ -1,0 +1,4 @@
+namespace BPAClientServices.Model
+{
+	public delegate void CheckRepositoriesEventHandler(object sender, CheckRepositoriesArgs args);
+}

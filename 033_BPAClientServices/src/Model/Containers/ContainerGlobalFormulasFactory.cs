@@ -1,0 +1,9 @@
+using FennoRen.Bpa.BpaApi;
+
+namespace BPAClientServices.Model.Containers
+{
+    /// <summary>
+    /// Wraps the API global formulas in a container.
+    /// </summary>
+    public delegate ContainerGlobalFormulas ContainerGlobalFormulasFactory(IGlobalFormulas apiGlobalFormulas);
+}

@@ -1,0 +1,9 @@
+using FennoRen.Bpa.BpaApi;
+
+namespace BPAClientServices.Model.Containers
+{
+    /// <summary>
+    /// Wraps the API global functions in a container.
+    /// </summary>
+    public delegate ContainerGlobalFunctions ContainerGlobalFunctionsFactory(IGlobalFunctions apiGlobalFunctions);
+}

@@ -1,0 +1,14 @@
+using BPAClientServices.Views;
+
+namespace BPAClientServices.Model
+{
+    /// <summary>
+    /// Adds no state beyond ExportedItem.
+    /// </summary>
+    public class ExportedVariableItem : ExportedItem
+    {
+        public ExportedVariableItem(ExportContext context) : base(context)
+        {
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace BPAClientServices.Model
+{
+	/// <summary>
+	/// provide exported items.
+	/// </summary>
+	public interface IExportedItemsFactory
+	{
+		ExportedItems Create();
+	}
+}

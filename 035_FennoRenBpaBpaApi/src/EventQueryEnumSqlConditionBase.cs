@@ -1,0 +1,27 @@
+namespace FennoRen.Bpa.BpaApi
+{
+    class EventQueryEnumSqlConditionBase<TValue> : EventLogSimpleValueSqlCondtionBase<TValue> where TValue : class
+    {
+        public EventQueryEnumSqlConditionBase(string fieldName) : base(fieldName)
+        {
+        }
+
+        /// <summary>
+        /// Not read here; GetNotNullSqlOperator always returns '='.
+        /// </summary>
+        public EventQueryLinerOrderOperator Operator { get; set; }
+
+        protected override string GetNotNullSqlOperator()
+        {
+            return "=";
+        }
+
+        /// <summary>
+        /// Emits the value's integer form, so the column is compared against its numeric code.
+        /// </summary>
+        protected override string GetSqlSafeValue(TValue value)
+        {
+            return ((int)(object)value).ToString();
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using FennoRen.Bpa.BpaApi.Scopes.ServerOptions;
+
+namespace FennoRen.Bpa.BpaApi
+{
+    /// <summary>
+    /// Factory delegate for creating <see cref="IRunTimeAndMaintSettingsInternal"/>.
+    /// </summary>
+    internal delegate IRunTimeAndMaintSettingsInternal RunTimeAndMaintSettingsFactory(ServerOptionsDataProvider cdata);
+}

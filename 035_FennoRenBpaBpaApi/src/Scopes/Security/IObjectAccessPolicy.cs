@@ -1,0 +1,9 @@
+namespace FennoRen.Bpa.BpaApi.Scopes.Security
+{
+    /// <summary>
+    /// Declares no members.
+    /// </summary>
+    class IObjectAccessPolicy
+    {
+    }
+}

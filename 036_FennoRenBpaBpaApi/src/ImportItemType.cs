@@ -1,0 +1,24 @@
+namespace FennoRen.Bpa.BpaApi
+{
+    /// <summary>
+    /// Kinds of item found in a solution file; stored values, so keep the numbers.
+    /// </summary>
+    public enum ImportItemType
+    {
+        Task = 0,
+
+        Folder = 1,
+
+        Repository = 2,
+
+        TaskVariableVals = 3,
+
+        GlobalVariable = 4,
+
+        GlobalVariableVals = 5,
+
+        GlobalFormula = 6,
+
+        GlobalFunction = 7,
+    }
+}

@@ -1,0 +1,14 @@
+namespace FennoRen.Bpa.BpaApi
+{
+    /// <summary>
+    /// Choice made for each import item; numbering starts at 1.
+    /// </summary>
+    public enum ImportItemUserSelection
+    {
+        Replace = 1,
+
+        Ignore = 2,
+
+        CreateNew = 3,
+    }
+}

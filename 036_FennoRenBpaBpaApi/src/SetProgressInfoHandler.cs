@@ -1,0 +1,7 @@
+namespace FennoRen.Bpa.BpaApi
+{
+    using System.Diagnostics.CodeAnalysis;
+
+    [SuppressMessage("ReSharper", "RedundantNameQualifier")]
+    public delegate void SetProgressInfoHandler(string bstrTitle);
+}

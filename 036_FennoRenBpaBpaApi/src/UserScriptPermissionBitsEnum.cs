@@ -1,0 +1,15 @@
+namespace FennoRen.Bpa.BpaApi
+{
+    // ReSharper disable InconsistentNaming
+    public enum UserScriptPermissionBitsEnum
+    {
+        /// <summary>
+        /// Permission bits, each a power of two.
+        /// </summary>
+        UFS_NONE = 0,
+        UFS_OBJECTS_SAFE_FOR_SCRIPTING = 1,
+        UFS_SELECTED_OBJECTS = 2,
+        UFS_ALL_OBJECTS = 4
+    }
+    // ReSharper restore InconsistentNaming
+}

@@ -1,0 +1,15 @@
+namespace FennoRen.Bpa.BpaApi
+{
+    // ReSharper disable InconsistentNaming
+
+    public enum VariableParameterType
+    {
+        /// <summary>
+        /// In and Out give 3 for InOut.
+        /// </summary>
+        NotParameter = 0,
+        In = 1,
+        Out = 2,
+        InOut = 3
+    }
+}
