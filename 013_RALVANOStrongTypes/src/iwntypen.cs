@@ -42,7 +42,11 @@ namespace RALVANO.StrongTypes
         /// <summary>
         /// Step fails and processing continues.
         /// </summary>
-        Continue = 2
+        Continue = 2,
+        // Names other tools use for the same two options.
+        AbortOnError = Abort,
+        SELECT_SoapFault = Abort,
+        eskip = Continue
     }
 
     /// <summary>
@@ -85,6 +89,21 @@ namespace RALVANO.StrongTypes
         /// 96x96 icon type.
         /// </summary>
         VIconDrawingImg = 4,
+        // Names other tools use for the same sizes.
+        Image16x16 = Icon16,
+        Image24x24 = Icon24,
+        Image32x32 = Icon32,
+        Image48x48 = Icon48,
+        Size16x16Bit32 = Icon16,
+        Size24x24Bit32 = Icon24,
+        Size32x32Bit32 = Icon32,
+        Size48x48Bit32 = Icon48,
+        Outlook = Icon24,
+        // The native _ICONTYPE values 0 to 3.
+        itTeamIcon = 0,
+        itCratesIcon = 1,
+        itDividerIcon = 2,
+        itUserIcon = 3,
     }
 
     /// <remarks>
@@ -143,7 +162,14 @@ namespace RALVANO.StrongTypes
         /// <summary>
         /// Expand all object types.
         /// </summary>
-        AllObjectTypes = 1024
+        AllObjectTypes = 1024,
+        // Names other tools use for the same kinds.
+        Source = Custom,
+        Parameter = 4,
+        Document = FormatData,
+        DocumentOutput = FormatData,
+        CustomData = Custom,
+        ProgramVariable = Custom,
     }
 
     /// <summary>
@@ -188,7 +214,15 @@ namespace RALVANO.StrongTypes
         /// <summary>
         /// The step has been aborted by the user or an error occurred.
         /// </summary>
-        Aborted
+        Aborted,
+        // Names other tools use for the same states.
+        OK = Processing,
+        Running = Processing,
+        Completed = Complete,
+        Successful = Complete,
+        Final = Complete,
+        Failed = Crashed,
+        Error = Crashed,
     }
 
     // The message box style of logging messages that will display to the user
@@ -205,7 +239,10 @@ namespace RALVANO.StrongTypes
         /// <summary>
         /// Messages with this type have the message box style of an error (circle with a X in it).
         /// </summary>
-        Error = 2
+        Error = 2,
+        // Names other tools use for the same types.
+        Info = Information,
+        Trace = Information,
     }
 
     /// <summary>
