@@ -9,6 +9,7 @@ using System.IO;
 using System.Text;
 using Microsoft.Win32;
 using System.Reflection;
+using DynamicDataTypes = RALVANO.IntegrationToolSDK.Utilities.DynamicDataType;
 
 namespace RALVANO.IntegrationToolSDK
 {
@@ -399,7 +400,7 @@ namespace RALVANO.IntegrationToolSDK
     private System.Windows.Forms.GroupBox groupBox1;
     private System.Windows.Forms.Label label4;
     private System.Windows.Forms.Label label1;
-    private StepDataSourceControl stepDataSource;
+    protected StepDataSourceControl stepDataSource;
     public System.Windows.Forms.ComboBox cmbObjects;
     public System.Windows.Forms.ComboBox cmbOperations;
     public System.Windows.Forms.ComboBox cmbConnections;

@@ -4,7 +4,7 @@ using RALVANO.StrongTypes;
 
 namespace RALVANO.IntegrationToolSDK
 {
-    public class StepDataSourceControl : UserControl
+    public partial class StepDataSourceControl : UserControl
     {
         private Button btnDefine;
         private ComboBox cmbTaskSteps;

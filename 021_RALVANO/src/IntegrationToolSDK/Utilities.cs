@@ -91,6 +91,10 @@ namespace RALVANO.IntegrationToolSDK
             /// We don't know about this variable or formula
             /// </summary>
             Unknown,
+            /// <summary>
+            /// Not dynamic data (the same value as Unknown)
+            /// </summary>
+            None = Unknown,
             
             /// <summary>
             /// System.Variables

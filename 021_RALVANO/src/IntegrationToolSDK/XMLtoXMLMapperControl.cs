@@ -12,8 +12,6 @@ using System.Collections.Generic;
 using SolidColorBrush = System.Drawing.SolidBrush;
 using SC = System.Drawing.Color;
 using System.Drawing.Drawing2D;
-using RALVANO.WcfEntity;
-using RALVANO.WcfBehavior;
 using RALVANO.StrongTypes;
 using RALVANO.IntegrationToolSDK;
 
@@ -186,7 +184,7 @@ namespace RALVANO.IntegrationToolSDK
             foreach (MappingLink link in _mappingLinks)
             {
                 if ((!link.Filter && (_filterSettings == FilterSettings.FilterOnly)) ||
-                    (link.Filter && (_filterSettings == FilterSettings.DoNotFilter)))
+                    (link.Filter && (_filterSettings == FilterSettings.NoFiltering)))
                 {
                     // Links are collected and removed after the loop, because RemoveLink removes
                     // from _mappingLinks while it is being enumerated.
