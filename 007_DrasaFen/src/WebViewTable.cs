@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using FahData;
+using MelvitoData;
 using MinoFen;
 
 namespace DrasaFen

@@ -1,4 +1,4 @@
-using FahData;
+using MelvitoData;
 using MinoFen;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-using FahData;
+using MelvitoData;
 
 namespace DalraRa
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 
-using FahData;
+using MelvitoData;
 using MinoFen;
 using RALVANO.StrongTypes;
 

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Linq;
 
 using RALVANO.StrongTypes;
-using FahData;
+using MelvitoData;
 using System;
 
 namespace DalraRa

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-using FahData;
+using MelvitoData;
 
 namespace DalraRa
 {

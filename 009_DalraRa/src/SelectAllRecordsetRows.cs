@@ -1,4 +1,4 @@
-using FahData;
+using MelvitoData;
 using System;
 using System.Collections.Generic;
 using System.Linq;

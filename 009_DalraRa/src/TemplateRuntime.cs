@@ -3,7 +3,7 @@ using System.IO;
 using System.Web;
 
 using DrasaFen;
-using FahData;
+using MelvitoData;
 using MinoFen;
 using LandeTor;
 using Microsoft.AspNetCore.Html;

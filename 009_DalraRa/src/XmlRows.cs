@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 
-using FahData;
+using MelvitoData;
 
 namespace DalraRa
 {

@@ -1,4 +1,4 @@
-using FahData;
+using MelvitoData;
 using System;
 using System.Diagnostics;
 using System.IO;

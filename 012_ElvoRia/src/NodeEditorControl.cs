@@ -6,7 +6,7 @@ using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 
 using DrasaFen;
-using FahData;
+using MelvitoData;
 using MinoFen;
 
 namespace ElvoRia

@@ -1,5 +1,5 @@
 using DrasaFen;
-using FahData;
+using MelvitoData;
 using MinoFen;
 using MSHTML;
 using System;

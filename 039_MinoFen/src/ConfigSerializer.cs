@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using FahData;
+using MelvitoData;
 using System.Reflection;
 using RALVANO.StrongTypes;
 

@@ -1,4 +1,4 @@
-using FahData;
+using MelvitoData;
 using System.Globalization;
 using System.Threading;
 

@@ -59,7 +59,7 @@ namespace MinoFen
     /// Wraps a text node so its output goes through the formatter's Text method, where field
     /// placeholders are replaced.
     /// </summary>
-    public class FahText : HtmlElement
+    public class FahText : HtmlElement, IMarkupFormattable
     {
         private readonly IText e;
 
@@ -70,13 +70,13 @@ namespace MinoFen
             AppendChild(e);
         }
 
-        public override void ToHtml(TextWriter writer, IMarkupFormatter formatter)
+        public new void ToHtml(TextWriter writer, IMarkupFormatter formatter)
         {
             writer.Write(formatter.Text(e));
         }
     }
 
-    public class FahDocumentElement : HtmlElement, IFahDataSourceElement
+    public class FahDocumentElement : HtmlElement, IFahDataSourceElement, IMarkupFormattable
     {
         private const string DocumentName = "document";
         private INode docType;
@@ -101,7 +101,7 @@ namespace MinoFen
         /// Writes the doctype, then a Razor block binding "document" to the model before the body
         /// is emitted.
         /// </summary>
-        public override void ToHtml(TextWriter writer, IMarkupFormatter formatter)
+        public new void ToHtml(TextWriter writer, IMarkupFormatter formatter)
         {
             if (docType != null)
             {
@@ -137,7 +137,7 @@ namespace MinoFen
         }
     }
 
-    public class FahForEachElement : HtmlElement, IFahDataSourceElement
+    public class FahForEachElement : HtmlElement, IFahDataSourceElement, IMarkupFormattable
     {
         public readonly string Node;
 
@@ -182,7 +182,7 @@ namespace MinoFen
             this.Node = node;
         }
 
-        public override void ToHtml(TextWriter writer, IMarkupFormatter formatter)
+        public new void ToHtml(TextWriter writer, IMarkupFormatter formatter)
         {
             // The doubled brace in the interpolated string writes a single "{" to open the Razor
             // loop body.

@@ -126,3 +126,17 @@ namespace MinoFen
         }
     }
 }
+
+namespace MinoFen
+{
+    public static class StringExtensions
+    {
+        /// <summary>
+        /// Characters a field name may hold: letters, digits, '_', '-' and '.'.
+        /// </summary>
+        public static bool IsSimpleNameChar(char c)
+        {
+            return char.IsLetterOrDigit(c) || c == '_' || c == '-' || c == '.';
+        }
+    }
+}

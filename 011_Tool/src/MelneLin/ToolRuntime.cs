@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using DalraRa;
 using System.Runtime.InteropServices;
 using MelneLin;
-using FahData;
+using MelvitoData;
 using MinoFen;
 using Microsoft.Win32;
 using System.Runtime.InteropServices.ComTypes;

@@ -1,4 +1,4 @@
-using FahData;
+using MelvitoData;
 using MinoFen;
 using DalraRa;
 using System;
