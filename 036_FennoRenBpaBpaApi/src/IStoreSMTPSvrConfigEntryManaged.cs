@@ -1,5 +1,4 @@
 using System;
-using RALVANO.ConfigEntriesClasses;
 
 namespace FennoRen.Bpa.BpaApi
 {
