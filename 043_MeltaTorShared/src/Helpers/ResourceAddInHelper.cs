@@ -1,5 +1,4 @@
 using System.Text;
-using Allador.Isi;
 using Allador.Utils;
 
 namespace MeltaTor.Shared.Helpers

@@ -1,6 +1,5 @@
 using System.Text;
 using System.Threading;
-using Allador.Isi;
 using Allador.Utils;
 
 namespace MeltaTor.Shared.Helpers
