@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using TaskCentre_Installer_Console.Dialogs;
 using TaskCentre_Installer_Console.Helpers;
+using WiXDetectionWrapper;
 
 namespace TaskCentre_Installer_Console
 {

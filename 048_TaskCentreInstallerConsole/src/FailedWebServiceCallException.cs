@@ -15,13 +15,13 @@ namespace TaskCentre_Installer_Console
             switch (errorCode)
             {
                 case "ERR_INVALIDKEY":
-                    _Message = Resources.ERR_INVALIDKEY;
+                    _Message = Resources1.ERR_INVALIDKEY;
                     break;
                 case "ERR_EXPIRED":
-                    _Message = Resources.ERR_EXPIRED;
+                    _Message = Resources1.ERR_EXPIRED;
                     break;
                 default:
-                    _Message = Resources.FailedEULAWebServiceCall;
+                    _Message = Resources1.FailedEULAWebServiceCall;
                     break;
             }
         }
@@ -30,7 +30,7 @@ namespace TaskCentre_Installer_Console
         /// This constructor leaves _Message null, so the overridden Message returns null even
         /// though the base message is set.
         /// </summary>
-        public FailedWebServiceCallException() : base(Resources.FailedEULAWebServiceCall)
+        public FailedWebServiceCallException() : base(Resources1.FailedEULAWebServiceCall)
         {
 
         }

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using TaskCentre_Installer_Console.Installer;
-using static TaskCentre_Installer_Console.Installers.InstallationInfo;
+using TaskCentre_Installer_Console.Installers.InstallationInfo;
 
 namespace TaskCentre_Installer_Console.Helpers
 {

@@ -3,7 +3,7 @@ using System.Linq;
 using TaskCentre_Installer_Console.Bootstrappers;
 using TaskCentre_Installer_Console.Exceptions;
 using TaskCentre_Installer_Console.Installers;
-using static TaskCentre_Installer_Console.Installers.InstallationInfo;
+using TaskCentre_Installer_Console.Installers.InstallationInfo;
 
 namespace TaskCentre_Installer_Console.Helpers
 {

@@ -42,7 +42,7 @@ namespace TaskCentre_Installer_Console.Installer
         {
             // With no client-only install present, this falls through to the full install the base
             // class performs.
-            if(!InstallationInfo.InstallationData.IsClientOnlyInstalled)
+            if(!Installers.InstallationInfo.InstallationData.IsClientOnlyInstalled)
             {
                 base.Install();
                 return;
@@ -55,7 +55,7 @@ namespace TaskCentre_Installer_Console.Installer
 
         public override void Install(MSIPropertyCollection properties)
         {
-            if(!InstallationInfo.InstallationData.IsClientOnlyInstalled)
+            if(!Installers.InstallationInfo.InstallationData.IsClientOnlyInstalled)
             {
                 base.Install(properties);
                 return;
@@ -104,7 +104,7 @@ namespace TaskCentre_Installer_Console.Installer
         {
             // When the server is already installed no dialogs are set here, so ShowWizard falls
             // back to the plain MSI properties.
-            if (!InstallationInfo.InstallationData.IsTaskCentreServerInstalled)
+            if (!Installers.InstallationInfo.InstallationData.IsTaskCentreServerInstalled)
             {
                 DialogData dialogData = new DialogData
                 {
@@ -114,7 +114,7 @@ namespace TaskCentre_Installer_Console.Installer
 
                 // The key dialog must come before the EULA, because ShowWizard starts at the first
                 // dialog and returns the properties of the last.
-                if(InstallationInfo.InstallationData.IsKeyNeeded)
+                if(Installers.InstallationInfo.InstallationData.IsKeyNeeded)
                 {
                     InstallationDialogs = new InstallationDialogWizardBase[]
                     {

@@ -16,7 +16,7 @@ namespace TaskCentre_Installer_Console.Installer
         /// </summary>
         public override void SetWizardDialogs()
         {
-            if (InstallationInfo.InstallationData.IsKeyNeeded)
+            if (Installers.InstallationInfo.InstallationData.IsKeyNeeded)
             {
                 DialogData dialogData = new DialogData
                 {
@@ -31,7 +31,7 @@ namespace TaskCentre_Installer_Console.Installer
         {
             // No key is needed, so the wizard is skipped and the required properties are read
             // directly.
-            if (!InstallationInfo.InstallationData.IsKeyNeeded)
+            if (!Installers.InstallationInfo.InstallationData.IsKeyNeeded)
             {
                 return CommonHelpers.ReadRequiredProperties();
             }

@@ -1,0 +1,11 @@
+using System;
+
+namespace TaskCentre_Installer_Console.Exceptions
+{
+    public class InvalidArgumentsFormatException : Exception
+    {
+        public InvalidArgumentsFormatException() : base(Resources1.InvalidArgumentsFormat)
+        {
+        }
+    }
+}

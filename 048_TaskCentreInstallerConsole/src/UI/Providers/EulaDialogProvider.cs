@@ -1,0 +1,70 @@
+using System;
+using System.Windows.Forms;
+using TaskCentre_Installer_Console.Dialogs;
+using TaskCentre_Installer_Console.Helpers;
+using TaskCentre_Installer_Console.Installer;
+
+namespace TaskCentre_Installer_Console.UI.Providers
+{
+    /// <summary>
+    /// Builds the EULA step; the text comes from the licensing service, with the OEM licence file
+    /// as the fallback when the service cannot be reached.
+    /// </summary>
+    public static class EulaDialogProvider
+    {
+        public static InstallationDialogWizardBase GetEulaDialog(DialogData data)
+        {
+            return GetEulaDialog(data, false);
+        }
+
+        public static InstallationDialogWizardBase GetEulaDialog(DialogData data, bool standalone)
+        {
+            return new EulaDialog(data, standalone);
+        }
+    }
+
+    /// <summary>
+    /// Accept goes on; Decline (the cancel button) stops the installation.
+    /// </summary>
+    public class EulaDialog : InstallationDialogWizardBase
+    {
+        internal readonly TextBox EulaText;
+
+        public EulaDialog(DialogData data, bool standalone) : base(data)
+        {
+            Text = Resources1.ShowEULA_Title;
+            btnNext.Text = Resources1.Accept;
+            EulaText = new TextBox { Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Vertical, Dock = DockStyle.Fill };
+            var footer = new Label { Dock = DockStyle.Bottom, Height = 56, Text = MessageDialog.Brand(standalone ? Resources1.ShowEULA_FooterStandalone : Resources1.ShowEULA_Footer) };
+            ContentPanel.Controls.Add(EulaText);
+            ContentPanel.Controls.Add(footer);
+        }
+
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
+            EulaText.Text = LoadEula();
+        }
+
+        private static string LoadEula()
+        {
+            try
+            {
+                return EULAProvider.GetEULA(OemData.Instance.ProductCode, OemData.Instance.VendorCode, OemData.Instance.Lang);
+            }
+            catch (Exception ex)
+            {
+                Logger.LogError(ex);
+            }
+            try
+            {
+                return OemData.Instance.LicenseText;
+            }
+            catch (Exception ex)
+            {
+                Logger.LogError(ex);
+                return Resources1.FailedEULAWebServiceCall;
+            }
+        }
+    }
+}
