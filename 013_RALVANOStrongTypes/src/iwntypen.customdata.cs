@@ -39,3 +39,30 @@ namespace RALVANO.StrongTypes
         public NameNotUniqueException(string message) : base(message) { }
     }
 }
+
+namespace RALVANO.StrongTypes
+{
+    /// <summary>The type of a custom data object a step exposes.</summary>
+    public class CustomObjectInformation
+    {
+        public CustomObjectInformation(string typeName, Guid typeId)
+        {
+            TypeName = typeName;
+            TypeId = typeId;
+        }
+
+        public string TypeName { get; }
+        public Guid TypeId { get; }
+    }
+
+    /// <summary>
+    /// Implemented by a step configuration that exposes several custom data objects: the host asks
+    /// for each exposed property's type, configuration fields (schemas) and properties.
+    /// </summary>
+    public interface ICustomObjectInformationMulti
+    {
+        object GetCustomObjectConfigField(string propertyName, string fieldName);
+        CustomObjectInformation GetCustomObjectInformation(string propertyName);
+        void GetCustomObjectPropertiesList(string propertyName, IExposedPropertiesList propertiesList);
+    }
+}

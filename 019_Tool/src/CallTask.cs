@@ -2,15 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Xml;
-using IWEXT2;
-using IWTSP22;
-using RALVANO.Encryption;
 using RALVANO.IntegrationToolSDK;
 using RALVANO.IntegrationToolSDKExceptions;
-using RALVANO.ParserInformation;
 using RALVANO.StrongTypes;
-using RALVANO.TIPLATFORMSDK;
-using Interop.IWCLTCPLib;
 
 namespace Tool
 {

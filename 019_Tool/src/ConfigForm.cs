@@ -9,7 +9,6 @@ using RALVANO.IntegrationToolSDK;
 using System.Runtime.InteropServices;
 using System.Xml.Schema;
 using System.Text.RegularExpressions;
-using Tool.Helpers;
 
 namespace Tool
 {

@@ -10,8 +10,6 @@ using System.Windows.Forms;
 using System.Xml;
 using IWCLTCPLib;
 using RALVANO.IntegrationToolSDK;
-using RALVANO.IntegrationToolSDK.Helpers;
-using Tool.Helpers;
 namespace Tool
 {
   public class GlobalConnectionForm : System.Windows.Forms.Form

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 
-using Tool.Helpers;
 using RALVANO.IntegrationToolSDK;
 
 namespace Tool

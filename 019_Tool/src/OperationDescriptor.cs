@@ -5,7 +5,6 @@ using System.Xml;
 using System.Xml.Schema;
 using RALVANO.IntegrationToolSDK;
 using RALVANO.SchemaGenerator;
-using Tool.Helpers;
 
 namespace Tool
 {

@@ -6,6 +6,7 @@ using System.Xml.Serialization;
 using System.Collections.Generic;
 using RALVANO.IntegrationToolSDK;
 using RALVANO.SchemaGenerator;
+using FennoRen.ToolSchemaBuilder;
 
 namespace Tool
 {
