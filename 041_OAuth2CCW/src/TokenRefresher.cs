@@ -5,7 +5,7 @@ namespace OAuth2CCW
 {
     [ComVisible(true)]
     [Guid("3CAA1FA8-A3EE-4A4B-9C6D-E035E91203BC")]
-    [ProgId("OAuth2Connection")]
+    [ProgId("TokenRefresher")]
     [ClassInterface(ClassInterfaceType.None)]
     public class TokenRefresher : ITokenRefresher
     {

@@ -65,7 +65,7 @@ namespace FennoRen.OAuth2.Authentication
 
       public static void LogOut(string logoutEndpoint, string clientId)
       {
-          var logOutUrl = logoutEndpoint + "?" + clientId;
+          var logOutUrl = logoutEndpoint + "?client_id=" + clientId;
           var browserForm = new BrowserForm { Url = logOutUrl };
           browserForm.ShowDialog();
       }
