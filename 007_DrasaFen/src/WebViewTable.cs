@@ -10,6 +10,16 @@ namespace DrasaFen
     /// <summary>
     /// Représente une vue tabulaire d'un modèle.
     /// </summary>
+    /// <summary>
+    /// Lets the designer build a node's table as node.MakeTable(recursive) and node.MakeFlatTable().
+    /// </summary>
+    public static class WebViewTableExtensions
+    {
+        public static WebViewTable MakeTable(this NodeModel node, bool recursive) => WebViewTable.MakeTable(node, recursive);
+
+        public static WebViewTable MakeFlatTable(this NodeModel node) => WebViewTable.MakeFlatTable(node);
+    }
+
     public class WebViewTable : IWebViewValue
     {
         /// <summary>
@@ -64,7 +74,7 @@ namespace DrasaFen
             return WebViewValue.FromText(sb.ToString());
         }
 
-        internal static WebViewTable MakeFlatTable(NodeModel root)
+        public static WebViewTable MakeFlatTable(NodeModel root)
         {
             WebViewTableHead head = null;
             IEnumerable<WebViewTableBody> bodies = null;
@@ -159,7 +169,7 @@ namespace DrasaFen
             return true;   // autre cas
         }
 
-        internal static WebViewTable MakeTable(NodeModel node, bool recursive)
+        public static WebViewTable MakeTable(NodeModel node, bool recursive)
         {
             IEnumerable<NodeModel> children = recursive ? node.Children : Enumerable.Empty<NodeModel>();
             IEnumerable<ColumnModel> columns = node.Columns.Where(e => ProducesTableColumn(e));

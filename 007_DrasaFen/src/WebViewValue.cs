@@ -36,9 +36,9 @@ namespace DrasaFen
     {
         public readonly IWebViewValue Value;
         public readonly int Span;
-        public readonly MelvitoClasses Classes;
+        public readonly FahClasses Classes;
 
-        public WebViewTableCell(IWebViewValue value, int span, MelvitoClasses classes)
+        public WebViewTableCell(IWebViewValue value, int span = 1, FahClasses classes = null)
         {
             Value = value;
             Span = span;
@@ -71,13 +71,13 @@ namespace DrasaFen
     }
     public class WebViewTableRow : IWebViewValue
     {
-        public readonly MelvitoClasses Classes;
+        public readonly FahClasses Classes;
         /// <summary>
         /// Cells are enumerated afresh on every Html read, so a lazy sequence is re-evaluated each
         /// time.
         /// </summary>
         public readonly IEnumerable<WebViewTableCell> Cells;
-        public WebViewTableRow(IEnumerable<WebViewTableCell> cells, MelvitoClasses classes)
+        public WebViewTableRow(IEnumerable<WebViewTableCell> cells, FahClasses classes = null)
         {
             Classes = classes;
             Cells = cells;
@@ -114,8 +114,8 @@ namespace DrasaFen
     public class WebViewTableBody : IWebViewValue
     {
         public readonly IEnumerable<WebViewTableRow> Rows;
-        public readonly MelvitoClasses Classes;
-        public WebViewTableBody(IEnumerable<WebViewTableRow> rows, MelvitoClasses classes)
+        public readonly FahClasses Classes;
+        public WebViewTableBody(IEnumerable<WebViewTableRow> rows, FahClasses classes = null)
         {
             Rows = rows;
             Classes = classes;

@@ -59,7 +59,7 @@ namespace DalraRa
                     Write = s => {
                         if(s == null) return;
                         // HtmlString content is written raw; everything else is HTML-encoded.
-                        if(s is HtmlString hs) {
+                        if(s is Microsoft.AspNetCore.Html.HtmlString hs) {
                             sw.Write(hs.Value);
                         } else
                             HttpUtility.HtmlEncode(s.ToString(), sw);

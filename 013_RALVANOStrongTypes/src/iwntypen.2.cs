@@ -351,10 +351,36 @@ namespace RALVANO.StrongTypes
             MimeContentType = mimeContentType;
         }
 
+        /// <summary>
+        /// Takes the attachment from a stream, read from its current position to its end.
+        /// </summary>
+        public Attachment(string name, System.IO.Stream data, int size, string mimeContentType = null)
+            : this(name, ReadAll(data), size, mimeContentType)
+        {
+        }
+
+        private static byte[] ReadAll(System.IO.Stream data)
+        {
+            using (var copy = new System.IO.MemoryStream())
+            {
+                data.CopyTo(copy);
+                return copy.ToArray();
+            }
+        }
+
         public string Name { get; }
         public byte[] Data { get; }
         public int Size { get; }
         public string MimeContentType { get; }
+    }
+
+    /// <summary>
+    /// Thrown when a tool is asked for a property it does not have.
+    /// </summary>
+    public class PropertyNotFoundException : Exception
+    {
+        public PropertyNotFoundException() { }
+        public PropertyNotFoundException(string message) : base(message) { }
     }
 
     /// <summary>

@@ -19,7 +19,7 @@ namespace MinoFen {
         /// Visits each root in order and yields its whole subtree before the next root; a null
         /// sequence throws on enumeration.
         /// </summary>
-        public static IEnumerable<T> Flatten<T>(IEnumerable<T> items, Func<T, IEnumerable<T>> getChildren) {
+        public static IEnumerable<T> Flatten<T>(this IEnumerable<T> items, Func<T, IEnumerable<T>> getChildren) {
             foreach (var e in items) {
                 foreach (var i in Flatten(e, getChildren)) {
                     yield return i;
