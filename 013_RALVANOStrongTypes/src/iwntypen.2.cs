@@ -51,6 +51,8 @@ namespace RALVANO.StrongTypes
         ObjectType Type { get; }
         /// <summary>The configuration of the step that exposes the object, or null.</summary>
         object ObjectConfig { get; }
+        /// <summary>The name shown for the object: its step and property.</summary>
+        string ParameterSourceDisplayName { get; }
     }
 
     /// <summary>
@@ -160,6 +162,7 @@ namespace RALVANO.StrongTypes
     public interface IStatusUpdater
     {
         void UpdateStepStatusProgress(StepStatus status, string progressText);
+        void UpdateStepProgress(string progressText);
     }
 
     public interface ILogger
@@ -255,6 +258,8 @@ namespace RALVANO.StrongTypes
         }
 
         public string Name { get; }
+        /// <summary>The name under which 027, 028 and 051 read it.</summary>
+        public string ColumnName => Name;
         public ColumnDataType DataType { get; }
         public int Size { get; }
     }
@@ -275,6 +280,27 @@ namespace RALVANO.StrongTypes
         Currency,
         Decimal,
         DateTime,
+        // The .NET value kinds 051 names.
+        CustomData,
+        BigInteger,
+        ByteArray,
+        Byte,
+        SByte,
+        Blob,
+        DBNull,
+        Date,
+        Error,
+        Single,
+        Object,
+        SqlXml,
+        String,
+        TimeSpan,
+        UInt16,
+        UInt32,
+        UInt64,
+        Boolean,
+        DateTimeOffset,
+        Null,
     }
 
     public interface IColumn

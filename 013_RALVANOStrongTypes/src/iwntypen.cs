@@ -165,7 +165,9 @@ namespace RALVANO.StrongTypes
         AllObjectTypes = 1024,
         // Names other tools use for the same kinds.
         Source = Custom,
-        Parameter = 4,
+        // 051's editor lists the XmlData outputs of other steps as Parameter and its runtime
+        // reads the same object as CustomData, so both name the custom kind.
+        Parameter = Custom,
         Document = FormatData,
         DocumentOutput = FormatData,
         CustomData = Custom,

@@ -154,7 +154,11 @@ namespace RALVANO.StrongTypes.Internal
         /// <summary>
         /// The specified global configuration is invalid or does not exist.
         /// </summary>
-        Missing = 1
+        Missing = 1,
+        /// <summary>
+        /// The tool has no global configuration, so there is nothing to be missing.
+        /// </summary>
+        RequiresNoConfiguration = 2
     }
     /// <summary>
     /// Reports whether the paired global configuration is Default or Missing.

@@ -130,6 +130,8 @@ namespace Tool.StepConfiguration
 			this.sourceControl.ShowPredefinedDataSource = true;
 			this.sourceControl.Size = new System.Drawing.Size(607, 95);
 			this.sourceControl.TabIndex = 2;
+			this.sourceControl.SelectionChanged += new System.EventHandler(this.sourceControl_SelectionChanged);
+			this.sourceControl.CheckboxClicked += new System.EventHandler(this.sourceControl_CheckboxClicked);
 			// 
 			// descriptionControl
 			// 
@@ -219,6 +221,7 @@ namespace Tool.StepConfiguration
 			this.schemaTreeView1.BeforeSelectNode += new Tool.StepConfiguration.SchemaTreeView.BeforeSelectNodeEvent(this.schemaTreeView1_BeforeSelectNode);
 			this.schemaTreeView1.AfterSelectNode += new Tool.StepConfiguration.SchemaTreeView.AfterSelectNodeEvent(this.schemaTreeView1_AfterSelectNode);
 			this.schemaTreeView1.AfterAddNode += new Tool.StepConfiguration.SchemaTreeView.AfterAddNodeEvent(this.schemaTreeView1_AfterAddNode);
+			this.schemaTreeView1.BeforeDeleteNode += new Tool.StepConfiguration.SchemaTreeView.BeforeDeleteNodeEvent(this.schemaTreeView1_BeforeDeleteNode);
 			this.schemaTreeView1.AfterDeleteNode += new Tool.StepConfiguration.SchemaTreeView.AfterDeleteNodeEvent(this.schemaTreeView1_AfterDeleteNode);
 			this.schemaTreeView1.ExportSchema += new Tool.StepConfiguration.SchemaTreeView.ExportSchemaEvent(this.schemaTreeView1_ExportSchemaEvent);
 			this.schemaTreeView1.ImportSchema += new Tool.StepConfiguration.SchemaTreeView.ImportSchemaEvent(this.schemaTreeView1_ImportSchema);
