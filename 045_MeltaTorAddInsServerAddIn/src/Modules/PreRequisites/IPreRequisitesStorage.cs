@@ -1,0 +1,10 @@
+namespace MeltaTor.AddIns.ServerAddIn.Modules.PreRequisites
+{
+    /// <summary>
+    /// What the server prerequisites page shows.
+    /// </summary>
+    public interface IPreRequisitesStorage
+    {
+        bool IsInvalidOperatingSystemInstalled { get; }
+    }
+}
