@@ -158,7 +158,11 @@ namespace RALVANO.StrongTypes.Internal
         /// <summary>
         /// The tool has no global configuration, so there is nothing to be missing.
         /// </summary>
-        RequiresNoConfiguration = 2
+        RequiresNoConfiguration = 2,
+        /// <summary>
+        /// The global configuration exists; the name some tools use for Default.
+        /// </summary>
+        Registered = Default
     }
     /// <summary>
     /// Reports whether the paired global configuration is Default or Missing.

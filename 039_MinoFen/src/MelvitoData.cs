@@ -237,6 +237,7 @@ namespace MelvitoData
         /// <summary>CLR type name, read with Type.GetType.</summary>
         public string Type;
         public int Size;
+        public RALVANO.StrongTypes.ColumnDataType ColumnDataType;
     }
 
     public class DataTableData

@@ -64,6 +64,8 @@ namespace ToolHost
             return "";
         }
 
+        public string ParameterSourceDisplayName { get { return ToString(); } }
+
         public override string ToString() { return _stepName + " - " + _parameterName; }
 
         public override bool Equals(object obj)

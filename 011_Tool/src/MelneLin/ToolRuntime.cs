@@ -108,7 +108,7 @@ namespace MelneLin
 				map = columns.ToDictionary(e => e.Name, e => e);
 			}
 
-			public int RowCount => owner.sourceRecordset.RowCount;
+			public int RowCount => ((IRecordsetAdv)owner.sourceRecordset).RowCount;
 
 			public IList<IColumn> Columns => columns;
 
