@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using Allador.Utils;
 using RALVANO.StrongTypes;
 using RALVANO.StrongTypes.BpaApi;
-using RALVANO.StrongTypes.ToolBases;
 using Tool.Runtime;
 using Tool.Runtime.Interfaces;
 

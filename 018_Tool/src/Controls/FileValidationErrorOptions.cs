@@ -1,0 +1,11 @@
+namespace Tool.Controls
+{
+  /// <summary>
+  /// What the step does with a file that fails validation.
+  /// </summary>
+  public enum FileValidationErrorOptions
+  {
+    SkipFile,
+    Abort
+  }
+}
