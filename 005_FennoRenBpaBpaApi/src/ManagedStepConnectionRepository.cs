@@ -7,7 +7,7 @@ namespace FennoRen.Bpa.BpaApi
 
     internal delegate IItsdkBasedMemoryConnectionRepository ItsdkBasedMemoryConnectionRepositoryFactory(string tcTypesDir);
 
-    internal delegate ILicenseKey LicenseKeyFactory(CoreInfrastructure.FromDomain.Licensing.LicensingNatives.LICENSEENTRY licenseEntry);
+    internal delegate ILicenseKey LicenseKeyFactory(LICENSEENTRY licenseEntry);
 
     internal delegate LicensingException LicensingExceptionImplFactory(System.Runtime.InteropServices.COMException ex);
 

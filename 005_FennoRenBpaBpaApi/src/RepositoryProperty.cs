@@ -7,7 +7,7 @@ namespace FennoRen.Bpa.BpaApi
     /// </summary>
     internal class RepositoryProperty : IRepositoryProperty
     {
-        public RepositoryProperty(FennoRen.Bpa.BpaApi.NativeStructures.REPOSITORY_COLUMN_INFO columnInfo, RepositoryPropertyVsColumnInfoConverter repositoryPropertyVsColumnInfoConverter)
+        public RepositoryProperty(REPOSITORY_COLUMN_INFO columnInfo, RepositoryPropertyVsColumnInfoConverter repositoryPropertyVsColumnInfoConverter)
         {           
             repositoryPropertyVsColumnInfoConverter.CopyFromNative(columnInfo, this);
         }

@@ -10,13 +10,13 @@ namespace FennoRen.Bpa.BpaApi
         private readonly NonDecisionToolConfigFactory _defaultToolConfigFactory;
         private readonly DecisionToolConfigFactory _decisionToolConfigFactory;
         private readonly ToolConfigDataFactory _toolConfigDataFactory;
-        private readonly Scopes.Steps.IInternalStepTypes _stepTypes;
+        private readonly IInternalStepTypes _stepTypes;
 
         public ToolConfigFactory(
             NonDecisionToolConfigFactory defaultToolConfigFactory,
             DecisionToolConfigFactory decisionToolConfigFactory,
             ToolConfigDataFactory toolConfigDataFactory,
-            Scopes.Steps.IInternalStepTypes stepTypes)
+            IInternalStepTypes stepTypes)
         {
             _stepTypes = stepTypes;
             _defaultToolConfigFactory = defaultToolConfigFactory;

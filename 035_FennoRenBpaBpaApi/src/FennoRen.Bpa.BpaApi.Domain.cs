@@ -29,7 +29,7 @@ namespace FennoRen.Bpa.BpaApi {
     /// </summary>
     internal delegate INativeUser CreateNativeUserWithDefaultValuesDelegate(IEntryId entryId, IByteConvertionService convertionService, CreateSidMaxDelegate sidmaxFactory);
     
-    internal delegate ISidMax CreateSidMaxDelegate(FennoRen.Bpa.BpaApi.NativeStructures.Security.SIDMAX_DOMAIN sidmax);
+    internal delegate ISidMax CreateSidMaxDelegate(SIDMAX_DOMAIN sidmax);
     
     internal delegate IStep CreateStepDelegate(IStoreEdgeId edgeId, IEntryChunksSet chunksSet);
     
@@ -41,17 +41,17 @@ namespace FennoRen.Bpa.BpaApi {
     
     internal delegate ITCBinder CreateTCBinderDelegate(string tcTypesDir);
     
-    internal delegate ITimeGrid CreateTimeGridDelegate(FennoRen.Bpa.BpaApi.NativeStructures.Schedules.Runtimes._TIMEGRID_DOMAIN timeGrid);
+    internal delegate ITimeGrid CreateTimeGridDelegate(_TIMEGRID_DOMAIN timeGrid);
     
-    internal delegate FennoRen.Bpa.BpaApi.Scopes.Steps.DecisionOnlyTaskException DecisionOnlyTaskExceptionFactory();
+    internal delegate DecisionOnlyTaskException DecisionOnlyTaskExceptionFactory();
     
-    internal delegate FennoRen.Bpa.BpaApi.Scopes.Steps.IDecisionStepEditorTaskContextAware DecisionStepEditorFactory(IEntryId taskId, string name, IStepType stepType, ITaskControlFlow controlFlow, IEntryChunksSet stepData, IEntryId entryId);
+    internal delegate IDecisionStepEditorTaskContextAware DecisionStepEditorFactory(IEntryId taskId, string name, IStepType stepType, ITaskControlFlow controlFlow, IEntryChunksSet stepData, IEntryId entryId);
     
-    internal delegate FennoRen.Bpa.BpaApi.Scopes.Steps.DecisionWithoutAnyBranchException DecisionWithoutAnyBranchExceptionFactory(FennoRen.Bpa.BpaApi.Scopes.Steps.IDecisionStepEditor invalidDecision);
+    internal delegate DecisionWithoutAnyBranchException DecisionWithoutAnyBranchExceptionFactory(IDecisionStepEditor invalidDecision);
     
     internal delegate DefaultUser DefaultUserFactory(IEntryId entryId);
     
-    internal delegate FennoRen.Bpa.BpaApi.Foldering.IDisallowedAllFolderPermissionMembersAccessPolicy DisallowedAllFolderPermissionMembersAccessPolicyFactory(string message);
+    internal delegate IDisallowedAllFolderPermissionMembersAccessPolicy DisallowedAllFolderPermissionMembersAccessPolicyFactory(string message);
     
     /// <summary>
     /// Native entry type codes. Each member has an explicit number, and that number is what
@@ -194,7 +194,7 @@ namespace FennoRen.Bpa.BpaApi {
     
     internal delegate IEntryId EntryIdMapperDelegate(IEntryId entryId);
     
-    internal delegate Locking.EntryLockedExceptionImpl EntryLockedExceptionImplFactory(string message);
+    internal delegate EntryLockedExceptionImpl EntryLockedExceptionImplFactory(string message);
     
     internal delegate EntryNotFoundException EntryNotFoundExceptionImplFactory(string contextDescription, IEntryId lookingEntryId, System.Exception innerException);
     
@@ -202,7 +202,7 @@ namespace FennoRen.Bpa.BpaApi {
     /// The task id is supplied as a function rather than a number, so it is read when the error
     /// translation needs it and not when the wrapper is built.
     /// </summary>
-    internal delegate Scopes.Tasks.IErrorTranslatedRunPending ErrorTranslatedRunPendingFactory(Scopes.Tasks.IRunPending innerTaskRun, System.Func<uint> getTaskId);
+    internal delegate IErrorTranslatedRunPending ErrorTranslatedRunPendingFactory(IRunPending innerTaskRun, System.Func<uint> getTaskId);
     
     public delegate IEventEntriesCollection EventEntriesCollectionFactory(FennoRen.Bpa.IEventLogViewSettings viewSettings, ISqlConditionProvider conditionSql);
     
@@ -228,9 +228,9 @@ namespace FennoRen.Bpa.BpaApi {
     
     internal delegate IFlowEdge FlowEdgeFactory(IFlowEdgeChunksSet chunksSet);
     
-    internal delegate Foldering.IFolderMixedFolders FolderMixedFoldersFactory(System.Collections.Generic.IEnumerable<Foldering.IRegularFolder> folders);
+    internal delegate IFolderMixedFolders FolderMixedFoldersFactory(System.Collections.Generic.IEnumerable<IRegularFolder> folders);
     
-    internal delegate Foldering.IFolderMode FolderModeFactory(bool isReadOnly);
+    internal delegate IFolderMode FolderModeFactory(bool isReadOnly);
     
     internal delegate IFolderPerimissionsChunksSet FolderPerimissionsChunksSetFactory(IEntryChunksSet chunksSet);
     
@@ -244,7 +244,7 @@ namespace FennoRen.Bpa.BpaApi {
     /// The access policy is fetched through a function, so a permission object always consults the
     /// policy current at the time of the check.
     /// </summary>
-    internal delegate Foldering.IFolderPermission FolderPermissionFactory(Security.IUser forUser, FennoRen.Bpa.BpaApi.NativeStructures.FOLDER_PERMISSIONS_DOMAIN folderPermissions, IPermissionDataRepository repository, System.Func<Foldering.IFolderPermissionsMemberAccessPolicy> getCurrentAccessPolicy);
+    internal delegate IFolderPermission FolderPermissionFactory(IUser forUser, FennoRen.Bpa.BpaApi.NativeStructures.FOLDER_PERMISSIONS_DOMAIN folderPermissions, IPermissionDataRepository repository, System.Func<IFolderPermissionsMemberAccessPolicy> getCurrentAccessPolicy);
     
     /// <summary>
     /// Whether the policy may be modified is decided by a function that is asked each time, not by
@@ -252,13 +252,13 @@ namespace FennoRen.Bpa.BpaApi {
     /// </summary>
     internal delegate IFolderPermissionPolicyFactory FolderPermissionPolicyFactoryFactory(System.Func<bool> hasAccessToModifyPolicy);
     
-    internal delegate Foldering.IFolderPermissions FolderPermissionsFactory(IEntryId folderId, IPermissionDataRepository permissionRepository);
+    internal delegate IFolderPermissions FolderPermissionsFactory(IEntryId folderId, IPermissionDataRepository permissionRepository);
     
-    internal delegate Foldering.IFolderRegularFolders FolderRegularFoldersFactory(System.Collections.Generic.IEnumerable<Foldering.IRegularFolder> folders);
+    internal delegate IFolderRegularFolders FolderRegularFoldersFactory(System.Collections.Generic.IEnumerable<IRegularFolder> folders);
     
-    internal delegate Foldering.IFolderSolutionSubFolders FolderSolutionSubFoldersFactory(Foldering.ISolutionRootFolder solutionRoot, System.Collections.Generic.IEnumerable<Foldering.IRegularFolder> folders);
+    internal delegate IFolderSolutionSubFolders FolderSolutionSubFoldersFactory(ISolutionRootFolder solutionRoot, System.Collections.Generic.IEnumerable<IRegularFolder> folders);
     
-    internal delegate Foldering.IFolderTasks FolderTasksFactory(System.Collections.Generic.IEnumerable<Scopes.Tasks.ITask> tasks);
+    internal delegate IFolderTasks FolderTasksFactory(System.Collections.Generic.IEnumerable<ITask> tasks);
     
     /// <summary>
     /// Name and the full body are read through delegates and the full body is written back through
@@ -293,9 +293,9 @@ namespace FennoRen.Bpa.BpaApi {
         /// Adds a decision step. It takes no step type argument and returns the decision-specific
         /// editor.
         /// </summary>
-        Scopes.Steps.IDecisionStepEditorTaskContextAware AddDecision(IEntryId taskId, string name, ITaskControlFlow controlFlow, IEntryChunksSet stepData, IEntryId entryId = null);
+        IDecisionStepEditorTaskContextAware AddDecision(IEntryId taskId, string name, ITaskControlFlow controlFlow, IEntryChunksSet stepData, IEntryId entryId = null);
         
-        void Remove(Scopes.Steps.IStepEditor stepEditor);
+        void Remove(IStepEditor stepEditor);
     }
     
     internal interface IBpaApiTracer {
@@ -373,9 +373,9 @@ namespace FennoRen.Bpa.BpaApi {
     
     public interface IClientConnectorDomain {
         
-        void Logon(string strServer, out FennoRen.Bpa.BpaApi.NativeStructures.IWENTRYID_DOMAIN peidUserEntry);
+        void Logon(string strServer, out IWENTRYID_DOMAIN peidUserEntry);
         
-        void LogonAsUser(string strServer, string strUserName, string strPassword, string strDomain, out FennoRen.Bpa.BpaApi.NativeStructures.IWENTRYID_DOMAIN peidUserEntry);
+        void LogonAsUser(string strServer, string strUserName, string strPassword, string strDomain, out IWENTRYID_DOMAIN peidUserEntry);
         
         void GetWindowsUser(out string strUserName, out string strDomain);
         
@@ -391,7 +391,7 @@ namespace FennoRen.Bpa.BpaApi {
         
         void RequestServerTime(uint dwReserved1, out _FILETIME_DOMAIN pSystemTime, out _FILETIME_DOMAIN pLocalTime, out _IW_TIME_ZONE_INFORMATION_DOMAIN pTzi);
 
-        void NamedLogon(string strServer, string strUserName, string strPassword, out FennoRen.Bpa.BpaApi.NativeStructures.IWENTRYID_DOMAIN peidUserEntry);
+        void NamedLogon(string strServer, string strUserName, string strPassword, out IWENTRYID_DOMAIN peidUserEntry);
         
         void TerminateTask(System.Guid guidTaskInstance);
         
@@ -517,7 +517,7 @@ namespace FennoRen.Bpa.BpaApi {
     
     internal interface ICurrentUserProvider {
 
-        Security.IUser GetCurrentUser();
+        IUser GetCurrentUser();
     }
     
     internal interface IDataRepository {
@@ -554,13 +554,13 @@ namespace FennoRen.Bpa.BpaApi {
         
         IEntryId CreateEntryId(EntryScopeEnum scope, System.Guid type, uint id);
         
-        IEntryId CreateEntryId(FennoRen.Bpa.BpaApi.NativeStructures.IWENTRYID_DOMAIN entryId);
+        IEntryId CreateEntryId(IWENTRYID_DOMAIN entryId);
         
-        FennoRen.Bpa.BpaApi.NativeStructures.IWENTRYID_DOMAIN CreateTcIwEntryId(IEntryId entryId);
+        IWENTRYID_DOMAIN CreateTcIwEntryId(IEntryId entryId);
         
-        FennoRen.Bpa.BpaApi.NativeStructures.IWENTRYID_DOMAIN CreateTcIwEntryId();
+        IWENTRYID_DOMAIN CreateTcIwEntryId();
         
-        FennoRen.Bpa.BpaApi.NativeStructures.IWENTRYID_DOMAIN CreateTcIwEntryId(EntryScopeEnum scope, System.Guid type, uint id);
+        IWENTRYID_DOMAIN CreateTcIwEntryId(EntryScopeEnum scope, System.Guid type, uint id);
     }
     
     internal interface IEntryIdGenerator {
@@ -759,11 +759,11 @@ namespace FennoRen.Bpa.BpaApi {
         /// exists only in memory until that id is supplied, unlike CreateNewOnStore, which returns
         /// a stored folder.
         /// </summary>
-        System.ValueTuple<Foldering.IFolder, System.Action<IEntryId>> CreateNewInMemory(IEntryId parentFolderId, string name);
+        System.ValueTuple<IFolder, System.Action<IEntryId>> CreateNewInMemory(IEntryId parentFolderId, string name);
         
-        Foldering.IFolder CreateNewOnStore(IEntryId parentFolderId, string name);
+        IFolder CreateNewOnStore(IEntryId parentFolderId, string name);
         
-        Foldering.IFolder CreateFromFolder(IEntryId parentFolderId, string name, Foldering.IFolder sourceFolder);
+        IFolder CreateFromFolder(IEntryId parentFolderId, string name, IFolder sourceFolder);
     }
     
     internal interface IFolderDataRepository {
@@ -843,7 +843,7 @@ namespace FennoRen.Bpa.BpaApi {
     
     internal interface IFolderPermissionPolicyFactory {
         
-        Foldering.IFolderPermissionsMemberAccessPolicy Policy(Security.IUser forUserPermissions);
+        IFolderPermissionsMemberAccessPolicy Policy(IUser forUserPermissions);
     }
     
     internal interface IFoldersStructureService {
@@ -917,7 +917,7 @@ namespace FennoRen.Bpa.BpaApi {
         }
     }
     
-    internal interface IGlobalImpersonationSettingsInternal : Scopes.Steps.IGlobalImpersonationSettings, Scopes.Steps.IImpersonationSettings {
+    internal interface IGlobalImpersonationSettingsInternal : IGlobalImpersonationSettings, IImpersonationSettings {
         
         IEntryChunksSet ToChunkSet();
     }
@@ -1040,14 +1040,14 @@ namespace FennoRen.Bpa.BpaApi {
     /// </summary>
     internal interface IInternalEntryIdComparer : IEntryIdComparer, System.Collections.Generic.IEqualityComparer<IEntryId> {
         
-        bool Equals(FennoRen.Bpa.BpaApi.NativeStructures.IWENTRYID_DOMAIN x, IEntryId y);
+        bool Equals(IWENTRYID_DOMAIN x, IEntryId y);
     }
     
     /// <summary>
     /// Besides the public editor surface, lets the task editor clear the start mark and propagate
     /// start-step changes.
     /// </summary>
-    internal interface IInternalStepEditor : Scopes.Steps.IStepEditor, Data.INamedItem {
+    internal interface IInternalStepEditor : IStepEditor, INamedItem {
         
         ITaskEditor ParentTaskEditor {
             get; set;
@@ -1077,7 +1077,7 @@ namespace FennoRen.Bpa.BpaApi {
     /// </summary>
     internal interface ILinkTargetData : ILinkTargetDataReadOnly {
         
-        Scopes.Steps.IStepEditor StepEditor {
+        IStepEditor StepEditor {
             get; set;
         }
         
@@ -1100,7 +1100,7 @@ namespace FennoRen.Bpa.BpaApi {
     
     internal interface ILinkTargetDataReadOnly {
         
-        Scopes.Steps.IStepEditor StepEditor {
+        IStepEditor StepEditor {
             get;
         }
         
@@ -1263,7 +1263,7 @@ namespace FennoRen.Bpa.BpaApi {
         /// The caller supplies the factory that turns the default native permission structure into
         /// a folder permission object.
         /// </summary>
-        Foldering.IFolderPermission NewPermission(IEntryId userId, System.Func<FennoRen.Bpa.BpaApi.NativeStructures.FOLDER_PERMISSIONS_DOMAIN, Foldering.IFolderPermission> factory);
+        IFolderPermission NewPermission(IEntryId userId, System.Func<FennoRen.Bpa.BpaApi.NativeStructures.FOLDER_PERMISSIONS_DOMAIN, IFolderPermission> factory);
     }
     
     internal interface INewTaskDefaultDataFactory {
@@ -1272,9 +1272,9 @@ namespace FennoRen.Bpa.BpaApi {
         /// One overload creates the new task data from an existing task chunks set, and the other
         /// from a name alone.
         /// </summary>
-        Scopes.Tasks.ITaskChunksSet NewTaskChunksSet(Scopes.Tasks.ITaskChunksSet sourceTaskChunksSet);
+        ITaskChunksSet NewTaskChunksSet(ITaskChunksSet sourceTaskChunksSet);
 
-        Scopes.Tasks.ITaskChunksSet NewTaskChunksSet(string name);
+        ITaskChunksSet NewTaskChunksSet(string name);
     }
     
     internal interface INewVariableDefaultDataFactory {
@@ -1321,6 +1321,6 @@ namespace FennoRen.Bpa.BpaApi {
         
         void Save(FennoRen.Bpa.BpaApi.NativeStructures.FOLDER_PERMISSIONS_DOMAIN permissions);
 
-        void Delete(FennoRen.Bpa.BpaApi.NativeStructures.IWENTRYID_DOMAIN userId);
+        void Delete(IWENTRYID_DOMAIN userId);
     }
 }

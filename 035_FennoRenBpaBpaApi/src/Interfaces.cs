@@ -643,7 +643,7 @@ namespace FennoRen.Bpa.BpaApi.Scopes.Agents
 {
     internal interface IAgentRegistrar
     {
-        Internal.IInternalBpaSession Session { get; set; }
+        IInternalBpaSession Session { get; set; }
         /// <summary>
         /// The agent is identified by both its entry id and its instance and computer names.
         /// </summary>

@@ -285,7 +285,7 @@ namespace FennoRen.Bpa.BpaApi
 
     }
 
-    internal class WindowsAccountValidator : IWindowsAccountValidator, Internal.IInternalWindowsAccountValidator
+    internal class WindowsAccountValidator : IWindowsAccountValidator, IInternalWindowsAccountValidator
     {
         public WindowsAccountValidator(IClientConnectorDomain clientConnectorDomain)
         {
@@ -332,7 +332,7 @@ namespace FennoRen.Bpa.BpaApi
             return true;
         }
 
-        bool Internal.IInternalWindowsAccountValidator.IsValid(string domain, string name)
+        bool IsValid(string domain, string name)
         {
             return IsValid(domain, name, out _);
         }

@@ -26,14 +26,14 @@ namespace FennoRen.Bpa.BpaApi.Repositories
 
         #region Unsecured Members
 
-        public Domain.IStoreMainDomain ContainedObject =>
+        public IStoreMainDomain ContainedObject =>
             _unsecuredStore.ContainedObject;
 
         public bool AreGlobalsSupported => _unsecuredStore.AreGlobalsSupported;
 
         #endregion
 
-        public IEntryId CreateEntry(Domain.ENTRYTYPE_DOMAIN etEntryType, Guid guidEntryType)
+        public IEntryId CreateEntry(ENTRYTYPE_DOMAIN etEntryType, Guid guidEntryType)
         {
             return ((INativeStore)_unsecuredStore).CreateEntry(etEntryType, guidEntryType);
         }

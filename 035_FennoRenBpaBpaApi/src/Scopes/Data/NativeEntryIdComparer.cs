@@ -7,7 +7,7 @@ namespace FennoRen.Bpa.BpaApi.Scopes.Data
     /// </summary>
     /// <seealso cref="System.Collections.Generic.IEqualityComparer{FennoRen.Bpa.BpaApi.IWENTRYID_DOMAIN}" />
     /// <seealso cref="FennoRen.Bpa.BpaApi.Internal.INativeEntryIdComparer" />
-    internal class NativeEntryIdComparer : Internal.INativeEntryIdComparer
+    internal class NativeEntryIdComparer : INativeEntryIdComparer
     {
         /// <summary>
         /// Native ids are equal when sequence id, type guid and entry type all match.

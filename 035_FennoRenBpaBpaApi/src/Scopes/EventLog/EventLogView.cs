@@ -55,7 +55,7 @@ namespace FennoRen.Bpa.BpaApi.Scopes.EventLog
         /// Every call asks the factory again, so the result reflects the filter settings at the
         /// time of the call.
         /// </summary>
-        public FennoRen.Bpa.IEventEntriesCollection GetEntries()
+        public IEventEntriesCollection GetEntries()
         {
             var result = _eventEntriesFactory(this, null);
             return result;

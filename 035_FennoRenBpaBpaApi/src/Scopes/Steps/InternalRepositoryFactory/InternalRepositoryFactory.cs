@@ -11,7 +11,7 @@ namespace FennoRen.Bpa.BpaApi.Scopes.Steps.InternalRepositoryFactory
     /// Gets the <see cref="IEntryId">id of agents</see> that are treated as internal repositories.
     /// </summary>
     /// <seealso cref="FennoRen.Bpa.BpaApi.Internal.IInternalRepositoryFactory" />
-    internal class InternalRepositoryFactory : Internal.IInternalRepositoryFactory
+    internal class InternalRepositoryFactory : IInternalRepositoryFactory
     {
         private const string MEMD = "MEMD";
         private const string MPNM = "MPNM";
