@@ -1,9 +1,6 @@
 using System;
 using System.Windows.Forms;
 using System.Reflection;
-using RALVANO.EventTemp;
-using RALVANO.Logging;
-using RALVANO;
 
 namespace TCEventPlugIn
 {

@@ -1,8 +1,6 @@
 using System;
 using System.Runtime.Serialization;
 using System.Windows.Forms;
-using RALVANO.EventTemp;
-using RALVANO.Logging;
 
 
 namespace TCEventPlugIn
