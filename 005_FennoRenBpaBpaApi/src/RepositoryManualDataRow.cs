@@ -4,8 +4,8 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Text;
 using FennoRen.Bpa.BpaApi.NativeStructures;
-using INativeStore = INativeStore;
-using IRepositoryManualDataRow = IRepositoryManualDataRow;
+using INativeStore = FennoRen.Bpa.BpaApi.InternalInterfaces.INativeStore;
+using IRepositoryManualDataRow = FennoRen.Bpa.BpaApi.Interfaces.IRepositoryManualDataRow;
 
 namespace FennoRen.Bpa.BpaApi
 {

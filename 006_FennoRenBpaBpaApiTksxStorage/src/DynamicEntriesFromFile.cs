@@ -1,3 +1,4 @@
+using System.Linq;
 using FennoRen.Bpa.SolutionAccelerator.Infrastructure.ConfigEntry.Models;
 using System;
 using System.Collections.Generic;
@@ -65,6 +66,16 @@ namespace FennoRen.Bpa.BpaApi.TksxStorage
         public IEnumerable<ITksxEntryLazyData> ListByParent(IEntryId parentId)
         {
             return _tksxFile.ListByParent(parentId);
+        }
+
+        /// <summary>
+        /// The entry itself (when the file holds it), then every entry below it.
+        /// </summary>
+        public IEnumerable<ITksxEntryLazyData> ListFromEntry(IEntryId entryId)
+        {
+            return _tksxFile.ListByParent(_tksxFile.AllConfigStoreEntries().FirstOrDefault(e => e.Id.Equals(entryId))?.ParentId ?? entryId)
+                .Where(e => e.Id.Equals(entryId))
+                .Concat(_tksxFile.ListByAncestor(entryId));
         }
 
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()

@@ -1,7 +1,7 @@
 using System;
 using FennoRen.Bpa.BpaApi.CoreInfrastructure.FromDomain.Licensing.LicensingNatives;
 using FennoRen.Bpa.BpaApi.ServerNotifications;
-using ITSLicensing = ITSLicensing;
+using ITSLicensing = FennoRen.Bpa.BpaApi.CoreInfrastructure.FromDomain.Licensing.LicensingNatives.ITSLicensing;
 
 namespace FennoRen.Bpa.BpaApi.CoreInfrastructure.Threaded
 {

@@ -1,0 +1,11 @@
+using Autofac;
+using FennoRen.Bpa.BpaApi.CoreInfrastructure;
+using FennoRen.Bpa.BpaApi.Internal;
+
+namespace FennoRen.Bpa.BpaApi
+{
+    internal interface IInternalBpaSession
+    {
+        IInternalServices InternalServices { get; }
+    }
+}

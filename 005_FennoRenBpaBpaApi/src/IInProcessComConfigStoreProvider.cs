@@ -1,0 +1,8 @@
+using IWTYPESLib;
+
+namespace FennoRen.Bpa.BpaApi
+{
+    internal interface IInProcessComConfigStoreProvider
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+using System.Collections;
+using System;
+using FennoRen.Bpa.BpaApi.Scopes.Connections;
+
+namespace FennoRen.Bpa.BpaApi
+{
+    internal interface IRepositoryEnumerable : IEnumerable<IToolConnectionEnvelope>
+    {
+    }
+}

@@ -1,0 +1,12 @@
+using System.Collections.Generic;
+using System.Linq;
+using System;
+
+namespace FennoRen.Bpa.BpaApi
+{
+    internal interface IDecisionStepEditorTaskContextAware
+    {
+        IStepLinkTarget LinkTo(IStepEditor nextStep, string conditionScript, string label, string description);
+        IStepLinkTarget LinkToAsElse(IStepEditor nextStep, string label, string description);
+    }
+}

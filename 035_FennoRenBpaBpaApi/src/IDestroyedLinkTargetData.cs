@@ -1,0 +1,13 @@
+using System;
+
+namespace FennoRen.Bpa.BpaApi
+{
+    internal interface IDestroyedLinkTargetData
+    {
+        IStepEditor StepEditor { get; }
+        bool IsElse { get; }
+        string ConditionScript { get; }
+        string Label { get; }
+        string Description { get; }
+    }
+}

@@ -1,0 +1,8 @@
+using System.Collections.Generic;
+
+namespace FennoRen.Bpa.BpaApi
+{
+    internal interface IEventLogLogicalOrSqlCondition
+    {
+    }
+}

@@ -1,0 +1,7 @@
+
+namespace FennoRen.Bpa.BpaApi
+{
+    internal interface IEventQueryCategorySqlCondition
+    {
+    }
+}

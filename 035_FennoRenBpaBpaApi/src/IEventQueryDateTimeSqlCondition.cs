@@ -1,0 +1,8 @@
+using System;
+
+namespace FennoRen.Bpa.BpaApi
+{
+    internal interface IEventQueryDateTimeSqlCondition
+    {
+    }
+}

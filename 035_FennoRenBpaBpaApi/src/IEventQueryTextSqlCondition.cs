@@ -1,0 +1,8 @@
+
+namespace FennoRen.Bpa.BpaApi
+{
+    internal interface IEventQueryTextSqlCondition
+    {
+        EventQueryTextOperator Operator { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+using System.Linq;
+
+namespace FennoRen.Bpa.BpaApi
+{
+    internal interface IFolderSolutionSubFolders
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using FennoRen.Bpa.BpaApi;
+
+namespace FennoRen.Bpa.BpaApi.InternalInterfaces
+{
+    internal interface INativeStore
+    {
+    }
+}

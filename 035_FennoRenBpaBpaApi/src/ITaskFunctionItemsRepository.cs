@@ -1,0 +1,8 @@
+using FennoRen.Bpa.BpaApi.NativeStructures;
+
+namespace FennoRen.Bpa.BpaApi
+{
+    internal interface ITaskFunctionItemsRepository
+    {
+    }
+}

@@ -1,0 +1,10 @@
+using System.Runtime.InteropServices;
+using System;
+using FennoRen.Bpa.BpaApi.NativeStructures;
+
+namespace FennoRen.Bpa.BpaApi
+{
+    internal interface ITaskFunctionsDataRepository
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using System.Linq;
+
+namespace FennoRen.Bpa.BpaApi
+{
+    internal interface IUniqueNamesList
+    {
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+using FennoRen.Bpa.BpaApi.Scopes.Data.RegistryProviderInfo;
+
+namespace FennoRen.Bpa.BpaApi
+{
+    internal interface IRegistryEventProviderInfo
+    {
+        string DisplayName { get; set; }
+        Guid ProviderGuid { get; set; }
+        Guid Config { get; set; }
+        Guid Global { get; set; }
+        Guid Redirect { get; set; }
+    }
+}

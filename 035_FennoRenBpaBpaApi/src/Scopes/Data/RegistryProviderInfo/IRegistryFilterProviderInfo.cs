@@ -1,0 +1,13 @@
+using System;
+using FennoRen.Bpa.BpaApi.Scopes.Data.RegistryProviderInfo;
+
+namespace FennoRen.Bpa.BpaApi
+{
+    internal interface IRegistryFilterProviderInfo
+    {
+        string DisplayName { get; set; }
+        Guid ProviderGuid { get; set; }
+        Guid Config { get; set; }
+        Guid Runtime { get; set; }
+    }
+}

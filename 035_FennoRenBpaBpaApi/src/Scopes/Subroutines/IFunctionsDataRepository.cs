@@ -1,0 +1,14 @@
+using System;
+using FennoRen.Bpa.BpaApi.Scopes.Logics.Models;
+using FennoRen.Bpa.BpaApi.Scopes.Subroutines;
+using SolutionLib.DataModel;
+using SolutionLib.Logics.Models;
+using SolutionLib.Logics;
+using SolutionLib;
+
+namespace FennoRen.Bpa.BpaApi
+{
+    internal interface IFunctionsDataRepository
+    {
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+using FennoRen.Bpa.BpaApi.Scopes.Logics.Models;
+using FennoRen.Bpa.BpaApi.Scopes.Subroutines;
+
+namespace FennoRen.Bpa.BpaApi
+{
+    internal interface INewFunctionDefaultDataFactory
+    {
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+using FennoRen.Bpa.BpaApi.Scopes.Tasks;
+
+namespace FennoRen.Bpa.BpaApi
+{
+    internal interface IRunPending
+    {
+        ITaskRunState QueueTask();
+        ITaskRunState ScheduleNow();
+        ITaskRunState RunSync(out IRunSyncResult result);
+        ITaskRunState RunAsync(int instanceId, out IRunAsyncResult result);
+        ITaskRunState GetInputVariables(out IVariableValueCollection variableCollection);
+        ITaskRunState GetOutputVariables(out IReadOnlyVariableValueCollection variableCollection);
+    }
+}
