@@ -46,8 +46,7 @@ namespace ServerAddIn.Tests
             Assert.Equal(OEMHelper.DefaultSQLStoreDBName ?? "", Storage.UISQLDatabaseName ?? "");
             Assert.False(Component.AreRequiredDataFieldsEntered);
 
-            Storage.UIIsConnectOrCreateSQLStore = false;
-            Storage.UIIsConnectOrCreateInternalStore = true;
+            ChooseOption(internalStore: true);
 
             Assert.True(Module("SERVER.INTERNALSTORELOCATION").IsModuleEnabled);
             Assert.Equal("<Not set to SQL store option>", Module("SERVER.SQLLOGINDETAILS").DisableReason);
@@ -125,8 +124,7 @@ namespace ServerAddIn.Tests
             File.WriteAllText(Path.Combine(location, "config.store"), "task=1");
 
             ChooseSqlStore();
-            Storage.UIIsConnectOrCreateSQLStore = false;
-            Storage.UIIsMigrateINTToSQL = true;
+            ChooseOption(intToSql: true);
             Run("SAVE_CHANGES");
 
             Assert.Empty(Host.Errors);
@@ -138,13 +136,11 @@ namespace ServerAddIn.Tests
 
             // A second migration into the same, now filled, database is refused.
             ChooseInternalStore(Path.Combine(Root, "internal2"));
-            Storage.UIIsConnectOrCreateInternalStore = false;
-            Storage.UIIsMigrateSQLToINT = true;
+            ChooseOption(sqlToInt: true);
             Run("SAVE_CHANGES");
             Assert.Empty(Host.Errors);
             ChooseSqlStore();
-            Storage.UIIsConnectOrCreateSQLStore = false;
-            Storage.UIIsMigrateINTToSQL = true;
+            ChooseOption(intToSql: true);
             Run("SAVE_CHANGES");
             Assert.IsType<StoreNotEmptyException>(Assert.Single(Host.Errors));
         }

@@ -163,12 +163,20 @@ namespace ServerAddIn.Tests
             typeof(OEMHelper).GetField("_MinPasswordLength", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, length);
         }
 
+        /// <summary>Picks one of the four store options, as the option buttons of the page do.</summary>
+        protected void ChooseOption(bool sql = false, bool internalStore = false, bool intToSql = false, bool sqlToInt = false)
+        {
+            Storage.UIModifyStoreSettings = true;
+            Storage.UIIsConnectOrCreateSQLStore = sql;
+            Storage.UIIsConnectOrCreateInternalStore = internalStore;
+            Storage.UIIsMigrateINTToSQL = intToSql;
+            Storage.UIIsMigrateSQLToINT = sqlToInt;
+        }
+
         /// <summary>Chooses a new SQL store on SQLHOST\TC with the sa login.</summary>
         protected void ChooseSqlStore(string password = "secret")
         {
-            Storage.UIModifyStoreSettings = true;
-            Storage.UIIsConnectOrCreateSQLStore = true;
-            Storage.UIIsConnectOrCreateInternalStore = false;
+            ChooseOption(sql: true);
             Storage.UISQLServer = @"SQLHOST\TC";
             Storage.UIIsSQLAuthentication = true;
             Storage.UISQLLogin = "sa";
@@ -178,9 +186,7 @@ namespace ServerAddIn.Tests
 
         protected void ChooseInternalStore(string location)
         {
-            Storage.UIModifyStoreSettings = true;
-            Storage.UIIsConnectOrCreateSQLStore = false;
-            Storage.UIIsConnectOrCreateInternalStore = true;
+            ChooseOption(internalStore: true);
             Storage.UIOverrideDefaultInternalLocation = true;
             Storage.UIInternalLocationOverride = location;
         }
