@@ -73,6 +73,16 @@ static char *utf16_to_utf8(const WCHAR *s)
     return out;
 }
 
+/* Paths marshalled as LPTStr arrive as UTF-8 under Mono on Unix and as UTF-16 on Windows; a
+ * UTF-16 path has a zero high byte in its first character. */
+static char *path_to_utf8(const void *path)
+{
+    const unsigned char *b = (const unsigned char *)path;
+    if (!b) return NULL;
+    if (b[0] && b[1] == 0) return utf16_to_utf8((const WCHAR *)path);
+    return strdup((const char *)b);
+}
+
 /* A BSTR as Mono's marshaller reads and frees it: 32-bit byte length before the UTF-16 text. */
 static WCHAR *make_bstr(const char *utf8)
 {
@@ -172,7 +182,7 @@ static int get_int(const datafile_t *d, const char *section, const char *key, in
 
 HRESULT OpenInsDef(void **handle, const WCHAR *path)
 {
-    char *p = utf16_to_utf8(path);
+    char *p = path_to_utf8(path);
     datafile_t *d;
     if (!handle) { free(p); return E_INVALIDARG; }
     *handle = NULL;
@@ -222,7 +232,7 @@ static datafile_t *load_oem(const char *oem_exe)
 
 HRESULT OpenOEM(void **handle, const WCHAR *oem_exe_path, int32_t oem_code)
 {
-    char *p = utf16_to_utf8(oem_exe_path);
+    char *p = path_to_utf8(oem_exe_path);
     datafile_t *d;
     if (!handle) { free(p); return E_INVALIDARG; }
     *handle = NULL;
