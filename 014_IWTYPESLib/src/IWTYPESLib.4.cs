@@ -93,16 +93,24 @@ namespace IWTYPESLib
     [StructLayout(LayoutKind.Sequential, Pack = 4)]
     public struct _TEXTLICENSEKEY
     {
-        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 64)]
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 32)]
         public sbyte[] szLicenseKey;
     }
 
+    /// <summary>
+    /// Same layout as _LICENSEENTRY_DOMAIN in the BPA API.
+    /// </summary>
     [StructLayout(LayoutKind.Sequential, Pack = 4)]
     public struct _LICENSEENTRY
     {
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 256)]
+        public sbyte[] szUsage;
         public _TEXTLICENSEKEY LicenseKey;
-        public int bEvalVer;
         public uint dwKeyType;
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 256)]
+        public sbyte[] szDetails;
+        public int bEvalVer;
+        public _FILETIME ftExpiry;
     }
 
     [StructLayout(LayoutKind.Sequential, Pack = 4)]

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace FennoRen.Bpa.BpaApi
 {
-    internal interface IEventLogLogicalAndSqlCondition
+    internal interface IEventLogLogicalAndSqlCondition : IEventQueryCompoundSqlCondition
     {
     }
 }

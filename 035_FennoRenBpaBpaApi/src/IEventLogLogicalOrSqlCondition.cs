@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace FennoRen.Bpa.BpaApi
 {
-    internal interface IEventLogLogicalOrSqlCondition
+    internal interface IEventLogLogicalOrSqlCondition : IEventQueryCompoundSqlCondition
     {
     }
 }

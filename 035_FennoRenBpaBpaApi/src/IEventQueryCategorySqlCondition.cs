@@ -1,7 +1,7 @@
 
 namespace FennoRen.Bpa.BpaApi
 {
-    internal interface IEventQueryCategorySqlCondition
+    internal interface IEventQueryCategorySqlCondition : IEventQueryEnumCondition<IEventLogCategory>, IEventQuerySqlConditionBase
     {
     }
 }

@@ -3,9 +3,7 @@ using System.Linq;
 
 namespace FennoRen.Bpa.BpaApi
 {
-    internal interface IEventQueryCompoundSqlCondition
+    internal interface IEventQueryCompoundSqlCondition : IEventQueryCompoundCondition, IEventQuerySqlConditionBase
     {
-        IEnumerable<IEventQueryConditionBase> Conditions { get; }
-        string ToWhereClauseSqlCondition();
     }
 }

@@ -2,7 +2,7 @@ using System;
 
 namespace FennoRen.Bpa.BpaApi
 {
-    internal interface IEventQueryDateTimeSqlCondition
+    internal interface IEventQueryDateTimeSqlCondition : IEventQueryDateTimeCondition, IEventQuerySqlConditionBase
     {
     }
 }

@@ -1,7 +1,7 @@
 
 namespace FennoRen.Bpa.BpaApi
 {
-    internal interface IEventQueryNumberSqlCondition
+    internal interface IEventQueryNumberSqlCondition : IEventQueryNumberCondition, IEventQuerySqlConditionBase
     {
     }
 }

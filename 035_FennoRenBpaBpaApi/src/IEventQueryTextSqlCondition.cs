@@ -1,8 +1,7 @@
 
 namespace FennoRen.Bpa.BpaApi
 {
-    internal interface IEventQueryTextSqlCondition
+    internal interface IEventQueryTextSqlCondition : IEventQueryTextCondition, IEventQuerySqlConditionBase
     {
-        EventQueryTextOperator Operator { get; set; }
     }
 }

@@ -1,7 +1,7 @@
 
 namespace FennoRen.Bpa.BpaApi
 {
-    internal interface IEventQueryTypeEnumSqlCondition
+    internal interface IEventQueryTypeEnumSqlCondition : IEventQueryEnumCondition<IEventLogType>, IEventQuerySqlConditionBase
     {
     }
 }
