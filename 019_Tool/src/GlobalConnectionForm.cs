@@ -969,7 +969,9 @@ namespace Tool
       // 
       // _treeviewImageList
       // 
-      this._treeviewImageList.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("_treeviewImageList.ImageStream")));
+      // The two images come from the resources as icons (a serialized ImageListStreamer cannot be made on every platform).
+      this._treeviewImageList.Images.Add((System.Drawing.Icon)(resources.GetObject("NewFolder.ico")));
+      this._treeviewImageList.Images.Add((System.Drawing.Icon)(resources.GetObject("task.ico")));
       this._treeviewImageList.TransparentColor = System.Drawing.Color.Transparent;
       this._treeviewImageList.Images.SetKeyName(0, "NewFolder.ico");
       this._treeviewImageList.Images.SetKeyName(1, "task.ico");

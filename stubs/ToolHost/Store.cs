@@ -93,11 +93,23 @@ namespace ToolHost
         private string _key;
         private readonly EntryRecord _record;
 
+        /// <summary>
+        /// The product's entry object keeps its native entry id (entry type, type GUID, sequence
+        /// number) behind a pointer in this field; a tool (011) reads the step's sequence number
+        /// from it. Here the sequence number is derived from the entry key.
+        /// </summary>
+        private readonly object m_peidEntry;
+
         internal FileStoreEntry(StoreFile store, string key, EntryRecord record)
         {
             _store = store;
             _key = key;
             _record = record;
+            IntPtr id = System.Runtime.InteropServices.Marshal.AllocHGlobal(24);
+            for (int i = 0; i < 24; i += 4)
+                System.Runtime.InteropServices.Marshal.WriteInt32(id, i, 0);
+            System.Runtime.InteropServices.Marshal.WriteInt32(id, 20, key.GetHashCode() & 0x7fffffff);
+            unsafe { m_peidEntry = System.Reflection.Pointer.Box((void*)id, typeof(void*)); }
         }
 
         public string Key { get { return _key; } }

@@ -240,7 +240,8 @@ namespace ToolHost
         /// <summary>Sets a runtime property by name (class property, or IResolveDynamicProperty).</summary>
         public static void SetProperty(object runtime, string name, object value)
         {
-            PropertyInfo property = runtime.GetType().GetProperty(name, BindingFlags.Public | BindingFlags.Instance);
+            // Names match without regard to case, as in the product host's late-bound (IDispatch) calls.
+            PropertyInfo property = runtime.GetType().GetProperty(name, BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase);
             if (property != null && property.CanWrite)
             {
                 property.SetValue(runtime, value, null);
@@ -258,7 +259,8 @@ namespace ToolHost
         /// <summary>Reads a runtime property by name (class property, or IResolveDynamicProperty).</summary>
         public static object GetProperty(object runtime, string name)
         {
-            PropertyInfo property = runtime.GetType().GetProperty(name, BindingFlags.Public | BindingFlags.Instance);
+            // Names match without regard to case, as in the product host's late-bound (IDispatch) calls.
+            PropertyInfo property = runtime.GetType().GetProperty(name, BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase);
             if (property != null && property.CanRead)
                 return property.GetValue(runtime, null);
             IResolveDynamicProperty dynamic = runtime as IResolveDynamicProperty;
@@ -282,7 +284,8 @@ namespace ToolHost
         {
             _onShown = onShown;
             foreach (Form form in Application.OpenForms)
-                _seen.Add(form);
+                if (form.Visible)
+                    _seen.Add(form);
             _timer.Tick += Tick;
             _timer.Start();
         }
@@ -296,10 +299,8 @@ namespace ToolHost
         {
             foreach (Form form in new List<Form>(ApplicationOpenForms()))
             {
-                if (_seen.Add(form) && form.Visible)
-                    _onShown(form);
-                else if (!form.Visible)
-                    _seen.Remove(form);
+                if (form.Visible && _seen.Add(form))
+                    form.BeginInvoke(_onShown, form);
             }
         }
 

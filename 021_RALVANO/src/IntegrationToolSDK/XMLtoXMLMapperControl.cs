@@ -2558,7 +2558,10 @@ namespace RALVANO.IntegrationToolSDK
             // 
             // imageList1
             // 
-            this.imageList1.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imageList1.ImageStream")));
+            // The three images come from the resources as icons (a serialized ImageListStreamer cannot be made on every platform).
+            this.imageList1.Images.Add((System.Drawing.Icon)(resources.GetObject("blankicon.ico")));
+            this.imageList1.Images.Add((System.Drawing.Icon)(resources.GetObject("FilterIcon.ico")));
+            this.imageList1.Images.Add((System.Drawing.Icon)(resources.GetObject("LinkIcon.ico")));
             this.imageList1.TransparentColor = System.Drawing.Color.Transparent;
             this.imageList1.Images.SetKeyName(0, "blankicon.ico");
             this.imageList1.Images.SetKeyName(1, "FilterIcon.ico");
