@@ -48,9 +48,9 @@ namespace MeltaTor.AddIns.ClientAddIn
 
         public static string CombinePaths(string oemExePath, string moduleName)
         {
-            // Keeps everything before the last backslash, e.g. "C:\App\x.exe" with "iwntypen.dll"
-            // gives "C:\App\iwntypen.dll"; with no backslash, Substring throws.
-            return Path.Combine(oemExePath.Substring(0, oemExePath.LastIndexOf(@"\")), moduleName);
+            // Keeps everything before the last path separator, e.g. "C:\App\x.exe" with
+            // "iwntypen.dll" gives "C:\App\iwntypen.dll"; with no separator, Substring throws.
+            return Path.Combine(oemExePath.Substring(0, oemExePath.LastIndexOfAny(new[] { '\\', '/' })), moduleName);
         }
 
         /// <summary>

@@ -45,8 +45,7 @@ namespace MeltaTor.AddIns.SmsToolAddin
         }
         case EventsDictionary.REQUEST_DISABLE_MSMQ_SERVICE_FEATURE:
         {
-          // Argument is passed without the /FeatureName: switch, unlike the triggers case below.
-          DisableMSMQFeature(storage, storage.MSMQServerFeature);
+          DisableMSMQFeature(storage, " /FeatureName:" + storage.MSMQServerFeature);
           // Marked as required without re-querying, so the screen shows it missing even if a
           // restart is pending.
           storage.RequiresMSMQServiceInstallation = true;
@@ -76,7 +75,7 @@ namespace MeltaTor.AddIns.SmsToolAddin
         }
         case EventsDictionary.REQUEST_DISABLE_MSMQ_HTTP_FEATURE:
         {
-          DisableMSMQFeature(storage, storage.MSMQHTTPFeature);
+          DisableMSMQFeature(storage, " /FeatureName:" + storage.MSMQHTTPFeature);
           storage.RequiresMSMQHTTPInstallation = true;
           break;
         }
