@@ -4,8 +4,8 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Text;
 using FennoRen.Bpa.BpaApi.NativeStructures;
-using INativeStore = FennoRen.Bpa.BpaApi.InternalInterfaces.INativeStore;
-using IRepositoryManualDataRow = FennoRen.Bpa.BpaApi.Interfaces.IRepositoryManualDataRow;
+using INativeStore = FennoRen.Bpa.BpaApi.INativeStore;
+using IRepositoryManualDataRow = FennoRen.Bpa.BpaApi.IRepositoryManualDataRow;
 
 namespace FennoRen.Bpa.BpaApi
 {

@@ -23,7 +23,6 @@ global using FennoRen.Bpa.BpaApi.Domain.Scopes.Exceptions;
 global using FennoRen.Bpa.BpaApi.Domain.Scopes.RecycleBin;
 global using FennoRen.Bpa.BpaApi.Interfaces;
 global using FennoRen.Bpa.BpaApi.Interfaces.Exceptions;
-global using FennoRen.Bpa.BpaApi.Interfaces.Scopes;
 global using FennoRen.Bpa.BpaApi.Internal;
 global using FennoRen.Bpa.BpaApi.InternalInterfaces;
 global using FennoRen.Bpa.BpaApi.NativeStructures;

@@ -9,10 +9,6 @@ namespace FennoRen.Bpa.BpaApi
 {
     internal delegate void UpdateServerOptionsDelegate(IEntryChunksSet data);
     /// <summary>
-    /// Step data is supplied lazily through the getter.
-    /// </summary>
-    internal delegate IStepDesignLocation StepDesignLocationFactory(Func<IEntryChunksSet> getStepData);
-    /// <summary>
     /// Times and the zone name come from delegates, so each read can return a current value.
     /// </summary>
     internal delegate IServerTime ServerTimeFactory(Func<DateTime> getUtcTime, Func<DateTime> getLocalTime, Func<string> getLocalizedTimeZoneName);
@@ -28,7 +24,6 @@ namespace FennoRen.Bpa.BpaApi
     internal delegate IStoreSecurity StoreSecurityFactory(IConfigStore unsecuredStore);
     internal delegate IReadOnlyStoreMain ReadOnlyStoreMainFactory(IStoreMainDomain inner);
     internal delegate ISystemRegistry32 SystemRegistry32Factory(string prefixPath);
-    internal delegate IStepParameterMapping StepParameterMappingFactory(IStepProperty source, IStepProperty target);
     internal delegate ISolutionRootFolder SolutionRootFolderFactory(IRegularFolder inner);
     /// <summary>
     /// Sub-folders, tasks and task designs all take the solution root, so each wrapper can refer
@@ -47,8 +42,6 @@ namespace FennoRen.Bpa.BpaApi
     /// This matches RegularFolderFactory but adds an explicit folder mode.
     /// </summary>
     internal delegate IRegularFolder RegularFolderFactoryWithMode(IStoreEdgeId folderEdgeId, IEntryChunksSet chunksSet, IFolderMode folderMode);
-    internal delegate IStepEditors StepEditorsFactory(IEnumerable<IStepEditor> items);
-    internal delegate IStepProperty StepPropertyFactory(IEntryId stepId, string actionName, string propertyName);
     internal delegate IStepsGraph StepsGraphFactory();
     /// <summary>
     /// The chunk set is passed as a getter, not as a value. The built object can then obtain the

@@ -99,3 +99,4 @@ namespace FennoRen.Bpa.SolutionLib { }
 namespace FennoRen.Gpia { }
 namespace FennoRen.Shared { }
 namespace FennoRen.Bpa.BpaApi.Startup.Runtime { }
+namespace FennoRen.Shared.Types { }

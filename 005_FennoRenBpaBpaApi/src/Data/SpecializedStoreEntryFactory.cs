@@ -1,6 +1,7 @@
 using IWTYPESLib;
 using System;
 using RALVANO.StrongTypes;
+using IStoreEntry = RALVANO.StrongTypes.IStoreEntry;
 using System.Runtime.InteropServices;
 
 namespace FennoRen.Bpa.BpaApi.Data

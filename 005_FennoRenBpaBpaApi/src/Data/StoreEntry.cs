@@ -1,5 +1,6 @@
 using IWTYPESLib;
 using RALVANO.StrongTypes;
+using IStoreEntry = RALVANO.StrongTypes.IStoreEntry;
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;

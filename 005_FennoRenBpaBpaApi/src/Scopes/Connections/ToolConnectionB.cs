@@ -2,7 +2,6 @@ using System;
 
 namespace FennoRen.Bpa.BpaApi.Scopes.Connections
 {
-    using static RALVANO.StrongTypes.BpaApi.EConnectionCreationMode;
 
     internal delegate IToolConnectionEnvelope CreateConnectionDelegate(
         Guid providerGuid,

@@ -25,7 +25,7 @@ namespace FennoRen.Bpa.BpaApi.Scopes.Subroutines
             ChunksSetFactory = chunksSetFactory;
         }
 
-        protected override SolutionLib.EntryScopeEnum Scope => EntryScopeEnum.ESGlobalFunction;
+        protected override EntryScopeEnum Scope => EntryScopeEnum.ESGlobalFunction;
 
         protected override Guid Type => EntryType.ETGUID_GLOBALFUNCTIONCFG;
 

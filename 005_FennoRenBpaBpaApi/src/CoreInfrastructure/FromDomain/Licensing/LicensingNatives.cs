@@ -1,5 +1,4 @@
 using System.Runtime.InteropServices;
-using System.Runtime.InteropServices.ComTypes;
 
 namespace FennoRen.Bpa.BpaApi.CoreInfrastructure.FromDomain.Licensing.LicensingNatives
 {
@@ -17,7 +16,7 @@ namespace FennoRen.Bpa.BpaApi.CoreInfrastructure.FromDomain.Licensing.LicensingN
         [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 256)]
         public string szDetails;
         public int bEvalVer;
-        public FILETIME ftExpiry;
+        public System.Runtime.InteropServices.ComTypes.FILETIME ftExpiry;
     }
 
     [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Ansi, Pack = 4)]

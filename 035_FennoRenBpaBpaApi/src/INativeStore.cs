@@ -1,8 +1,0 @@
-using FennoRen.Bpa.BpaApi;
-
-namespace FennoRen.Bpa.BpaApi.InternalInterfaces
-{
-    internal interface INativeStore
-    {
-    }
-}
