@@ -73,6 +73,12 @@ namespace ServerAddIn.Tests
                 TestHost.Find<System.Windows.Forms.RadioButton>(form, "rbConnectOrCreateInternalStore").Checked = true;
                 Assert.True(Storage.UIIsConnectOrCreateInternalStore);
                 Assert.False(Storage.UIIsConnectOrCreateSQLStore);
+
+                // Leaving the store as it is disables the store options.
+                TestHost.Find<System.Windows.Forms.CheckBox>(form, "chkModifyStoreSettings").Checked = false;
+                System.Windows.Forms.Application.DoEvents();
+                Assert.False(Storage.UIModifyStoreSettings);
+                Assert.False(TestHost.Find<System.Windows.Forms.RadioButton>(form, "rbConnectOrCreateSQLStore").Enabled);
             }
         }
 

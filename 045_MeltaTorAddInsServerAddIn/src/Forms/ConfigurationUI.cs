@@ -53,9 +53,19 @@ namespace MeltaTor.AddIns.ServerAddIn.Forms
             UpdateUI();
         }
 
+        /// <summary>
+        /// Runs after the control's binding has written the new value to the storage.
+        /// </summary>
         private void control_Changed(object sender, EventArgs e)
         {
-            UpdateUI();
+            if (IsHandleCreated)
+            {
+                BeginInvoke((MethodInvoker)UpdateUI);
+            }
+            else
+            {
+                UpdateUI();
+            }
         }
 
         private Binding Bind(string property, string member)
