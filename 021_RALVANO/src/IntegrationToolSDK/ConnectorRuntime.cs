@@ -193,6 +193,14 @@ namespace RALVANO.IntegrationToolSDK
                 XmlElement fieldValueElement = theDocument.CreateElement("Value");
                 fieldNameElement.InnerText = aLinkedField.Name;
                 fieldValueElement.InnerText = aLinkedField.InnerText;
+                // A nil field stays nil, so the Request reads its value as null.
+                XmlAttribute nilAttribute = aLinkedField.Attributes["nil", "http://www.w3.org/2001/XMLSchema-instance"];
+                if (nilAttribute != null && nilAttribute.Value == "true")
+                {
+                    XmlAttribute nil = theDocument.CreateAttribute("xsi", "nil", "http://www.w3.org/2001/XMLSchema-instance");
+                    nil.Value = "true";
+                    fieldValueElement.Attributes.Append(nil);
+                }
                 objectElement.AppendChild(fieldElement);
                 fieldElement.AppendChild(fieldNameElement);
                 fieldElement.AppendChild(fieldValueElement);

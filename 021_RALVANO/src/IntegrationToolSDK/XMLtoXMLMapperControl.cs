@@ -1744,7 +1744,7 @@ namespace RALVANO.IntegrationToolSDK
 			xmlnsMsxslInfoPath.Value = "msxsl";
             xslStylesheetNode.Attributes.Append(xmlnsMsxslInfoPath);
 			XmlAttribute xmlnsXSI = xsltOutputDoc.CreateAttribute("xmlns:xsi");
-			xmlnsXSI.Value = "http://w3.org/2001/XMLSchema-instance";
+			xmlnsXSI.Value = "http://www.w3.org/2001/XMLSchema-instance";
             xslStylesheetNode.Attributes.Append(xmlnsXSI);
 
 			// Then lets add the output
