@@ -330,12 +330,6 @@ namespace StoreEngineStandIn
             }
         }
 
-        public static Dictionary<string, string> ReadStoreInfo(StoreConfiguration c)
-        {
-            string folder = StoreFolder(c);
-            return folder == null ? new Dictionary<string, string>() : ReadIni(Path.Combine(folder, StoreInfoFile));
-        }
-
         /// <summary>
         /// Creates the store when it is missing (with the administrator given) or upgrades it to the
         /// engine's version. With <paramref name="overwriteExisting"/> the existing content is dropped first.
