@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using RALVANO.IntegrationToolSDK;
 using Allador.IntegrationTools.RBACConnector.ITSDKHandling;
 using Allador.IntegrationTools.RBACConnector.Helpers;
-using Allador.IntegrationTools.RBACConnector.RollbaseAPI;
 using Allador.IntegrationTools.RBACConnector.Metadata;
 using Allador.IntegrationTools.RBACConnector.Enums;
 using Allador.IntegrationTools.RBACConnector;

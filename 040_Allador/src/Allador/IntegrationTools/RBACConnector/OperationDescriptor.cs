@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
 using Allador.IntegrationTools.RBACConnector.Helpers;
-using Allador.IntegrationTools.RBACConnector.Helpers.FieldTranferHelpers;
 using Allador.IntegrationTools.RBACConnector.OperationProcessors;
 using RALVANO.IntegrationToolSDK;
 using RALVANO.SchemaGenerator;

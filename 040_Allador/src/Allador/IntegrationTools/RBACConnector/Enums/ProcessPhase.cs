@@ -1,10 +1,11 @@
 namespace Allador.IntegrationTools.RBACConnector.Enums
 {
     /// <summary>
-    /// This currently holds only the object creation phase.
+    /// The phase an operation processor is in: creating the object, or calling the server.
     /// </summary>
     public enum ProcessPhase
     {
-        CreateObject
+        CreateObject,
+        CallOperation
     }
 }

@@ -2,7 +2,6 @@ using System.ComponentModel;
 using System.Windows.Forms.Design;
 using Allador.IntegrationTools.RBACConnector.Helpers;
 using Allador.IntegrationTools.RBACConnector.Metadata;
-using Allador.IntegrationTools.RBACConnector.RollbaseAPI;
 
 namespace Allador.IntegrationTools.RBACConnector.GlobalConnectionOptions
 {

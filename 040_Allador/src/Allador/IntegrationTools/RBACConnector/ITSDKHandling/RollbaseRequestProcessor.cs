@@ -7,7 +7,6 @@ using System.Xml;
 using System.Xml.Serialization;
 using Allador.IntegrationTools.RBACConnector.ExceptionTypes;
 using Allador.IntegrationTools.RBACConnector.Helpers;
-using Allador.IntegrationTools.RBACConnector.Helpers.FieldTranferHelpers;
 using Allador.IntegrationTools.RBACConnector.Metadata;
 using Allador.IntegrationTools.RBACConnector.OperationProcessors;
 using RALVANO.IntegrationToolSDK;
@@ -218,7 +217,7 @@ namespace Allador.IntegrationTools.RBACConnector.ITSDKHandling
                             // A failure during the remote call itself always aborts the whole
                             // request. Failures in other phases abort only when AbortOnError is
                             // set.
-                            if (operationProcessor.ProcessPhase == OperationProcessor.OperationPhase.CallOperation)
+                            if (operationProcessor.ProcessPhase == Enums.ProcessPhase.CallOperation)
                             {
                                 throw ite;
                             }

@@ -1,4 +1,3 @@
-using Oracle.DataAccess.Client;
 using System;
 using System.CodeDom;
 using System.CodeDom.Compiler;
@@ -11,7 +10,6 @@ using Allador.IntegrationTools.RBACConnector.Helpers;
 using System.Xml.Serialization;
 using Allador.IntegrationTools.RBACConnector.ExceptionTypes;
 using Allador.IntegrationTools.RBACConnector.RollbaseApi;
-using Allador.IntegrationTools.RBACConnector.RollbaseCustomApi;
 
 namespace Allador.IntegrationTools.RBACConnector.OperationProcessors
 {

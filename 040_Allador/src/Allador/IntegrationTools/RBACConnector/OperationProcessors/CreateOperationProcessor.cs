@@ -8,9 +8,6 @@ using Allador.IntegrationTools.RBACConnector.ExceptionTypes;
 using Allador.IntegrationTools.RBACConnector.Helpers;
 using Allador.IntegrationTools.RBACConnector.RollbaseApi;
 using RALVANO.IntegrationToolSDK;
-using RALVANO.ProcessModelNS;
-using RALVANO.SchemaGen;
-using RALVANO.STS;
 using RALVANO.StrongTypes;
 
 

@@ -2,7 +2,6 @@ using System;
 using System.CodeDom;
 using System.Linq;
 using RALVANO.IntegrationToolSDK;
-using Oracle.DataAccess.Client;
 using RALVANO.StrongTypes;
 using System.Collections.Generic;
 using Allador.IntegrationTools.RBACConnector.Helpers;
@@ -157,7 +156,7 @@ namespace Allador.IntegrationTools.RBACConnector.OperationProcessors
             RollbaseSchemaGenHelper.AddSupplementaryReferenceField(schemaGenerator);
             // The output schema carries the primary id in output form; input schemas use the
             // linked form that delete reads its key from.
-            RollbaseSchemaGenHelper.AddPrimaryIdProperty(schemaGenerator, DataObjectDefType, outputSchema ? ConversionMode.OutputSchema : ConversionMode.LinkedSchema);
+            RollbaseSchemaGenHelper.AddPrimaryIdProperty(schemaGenerator, DataObjectDefType, outputSchema ? ConversionMode.ForOutputSchema : ConversionMode.ForDeleteSchema);
 
             return schemaGenerator;
         }

@@ -4,7 +4,6 @@ using RALVANO.IntegrationToolSDK;
 using RALVANO.StrongTypes;
 using Allador.IntegrationTools.RBACConnector.ExceptionTypes;
 using Allador.IntegrationTools.RBACConnector.Helpers;
-using Allador.IntegrationTools.RBACConnector.Helpers.FieldTranferHelpers;
 using Allador.IntegrationTools.RBACConnector.Enums;
 
 namespace Allador.IntegrationTools.RBACConnector.OperationProcessors {
