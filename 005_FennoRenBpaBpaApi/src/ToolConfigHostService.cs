@@ -1,3 +1,4 @@
+using IWTYPESLib;
 using System;
 
 namespace FennoRen.Bpa.BpaApi

@@ -2,7 +2,7 @@ using FennoRen.Bpa.BpaApi.NativeStructures;
 
 namespace FennoRen.Bpa.BpaApi
 {
-    internal interface ITaskFormulaItemsRepository
+    internal interface ITaskFormulaItemsRepository : ITaskSubroutinesItemsRepository<TASKFORMULA>
     {
     }
 }

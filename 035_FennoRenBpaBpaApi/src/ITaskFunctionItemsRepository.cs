@@ -2,7 +2,7 @@ using FennoRen.Bpa.BpaApi.NativeStructures;
 
 namespace FennoRen.Bpa.BpaApi
 {
-    internal interface ITaskFunctionItemsRepository
+    internal interface ITaskFunctionItemsRepository : ITaskSubroutinesItemsRepository<TASKFUNCTION_DOMAIN>
     {
     }
 }

@@ -4,7 +4,7 @@ using FennoRen.Bpa.BpaApi.NativeStructures;
 
 namespace FennoRen.Bpa.BpaApi
 {
-    internal interface ITaskFunctionsDataRepository
+    internal interface ITaskFunctionsDataRepository : ITaskSubroutineDataRepository<TASKFUNCTION_DOMAIN>
     {
     }
 }

@@ -4,7 +4,7 @@ using FennoRen.Bpa.BpaApi.NativeStructures.Variables;
 
 namespace FennoRen.Bpa.BpaApi
 {
-    internal interface ITaskVariableConfigurationDataRepository
+    internal interface ITaskVariableConfigurationDataRepository : INativeStructureDataRepository<TASKVARIABLE_DOMAIN>
     {
     }
 }

@@ -1,0 +1,91 @@
+// Managed rewrite of the parts of the native bridge (037, C++/CLI) that this assembly calls:
+// the tool configuration host, the language service and the variable values builder.
+using System;
+using System.Runtime.InteropServices;
+using IWTYPESLib;
+
+namespace FennoRen.Bpa.BpaApi
+{
+    /// <summary>
+    /// A tool's configuration COM object, reached through its configuration and import/export
+    /// services.
+    /// </summary>
+    internal interface IToolConfigWrapper : IAPConfigServices, IAPImportExportServices, IDisposable
+    {
+    }
+
+    /// <summary>
+    /// Creates the configuration object of a tool from its class id and hands the calls on to
+    /// it; disposing releases the object.
+    /// </summary>
+    internal class ToolConfigWrapper : IToolConfigWrapper
+    {
+        private object _targetComObject;
+
+        public ToolConfigWrapper(Guid toolConfigClsId)
+        {
+            var type = Type.GetTypeFromCLSID(toolConfigClsId, true);
+            _targetComObject = Activator.CreateInstance(type);
+        }
+
+        private IAPConfigServices ConfigServices => (IAPConfigServices)Target;
+
+        private IAPImportExportServices ImportExportServices => (IAPImportExportServices)Target;
+
+        private object Target => _targetComObject ?? throw new ObjectDisposedException(nameof(ToolConfigWrapper));
+
+        public void Init(IStoreMain pConfigStore, IStoreMain pLogStore, IAPConfigCallback pCallback, IWENTRYID eidAPDRoot, int bNewAction, byte[] rgbReserved)
+            => ConfigServices.Init(pConfigStore, pLogStore, pCallback, eidAPDRoot, bNewAction, rgbReserved);
+
+        public void SetActionData(IWENTRYID eidTask, IWENTRYID eidAction, byte[] rgbData)
+            => ConfigServices.SetActionData(eidTask, eidAction, rgbData);
+
+        public byte[] GetActionData(ref IWENTRYID peidTask, ref IWENTRYID peidAction)
+            => ConfigServices.GetActionData(ref peidTask, ref peidAction);
+
+        public void UpdateActionAttributes(string bstrName, string bstrDescription, object varReserved)
+            => ConfigServices.UpdateActionAttributes(bstrName, bstrDescription, varReserved);
+
+        public byte[] GetImpExpData(IStoreMain pConfigStore, IMPEXP_OPERATION operation, byte[] rgbData, IAPImportExportCallback pCallback)
+            => ImportExportServices.GetImpExpData(pConfigStore, operation, rgbData, pCallback);
+
+        private void DestroySchema()
+        {
+            if (_targetComObject != null && Marshal.IsComObject(_targetComObject))
+            {
+                Marshal.ReleaseComObject(_targetComObject);
+            }
+            _targetComObject = null;
+        }
+
+        public void Dispose()
+        {
+            DestroySchema();
+            GC.SuppressFinalize(this);
+        }
+    }
+
+    /// <summary>
+    /// Texts from the server are looked up in the product's language resource DLL, which is not
+    /// part of this build, so the text comes back as the server sent it.
+    /// </summary>
+    internal class NativeLanguageService
+    {
+        public string Translate(string text)
+        {
+            return text;
+        }
+    }
+
+    /// <summary>
+    /// Builds the variable values chunk of a task run. The native bridge asks the server's
+    /// client connector to encode the values; without that bridge the run cannot carry values.
+    /// </summary>
+    internal class BuildVarValsChunkBuilder
+    {
+        public byte[] BuildVarVals(IntPtr clientConnector, IEntryId entryId, ITaskVariable[] variables)
+        {
+            throw new NotSupportedException("Building the variable values of a task run needs the server's native bridge.");
+        }
+    }
+}
