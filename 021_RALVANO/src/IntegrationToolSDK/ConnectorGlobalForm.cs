@@ -24,6 +24,7 @@ namespace RALVANO.IntegrationToolSDK
     public class ConnectorGlobalForm : Form
     {
         private const string ConnectionsField = "Connections";
+        private const string ExtendedLoggingField = "UseExtendedLogging";
 
         private IStoreEntry _globalSettings;
         private string _encryptionKey;
@@ -36,6 +37,7 @@ namespace RALVANO.IntegrationToolSDK
         protected Button btnRefresh;
         protected Button btnOK;
         protected Button btnCancel;
+        protected CheckBox chkExtendedLogging;
 
         public ConnectorGlobalForm()
         {
@@ -44,6 +46,7 @@ namespace RALVANO.IntegrationToolSDK
             btnEdit = new Button { Text = "&Edit...", Location = new Point(464, 41), Size = new Size(110, 23), Anchor = AnchorStyles.Top | AnchorStyles.Right, Name = "btnEdit" };
             btnRemove = new Button { Text = "&Remove", Location = new Point(464, 70), Size = new Size(110, 23), Anchor = AnchorStyles.Top | AnchorStyles.Right, Name = "btnRemove" };
             btnRefresh = new Button { Text = "Re&fresh Objects", Location = new Point(464, 99), Size = new Size(110, 23), Anchor = AnchorStyles.Top | AnchorStyles.Right, Name = "btnRefresh" };
+            chkExtendedLogging = new CheckBox { Text = "Use extended logging (log the request and response of each run)", Location = new Point(12, 328), AutoSize = true, Anchor = AnchorStyles.Bottom | AnchorStyles.Left, Name = "chkExtendedLogging" };
             btnOK = new Button { Text = "OK", Location = new Point(418, 325), Size = new Size(75, 23), Anchor = AnchorStyles.Bottom | AnchorStyles.Right, Name = "btnOK" };
             btnCancel = new Button { Text = "Cancel", Location = new Point(499, 325), Size = new Size(75, 23), Anchor = AnchorStyles.Bottom | AnchorStyles.Right, Name = "btnCancel", DialogResult = DialogResult.Cancel };
 
@@ -55,7 +58,7 @@ namespace RALVANO.IntegrationToolSDK
             lstConnections.DoubleClick += (s, e) => EditConnection(SelectedConnection);
             lstConnections.SelectedIndexChanged += (s, e) => UpdateButtons();
 
-            Controls.AddRange(new Control[] { lstConnections, btnAdd, btnEdit, btnRemove, btnRefresh, btnOK, btnCancel });
+            Controls.AddRange(new Control[] { lstConnections, btnAdd, btnEdit, btnRemove, btnRefresh, chkExtendedLogging, btnOK, btnCancel });
             AcceptButton = btnOK;
             CancelButton = btnCancel;
             ClientSize = new Size(586, 360);
@@ -139,6 +142,18 @@ namespace RALVANO.IntegrationToolSDK
             else
                 _connectionsDocument.LoadXml(xml);
 
+            chkExtendedLogging.Checked = false;
+            if (_globalSettings != null)
+            {
+                try
+                {
+                    chkExtendedLogging.Checked = (bool)_globalSettings.GetField(ExtendedLoggingField);
+                }
+                catch (FieldNotFoundException)
+                {
+                }
+            }
+
             lstConnections.Items.Clear();
             foreach (XmlNode node in _connectionsDocument.SelectNodes("//ToolConnection"))
                 lstConnections.Items.Add(new ConnectionProperties(node));
@@ -155,11 +170,17 @@ namespace RALVANO.IntegrationToolSDK
             btnRefresh.Enabled = selected;
         }
 
-        /// <summary>Writes the connections back to the global settings' encrypted field.</summary>
+        /// <summary>
+        /// Writes the connections back to the global settings' encrypted field, and the extended
+        /// logging option that connector runtimes read from the global settings.
+        /// </summary>
         protected void SaveConnections()
         {
             if (_globalSettings != null)
+            {
                 _globalSettings.SetEncryptedField(ConnectionsField, _encryptionKey, _connectionsDocument.OuterXml);
+                _globalSettings.SetField(ExtendedLoggingField, chkExtendedLogging.Checked);
+            }
         }
 
         private bool IsNameUnique(ConnectionProperties connection)
