@@ -6,7 +6,7 @@ namespace MeltaTor.AddIns.Crystal
         {
             var oemexePath = OEMExePath.Get();
             // Keeps the folder part, e.g. "C:\TC\x.exe" gives "C:\TC".
-            return oemexePath.Substring(0, oemexePath.LastIndexOf('\\'));
+            return oemexePath.Substring(0, oemexePath.LastIndexOfAny(new[] { '\\', '/' }));
         }
     }
 }
