@@ -8,7 +8,7 @@ namespace FennoRen.Bpa.BpaApi
     /// <summary>
     /// This static class provides fluent interface for handling all chunk based data.
     /// </summary>
-    public static class ManagedCDataExtension
+    public static partial class ManagedCDataExtension
     {
         /// <summary>
         /// Queries a given chunk name existence.

@@ -1,0 +1,18 @@
+using System;
+using System.Linq;
+using System.Web;
+
+namespace FennoRen.Bpa.BpaApi
+{
+    public static partial class ManagedCDataExtension
+    {
+        /// <summary>
+        /// The reverse of ChunkNameToChunkId: the id's four bytes, most significant first,
+        /// URL-encoded ("NAME" stays "NAME", the id 5 gives "%00%00%00%05").
+        /// </summary>
+        public static string ChunkIdToChunkName(int chunkId)
+        {
+            return HttpUtility.UrlEncode(BitConverter.GetBytes(chunkId).Reverse().ToArray());
+        }
+    }
+}
