@@ -224,11 +224,15 @@ namespace ToolHost
 
         private string Lookup(Match match)
         {
+            return Variable(match).Value;
+        }
+
+        private TaskVariable Variable(Match match)
+        {
             Dictionary<string, string> table = match.Groups[1].Success ? _globalVariables : _taskVariables;
-            string value;
-            if (!table.TryGetValue(match.Groups[2].Value, out value))
+            if (!table.ContainsKey(match.Groups[2].Value))
                 throw new KeyNotFoundException("Unknown variable in marker " + match.Value);
-            return value;
+            return new TaskVariable(table, match.Groups[2].Value);
         }
 
         public string ExpandText(string text, bool expandAll)
@@ -238,15 +242,38 @@ namespace ToolHost
             return Marker.Replace(text, Lookup);
         }
 
+        /// <summary>The variable a marker names, as an object whose Value can be read and set.</summary>
         public object ResolveMarker(string marker)
         {
             Match match = Marker.Match(marker ?? "");
             if (!match.Success || match.Index != 0 || match.Length != marker.Trim().Length)
                 throw new ArgumentException("Not a variable marker: " + marker);
-            return Lookup(match);
+            return Variable(match);
         }
 
         public void DisposeResolvedObject(object resolvedObject) { }
+    }
+
+    /// <summary>A task or global variable as the resolver hands it out: setting Value changes the variable.</summary>
+    public class TaskVariable
+    {
+        private readonly Dictionary<string, string> _table;
+
+        public TaskVariable(Dictionary<string, string> table, string name)
+        {
+            _table = table;
+            Name = name;
+        }
+
+        public string Name { get; private set; }
+
+        public string Value
+        {
+            get { return _table[Name]; }
+            set { _table[Name] = value; }
+        }
+
+        public override string ToString() { return Value; }
     }
 
     public class ToolMemoryRuntime : IToolMemoryRuntime

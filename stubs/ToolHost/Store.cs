@@ -40,7 +40,7 @@ namespace ToolHost
 
         public string Path { get { return _path; } }
 
-        public IEnumerable<string> Keys { get { return _entries.Keys; } }
+        public IEnumerable<string> Keys { get { return new List<string>(_entries.Keys); } }
 
         public bool Contains(string key) { return _entries.ContainsKey(key); }
 
@@ -72,6 +72,13 @@ namespace ToolHost
                 if (pair.Key != key && pair.Key.StartsWith("step:") && pair.Value.Name == name)
                     return true;
             return false;
+        }
+
+        internal void Remove(string key)
+        {
+            foreach (string k in new List<string>(_entries.Keys))
+                if (k == key || k.StartsWith(key + "/"))
+                    _entries.Remove(k);
         }
 
         internal void Rename(string oldKey, string newKey)
@@ -226,10 +233,45 @@ namespace ToolHost
             _record.ObjectMap = other.ObjectMap;
         }
 
-        public IStoreEntry CreateEntry(Guid entryTypeGuid) { throw new NotSupportedException("The tool host stand-in keeps no child entries."); }
-        public void DeleteEntry() { throw new NotSupportedException("The tool host stand-in keeps no child entries."); }
-        public IStoreEntry FindFirstChildEntry(Guid entryTypeGuid) { return null; }
-        public IStoreEntry FindNextChildEntry() { return null; }
+        private List<string> _childSearch;
+        private int _childSearchIndex;
+
+        private string ChildPrefix(Guid entryTypeGuid) { return _key + "/" + entryTypeGuid.ToString("N") + "/"; }
+
+        /// <summary>A new child entry of the given type (kept in the store file under this entry).</summary>
+        public IStoreEntry CreateEntry(Guid entryTypeGuid)
+        {
+            string key = ChildPrefix(entryTypeGuid) + Guid.NewGuid().ToString("N");
+            FileStoreEntry child = _store.GetEntry(key);
+            child._record.Name = "";
+            return child;
+        }
+
+        public void DeleteEntry()
+        {
+            _store.Remove(_key);
+            _store.Save();
+        }
+
+        /// <summary>Starts a search for the child entries of the given type; null when there are none.</summary>
+        public IStoreEntry FindFirstChildEntry(Guid entryTypeGuid)
+        {
+            string prefix = ChildPrefix(entryTypeGuid);
+            _childSearch = new List<string>();
+            foreach (string key in _store.Keys)
+                if (key.StartsWith(prefix) && key.IndexOf('/', prefix.Length) < 0)
+                    _childSearch.Add(key);
+            _childSearchIndex = 0;
+            return FindNextChildEntry();
+        }
+
+        public IStoreEntry FindNextChildEntry()
+        {
+            if (_childSearch == null || _childSearchIndex >= _childSearch.Count)
+                return null;
+            return _store.GetEntry(_childSearch[_childSearchIndex++]);
+        }
+
         public void Dispose() { }
 
         private static byte[] Serialize(object value)
