@@ -192,15 +192,4 @@ namespace FennoRen.Bpa.BpaApi
             OnDataChanged?.Invoke(this, EventArgs.Empty);
         }
     }
-
-    internal class ChunkNotFoundExceptionImpl : ChunkNotFoundException
-    {
-        public ChunkNotFoundExceptionImpl() : this("Chunk not found")
-        {
-        }
-
-        public ChunkNotFoundExceptionImpl(string message) : base(message)
-        {
-        }
-    }
 }

@@ -16,7 +16,7 @@ namespace FennoRen.Bpa.BpaApi.CoreInfrastructure.FromDomain.Licensing.LicensingN
         [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 256)]
         public string szDetails;
         public int bEvalVer;
-        public System.Runtime.InteropServices.ComTypes.FILETIME ftExpiry;
+        public System.Runtime.InteropServices.FILETIME ftExpiry;
     }
 
     [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Ansi, Pack = 4)]
