@@ -112,6 +112,20 @@ static void copy_fixed(char *dst, size_t size, const char *src)
 
 /* ---- data files ---- */
 
+/* Windows paths: backslashes are folder separators here too. */
+static FILE *open_path(const char *path)
+{
+    FILE *f = fopen(path, "r");
+    if (!f && strchr(path, '\\')) {
+        char *copy = strdup(path), *c;
+        for (c = copy; *c; c++) if (*c == '\\') *c = '/';
+        f = fopen(copy, "r");
+        free(copy);
+    }
+    return f;
+}
+
+
 static void trim(char *s)
 {
     size_t n = strlen(s);
@@ -120,7 +134,7 @@ static void trim(char *s)
 
 static datafile_t *load(const char *path)
 {
-    FILE *f = fopen(path, "r");
+    FILE *f = open_path(path);
     char line[1200], section[64] = "";
     datafile_t *d;
     if (!f) return NULL;

@@ -32,6 +32,19 @@ typedef uint32_t UINT;
 
 #define MAX_PRODUCTS 256
 
+/* Windows paths: backslashes are folder separators here too. */
+static FILE *open_path(const char *path)
+{
+    FILE *f = fopen(path, "r");
+    if (!f && strchr(path, '\\')) {
+        char *copy = strdup(path), *c;
+        for (c = copy; *c; c++) if (*c == '\\') *c = '/';
+        f = fopen(copy, "r");
+        free(copy);
+    }
+    return f;
+}
+
 typedef struct {
     char code[64];
     char name[256];
@@ -140,7 +153,7 @@ UINT MsiInstallProductW(const WCHAR *package_path, const WCHAR *command_line)
 {
     char *path = to_utf8(package_path), *cmd = to_utf8(command_line), line[512];
     product_t p, products[MAX_PRODUCTS];
-    FILE *f = fopen(path, "r");
+    FILE *f = open_path(path);
     int count, at;
     free(path);
     memset(&p, 0, sizeof p);

@@ -94,6 +94,16 @@ namespace MeltaTor.Shared.Classes
             _component = component;
         }
 
+        /// <summary>The storage this module shows: its own when the component provides one.</summary>
+        public object Storage
+        {
+            get
+            {
+                IModuleStorageProvider provider = _component as IModuleStorageProvider;
+                return (provider == null ? null : provider.GetModuleStorage(this)) ?? _component.Storage;
+            }
+        }
+
         public Control UI
         {
             get
@@ -104,7 +114,7 @@ namespace MeltaTor.Shared.Classes
                     IModuleUI moduleUI = _ui as IModuleUI;
                     if (moduleUI != null)
                     {
-                        moduleUI.Initialize(_component);
+                        moduleUI.Initialize(_component, Storage);
                     }
                 }
                 return _ui;
@@ -154,7 +164,7 @@ namespace MeltaTor.Shared.Classes
         public override void Initialize(IConfigurationComponent component)
         {
             base.Initialize(component);
-            _storage = (TStorage)component.Storage;
+            _storage = (TStorage)Storage;
         }
     }
 

@@ -5,7 +5,7 @@ using MeltaTor.Shared.Interfaces;
 namespace MeltaTor.Shared.Classes
 {
     /// <summary>
-    /// Page of a module. bindingSource is bound to the component's storage (seen through the
+    /// Page of a module. bindingSource is bound to the module's storage (seen through the
     /// interface TStorageInterface), so designer bindings show the storage's values; RefreshData
     /// re-reads them after a flow ran.
     /// </summary>
@@ -15,6 +15,7 @@ namespace MeltaTor.Shared.Classes
         protected TComponent _component;
         protected TStorageInterface _storage;
         protected BindingSource bindingSource;
+        private object _dataSource;
 
         public ModuleUIBase()
         {
@@ -27,11 +28,12 @@ namespace MeltaTor.Shared.Classes
             get { return _component; }
         }
 
-        public virtual void Initialize(IConfigurationComponent component)
+        public virtual void Initialize(IConfigurationComponent component, object storage)
         {
             _component = (TComponent)component;
-            _storage = (TStorageInterface)(object)component.Storage;
-            bindingSource.DataSource = component.Storage;
+            _dataSource = storage ?? component.Storage;
+            _storage = (TStorageInterface)_dataSource;
+            bindingSource.DataSource = _dataSource;
         }
 
         /// <summary>Pushes the storage's current values to the bound controls.</summary>
@@ -43,7 +45,7 @@ namespace MeltaTor.Shared.Classes
             }
             // Re-setting the source raises CurrentChanged, on which pages rebuild their texts.
             bindingSource.DataSource = null;
-            bindingSource.DataSource = _component.Storage;
+            bindingSource.DataSource = _dataSource;
         }
 
         protected override void Dispose(bool disposing)

@@ -124,12 +124,22 @@ namespace MeltaTor.Shared.Interfaces
         event Proc BackgroundOperationStartedEvent;
     }
 
-    /// <summary>A module page bound to a component's storage.</summary>
+    /// <summary>A module page bound to its module's storage.</summary>
     public interface IModuleUI
     {
-        void Initialize(IConfigurationComponent component);
+        void Initialize(IConfigurationComponent component, object storage);
 
         void RefreshData();
+    }
+
+    /// <summary>
+    /// A component whose modules do not all show the component's storage (for example one page
+    /// per instance of something, each with its own storage).
+    /// </summary>
+    public interface IModuleStorageProvider
+    {
+        /// <summary>The storage the module shows, or null for the component's storage.</summary>
+        object GetModuleStorage(IModule module);
     }
 
     /// <summary>An exception that tells the host whether to wrap its message in the usual text.</summary>

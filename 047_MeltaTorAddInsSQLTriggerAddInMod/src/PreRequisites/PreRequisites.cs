@@ -2,7 +2,6 @@ using MeltaTor.Shared.Classes;
 using MeltaTor.Shared.Enums;
 using MeltaTor.Shared.Interfaces;
 using MeltaTor.Shared.Storages;
-using MeltaTor.Shared.Utils;
 
 namespace MeltaTor.AddIns.SQLTriggerAddIn.Modules.PreRequisites
 {
