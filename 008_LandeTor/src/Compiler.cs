@@ -56,7 +56,8 @@ namespace LandeTor
 
             // The executing assembly is referenced so the generated code can resolve the Template
             // base type; Microsoft.CSharp is needed because Model is dynamic, and netstandard and
-            // System.Core are looked up next to the runtime's core library.
+            // System.Core are looked up next to the runtime's core library (netstandard in its
+            // Facades folder under Mono).
             var references = new[]
             {
                 MetadataReference.CreateFromFile(typeof(object).Assembly.Location),
@@ -64,7 +65,7 @@ namespace LandeTor
                 MetadataReference.CreateFromFile(System.Reflection.Assembly.GetExecutingAssembly().Location),
                 MetadataReference.CreateFromFile(Path.Combine(Path.GetDirectoryName(typeof(object).Assembly.Location), "Microsoft.CSharp.dll")),
                 MetadataReference.CreateFromFile(Path.Combine(Path.GetDirectoryName(typeof(object).Assembly.Location), "System.Core.dll")),
-                MetadataReference.CreateFromFile(Path.Combine(Path.GetDirectoryName(typeof(object).Assembly.Location), "netstandard.dll"))
+                MetadataReference.CreateFromFile(FrameworkFile("netstandard.dll"))
             };
 
             var compilation = CSharpCompilation.Create(Names.TemplateAssemblyName)
@@ -82,6 +83,17 @@ namespace LandeTor
                 // stage, after Razor has already produced code.
                 throw new Exception($"Failed to compile template: {string.Join(", ", result.Diagnostics)}");
             }
+        }
+
+        /// <summary>
+        /// A framework assembly beside the core library, or in its Facades folder where Mono keeps
+        /// netstandard.dll.
+        /// </summary>
+        private static string FrameworkFile(string name)
+        {
+            var dir = Path.GetDirectoryName(typeof(object).Assembly.Location);
+            var path = Path.Combine(dir, name);
+            return File.Exists(path) ? path : Path.Combine(dir, "Facades", name);
         }
 
         private class RazorProjectVirtualFileSystem : RazorProjectFileSystem

@@ -1,6 +1,5 @@
 using System.Drawing;
 using System.Drawing.Drawing2D;
-using System.IO;
 
 namespace ElvoRia
 {
@@ -47,28 +46,11 @@ namespace ElvoRia
             return bitmap;
         }
 
-        /// <summary>
-        /// Writes the drawing as a one-image icon file (PNG inside) and loads it.
-        /// </summary>
         private static Icon MakeIcon(int size)
         {
-            byte[] png;
             using (var bitmap = Draw(size, false))
-            using (var ms = new MemoryStream())
             {
-                bitmap.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
-                png = ms.ToArray();
-            }
-            using (var ico = new MemoryStream())
-            using (var w = new BinaryWriter(ico))
-            {
-                w.Write((short)0); w.Write((short)1); w.Write((short)1);
-                w.Write((byte)size); w.Write((byte)size); w.Write((byte)0); w.Write((byte)0);
-                w.Write((short)1); w.Write((short)32); w.Write(png.Length); w.Write(22);
-                w.Write(png);
-                w.Flush();
-                ico.Position = 0;
-                return new Icon(ico);
+                return Icon.FromHandle(bitmap.GetHicon());
             }
         }
     }

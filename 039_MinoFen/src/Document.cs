@@ -41,13 +41,13 @@ namespace MinoFen
     }
 
     /// <summary>
-    /// Reads AngleSharp's non-public Flags property by reflection to copy only the LiteralText bit
+    /// Reads AngleSharp's Flags property (public or not, by version) by reflection to copy only the LiteralText bit
     /// onto new elements.
     /// </summary>
     public static class HtmlElementHelper
     {
         private static readonly Type type = typeof(AngleSharp.Dom.Node);
-        private static readonly System.Reflection.PropertyInfo flags = type.GetProperty("Flags", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+        private static readonly System.Reflection.PropertyInfo flags = type.GetProperty("Flags", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
 
         public static NodeFlags GetLiteralFlag(INode node)
         {
@@ -184,12 +184,14 @@ namespace MinoFen
 
         public new void ToHtml(TextWriter writer, IMarkupFormatter formatter)
         {
-            // The doubled brace in the interpolated string writes a single "{" to open the Razor
-            // loop body.
-            writer.Write($"@foreach(var {this.Item} in {DataSource}){{");
+            writer.Write(RazorOpen);
             ChildNodes.ToHtml(writer, formatter);
             writer.Write("}");
         }
+
+        // The doubled brace in the interpolated string writes a single "{" to open the Razor loop
+        // body.
+        internal string RazorOpen => $"@foreach(var {this.Item} in {DataSource}){{";
     }
 
     public class FahMarkupFormatter : IMarkupFormatter
@@ -304,6 +306,10 @@ namespace MinoFen
 
         public string CloseTag(IElement element, bool selfClosing)
         {
+            // AngleSharp writes nested elements through the formatter, not through their own
+            // ToHtml, so the loop and text wrappers are written here as well.
+            if (element is FahForEachElement) return "}";
+            if (element is FahText) return string.Empty;
             return HtmlMarkupFormatter.Instance.CloseTag(element, selfClosing);
         }
 
@@ -325,6 +331,8 @@ namespace MinoFen
         /// </summary>
         public string OpenTag(IElement element, bool selfClosing)
         {
+            if (element is FahForEachElement loop) return loop.RazorOpen;
+            if (element is FahText) return string.Empty;
             var doc = element.GetFahDocument();
             var ds = element.GetFahDataSourceElement();
 
@@ -359,6 +367,14 @@ namespace MinoFen
         public string Processing(IProcessingInstruction processing)
         {
             return HtmlMarkupFormatter.Instance.Processing(processing);
+        }
+
+        /// <summary>
+        /// Script and style text is written as it stands, without field expansion.
+        /// </summary>
+        public string LiteralText(ICharacterData text)
+        {
+            return HtmlMarkupFormatter.Instance.LiteralText(text);
         }
 
         public string Text(ICharacterData text)
