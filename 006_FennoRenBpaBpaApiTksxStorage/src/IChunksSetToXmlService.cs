@@ -7,6 +7,6 @@ namespace FennoRen.Bpa.BpaApi.TksxStorage
     /// </summary>
     internal interface IChunksSetToXmlService
     {
-        (XElement entireElement, System.Collections.Generic.Dictionary<string, IBase64EncodedString> dataLookup) ToXml(IEntryChunksSet entryChunksSet);
+        (XElement Xml, System.Collections.Generic.Dictionary<string, IBase64EncodedString> Lookups) ToXml(IEntryChunksSet entryChunksSet);
     }
 }

@@ -8,8 +8,8 @@ namespace FennoRen.Bpa.BpaApi.TksxStorage
     /// </summary>
     internal interface IEntryDataLoadService
     {
-        (IEntryId, IEntryId, XDocument) Load(IEntryHeader loadingEntryHeader);
+        (IEntryId Id, IEntryId ParentId, XDocument Content) Load(IEntryHeader loadingEntryHeader);
 
-        (IEntryId, IEntryId, Lazy<XDocument>) LoadAsLazy(IEntryHeader loadingEntryHeader);
+        (IEntryId Id, IEntryId ParentId, Lazy<XDocument> Content) LoadAsLazy(IEntryHeader loadingEntryHeader);
     }
 }

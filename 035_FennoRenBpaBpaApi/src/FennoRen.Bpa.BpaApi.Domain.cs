@@ -806,15 +806,15 @@ namespace FennoRen.Bpa.BpaApi {
         /// Each ValueTuple overload returns two flags instead of one bool. Every check here comes
         /// in two overloads, one taking already loaded folder chunks and one taking a folder id.
         /// </summary>
-        System.ValueTuple<bool, bool> CanChangeFolderContent(IEntryChunksSet folderChunksSet);
+        (bool any, bool own) CanChangeFolderContent(IEntryChunksSet folderChunksSet);
 
-        System.ValueTuple<bool, bool> CanChangeFolderContent(IEntryId folderId);
+        (bool any, bool own) CanChangeFolderContent(IEntryId folderId);
 
         bool CanChangeCreateSubfolders(IEntryId folderId);
 
-        System.ValueTuple<bool, bool> CanDeleteFolderContent(IEntryChunksSet folderChunksSet);
+        (bool any, bool own) CanDeleteFolderContent(IEntryChunksSet folderChunksSet);
         
-        System.ValueTuple<bool, bool> CanDeleteFolderContent(IEntryId folderId);
+        (bool any, bool own) CanDeleteFolderContent(IEntryId folderId);
     }
     
     /// <summary>
@@ -1127,7 +1127,7 @@ namespace FennoRen.Bpa.BpaApi {
     /// </summary>
     internal interface IManagedObjectFactory {
         
-        System.ValueTuple<object, System.Type> CreateObject(string typeName, string assemblyPath);
+        (object instance, System.Type type) CreateObject(string typeName, string assemblyPath);
     }
     
     public interface IMappableObjectDomain {
@@ -1193,7 +1193,7 @@ namespace FennoRen.Bpa.BpaApi {
         /// Returns the parent's id together with its opened data in one call. GetParent returns the
         /// id only.
         /// </summary>
-        System.ValueTuple<IEntryId, IEntryChunksSet> OpenParent(IEntryId childId);
+        (IEntryId parentId, IEntryChunksSet parentChuncks) OpenParent(IEntryId childId);
 
         IEntryId GetParent(IEntryId childId);
 

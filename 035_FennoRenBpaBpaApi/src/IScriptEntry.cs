@@ -7,6 +7,5 @@ namespace FennoRen.Bpa.BpaApi
 {
     internal interface IScriptEntry
     {
-        int dwToId { get; set; }
     }
 }

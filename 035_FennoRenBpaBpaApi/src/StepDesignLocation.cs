@@ -9,7 +9,7 @@ namespace FennoRen.Bpa.BpaApi
     /// Takes a getter rather than the chunk set itself, so the location follows the step data when
     /// it is replaced.
     /// </summary>
-    public delegate IStepDesignLocation StepDesignLocationFactory(Func<IEntryChunksSet> getStepData);
+    internal delegate IStepDesignLocation StepDesignLocationFactory(Func<IEntryChunksSet> getStepData);
 
     /// <summary>
     /// Keeps the canvas position of a step in sync with the "VISL" chunk of its step data.

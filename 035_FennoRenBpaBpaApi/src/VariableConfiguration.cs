@@ -1,4 +1,4 @@
-using static FennoRen.Bpa.BpaApi.NativeStructures.Variables;
+using FennoRen.Bpa.BpaApi.NativeStructures.Variables;
 using System;
 namespace FennoRen.Bpa.BpaApi
 {

@@ -7,6 +7,8 @@ using System.Threading.Tasks;
 
 namespace FennoRen.Bpa.BpaApi.CoreInfrastructure.Threaded
 {
+	using Task = System.Threading.Tasks.Task;
+
 	//used inside every thread-aware COM objects
 	//should not be used inside reference-counted objects - should use ComThreadRunner instead
 	public class ComThreadScheduler : TaskScheduler , IDisposable

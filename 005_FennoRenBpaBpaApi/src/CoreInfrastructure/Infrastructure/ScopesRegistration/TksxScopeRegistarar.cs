@@ -2,7 +2,6 @@ namespace FennoRen.Bpa.BpaApi.CoreInfrastructure.Infrastructure.ScopesRegistrati
 {
   using Autofac;
 
-  using BpaApi.Common.Infrastructure.Autofac;
   using Interfaces.RegistrationData;
 
   using Startup.Runtime;

@@ -1,7 +1,7 @@
 namespace FennoRen.Bpa.BpaApi.CoreInfrastructure.Infrastructure.ScopesRegistration
 {
   using Autofac;
-  using BpaApi.Data;
+  using FennoRen.Bpa.BpaApi.Data;
   using Interfaces.RegistrationData;
   using Startup.Runtime;
 

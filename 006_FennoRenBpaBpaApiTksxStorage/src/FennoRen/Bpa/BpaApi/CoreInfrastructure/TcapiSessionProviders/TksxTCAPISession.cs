@@ -30,6 +30,14 @@ namespace FennoRen.Bpa.BpaApi.CoreInfrastructure.TcapiSessionProviders
         /// <summary>
         /// Always reports the built-in user entry, sequence 0, which StaticEntries adds.
         /// </summary>
+        /// <summary>
+        /// A .tksx file holds no running server, so there are no task items to open for a run.
+        /// </summary>
+        public ITCAPITaskItemDomain OpenTaskItem(object TaskPathID)
+        {
+            throw new NotSupportedException("Task items cannot be opened for a run in a .tksx file");
+        }
+
         public void GetUserEntryID(out IWENTRYID_DOMAIN peidUser)
         {
             peidUser = new IWENTRYID_DOMAIN { dwSeqID = 0, etEntryType = ENTRYTYPE_DOMAIN.ETDEFINITION, guidEntryType = EntryType.ETGUID_USER };
