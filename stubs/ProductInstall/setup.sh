@@ -4,9 +4,10 @@
 # registers it (HKLM\SOFTWARE\Allador Software\TaskCentre: OEMEXEPath, InsDefPath).
 #   usage: stubs/ProductInstall/setup.sh [install folder]   (default: /tmp/tcinstall)
 # The folder gets empty program files (client, server, regtool, SMS add-in), the client and
-# regtool .exe.config files with an iwntypen binding redirect, a stand-in iwntypen.dll, and the
+# regtool .exe.config files with an iwntypen binding redirect, a stand-in iwntypen.dll, the
 # install-definition (insdef.dat) and OEM data (iwtskcntr.exe.oem) files that the iwinstall
-# stand-in reads. No licence key is made: the licence check refuses.
+# stand-in reads, and the runtime packages of the MSRS and Crystal tools as Windows Installer
+# package stand-ins. No licence key is made: the licence check refuses.
 set -euo pipefail
 here="$(cd "$(dirname "$0")" && pwd)"
 install="${1:-/tmp/tcinstall}"
@@ -29,6 +30,11 @@ for exe in iwtskcntr.exe regtool.exe; do
 </configuration>
 XML
 done
+# Windows Installer package stand-ins (stubs/msi) of the runtimes the MSRS and Crystal add-ins install.
+mkdir -p "$install/CLRTools/Run Microsoft Reporting Services" "$install/CLRTools/Run Crystal Report"
+printf 'ProductCode={RV-2017}\nProductName=Microsoft Report Viewer 2017 Runtime\nProductVersion=15.0.1404.0\n' > "$install/CLRTools/Run Microsoft Reporting Services/ReportViewer.msi"
+printf 'ProductCode={CLR-2017}\nProductName=Microsoft System CLR Types for SQL Server 2017\nProductVersion=14.0.1000.169\n' > "$install/CLRTools/Run Microsoft Reporting Services/SQLSysClrTypes.msi"
+printf 'ProductCode={CR-26}\nProductName=SAP Crystal Reports runtime engine for .NET Framework (64-bit)\nProductVersion=13.0.26.3434\n' > "$install/CLRTools/Run Crystal Report/CRRuntime.msi"
 cat > "$install/insdef.dat" <<'INI'
 ProductName=Sample Product
 LongProductName=Sample Product for the Configurator

@@ -224,12 +224,12 @@ namespace Configurator.Tests
             Assert.False(row.IsActionShown);
 
             row.Active = true;
-            row.ActionNotVisible = true;
-            Assert.False(row.IsActionShown);
-
             row.AlternativeActionView = true;
             Assert.True(row.IsActionShown);
             Assert.Equal("Uninstall", row.ShownActionCaption);
+
+            row.ActionNotVisible = true;
+            Assert.False(row.IsActionShown);
         }
 
         [Fact]

@@ -192,5 +192,15 @@ namespace MeltaTor.Shared.Classes
         {
             get { return ResourceSharedHelper.PreRequisitesAreNotMet; }
         }
+
+        /// <summary>A page showing a storage of its own (one of several instances) is named after it.</summary>
+        public override string DisplayName
+        {
+            get
+            {
+                object storage = Storage;
+                return storage == null || ReferenceEquals(storage, Component.Storage) ? base.DisplayName : base.DisplayName + " - " + storage;
+            }
+        }
     }
 }

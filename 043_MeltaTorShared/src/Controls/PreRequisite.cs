@@ -176,7 +176,7 @@ namespace MeltaTor.Shared.Controls
         /// <summary>The action button is shown only for an active row whose action is visible.</summary>
         public bool IsActionShown
         {
-            get { return _active && (_actionVisible || _alternativeActionView); }
+            get { return _active && _actionVisible; }
         }
 
         public string ShownActionCaption

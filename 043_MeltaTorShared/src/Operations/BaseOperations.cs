@@ -59,9 +59,11 @@ namespace MeltaTor.Shared.Operations
             uint minor = 0;
             var productType = WindowsProductType.Workstation;
             short servicePackMajor = 0;
+            Version winver = new Version(0, 0);
             try
             {
                 WindowsHelper.DetectWindowsVersion(out major, out minor, out productType, out servicePackMajor);
+                winver = new Version((int)major, (int)minor);
                 TraceHelper.Debug($"OS Detected: {major}.{minor} {productType.ToString()} SP{servicePackMajor}");
             }
             finally
@@ -94,9 +96,9 @@ namespace MeltaTor.Shared.Operations
                 _storage.IsWindows7 = major == 6 && minor == 1 && productType == WindowsProductType.Workstation;
                 _storage.IsWindowsVista = major == 6 && minor == 0 && productType == WindowsProductType.Workstation;
                 _storage.IsWindowsXP = major == 5 && minor == 1 && servicePackMajor >= 2;
-                // The checks below read the unclamped runtime version so that 8.1, 2012 R2, 10 and
-                // 2016 stay distinguishable. The value reported depends on the process manifest.
-                Version winver = Environment.OSVersion.Version;
+                // The checks below read the unclamped detected version so that 8.1, 2012 R2, 10 and
+                // 2016 stay distinguishable (the version RtlGetVersion reports does not depend on
+                // the process manifest).
                 _storage.IsWindows2016Svr = winver.Major == 10 && winver.Minor == 0 && productType != WindowsProductType.Workstation;
                 _storage.IsWindows2012Svr = winver.Major == 6 && winver.Minor == 2 && productType != WindowsProductType.Workstation;
                 _storage.IsWindows2012R2Svr = winver.Major == 6 && winver.Minor == 3 && productType != WindowsProductType.Workstation;
