@@ -31,7 +31,22 @@ namespace FennoRen.Bpa.BpaApi
 
         public abstract IEnumerable<XDocument> All();
 
-        public abstract void Save(XDocument xConnection);
+        /// <summary>
+        /// Repositories that only list connections keep this: saving is not supported.
+        /// </summary>
+        public virtual void Save(XDocument xConnection)
+        {
+            throw new NotSupportedException($"{DisplayName} connections cannot be saved through this repository");
+        }
+
+        /// <summary>
+        /// The global settings entry of a tool, found by the tool's global class id; null when
+        /// the tool has none.
+        /// </summary>
+        protected IEntryChunksSetWithId GetGlobalRootByGlobalClassId(Guid globalClassId)
+        {
+            return BaseArgs.StoreMain.ListItemsByType(globalClassId).FirstOrDefault();
+        }
 
         /// <summary>
         /// The provider root entry; it is created below the store root when the tool has none yet.

@@ -40,11 +40,13 @@ namespace FennoRen.Bpa.BpaApi.TksxStorage
         {
             // Reading Data or UserData builds the entry if it has not been built yet.
             get => LazyData?.Value?.Data;
+            set => LazyData.Value.Data = value;
         }
 
         public uint UserData
         {
             get => LazyData.Value.UserData;
+            set => LazyData.Value.UserData = value;
         }
     }
 }

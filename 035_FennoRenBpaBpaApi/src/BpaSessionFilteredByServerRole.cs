@@ -93,6 +93,11 @@ internal class BpaSessionFilteredByServerRole<T> : IInternalBpaSession where T :
         _inner.Flush();
     }
 
+    public void Dispose()
+    {
+        Close();
+    }
+
     public bool CheckSecurity(string guardPropertyName)
     {
         // The role name is used as the name of a boolean property on the native user, read by

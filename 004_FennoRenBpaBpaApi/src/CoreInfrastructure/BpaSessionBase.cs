@@ -97,6 +97,15 @@ namespace FennoRen.Bpa.BpaApi.CoreInfrastructure
             Close();
         }
 
+        /// <summary>
+        /// The right is the boolean property of that name on the current user's native user.
+        /// </summary>
+        public bool CheckSecurity(string guardPropertyName)
+        {
+            var nativeUser = CurrentUser.NativeUser;
+            return (bool)nativeUser.GetType().GetProperty(guardPropertyName).GetValue(nativeUser);
+        }
+
         protected T Resolve<T>()
         {
             return _container.Resolve<T>();

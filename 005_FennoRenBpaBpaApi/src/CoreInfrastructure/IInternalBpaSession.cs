@@ -4,7 +4,7 @@ using FennoRen.Bpa.BpaApi.Internal;
 
 namespace FennoRen.Bpa.BpaApi
 {
-    internal interface IInternalBpaSession
+    internal interface IInternalBpaSession : IBpaSession
     {
         IInternalServices InternalServices { get; }
     }
