@@ -73,10 +73,8 @@ namespace Tool
             {
             }
 
-            // The property name carries a trailing space; it is exposed exactly as written, so any
-            // lookup by name has to match that string including the space.
             if (showRawXmlOutput)
-                propertiesList.AddProperty("CustomXMLOutput ");
+                propertiesList.AddProperty("CustomXMLOutput");
         }
 
         public void InitMemory(IToolMemoryConfig toolMemoryConfig)

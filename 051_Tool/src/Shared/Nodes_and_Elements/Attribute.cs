@@ -12,7 +12,7 @@ namespace Tool.Shared.Nodes_and_Elements
     /// NameChanged first and a cancelled rename keeps the old name.
     /// </summary>
     [Serializable]
-    public class Attribute : TreeNode
+    public class Attribute : TreeNode, ISerializable
     {
         public delegate void OnNameChanged(object sender, CancelEventArgs args);
 
@@ -36,12 +36,22 @@ namespace Tool.Shared.Nodes_and_Elements
         protected Attribute(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {
+            base.Name = info.GetString("ItemName");
             _type = (XmlTypeCode)info.GetInt32("Type");
+        }
+
+        /// <summary>
+        /// Goes through Serialize, so the item's own settings are written with the tree node's.
+        /// </summary>
+        void ISerializable.GetObjectData(SerializationInfo si, StreamingContext context)
+        {
+            Serialize(si, context);
         }
 
         protected override void Serialize(SerializationInfo si, StreamingContext context)
         {
             base.Serialize(si, context);
+            si.AddValue("ItemName", base.Name);
             si.AddValue("Type", (int)_type);
         }
 

@@ -10,7 +10,7 @@ namespace Tool.Shared.Nodes_and_Elements
     /// NameChanged first, and a handler that cancels it keeps the old name.
     /// </summary>
     [Serializable]
-    public abstract class BaseNode : TreeNode
+    public abstract class BaseNode : TreeNode, ISerializable
     {
         public delegate void OnNameChanged(object sender, CancelEventArgs args);
 
@@ -35,13 +35,38 @@ namespace Tool.Shared.Nodes_and_Elements
         protected BaseNode(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {
+            base.Name = info.GetString("ItemName");
+            // Not every runtime's tree node restores its children, so they are restored here
+            // when the base has not.
+            if (Nodes.Count == 0)
+            {
+                var count = info.GetInt32("ItemChildCount");
+                for (var i = 0; i < count; i++)
+                {
+                    Nodes.Add((TreeNode)info.GetValue("ItemChild" + i, typeof(TreeNode)));
+                }
+            }
             _minOccurs = info.GetString("MinOccurs");
             _maxOccurs = info.GetString("MaxOccurs");
+        }
+
+        /// <summary>
+        /// Goes through Serialize, so the item's own settings are written with the tree node's.
+        /// </summary>
+        void ISerializable.GetObjectData(SerializationInfo si, StreamingContext context)
+        {
+            Serialize(si, context);
         }
 
         protected override void Serialize(SerializationInfo si, StreamingContext context)
         {
             base.Serialize(si, context);
+            si.AddValue("ItemName", base.Name);
+            si.AddValue("ItemChildCount", Nodes.Count);
+            for (var i = 0; i < Nodes.Count; i++)
+            {
+                si.AddValue("ItemChild" + i, Nodes[i], typeof(TreeNode));
+            }
             si.AddValue("MinOccurs", _minOccurs);
             si.AddValue("MaxOccurs", _maxOccurs);
         }
