@@ -10,6 +10,7 @@ using MeltaTor.Shared.Helpers;
 using MeltaTor.Shared.Interfaces;
 using Microsoft.Win32;
 using MSRSAddIn;
+using MSRSAddIn.Helpers;
 using Xunit;
 
 namespace Configurator.Tests
@@ -66,6 +67,12 @@ namespace Configurator.Tests
             component.OnUninstallReportViewer();
             Assert.False(storage.IsReportViewerInstalled);
             Assert.Empty(runtime.Errors);
+
+            // The runtime the product installed is gone after an upgrade: it is installed again.
+            PackageHelper.SetReportViewerInstalledWithTc(true);
+            var upgraded = new MSRSComponent();
+            Product.Host(upgraded, ComponentInitMode.AfterUpgrade);
+            Assert.True(((MSRSAddIn.Storage)upgraded.Storage).IsReportViewerInstalled);
         }
 
         [Fact]

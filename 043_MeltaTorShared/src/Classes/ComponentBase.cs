@@ -116,7 +116,7 @@ namespace MeltaTor.Shared.Classes
 
         /// <summary>
         /// Creates the flow and the modules, reads whether the add-in was configured before, runs
-        /// the event the start mode asks for and then refreshes the storage.
+        /// the event the start mode asks for (on refreshed data) and then refreshes the storage.
         /// </summary>
         public virtual void Initialize(IComponentHost host, bool loadBasicDataOnly, ComponentInitMode initMode, bool installerInit)
         {
@@ -163,7 +163,10 @@ namespace MeltaTor.Shared.Classes
             }
             if (initEvent != null)
             {
-                // The storage flags (installed, OS) are filled by the base flow of this same run.
+                // The event's handler works on current data (what is installed, what needs an
+                // upgrade), so the storage is refreshed first.
+                _storage.Event = EventsDictionaryBase.REQUEST_REFRESHING_DATA;
+                _host.RunOperationFlow();
                 _storage.Event = initEvent;
                 _host.RunOperationFlow();
             }
