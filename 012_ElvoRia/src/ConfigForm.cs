@@ -16,9 +16,9 @@ namespace ElvoRia
     public class ConfigForm : Form
     {
         private readonly ConfigModel config;
-        private readonly TreeView structure = new TreeView { Dock = DockStyle.Fill, HideSelection = false };
-        private readonly TreeView sources = new TreeView { Dock = DockStyle.Fill, HideSelection = false };
-        private readonly TextBox template = new TextBox { Dock = DockStyle.Fill, Multiline = true, ScrollBars = ScrollBars.Both, WordWrap = false, AcceptsReturn = true, AcceptsTab = true, Font = new Font(FontFamily.GenericMonospace, 9f) };
+        private readonly TreeView structure = new TreeView { Name = "structure", Dock = DockStyle.Fill, HideSelection = false };
+        private readonly TreeView sources = new TreeView { Name = "sources", Dock = DockStyle.Fill, HideSelection = false };
+        private readonly TextBox template = new TextBox { Name = "template", Dock = DockStyle.Fill, Multiline = true, ScrollBars = ScrollBars.Both, WordWrap = false, AcceptsReturn = true, AcceptsTab = true, Font = new Font(FontFamily.GenericMonospace, 9f) };
 
         public ISimpleStorage Storage { get; set; }
         public bool IsNew { get; set; }

@@ -91,11 +91,10 @@ namespace HtmlFormatter.Tests
 
             var result = session.EditStep("Step1", true, sources, form =>
             {
-                var trees = All(form).OfType<TreeView>().ToArray();
-                var sourceTree = trees[1];
+                var sourceTree = All(form).OfType<TreeView>().Single(e => e.Name == "sources");
                 sourceTree.SelectedNode = sourceTree.Nodes[0].Nodes[0];
                 Button(form, "Add Node").PerformClick();
-                var structure = trees[0];
+                var structure = All(form).OfType<TreeView>().Single(e => e.Name == "structure");
                 structure.SelectedNode = structure.Nodes[0].Nodes[0];
                 var template = All(form).OfType<TextBox>().Single();
                 template.Text = "<html><body></body></html>";
@@ -109,6 +108,11 @@ namespace HtmlFormatter.Tests
             Assert.Contains("{{Item}}", (string)step.GetField("Html"));
             var assembly = System.Reflection.Assembly.Load((byte[])step.GetField("Assembly"));
             Assert.NotNull(assembly.GetType("MelvitoTemplateInstance.Template"));
+
+            // The saved step runs on the mapped source with the stored assembly.
+            var xml = "<Orders><Order><Customer>Alice</Customer><Item>apple</Item></Order></Orders>";
+            var docs = Host.Run(session, "Step1", new Dictionary<string, object> { { "Read - XmlData", new ToolHost.XmlDataObject(xml) } }, new ToolHost.ConsoleLogger(Console.Out));
+            Assert.Contains("<td>Alice</td><td>apple</td>", Assert.Single(docs));
         }
 
         private const string Xsd =
