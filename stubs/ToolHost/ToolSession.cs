@@ -228,6 +228,9 @@ namespace ToolHost
 
         private static string OutputText(object value)
         {
+            IDocumentFormatter formatter = value as IDocumentFormatter;
+            if (formatter != null)
+                return FormatDocuments(formatter);
             ICustomData data = value as ICustomData;
             if (data != null)
             {
@@ -235,6 +238,45 @@ namespace ToolHost
                 return xml == null || xml.Length == 0 ? null : Convert.ToString(xml[0]);
             }
             return value == null ? null : Convert.ToString(value);
+        }
+
+        /// <summary>
+        /// Drives a document output as the task engine does: every row of its recordset is appended,
+        /// then the format is ended; the documents it hands back are returned one after another.
+        /// </summary>
+        public static string FormatDocuments(IDocumentFormatter formatter)
+        {
+            DocumentCollector collector = new DocumentCollector();
+            formatter.InitialiseDocumentFormatter(collector);
+            IRecordset rs = formatter.GetRecordset();
+            if (rs != null)
+            {
+                try
+                {
+                    rs.MoveFirst();
+                    while (true)
+                    {
+                        formatter.AppendDocumentPartFromRow();
+                        rs.MoveNext();
+                    }
+                }
+                catch (EndOfRecordsetException)
+                {
+                }
+            }
+            formatter.EndDocumentFormat();
+            return string.Join("\n", collector.Documents.ToArray());
+        }
+
+        private class DocumentCollector : IDocumentFormatterEvents
+        {
+            public readonly List<string> Documents = new List<string>();
+
+            public void NotifyDocumentFinished(string contentType, string fileExtension, Stream document, IList<Attachment> attachments)
+            {
+                using (StreamReader reader = new StreamReader(document))
+                    Documents.Add("<!-- document " + (Documents.Count + 1) + ": " + contentType + ", " + fileExtension + ", " + (attachments == null ? 0 : attachments.Count) + " attachment(s) -->\n" + reader.ReadToEnd());
+            }
         }
 
         /// <summary>Sets a runtime property by name (class property, or IResolveDynamicProperty).</summary>
