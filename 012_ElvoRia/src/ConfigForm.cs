@@ -5,6 +5,7 @@ using System.Linq;
 using System.Windows.Forms;
 using DrasaFen;
 using MelvitoData;
+using RALVANO.Utils;
 
 namespace ElvoRia
 {
@@ -100,15 +101,16 @@ namespace ElvoRia
 
         private void FillSources()
         {
+            var images = new ImageList();
+            images.Images.Add(Resources.document);
+            images.Images.Add(Resources.table);
+            images.Images.Add(Resources.table);
+            images.Images.Add(Resources.table);
+            sources.ImageList = images;
             sources.Nodes.Clear();
             foreach (var ds in config.Tool.CurrentDataSources ?? new List<DataSourceData>())
             {
-                var item = new TreeNode(ds.Name ?? ds.Id) { Tag = ds };
-                foreach (var table in ds.Tables)
-                {
-                    item.Nodes.Add(new TreeNode(table.Name ?? table.Id ?? ds.Name) { Tag = table });
-                }
-                sources.Nodes.Add(item);
+                sources.Nodes.Add(new DataSourceTreeNode(new DataSourceModel(ds)));
             }
             sources.ExpandAll();
         }
@@ -120,11 +122,11 @@ namespace ElvoRia
         internal void AddNode()
         {
             var selected = sources.SelectedNode;
-            if (selected == null) return;
-            var table = selected.Tag as DataTableData;
-            var ds = (table != null ? selected.Parent.Tag : selected.Tag) as DataSourceData;
-            if (table == null) table = ds.Tables.FirstOrDefault();
-            config.AddNode(SelectedNode ?? config.Root, table?.Name ?? ds.Name, ds, table);
+            if (selected is DataColumnTreeNode) selected = selected.Parent;
+            var table = (selected as DataSourceTableTreeNode)?.Table
+                ?? (selected as DataSourceTreeNode)?.DataSource.Tables.FirstOrDefault();
+            if (table == null) return;
+            config.AddNode(SelectedNode ?? config.Root, table.Name, table.Source.Data, table.Data);
             FillStructure();
         }
 
