@@ -89,3 +89,18 @@ namespace FennoRen.Bpa.BpaApi
         }
     }
 }
+
+namespace FennoRen.Bpa.BpaApi
+{
+    /// <summary>
+    /// The native bridge reads the main licence key from the server's own installation; without
+    /// that bridge no key can be read (and none is made up), so the call fails.
+    /// </summary>
+    internal class OemServiceNative
+    {
+        public string GetMainLicenseKey(string server)
+        {
+            throw new System.NotSupportedException($"Reading the main licence key of server '{server}' needs the server's native bridge.");
+        }
+    }
+}

@@ -56,3 +56,4 @@ global using FennoRen.Bpa.BpaApi.Scopes.Variables.Behaviours;
 global using FennoRen.Bpa.BpaApi.SystemRegistry;
 global using FennoRen.Bpa.BpaApi.SystemRegistry.Abstract;
 global using FennoRen.Bpa.BpaApi.TksxStorage;
+global using FennoRen.Bpa.BpaApi.Common;

@@ -45,15 +45,39 @@ namespace IWCLTCPLib
         bool ConnectCallbackOnLogon { get; set; }
     }
 
+    public delegate void ITCAPISessionEvents_NotifyAsyncCallCompleteEventHandler(int InstanceID);
+    public delegate void ITCAPISessionEvents_APINotifyEventHandler(int lNotifyInfo);
+    public delegate void ITCAPISessionEvents_NotifyAsyncCallComplete2EventHandler(int InstanceID, int lTaskRunStatus);
+
     public interface ITCAPISession
     {
         ITCAPITaskFolders Folders { get; }
         int ResolveTaskID(string TaskPath);
         ITCAPITaskItem OpenTaskItem(object TaskPathID);
+        // Members the BPA API's session wrappers call.
+        void ImportTaskFile(string FileName, object DestinationFolder, object Options);
+        ITCAPICategories Categories { get; }
+        bool NoAutoReconnectUI { set; }
+    }
+
+    public interface ITCAPICategories : IEnumerable
+    {
+        int Count { get; }
+        ITCAPICategory this[object Lookup] { get; }
+    }
+
+    public interface ITCAPICategory
+    {
+        string Name { get; }
+        string Description { get; }
     }
 
     public interface TCAPISession : ITCAPISession
     {
+        // The session's events, which the BPA API's session wrapper hands on.
+        event ITCAPISessionEvents_NotifyAsyncCallCompleteEventHandler NotifyAsyncCallComplete;
+        event ITCAPISessionEvents_APINotifyEventHandler APINotify;
+        event ITCAPISessionEvents_NotifyAsyncCallComplete2EventHandler NotifyAsyncCallComplete2;
     }
 
     public interface ITCAPITaskFolders : IEnumerable
@@ -86,6 +110,10 @@ namespace IWCLTCPLib
         string Description { get; }
         ITCAPITaskVariables Variables { get; }
         int LastTaskRunStatus { get; }
+        // Members the BPA API's task wrappers call.
+        void RunAsync(int InstanceID);
+        string TaskOwner { get; }
+        ITCAPICategories Categories { get; }
     }
 
     public interface ITCAPITaskVariables : IEnumerable
@@ -103,6 +131,9 @@ namespace IWCLTCPLib
         TCAPI_TVT VarType { get; }
         bool Parameter { get; }
         object Value { get; set; }
+        // Members the BPA API's variable wrappers call.
+        string Description { get; }
+        object ParameterValue { get; set; }
     }
 
     /// <summary>Creates sessions on a task server stand-in.</summary>
@@ -193,6 +224,31 @@ namespace IWCLTCPLib
             return path;
         }
 
+        /// <summary>Importing task files is not offered by the stand-in server.</summary>
+        public void ImportTaskFile(string FileName, object DestinationFolder, object Options)
+        {
+            throw new COMException("The stand-in server does not import task files.", unchecked((int)0x80004001));
+        }
+
+        /// <summary>The server's categories, from its Category elements.</summary>
+        public ITCAPICategories Categories
+        {
+            get { return new CategoryList(_definition.SelectNodes("/Server/Category")); }
+        }
+
+        public bool NoAutoReconnectUI { set { } }
+
+        public event ITCAPISessionEvents_NotifyAsyncCallCompleteEventHandler NotifyAsyncCallComplete;
+        public event ITCAPISessionEvents_APINotifyEventHandler APINotify;
+        public event ITCAPISessionEvents_NotifyAsyncCallComplete2EventHandler NotifyAsyncCallComplete2;
+
+        /// <summary>Tells the listeners that the run with this instance id has finished.</summary>
+        internal void RaiseAsyncCallComplete(int instanceId, int status)
+        {
+            NotifyAsyncCallComplete?.Invoke(instanceId);
+            NotifyAsyncCallComplete2?.Invoke(instanceId, status);
+        }
+
         /// <summary>Appends a run or queue record to the server's log file.</summary>
         internal void Record(string kind, TaskItem task, int status)
         {
@@ -217,6 +273,37 @@ namespace IWCLTCPLib
             runs.DocumentElement.AppendChild(record);
             runs.Save(runsPath);
         }
+    }
+
+    internal class CategoryList : ITCAPICategories
+    {
+        private readonly List<ITCAPICategory> _categories = new List<ITCAPICategory>();
+        public CategoryList(XmlNodeList nodes)
+        {
+            foreach (XmlElement c in nodes)
+                _categories.Add(new Category(c.GetAttribute("Name"), c.GetAttribute("Description")));
+        }
+        public int Count { get { return _categories.Count; } }
+        public ITCAPICategory this[object Lookup]
+        {
+            get
+            {
+                if (Lookup is int)
+                    return _categories[(int)Lookup];
+                foreach (ITCAPICategory c in _categories)
+                    if (c.Name == Convert.ToString(Lookup))
+                        return c;
+                throw new COMException("Category not found: " + Lookup, unchecked((int)0x80070002));
+            }
+        }
+        public IEnumerator GetEnumerator() { return _categories.GetEnumerator(); }
+    }
+
+    internal class Category : ITCAPICategory
+    {
+        public Category(string name, string description) { Name = name; Description = description; }
+        public string Name { get; private set; }
+        public string Description { get; private set; }
     }
 
     internal class FolderList : ITCAPITaskFolders
@@ -353,6 +440,31 @@ namespace IWCLTCPLib
             _session.Record("Run", this, _lastStatus);
         }
 
+        /// <summary>Runs the task as RunSync does, then reports the run under the instance id.</summary>
+        public void RunAsync(int InstanceID)
+        {
+            RunSync();
+            _session.RaiseAsyncCallComplete(InstanceID, _lastStatus);
+        }
+
+        public string TaskOwner { get { return _node.GetAttribute("Owner"); } }
+
+        /// <summary>The task's categories: the server categories named in its Categories attribute.</summary>
+        public ITCAPICategories Categories
+        {
+            get
+            {
+                XmlDocument doc = _node.OwnerDocument;
+                List<string> names = new List<string>(_node.GetAttribute("Categories").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries));
+                XmlDocument selected = new XmlDocument();
+                selected.AppendChild(selected.CreateElement("Categories"));
+                foreach (XmlElement c in doc.SelectNodes("/Server/Category"))
+                    if (names.Contains(c.GetAttribute("Name")))
+                        selected.DocumentElement.AppendChild(selected.ImportNode(c, true));
+                return new CategoryList(selected.DocumentElement.SelectNodes("Category"));
+            }
+        }
+
         /// <summary>Queues the task with the current variable values (recorded by the server).</summary>
         public void QueueTask()
         {
@@ -407,5 +519,8 @@ namespace IWCLTCPLib
         public bool Parameter { get { return _node.GetAttribute("Parameter") != "false"; } }
         public string Expression { get { return _node.HasAttribute("Expression") ? _node.GetAttribute("Expression") : null; } }
         public object Value { get; set; }
+        public string Description { get { return _node.GetAttribute("Description"); } }
+        /// <summary>The value the variable is given when the task is run with parameters.</summary>
+        public object ParameterValue { get { return Value; } set { Value = value; } }
     }
 }

@@ -83,7 +83,7 @@ namespace FennoRen.Bpa.BpaApi.CoreInfrastructure.Threaded
 		public string Description => RunFunction(() => Inner.Description);
 		public bool Parameter => RunFunction(() => Inner.Parameter);
 		public TCAPI_TVT VarType => RunFunction(() => Inner.VarType);
-		public TCAPI_TVF VarFlags => RunFunction(() => Inner.VarFlags);
+		public int VarFlags => RunFunction(() => Inner.VarFlags);
 		/// <summary>
 		/// Both get and set are marshalled, so reads and writes of the value stay ordered on the
 		/// one COM thread.
