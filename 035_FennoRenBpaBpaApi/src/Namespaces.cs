@@ -83,12 +83,9 @@ namespace FennoRen.Sdk.ShellWrapper { }
 namespace ItsdknToolXmlModel { }
 namespace SolutionLib { }
 namespace SolutionLib.DataModel { }
-namespace SolutionLib.DataObjects { }
 namespace SolutionLib.DataObjects.Interfaces { }
-namespace SolutionLib.Helpers { }
 namespace SolutionLib.Logics { }
 namespace SolutionLib.Logics.Models { }
-namespace SolutionLib.Packages { }
 namespace SolutionLib.Types.Common { }
 namespace SolutionLib.Utilities { }
 namespace TCAPILib150 { }

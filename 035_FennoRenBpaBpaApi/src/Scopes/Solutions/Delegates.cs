@@ -2,6 +2,7 @@ namespace FennoRen.Bpa.BpaApi.Scopes.Solutions
 {
   using FennoRen.Bpa.InternalInterfaces;
   using FennoRen.Bpa.SolutionLib;
+  using global::SolutionLib.DataObjects;
   using System;
   using System.Collections.Generic;
 
