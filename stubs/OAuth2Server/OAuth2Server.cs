@@ -153,6 +153,7 @@ namespace OAuth2Server
                 query += "&state=" + HttpUtility.UrlEncode(q["state"]);
 
             ctx.Response.StatusCode = 302;
+            ctx.Response.KeepAlive = false;
             ctx.Response.RedirectLocation = redirectUri + (redirectUri.Contains("?") ? "&" : "?") + query;
             ctx.Response.Close();
         }
@@ -252,6 +253,7 @@ namespace OAuth2Server
         {
             var bytes = Encoding.UTF8.GetBytes(text);
             response.StatusCode = status;
+            response.KeepAlive = false;
             response.ContentType = contentType;
             response.ContentLength64 = bytes.Length;
             response.OutputStream.Write(bytes, 0, bytes.Length);

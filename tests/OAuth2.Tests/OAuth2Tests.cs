@@ -95,17 +95,20 @@ namespace OAuth2.Tests
             Exception error = null;
             var thread = new Thread(() =>
             {
-                var done = false;
+                BrowserForm shown = null;
                 EventHandler idle = (s, e) =>
                 {
                     var form = Application.OpenForms.OfType<BrowserForm>().FirstOrDefault(f => !f.InvokeRequired);
-                    if (form == null || done || !form.Visible) return;
-                    done = true;
+                    if (form == null || shown != null || !form.Visible) return;
+                    shown = form;
                     try { browse(form); } catch (Exception ex) { error = ex; form.Close(); }
                 };
                 Application.Idle += idle;
                 try { result = call(); } catch (Exception ex) { error = ex; }
                 Application.Idle -= idle;
+                // Mono's engine-less WebBrowser shuts its engine down for every browser when one is
+                // disposed, so the dialog's browser is disposed here rather than by a later finalizer.
+                shown?.Dispose();
             });
             thread.SetApartmentState(ApartmentState.STA);
             thread.Start();
