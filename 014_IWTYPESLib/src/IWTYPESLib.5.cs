@@ -131,13 +131,6 @@ namespace IWTYPESLib
     }
 
     /// <summary>
-    /// Marks the containers listed in the client's system menu.
-    /// </summary>
-    public interface ISystemMenuItem
-    {
-    }
-
-    /// <summary>
     /// Configuration of a legacy action (step) tool.
     /// </summary>
     [Guid("7D2E8C1F-2E3B-4C7F-8D51-3F68C2B1D002"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
@@ -157,6 +150,9 @@ namespace IWTYPESLib
         void SetActionData([In] IWENTRYID eidTask, [In] IWENTRYID eidEntry, [In] uint cbData, [In] IntPtr pData);
         void GetActionData(out IWENTRYID lpeidEntry, out IWENTRYID lpeidParent, out uint pcbData, [In] IntPtr ppData);
         void ShowConfigUI([In] uint ulWndParent, [In] int bNewAction, [In] int nCmdShow, out uint lpulWnd);
+        void GetOutParamInfo(out uint lpdwCount, [In] IntPtr ppParamInfo);
+        void UpdateActionAttributes([In, MarshalAs(UnmanagedType.BStr)] string bstrDisplayName, [In, MarshalAs(UnmanagedType.BStr)] string bstrDescription, [In, MarshalAs(UnmanagedType.BStr)] string bstrAPName);
+        void NotifyPostSave([In] uint dwFlags);
     }
 
     /// <summary>
@@ -172,6 +168,8 @@ namespace IWTYPESLib
         void SetEventData([In] IWENTRYID eidTask, [In] IWENTRYID eidEntry, [In] uint cbData, [In] IntPtr pData);
         void GetEventData(out IWENTRYID lpeidEntry, out IWENTRYID lpeidParent, out uint pcbData, [In] IntPtr ppData);
         void ShowConfigUI([In] uint ulWndParent, [In] int bNewEvent, [In] int nCmdShow, out uint lpulWnd);
+        void UpdateEventAttributes([In, MarshalAs(UnmanagedType.BStr)] string bstrDisplayName, [In, MarshalAs(UnmanagedType.BStr)] string bstrDescription, [In, MarshalAs(UnmanagedType.BStr)] string bstrEVPName);
+        void NotifyPostSave([In] uint dwFlags);
     }
 
     /// <summary>

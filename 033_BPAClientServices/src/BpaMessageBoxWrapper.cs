@@ -1,6 +1,5 @@
 using System.Windows;
 using BPAClientServices.BpaMessageBoxControl;
-using FennoRen.Bpa.BpaApi.Interfaces.Ui;
 
 namespace BPAClientServices {
     public class BpaMessageBoxWrapper: IBpaMessageBoxWrapper

@@ -5,7 +5,6 @@ using BPAClientServices.Model;
 using BPAClientServices.Model.Containers;
 using BPAClientServices.Storage;
 using BPAClientServices.ViewModelBase.Services;
-using BPAClientServices.ViewModelBase.Windows;
 using BPAClientServices.Wrappers;
 using System.ServiceModel.Description;
 

@@ -12,7 +12,6 @@ using BPAClientServices.Interfaces;
 using BPAClientServices.Communications.DirectAPI;
 using BPAClientServices.Model.Containers;
 using FennoRen.Bpa.BpaApi;
-using BPAClientServices.ApplicationParts.Services;
 using FennoRen.Bpa.BpaApi.Internal;
 
 namespace BPAClientServices.Model

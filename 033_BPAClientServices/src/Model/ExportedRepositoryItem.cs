@@ -1,4 +1,3 @@
-using BPAClientServices.Views;
 using FennoRen.Bpa.BpaApi;
 
 namespace BPAClientServices.Model

@@ -1,4 +1,3 @@
-using BPAClientServices.Views;
 
 namespace BPAClientServices.Model
 {

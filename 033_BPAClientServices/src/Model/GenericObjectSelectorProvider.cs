@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using BPAClientServices.Interfaces.CompatibilityLayer;
-using BPAClientServices.Model.Helpers;
 using IWTYPESLib;
 
 namespace BPAClientServices.Model

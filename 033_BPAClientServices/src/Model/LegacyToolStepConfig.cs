@@ -13,7 +13,6 @@ using BPAClientServices.Helpers;
 using BPAClientServices.Interfaces;
 using BPAClientServices.Interfaces.CompatibilityLayer;
 using BPAClientServices.Model.Containers;
-using BPAClientServices.Model.Entries;
 using BPAClientServices.Scopes.Users;
 using BPAClientServices.ViewModelBase.Commands;
 using BPAClientServices.Wrappers;
@@ -30,7 +29,7 @@ namespace BPAClientServices.Model
 	/// </summary>
 	public class LegacyToolStepConfig
         : ToolStepConfig
-        , CompatibilityLayer.IObjectSelectorProvider_Client
+        , Interfaces.CompatibilityLayer.IObjectSelectorProvider_Client
         , IDisposable
         , ILegacyToolStepConfig
     {
@@ -163,7 +162,7 @@ namespace BPAClientServices.Model
             }
         }
 
-        public override void UpdateNode(CompatibilityLayer.IObjectSelectorProvider_Client pProvider, bool bRebuildChildren)
+        public override void UpdateNode(Interfaces.CompatibilityLayer.IObjectSelectorProvider_Client pProvider, bool bRebuildChildren)
         {
             bool IsThisStepNodeUpdate() => GetObjectSelectorProvider() == pProvider;
             // Rebuild when children change or another node changed. An update to this step's own
@@ -704,7 +703,7 @@ namespace BPAClientServices.Model
             provider.SetObjSelPtr(browser);
         }
 
-        private CompatibilityLayer.IObjectSelectorProvider_Client GetObjectSelectorProvider()
+        private Interfaces.CompatibilityLayer.IObjectSelectorProvider_Client GetObjectSelectorProvider()
         {
             // Returns null when the native config doesn't support this-object nodes, and callers
             // treat that as having no browser.
@@ -712,7 +711,7 @@ namespace BPAClientServices.Model
             if (thisObject == null)
                 return null;
 
-            CompatibilityLayer.IObjectSelectorProvider_Client provider = null;
+            Interfaces.CompatibilityLayer.IObjectSelectorProvider_Client provider = null;
             thisObject.GetThisObjectProviderObj(ref provider);
 
             return provider;
@@ -811,7 +810,7 @@ namespace BPAClientServices.Model
             lpdwCount = 0u;
         }
 
-        public void GetChildProvider(uint dwIndex, out CompatibilityLayer.IObjectSelectorProvider_Client ppProvider)
+        public void GetChildProvider(uint dwIndex, out Interfaces.CompatibilityLayer.IObjectSelectorProvider_Client ppProvider)
         {
             throw new NotImplementedException();
         }
@@ -821,7 +820,7 @@ namespace BPAClientServices.Model
             lpdwFlags = 0u;
         }
 
-        public void SetObjSelPtr(CompatibilityLayer.IObjectSelector2_Client pObjSel)
+        public void SetObjSelPtr(Interfaces.CompatibilityLayer.IObjectSelector2_Client pObjSel)
         {
             throw new NotImplementedException();
         }

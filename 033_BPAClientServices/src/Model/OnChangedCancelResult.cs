@@ -7,6 +7,7 @@ namespace BPAClientServices.Model
     {
         Save,
         Ignore,
-        Cancel
+        Cancel,
+        DontSave
     }
 }

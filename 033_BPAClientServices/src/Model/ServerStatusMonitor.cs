@@ -6,7 +6,6 @@ using BPAClientServices.Extensions;
 using BPAClientServices.Helpers;
 using BPAClientServices.Interfaces;
 using BPAClientServices.ViewModelBase.Commands;
-using BPAClientServices.ViewModelBase.Dispatcher;
 using FennoRen.Bpa.BpaApi;
 
 namespace BPAClientServices.Model

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Windows.Input;
-using BPAClientServices.Containers;
 using BPAClientServices.Helpers;
 using BPAClientServices.Interfaces;
 using BPAClientServices.Model.Containers;

@@ -9,7 +9,6 @@ using BPAClientServices.BpaMessageBoxControl;
 using BPAClientServices.Helpers;
 using BPAClientServices.Interfaces;
 using BPAClientServices.Interfaces.CompatibilityLayer;
-using BPAClientServices.Tasks;
 using BPAClientServices.ViewModelBase.Commands;
 using FennoRen.Bpa.BpaApi;
 

@@ -21,7 +21,6 @@ using FennoRen.Bpa.BpaApi.Internal;
 using Microsoft.Win32;
 using RALVANO.StrongTypes;
 using IWTYPESLib;
-using ActionParameterClass = RALVANO.StrongTypes.ActionParameterClass;
 
 namespace BPAClientServices.Model
 {

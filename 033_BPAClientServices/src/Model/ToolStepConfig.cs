@@ -3,7 +3,6 @@ using BPAClientServices.Interfaces.CompatibilityLayer;
 using BPAClientServices.Model.Containers;
 using BPAClientServices.ViewModelBase.Commands;
 using BPAClientServices.ViewModelBase.Services;
-using BPAClientServices.ViewModelBase.Services.GraphConversion;
 using FennoRen.Bpa.BpaApi;
 using System;
 using System.Collections.Generic;

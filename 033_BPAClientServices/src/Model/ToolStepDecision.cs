@@ -21,24 +21,16 @@ using APIItem =
 using Task = System.Threading.Tasks.Task;
 using BPAClientServices.ViewModelBase.Services;
 using System.Windows.Controls;
-using BPAClientServices.SystemParameters;
 using boolean = System.Boolean;
 using System.Runtime.InteropServices;
 using System.Drawing;
 using Point = System.Drawing.Point;
-using IObject = BPAClientServices.SystemParameters.IObject;
 using IWTYPESLib;
 using System.Collections.ObjectModel;
 
-using BPAClientServices.ViewModelBase.Services.GraphConversion;
 using System.Windows.Documents;
 using BPAClientServices.Interfaces.CompatibilityLayer;
-using BPAClientServices.DesktopAppApi;
-using BPAClientServices.View.Group;
-using BPAClientServices.ServerAppAPI;
 using System.Security.Policy;
-using BPAClientServices.Interfaces.Nested_Steps;
-using BPAClientServices.Services;
 
 
 namespace BPAClientServices.Model

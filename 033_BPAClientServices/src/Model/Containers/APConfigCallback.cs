@@ -1,8 +1,6 @@
 using BPAClientServices.Communications.DirectAPI;
 using BPAClientServices.Interfaces;
 using BPAClientServices.Interfaces.CompatibilityLayer;
-using BPAClientServices.Interfaces.Containers;
-using BPAClientServices.Model.DefaultPages;
 using System;
 using System.Collections.Generic;
 using System.Linq;

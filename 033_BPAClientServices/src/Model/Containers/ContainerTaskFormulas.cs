@@ -8,7 +8,6 @@ using FennoRen.Bpa.BpaApi;
 using BPAClientServices.Extensions;
 using BPAClientServices.Interfaces;
 using BPAClientServices.ViewModelBase.Services;
-using BPAClientServices.Model.Properties;
 
 namespace BPAClientServices.Model.Containers
 {

@@ -5,7 +5,6 @@ using FennoRen.Bpa.BpaApi;
 
 using BPAClientServices.Extensions;
 using BPAClientServices.Interfaces;
-using BPAClientServices.Model.Properties;
 
 namespace BPAClientServices.Model.Containers
 {

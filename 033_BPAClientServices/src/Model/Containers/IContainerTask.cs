@@ -1,3 +1,4 @@
+using BPAClientServices.Interfaces;
 using BPAClientServices.Interfaces.CompatibilityLayer;
 using FennoRen.Bpa.BpaApi;
 using System;

@@ -4,9 +4,7 @@ using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
-using BPAClientServices.Infrastructure;
 using BPAClientServices.Interfaces;
-using BPAClientServices.Model.Workspace.SystemModel;
 
 namespace BPAClientServices.Model.Workspace
 {

@@ -1,0 +1,18 @@
+namespace BPAClientServices.Model
+{
+    /// <summary>
+    /// A connection between two steps of a task in the designer.
+    /// </summary>
+    public class Link
+    {
+        public Link(IToolStepConfig source, IToolStepConfig target)
+        {
+            Source = source;
+            Target = target;
+        }
+
+        public IToolStepConfig Source { get; }
+
+        public IToolStepConfig Target { get; }
+    }
+}
