@@ -139,10 +139,14 @@ namespace ElvoRia
             FillStructure();
         }
 
+        /// <summary>
+        /// Only a node reading a recordset can split the input: the document output hands the host
+        /// a recordset to walk, which an XML source does not give.
+        /// </summary>
         internal void SetGenerator()
         {
             var node = SelectedNode;
-            if (node?.Parent == null) return;
+            if (node?.Parent == null || node.DataSource?.Kind != DataSourceKind.Recordset) return;
             config.Generator = node;
             FillStructure();
         }

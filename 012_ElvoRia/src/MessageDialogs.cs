@@ -21,10 +21,10 @@ namespace ElvoRia
             return MessageBox.Show("The template has changes. Replace it with the file?", Caption, MessageBoxButtons.YesNo, MessageBoxIcon.Warning);
         }
 
-        /// <summary>True when the user agrees to leave without saving.</summary>
+        /// <summary>True unless the user answers No: closing the question leaves as well.</summary>
         public static bool ConfirmCancel()
         {
-            return MessageBox.Show("Close without saving the changes?", Caption, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes;
+            return MessageBox.Show("Close without saving the changes?", Caption, MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.No;
         }
 
         /// <summary>
