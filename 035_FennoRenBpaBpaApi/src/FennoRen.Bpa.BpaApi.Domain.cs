@@ -175,6 +175,18 @@ namespace FennoRen.Bpa.BpaApi {
         /// ET_AUDIT would take 55 rather than collide with this value.
         /// </summary>
         ET_CUSTOM = 100,
+        ET_REPOSITORYCOLUMNDATA = 222,
+        ET_REPOSITORYPERMISSION = 223,
+
+        // The names other parts use for these types.
+        ETDEFINITION = ET_USER,
+        ETFOLDER = ET_FOLDER,
+        ENTRYTYPE_DATA_SOURCE = ET_ACTIONPROVDATA,
+        PROPERTY = ET_MEMORYENTRY,
+        edtBag = ET_CUSTOM,
+        RepositorySchema = ET_REPOSITORYROWDESCRIPTION,
+        ENTRY_CONTAINER = ET_REPOSITORY,
+        ENTRY_REGISTRATION = ET_REPOSITORYPERMISSION,
     }
     
     /// <summary>
