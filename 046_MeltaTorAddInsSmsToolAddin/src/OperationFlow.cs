@@ -59,9 +59,7 @@ namespace MeltaTor.AddIns.SmsToolAddin
 
         default:
         {
-          // Other events go to the base flow, which then runs a second time after the call at the
-          // start of this method.
-          base.FlowImpl(storage, progressObject);
+          // Other events were handled by the base flow called at the start of this method.
           break;
         }
       }

@@ -187,6 +187,7 @@ namespace Configurator.Tests
             Assert.False(((MeltaTor.AddIns.SmsToolAddin.Storage)component.Storage).RequiresMSMQTriggersInstallation);
             var texts = runtime.Progress.Select(p => p.Item1).ToList();
             Assert.True(texts.IndexOf("<Detecting Windows Version>") < texts.IndexOf("Enabling MSMQ Triggers Support feature"));
+            Assert.Single(texts, t => t == "Enabling MSMQ Triggers Support feature");
             Assert.Contains("Finished installation", texts);
             Assert.All(runtime.Progress, p => Assert.InRange(p.Item2, 0u, 100u));
         }
