@@ -21,6 +21,8 @@ namespace FennoRen.Bpa.BpaApi
         /// <summary>
         /// Informational only, will be returned when ALL operations mark up an entry in this way and no other selection supplied. (for example, installing a ifix when the fix already exists)
         /// </summary>
-        Exists = 4
+        Exists = 4,
+        // The names other callers use.
+        Do_Not_Import = Ignore,
     }
 }

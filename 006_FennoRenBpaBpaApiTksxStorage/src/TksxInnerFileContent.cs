@@ -7,6 +7,8 @@ using System.Text;
 using System.Xml.Linq;
 
 namespace FennoRen.Bpa.BpaApi.TksxStorage {
+    using CompressionMode = System.IO.Compression.CompressionMode;
+
     internal class TksxInnerFileContent : ITksxInnerFileContent {
         /// <summary>
         /// The raw file is fetched through the delegate on every read, not held.

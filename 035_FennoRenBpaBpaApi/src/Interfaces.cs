@@ -244,6 +244,8 @@ namespace FennoRen.Bpa.BpaApi
         STYP_CONFIG,
         STYP_LOG,
         STYP_REPOSITORY,
+        // The names other callers use.
+        ST_PUBLIC,
     }
     public struct _SYSTASKPARAMS_DOMAIN
     {

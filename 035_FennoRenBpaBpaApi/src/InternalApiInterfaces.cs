@@ -1243,7 +1243,9 @@ namespace FennoRen.Bpa.BpaApi
         Folder,
         Function,
         Step,
-        Other
+        Other,
+        // The names other callers use.
+        ConnectionInstance,
     }
 }
 namespace FennoRen.Bpa.BpaApi

@@ -13,6 +13,8 @@ namespace FennoRen.Bpa.BpaApi
         /// <summary>
         /// The values are 1, 2 and 4, powers of two, so each member is a distinct bit.
         /// </summary>
-        AutoCompress = 4
+        AutoCompress = 4,
+        // The names other callers use.
+        Uncompressed = NoCompress,
     }
 }

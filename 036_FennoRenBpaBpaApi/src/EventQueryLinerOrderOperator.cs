@@ -25,6 +25,12 @@ namespace FennoRen.Bpa.BpaApi
         /// <summary>
         ///     Gibt an, dass der Wert kleiner oder gleich seinen muss
         /// </summary>
-        LessOrEqualThenValue=4
+        LessOrEqualThenValue=4,
+        // The names other callers use.
+        Equal = EqualToValue,
+        GreaterThan = GreaterThenValue,
+        LessThan = LessThenValue,
+        GreaterThanOrEqual = GreaterOrEqualThenValue,
+        LessThanOrEqual = LessOrEqualThenValue,
     }
 }

@@ -20,6 +20,11 @@ namespace FennoRen.Bpa.BpaApi
         /// <summary>
         ///     Gibt an, dass es auf den Wert endet.
         /// </summary>
-        EndWithValue
+        EndWithValue,
+        // The names other callers use.
+        Equal = EqualToValue,
+        Contains = ContainsValue,
+        StartsWith = StartWithValue,
+        EndsWith = EndWithValue,
     }
 }

@@ -20,5 +20,14 @@ namespace FennoRen.Bpa.BpaApi
         GlobalFormula = 6,
 
         GlobalFunction = 7,
+        // The names other callers use.
+        GlobalProcessType = 8,
+        GlobalRoleType = 9,
+        GlobalTableType = 10,
+        ProcessType = 11,
+        TransactionSet = 12,
+        CrossReference = 13,
+        GlobalCrossReference = 14,
+        ObjectTypeMapping = 15,
     }
 }

@@ -10,5 +10,8 @@ namespace FennoRen.Bpa.BpaApi
         Ignore = 2,
 
         CreateNew = 3,
+        // The names other callers use.
+        Skip = Ignore,
+        Rename = CreateNew,
     }
 }

@@ -12,6 +12,9 @@ namespace FennoRen.Bpa.BpaApi
 
         Single = 1,
 
-        Multiple = 2
+        Multiple = 2,
+        // The names other callers use.
+        One = Single,
+        Specific = Multiple,
     }
 }

@@ -12,5 +12,7 @@ namespace FennoRen.Bpa.BpaApi
         Ignore = 5,
         Yes = 6,
         No = 7,
+        // The names other callers use.
+        buttonOK = OK,
     }
 }

@@ -10,6 +10,10 @@ namespace FennoRen.Bpa.BpaApi
         Floating = 2,
         DateTime = 3,
         Currency = 4,
-        Binary = 5
+        Binary = 5,
+        // The names other callers use.
+        Integer = Numeric,
+        Decimal = Floating,
+        Boolean = 6,
     }
 }

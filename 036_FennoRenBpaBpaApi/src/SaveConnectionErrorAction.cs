@@ -7,6 +7,8 @@ namespace FennoRen.Bpa.BpaApi
     {
         Throw = 0,
 
-        Continue = 1
+        Continue = 1,
+        // The names other callers use.
+        Skip = Continue,
     }
 }

@@ -10,6 +10,11 @@ namespace FennoRen.Bpa.BpaApi
         NotParameter = 0,
         In = 1,
         Out = 2,
-        InOut = 3
+        InOut = 3,
+        // The names other callers use.
+        None = NotParameter,
+        Input = In,
+        Output = Out,
+        InputOutput = InOut,
     }
 }

@@ -30,6 +30,9 @@ namespace IWCLTCPLib
     {
         MWLOGON_TYPE_NOUI = 0,
         MWLOGON_TYPE_UI = 1,
+        // The names other callers use.
+        LOGONTYPE_Standard = 2,
+        LOGONTYPE_Windows = 3,
     }
 
     public enum TCAPI_TVT

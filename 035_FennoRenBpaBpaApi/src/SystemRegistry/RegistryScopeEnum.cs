@@ -7,6 +7,8 @@ namespace FennoRen.Bpa.BpaApi.SystemRegistry
   {
     ClassesRoot,
     CurrentUser,
-    LocalMachine
-  }
+    LocalMachine,
+        // The names other callers use.
+        Machine = LocalMachine,
+    }
 }
