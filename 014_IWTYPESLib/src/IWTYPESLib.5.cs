@@ -60,6 +60,35 @@ namespace IWTYPESLib
     }
 
     /// <summary>
+    /// One entry of a store as OpenChildrenByParent returns it: the entry id and its data block
+    /// (CoTaskMem, freed by the caller).
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential, Pack = 4)]
+    public struct _STOREENTRY
+    {
+        public IWENTRYID eidEntry;
+        public IWENTRYID eidParent;
+        public uint dwUserData;
+        public uint cbData;
+        public IntPtr pData;
+    }
+
+    /// <summary>
+    /// An agent (event provider instance) as listed to a tool: its entry, its event provider and
+    /// the computer and instance names (ANSI).
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential, Pack = 4)]
+    public struct AGENTINFO
+    {
+        public IWENTRYID eidAgent;
+        public Guid guidEvProv;
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 256)]
+        public sbyte[] szComputerName;
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 256)]
+        public sbyte[] szEPAInstanceName;
+    }
+
+    /// <summary>
     /// Tree events the object selector passes to a node provider.
     /// </summary>
     public enum OSNODEEVENT
@@ -128,6 +157,8 @@ namespace IWTYPESLib
     public interface IObjectSelectorExtendedProvider
     {
         void GetNodeType(out _OBJECTSELECTORDRAGSOURCETYPE pType);
+        void GetObjectNodeDragData(out uint pdwObjectData);
+        void RequestInPlaceEdit(out int pAllowInPlaceEdit);
     }
 
     /// <summary>

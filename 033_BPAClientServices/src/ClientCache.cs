@@ -107,7 +107,7 @@ namespace BPAClientServices
                                      // The first XAML icon that reads successfully is used,
                                      // otherwise the raster icon. The result can be null, and the
                                      // store keeps that null.
-                                     var icon = loader.Xaml.Select(e => e.TryRead()).FirstOrDefault(e => e != null) ?? loader.Raster;
+                                     var icon = (object)loader.Xaml.Select(e => e.TryRead()).FirstOrDefault(e => e != null) ?? loader.Raster;
                                      categoriesIcons.Put(pair.Key, icon);
                                  }
                                  catch {}

@@ -7,6 +7,7 @@ using BPAClientServices.Storage;
 using BPAClientServices.ViewModelBase.Services;
 using BPAClientServices.Wrappers;
 using System.ServiceModel.Description;
+using BPAClientServices.Communications.Encryptions;
 
 namespace BPAClientServices
 {

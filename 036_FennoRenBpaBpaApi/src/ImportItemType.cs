@@ -29,5 +29,13 @@ namespace FennoRen.Bpa.BpaApi
         CrossReference = 13,
         GlobalCrossReference = 14,
         ObjectTypeMapping = 15,
+        // Kinds the admin client's replace dialog groups by.
+        ConnectionType = 16,
+        SecurityInfo = 17,
+        SecurityInfoGroup = 18,
+        Script = 19,
+        Type = 20,
+        Process = 21,
+        Program = 22,
     }
 }

@@ -13,5 +13,9 @@ namespace FennoRen.Bpa.BpaApi
         // The names other callers use.
         Skip = Ignore,
         Rename = CreateNew,
+        // The names the admin client uses.
+        isReplace = Replace,
+        isDoNothing = Ignore,
+        isCreateNew = CreateNew,
     }
 }

@@ -8,7 +8,9 @@ namespace FennoRen.Bpa.BpaApi
         /// </summary>
         IW_EVENT_TYPE_ADDITION = 0,
         IW_EVENT_TYPE_UPDATE = 1,
-        IW_EVENT_TYPE_DELETION = 2
+        IW_EVENT_TYPE_DELETION = 2,
+        // The name the admin client uses.
+        Delete = IW_EVENT_TYPE_DELETION
     }
     // ReSharper restore InconsistentNaming
 }

@@ -11,6 +11,8 @@ namespace FennoRen.Bpa.BpaApi
         In = 1,
         Out = 2,
         InOut = 3,
+        // The name the admin client uses for a variable that is no parameter.
+        Local = NotParameter,
         // The names other callers use.
         None = NotParameter,
         Input = In,

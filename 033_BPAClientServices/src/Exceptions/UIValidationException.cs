@@ -12,17 +12,17 @@ namespace BPAClientServices.Exceptions
         {
         }
 
-        public UIValidationException(string message, string caption) : this(message, caption, MessageBoxImage.Warning)
+        public UIValidationException(string message, string title) : this(message, title, MessageBoxImage.Warning)
         {
         }
 
-        public UIValidationException(string message, string caption, MessageBoxImage iconType) : base(message)
+        public UIValidationException(string message, string title, MessageBoxImage iconType) : base(message)
         {
-            Caption = caption;
+            Title = title;
             IconType = iconType;
         }
 
-        public string Caption { get; }
+        public string Title { get; }
 
         public MessageBoxImage IconType { get; }
     }

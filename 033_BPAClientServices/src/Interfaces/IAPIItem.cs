@@ -8,6 +8,6 @@ namespace BPAClientServices.Interfaces
 		/// Hides the read-only DisplayName of ISystemDisplayName with a settable one.
 		/// </summary>
 		new string DisplayName { get; set; }
-		object APIItem { get; set; }
+		dynamic APIItem { get; set; }
 	}
 }

@@ -285,7 +285,7 @@ namespace BPAClientServices.Model
             Guid module = this.GetType().GUID;
             // The native call writes the data size and a data pointer into the two locals through
             // their addresses.
-            APConfigCallback.GetAPDRootData(session, module, out _, new IntPtr(&size), new IntPtr(&ptr));
+            Containers.APConfigCallback.GetAPDRootData(session, module, out _, new IntPtr(&size), new IntPtr(&ptr));
 
             byte[] bytesData = new byte[size.ToInt32()];
             Marshal.Copy(ptr, bytesData, 0, bytesData.Length);
@@ -346,7 +346,7 @@ namespace BPAClientServices.Model
             IWENTRYID parentID = new IWENTRYID()
             {
                 dwSeqID = userId.Id,
-                etEntryType = userId.Scope,
+                etEntryType = (ENTRYTYPE)userId.Scope,
                 guidEntryType = userId.Type
             };
 
@@ -370,7 +370,7 @@ namespace BPAClientServices.Model
             GlobalData.Read(bytes, 0, (int)GlobalData.Length);
 
             // Retrive the pre-data that the SDK will expect to be part of the chunks.
-            APConfigCallback.GetAPDRootData(session, module, out entryID, new IntPtr(&size), new IntPtr(&ptrHeader));
+            Containers.APConfigCallback.GetAPDRootData(session, module, out entryID, new IntPtr(&size), new IntPtr(&ptrHeader));
             byte[] bytesData = new byte[size.ToInt32()];
             Marshal.Copy(ptrHeader, bytesData, 0, bytesData.Length);
 
@@ -414,7 +414,7 @@ namespace BPAClientServices.Model
             IWENTRYID parentID = new IWENTRYID()
             {
                 dwSeqID = userId.Id,
-                etEntryType = userId.Scope,
+                etEntryType = (ENTRYTYPE)userId.Scope,
                 guidEntryType = userId.Type
             };
 
@@ -438,7 +438,7 @@ namespace BPAClientServices.Model
             stmData.Read(bytes, 0, (int)stmData.Length);
 
             // Retrive the pre-data that the SDK will expect to be part of the chunks.
-            APConfigCallback.GetAPDRootData(session, module, out entryID, new IntPtr(&size), new IntPtr(&ptrHeader));
+            Containers.APConfigCallback.GetAPDRootData(session, module, out entryID, new IntPtr(&size), new IntPtr(&ptrHeader));
             byte[] bytesData = new byte[size.ToInt32()];
             Marshal.Copy(ptrHeader, bytesData, 0, bytesData.Length);
 

@@ -12,6 +12,7 @@ using System.Runtime.InteropServices;
 using System.Security;
 using System.Windows;
 using System.Windows.Input;
+using MessageBoxResult = System.Windows.MessageBoxResult;
 
 namespace BPAClientServices.Model
 {

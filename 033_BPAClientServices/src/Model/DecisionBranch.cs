@@ -15,6 +15,7 @@ namespace BPAClientServices.Model
     using FennoRen.Bpa.BpaApi;
     using IWTYPESLib;
     using mshtml;
+    using Task = System.Threading.Tasks.Task;
 
     /// <summary>
     /// Represents a Decision branch

@@ -63,7 +63,7 @@ namespace BPAClientServices.Model
         /// </summary>
         public static implicit operator EntryID(IWENTRYID eidnative)
         {
-            return new EntryID {Id = eidnative.dwSeqID, Scope = eidnative.etEntryType, Type = eidnative.guidEntryType};
+            return new EntryID {Id = eidnative.dwSeqID, Scope = (EntryScopeEnum)eidnative.etEntryType, Type = eidnative.guidEntryType};
         }
 
         public EntryScopeEnum Scope { get; set; }

@@ -19,6 +19,8 @@ using BPAClientServices.Wrappers;
 using FennoRen.Bpa.BpaApi;
 using FennoRen.Bpa.BpaApi.Internal;
 using IWTYPESLib;
+using MessageBoxResult = System.Windows.MessageBoxResult;
+using UserRoles = BPAClientServices.Scopes.Users.UserRoles;
 
 namespace BPAClientServices.Model
 {
@@ -76,7 +78,7 @@ namespace BPAClientServices.Model
                 TaskEntryId = new IWENTRYID()
                 {
                     dwSeqID = task_entry_id.Id,
-                    etEntryType = task_entry_id.Scope,
+                    etEntryType = (ENTRYTYPE)task_entry_id.Scope,
                     guidEntryType = task_entry_id.Type
                 };
             }
@@ -85,7 +87,7 @@ namespace BPAClientServices.Model
                 UserEntryId = new IWENTRYID()
                 {
                     dwSeqID = user_entry_id.Id,
-                    etEntryType = user_entry_id.Scope,
+                    etEntryType = (ENTRYTYPE)user_entry_id.Scope,
                     guidEntryType = user_entry_id.Type
                 };
             }
@@ -107,7 +109,7 @@ namespace BPAClientServices.Model
                 StepEntryId = new IWENTRYID
                 {
                     dwSeqID = _step.EntryId.Id,
-                    etEntryType = _step.EntryId.Scope,
+                    etEntryType = (ENTRYTYPE)_step.EntryId.Scope,
                     guidEntryType = _step.EntryId.Type
                 };
 

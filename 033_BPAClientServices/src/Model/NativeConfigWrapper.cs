@@ -22,6 +22,11 @@ namespace BPAClientServices.Model
 
         public object Config => _config.Value;
 
+        /// <summary>
+        /// The configuration object as a COM pointer, for interface queries.
+        /// </summary>
+        public IntPtr IUnknown => Marshal.GetIUnknownForObject(Config);
+
         public IAPConfig2 APConfig => Config as IAPConfig2;
 
         public IAPConfigLoc APConfigLoc => Config as IAPConfigLoc;

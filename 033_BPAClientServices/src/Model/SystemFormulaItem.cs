@@ -7,8 +7,11 @@ using System.Windows.Input;
 using System.Windows.Media;
 using BPAClientServices.BpaMessageBoxControl;
 using BPAClientServices.Interfaces;
+using BPAClientServices.Interfaces.CompatibilityLayer;
 using BPAClientServices.ViewModelBase.Commands;
 using FennoRen.Bpa.BpaApi;
+using IWTYPESLib;
+using ITask = FennoRen.Bpa.BpaApi.ITask;
 
 namespace BPAClientServices.Model
 {
@@ -245,6 +248,42 @@ namespace BPAClientServices.Model
             OriginalState = CalculateState();
             BusyStage = string.Empty;
         }
+
+        #region Object selector node
+
+        /// <summary>
+        /// The object selector this item's node belongs to.
+        /// </summary>
+        protected IObjectSelector2_Client ObjectSelector { get; private set; }
+
+        public void GetNodeIcon(out uint lpdwhIcon)
+        {
+            lpdwhIcon = (uint)IconIndex;
+        }
+
+        public void SetObjSelPtr(IObjectSelector2_Client pObjSel)
+        {
+            ObjectSelector = pObjSel;
+        }
+
+        public void NotifyNodeEvent(OSNODEEVENT dwEventID, uint dwhWndTreeViewCtrl, _UISTATEMASK uiStateMask, uint dwParam1, uint dwParam2)
+        {
+        }
+
+        /// <summary>
+        /// Script items carry no extra drag data; the node name is what is dropped.
+        /// </summary>
+        public void GetObjectNodeDragData(out uint pdwObjectData)
+        {
+            pdwObjectData = 0;
+        }
+
+        public void RequestInPlaceEdit(out int pAllowInPlaceEdit)
+        {
+            pAllowInPlaceEdit = 0;
+        }
+
+        #endregion
 
         public virtual ISystemItem Clone()
         {

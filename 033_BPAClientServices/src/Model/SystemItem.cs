@@ -91,6 +91,11 @@ namespace BPAClientServices.Model
             }
         }
 
+        /// <summary>
+        /// The name this item was given, whatever a derived class shows as DisplayName.
+        /// </summary>
+        protected string SystemItemDisplayName => _displayName;
+
         public virtual string TitleDisplayName => DisplayName;
 
         public virtual HorizontalAlignment TitleAlignment => HorizontalAlignment.Left;

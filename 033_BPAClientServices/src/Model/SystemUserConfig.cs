@@ -13,6 +13,7 @@ using BPAClientServices.ViewModelBase.Services;
 using FennoRen.Bpa.BpaApi;
 using IWTYPESLib;
 using Microsoft.Win32;
+using MessageBoxResult = System.Windows.MessageBoxResult;
 
 namespace BPAClientServices.Model
 {

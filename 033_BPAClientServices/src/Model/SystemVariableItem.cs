@@ -11,6 +11,7 @@ using BPAClientServices.Interfaces;
 using BPAClientServices.Interfaces.CompatibilityLayer;
 using BPAClientServices.ViewModelBase.Commands;
 using FennoRen.Bpa.BpaApi;
+using MessageBoxResult = System.Windows.MessageBoxResult;
 
 namespace BPAClientServices.Model
 {

@@ -21,6 +21,7 @@ using FennoRen.Bpa.BpaApi.Internal;
 using Microsoft.Win32;
 using RALVANO.StrongTypes;
 using IWTYPESLib;
+using BPAClientServices.Model.Containers.Script;
 
 namespace BPAClientServices.Model
 {
@@ -254,11 +255,11 @@ namespace BPAClientServices.Model
                 var globalCLSID = _globalActivator.CLSID;
                 (global as IProxyAPDRoot)?.GetProxyGlobalCLSID(out globalCLSID);
 
-                APConfigCallback.GetAPDRootData(session, globalCLSID,
+                Containers.APConfigCallback.GetAPDRootData(session, globalCLSID,
                     out var iweidApdRoot, IntPtr.Zero, IntPtr.Zero);
                 // Converted to EntryID so the lock service can key on the settings root of the
                 // resolved global CLSID.
-                var idApdRoot = new EntryID(iweidApdRoot.etEntryType, iweidApdRoot.guidEntryType, iweidApdRoot.dwSeqID);
+                var idApdRoot = new EntryID((EntryScopeEnum)iweidApdRoot.etEntryType, iweidApdRoot.guidEntryType, iweidApdRoot.dwSeqID);
 
                 var taskLock = new TaskLock(
                     () => session.Locks.Lock(idApdRoot),
@@ -285,7 +286,7 @@ namespace BPAClientServices.Model
                     var iweidUser = new IWENTRYID
                     {
                         dwSeqID = eidUserId.Id,
-                        etEntryType = eidUserId.Scope,
+                        etEntryType = (ENTRYTYPE)eidUserId.Scope,
                         guidEntryType = eidUserId.Type
                     };
                     IStoreMain configStore = (IStoreMain)session.InternalServices.ConfigStore;

@@ -389,6 +389,24 @@ namespace BPAClientServices.Model
             OnPropertyChanged(nameof(Description));
         }
 
+        /// <summary>
+        /// As its own step panel, a step commits by writing its name and description to the step
+        /// editor.
+        /// </summary>
+        public void CommitChanges()
+        {
+            RefreshStepView();
+        }
+
+        /// <summary>
+        /// Steps are edited in place; the configure command edits the original when cloning is not
+        /// implemented.
+        /// </summary>
+        public virtual ISystemItem Clone()
+        {
+            throw new NotImplementedException();
+        }
+
         public virtual void RefreshStepView()
         {
             // The reverse of DiscardChanges: local name and description are written into the step

@@ -150,7 +150,7 @@ namespace BPAClientServices.Model
             _step = _taskEditor.AddDecisionStep(Guid.NewGuid().ToString());
             _step.DesignLocation = new Point(DesignLocation.Value.X, DesignLocation.Value.Y);
             // The returned ID is taken from the new step's entry before Save runs.
-            var newGUID = new IWTYPESLib.IWENTRYID { dwSeqID = _step.EntryId.Id, etEntryType = _step.EntryId.Scope, guidEntryType = _step.EntryId.Type };
+            var newGUID = new IWTYPESLib.IWENTRYID { dwSeqID = _step.EntryId.Id, etEntryType = (IWTYPESLib.ENTRYTYPE)_step.EntryId.Scope, guidEntryType = _step.EntryId.Type };
             Save();
             _isnewstep = false;
             return newGUID;

@@ -1,4 +1,5 @@
 using BPAClientServices.Interfaces;
+using BPAClientServices.Model;
 using System;
 using System.Runtime.InteropServices;
 using ORBCRUTLLib;

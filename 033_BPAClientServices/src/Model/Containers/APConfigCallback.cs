@@ -11,6 +11,7 @@ using BPAClientServices.Model.Temp;
 using BPAClientServices.ViewModelBase.Services;
 using IWTYPESLib;
 using Internal = FennoRen.Bpa.BpaApi.Internal;
+using BPAClientServices.Model.Containers.Script;
 
 namespace BPAClientServices.Model.Containers
 {
@@ -67,7 +68,7 @@ namespace BPAClientServices.Model.Containers
         {
         }
 
-        public static void GetAPDRootData(Internal.IInternalBpaSession session, Guid guidGlobal, out IWENTRYID lpeid, IntPtr lpcbData, IntPtr lppData)
+        public static void GetAPDRootData(FennoRen.Bpa.BpaApi.IInternalBpaSession session, Guid guidGlobal, out IWENTRYID lpeid, IntPtr lpcbData, IntPtr lppData)
         {
             APDRoot.Get(session, guidGlobal, out lpeid, lpcbData, lppData);
         }
@@ -101,7 +102,7 @@ namespace BPAClientServices.Model.Containers
 
         public void GetClientConnector(out IClientConnector ppClientConnector)
         {
-            ppClientConnector = (IClientConnector)((Internal.IInternalBpaSession)AuthService.Instance.GetSession()).InternalServices.ClientConnector;
+            ppClientConnector = (IClientConnector)((FennoRen.Bpa.BpaApi.IInternalBpaSession)AuthService.Instance.GetSession()).InternalServices.ClientConnector;
         }
 
         public void GetFolderName(out string pbstr)
@@ -177,7 +178,7 @@ namespace BPAClientServices.Model.Containers
             // from other tasks.
             if (_storerep == null)
             {
-                var session = (Internal.IInternalBpaSession)AuthService.Instance.GetSession();
+                var session = (FennoRen.Bpa.BpaApi.IInternalBpaSession)AuthService.Instance.GetSession();
                 ppReposStore = (IStoreMain)session.InternalServices.RepositoryStore;
                 _storerep = ppReposStore;
             }
@@ -189,7 +190,7 @@ namespace BPAClientServices.Model.Containers
 
         public void GetServerName(out string pbstr)
         {
-            var session = (Internal.IInternalBpaSession)AuthService.Instance.GetSession();
+            var session = (FennoRen.Bpa.BpaApi.IInternalBpaSession)AuthService.Instance.GetSession();
             pbstr = session.ServerStatus.GetServerMachineName();
         }
 
@@ -374,7 +375,7 @@ namespace BPAClientServices.Model.Containers
         public void RequestServerTime(uint dwReserved1, IntPtr pSystemTime, IntPtr pLocalTime, IntPtr pTzi
         )
         {
-            var session = (Internal.IInternalBpaSession)AuthService.Instance.GetSession();
+            var session = (FennoRen.Bpa.BpaApi.IInternalBpaSession)AuthService.Instance.GetSession();
             var serverTime = session.ServerStatus.RequestServerTime();
 
             // Both times are written as FILETIME, i.e. 100-ns ticks since 1601; pTzi is never
@@ -454,13 +455,13 @@ namespace BPAClientServices.Model.Containers
 
         public void GetAPDRoot(Guid guidGlobal, out IWENTRYID lpeid, IntPtr lpcbData, IntPtr lppData)
         {
-            var session = (Internal.IInternalBpaSession)AuthService.Instance.GetSession();
+            var session = (FennoRen.Bpa.BpaApi.IInternalBpaSession)AuthService.Instance.GetSession();
             GetAPDRootData(session, guidGlobal, out lpeid, lpcbData, lppData);
         }
 
         public void GetStore(int storetype, out IStoreMain store)
         {
-            var session = (Internal.IInternalBpaSession)AuthService.Instance.GetSession();
+            var session = (FennoRen.Bpa.BpaApi.IInternalBpaSession)AuthService.Instance.GetSession();
             store = (IStoreMain)session.InternalServices.ConfigStore;
         }
 
@@ -471,7 +472,7 @@ namespace BPAClientServices.Model.Containers
         public unsafe void EnumAgents(Guid guidEvProv, out uint pdwAgentCount, IntPtr pprgAgentInfo)
         {
             pdwAgentCount = 0;
-            var session = (Internal.IInternalBpaSession)AuthService.Instance.GetSession();
+            var session = (FennoRen.Bpa.BpaApi.IInternalBpaSession)AuthService.Instance.GetSession();
             var configstore = (IStoreMain)session.InternalServices.ConfigStore;
             // An all-empty entry ID is passed as the parent for the children lookup.
             var item = new IWENTRYID { etEntryType = 0, guidEntryType = Guid.Empty, dwSeqID = 0 };
@@ -586,7 +587,7 @@ namespace BPAClientServices.Model.Containers
             // Only steps whose entry IDs are events are reported.
             var eidEvents = _task.TaskSteps.Select(s => (EntryID)s.APIID).Where(i => i.IsEvent).ToList();
             lpdwEventCount = (uint)eidEvents.Count;
-            pprgEventEntries = eidEvents.Select(i => new IWENTRYID { dwSeqID = i.Id, guidEntryType = i.Type, etEntryType = i.Scope }).ToArray();
+            pprgEventEntries = eidEvents.Select(i => new IWENTRYID { dwSeqID = i.Id, guidEntryType = i.Type, etEntryType = (ENTRYTYPE)i.Scope }).ToArray();
         }
     }
 }

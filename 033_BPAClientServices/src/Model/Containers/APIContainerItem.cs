@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using BPAClientServices.Extensions;
 using BPAClientServices.Interfaces;
 using FennoRen.Bpa.BpaApi;
+using Task = System.Threading.Tasks.Task;
 
 #nullable enable
 

@@ -6,6 +6,7 @@ using BPAClientServices.Interfaces;
 using BPAClientServices.ViewModelBase.Commands;
 using FennoRen.Bpa.BpaApi;
 using FennoRen.Bpa.BpaApi.Internal;
+using Task = System.Threading.Tasks.Task;
 
 #nullable enable
 

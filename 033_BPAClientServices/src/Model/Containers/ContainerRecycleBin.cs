@@ -8,6 +8,7 @@ using System.Threading.Tasks;
 using BPAClientServices.Interfaces;
 using BPAClientServices.Model.Workspace;
 using FennoRen.Bpa.BpaApi;
+using Task = System.Threading.Tasks.Task;
 
 namespace BPAClientServices.Model.Containers
 {

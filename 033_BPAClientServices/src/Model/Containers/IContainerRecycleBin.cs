@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Threading.Tasks;
 using FennoRen.Bpa.BpaApi;
+using Task = System.Threading.Tasks.Task;
 
 namespace BPAClientServices.Model.Containers
 {

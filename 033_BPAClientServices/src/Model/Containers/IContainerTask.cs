@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Threading.Tasks;
 using System.Windows.Input;
+using Task = System.Threading.Tasks.Task;
 
 namespace BPAClientServices.Model.Containers
 {

@@ -46,6 +46,23 @@ namespace BPAClientServices.ViewModelBase.Commands
     }
 
     /// <summary>
+    /// Parameterless relay command run on the calling thread.
+    /// </summary>
+    public class RelayCommand : RelayCommand<object>
+    {
+        public RelayCommand(Action execute, Func<bool> canExecute = null)
+            : base(execute == null ? (Action<object>)null : _ => execute(),
+                  canExecute == null ? (Predicate<object>)null : _ => canExecute())
+        {
+        }
+
+        public override bool CanExecute(object parameter)
+        {
+            return _canExec == null || _canExec(parameter);
+        }
+    }
+
+    /// <summary>
     /// Relay command whose action is queued on the API task processor; the container (or item)
     /// is marked busy while it runs.
     /// </summary>

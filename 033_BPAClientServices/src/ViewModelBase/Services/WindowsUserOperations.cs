@@ -1,4 +1,5 @@
 using System.DirectoryServices.AccountManagement;
+using BPAClientServices.Model;
 
 namespace BPAClientServices.ViewModelBase.Services
 {

@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
+using FennoRen.Bpa.BpaApi;
 using FennoRen.Bpa.BpaApi.Internal;
 using IWTYPESLib;
 
@@ -42,12 +43,12 @@ namespace BPAClientServices.Model.Containers.Script
                 try
                 {
                     simConfigStore.CtxFindFirstByParent(
-                        ref hCtx,
+                        out hCtx,
                         eid,
                         new IntPtr(&entType),
                         dglper,
-                        ref lpeid,
-                        ref dwSize,
+                        out lpeid,
+                        out dwSize,
                         lppData);
 
                     // The size is written back only if the caller supplied a buffer for it.
