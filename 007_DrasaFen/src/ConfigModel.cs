@@ -38,7 +38,7 @@ namespace DrasaFen
             if (Tool.Root == null) Tool.Root = new NodeData { Id = RootId, Name = "Document" };
             if (Tool.Map == null) Tool.Map = new MapData();
             if (Tool.DataSources == null) Tool.DataSources = new List<DataSourceData>();
-            Root = new NodeModel(Tool, null, Tool.Root);
+            Root = new NodeModel(Tool, null, Tool.Root) { Config = this };
         }
 
         public ToolData Tool => Data.Tool;
@@ -86,41 +86,37 @@ namespace DrasaFen
 
         /// <summary>
         /// Adds a node under the parent that reads the given table of a data source offered by the
-        /// task; the data source is stored in the step and mapped to an input property of the same
-        /// id.
+        /// task.
         /// </summary>
         public NodeModel AddNode(NodeModel parent, string name, DataSourceData dataSource, DataTableData table)
         {
-            if (Tool.DataSources.All(e => e.Id != dataSource.Id))
-            {
-                Tool.DataSources.Add(dataSource);
-            }
-            var data = new NodeData
-            {
-                Id = NewNodeId(),
-                Name = name,
-                DataSourceId = dataSource.Id,
-                DataTable = table?.Id,
-            };
-            foreach (var column in table?.Columns ?? new List<DataColumnData>())
-            {
-                data.Columns.Add(new NodeColumnData { Name = column.Name, Column = column.Name });
-                data.Fields.Add(new FieldData { Name = column.Name, Kind = FieldKind.Local, Value = column.Name });
-            }
-            parent.Data.Children.Add(data);
-            var node = new NodeModel(Tool, parent, data);
-            parent.Children.Add(node);
-            MapDataSource(dataSource.Id);
-            OnPropertyChanged(nameof(Nodes));
+            var node = parent.CreateChild(dataSource, table, name);
+            parent.AddChild(node);
             return node;
         }
 
         public void RemoveNode(NodeModel node)
         {
-            if (node.Parent == null) return;
-            node.Parent.Data.Children.Remove(node.Data);
-            node.Parent.Children.Remove(node);
-            if (Generator == null) Tool.Generator = null;
+            node.Remove();
+        }
+
+        /// <summary>
+        /// A node's data source is stored in the step and mapped to an input property of the same
+        /// id.
+        /// </summary>
+        internal void OnNodeAdded(NodeModel node)
+        {
+            if (node.Data.DataSourceId != null) MapDataSource(node.Data.DataSourceId);
+            OnPropertyChanged(nameof(Nodes));
+        }
+
+        internal void OnNodeRemoved(NodeModel node)
+        {
+            if (Generator == null && Tool.Generator != null)
+            {
+                Tool.Generator = null;
+                OnPropertyChanged(nameof(Generator));
+            }
             // A data source no node reads any more is dropped with its mapping.
             foreach (var ds in Tool.DataSources.Where(d => Nodes.All(n => n.Data.DataSourceId != d.Id)).ToArray())
             {
@@ -131,14 +127,6 @@ namespace DrasaFen
                 }
             }
             OnPropertyChanged(nameof(Nodes));
-        }
-
-        private string NewNodeId()
-        {
-            var ids = new HashSet<string>(Nodes.Select(e => e.Id));
-            var i = 1;
-            while (ids.Contains("node" + i)) i++;
-            return "node" + i;
         }
 
         private void MapDataSource(string dataSource)

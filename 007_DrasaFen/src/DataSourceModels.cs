@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using MelvitoData;
 
-namespace RALVANO.Utils
+namespace DrasaFen
 {
     /// <summary>
     /// Design-time view of a data source the task offers: its tables, their columns and how the

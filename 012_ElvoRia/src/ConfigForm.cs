@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows.Forms;
 using DrasaFen;
 using MelvitoData;
-using RALVANO.Utils;
 
 namespace ElvoRia
 {
@@ -17,7 +16,8 @@ namespace ElvoRia
     public class ConfigForm : Form
     {
         private readonly ConfigModel config;
-        private readonly TreeView structure = new TreeView { Name = "structure", Dock = DockStyle.Fill, HideSelection = false };
+        private readonly StructureControl structure = new StructureControl { Name = "structure", Dock = DockStyle.Fill };
+        private readonly NodeViewModel rootView;
         private readonly TreeView sources = new TreeView { Name = "sources", Dock = DockStyle.Fill, HideSelection = false };
         private readonly TextBox template = new TextBox { Name = "template", Dock = DockStyle.Fill, Multiline = true, ScrollBars = ScrollBars.Both, WordWrap = false, AcceptsReturn = true, AcceptsTab = true, Font = new Font(FontFamily.GenericMonospace, 9f) };
 
@@ -62,7 +62,9 @@ namespace ElvoRia
 
             template.Text = config.Html ?? Resources.DefaultHtml;
             template.TextChanged += (s, e) => config.Html = template.Text;
-            FillStructure();
+            rootView = new NodeViewModel(config);
+            structure.Views = new[] { rootView };
+            sources.ItemDrag += Sources_ItemDrag;
             FillSources();
         }
 
@@ -79,24 +81,16 @@ namespace ElvoRia
             return config.ValidateConfig();
         }
 
-        private NodeModel SelectedNode => structure.SelectedNode?.Tag as NodeModel;
+        private NodeModel SelectedNode => structure.SelectedNode?.ViewModel.Model;
 
-        private void FillStructure()
+        /// <summary>A table dragged from the data sources onto the structure adds a node for it.</summary>
+        private void Sources_ItemDrag(object sender, ItemDragEventArgs e)
         {
-            structure.BeginUpdate();
-            structure.Nodes.Clear();
-            var generator = config.Generator;
-            TreeNode Make(NodeModel node)
-            {
-                var text = (node.Name ?? node.Id) + (node == generator || node.Id == generator?.Id ? " (generator)" : "");
-                var item = new TreeNode(text) { Tag = node };
-                foreach (var child in node.Children) item.Nodes.Add(Make(child));
-                return item;
-            }
-            structure.Nodes.Add(Make(config.Root));
-            structure.ExpandAll();
-            structure.SelectedNode = structure.Nodes[0];
-            structure.EndUpdate();
+            var table = (e.Item as DataSourceTableTreeNode)?.Table;
+            if (table == null) return;
+            var data = new DataObject();
+            data.SetData(typeof(DataTableModel), table);
+            sources.DoDragDrop(data, DragDropEffects.Link);
         }
 
         private void FillSources()
@@ -126,8 +120,7 @@ namespace ElvoRia
             var table = (selected as DataSourceTableTreeNode)?.Table
                 ?? (selected as DataSourceTreeNode)?.DataSource.Tables.FirstOrDefault();
             if (table == null) return;
-            config.AddNode(SelectedNode ?? config.Root, table.Name, table.Source.Data, table.Data);
-            FillStructure();
+            (SelectedNode ?? config.Root).AddChild((SelectedNode ?? config.Root).CreateChild(table));
         }
 
         internal void RemoveNode()
@@ -135,20 +128,15 @@ namespace ElvoRia
             var node = SelectedNode;
             if (node?.Parent == null) return;
             if (MessageDialogs.RemoveNodeConfirmation() != DialogResult.Yes) return;
-            config.RemoveNode(node);
-            FillStructure();
+            node.Remove();
         }
 
         /// <summary>
-        /// Only a node reading a recordset can split the input: the document output hands the host
-        /// a recordset to walk, which an XML source does not give.
+        /// Only a node reading a recordset can split the input (see NodeViewModel).
         /// </summary>
         internal void SetGenerator()
         {
-            var node = SelectedNode;
-            if (node?.Parent == null || node.DataSource?.Kind != DataSourceKind.Recordset) return;
-            config.Generator = node;
-            FillStructure();
+            structure.SelectedNode?.ViewModel.SetAsGenerator();
         }
 
         /// <summary>

@@ -2,7 +2,6 @@ using DrasaFen;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using RALVANO.Utils;
 
 namespace ElvoRia
 {

@@ -94,7 +94,7 @@ namespace HtmlFormatter.Tests
                 var sourceTree = All(form).OfType<TreeView>().Single(e => e.Name == "sources");
                 sourceTree.SelectedNode = sourceTree.Nodes[0].Nodes[0];
                 Button(form, "Add Node").PerformClick();
-                var structure = All(form).OfType<TreeView>().Single(e => e.Name == "structure");
+                var structure = All(form).OfType<TreeView>().Single(e => e.Name == "viewsTree");
                 structure.SelectedNode = structure.Nodes[0].Nodes[0];
                 var template = All(form).OfType<TextBox>().Single();
                 template.Text = "<html><body></body></html>";
