@@ -311,5 +311,34 @@ namespace DttTool.Tests
             ((IRuntimeInitialise)runtime).Run();
             Assert.Equal("<Orders><Order><Id>10</Id></Order></Orders>", ToolSession.GetProperty(runtime, "OutputXML") is ICustomData data ? (string)data.DispatchCall("XML Data", null)[0] : null);
         }
+
+        [Fact]
+        public void StepEditor_ReplicatesTheStructureOfTheInputSource_WithItsTypesAndRepeats()
+        {
+            var sources = new MappableObjects();
+            sources.Add(new MappableObject("Prev", "OutputXML", InputSchema.Replace("type=\"xs:string\"", "type=\"xs:int\""), ObjectType.Parameter));
+            TreeNode[] replicated = null;
+
+            _session.EditStep("Step1", true, sources, form =>
+            {
+                var editor = form as Tool.StepConfiguration.ConfigForm;
+                if (editor == null)
+                {
+                    // "The step has changed. Do you want to save the changes?" - No.
+                    form.Controls.OfType<Button>().First(b => b.Text.Replace("&", "") == "No").PerformClick();
+                    return;
+                }
+
+                Field<RadioButton>(Field<Tool.SourceDataControl.SourceDataControl>(editor, "sourceControl"), "_stepSourceRadio").Checked = true;
+                Field<CheckBox>(editor, "chckBoxReplicate").Checked = true;
+                replicated = Field<Tool.StepConfiguration.SchemaTreeView>(editor, "schemaTreeView1").NodesArray;
+                form.Close();
+            });
+
+            var root = Assert.IsType<Node>(Assert.Single(replicated));
+            var item = Assert.IsType<Element>(root.Nodes[0]);
+            Assert.Equal(new[] { "Root", "Item", "unbounded" }, new[] { root.Name, item.Name, item.MaxOccurs });
+            Assert.Equal(XmlTypeCode.Int, Assert.IsType<Tool.Shared.Nodes_and_Elements.Attribute>(item.Nodes[0]).Type);
+        }
     }
 }
