@@ -21,12 +21,12 @@ namespace FennoRen.Bpa.BpaApi.CoreInfrastructure.Infrastructure.ScopesRegistrati
             // Registered as itself only, so it must be requested by its concrete type rather than
             // through an interface.
             registrar.RegisterType<NativeStructures.Variables.TASKVARIABLE_DOMAIN>().AsSelf();
-            registrar.RegisterType<BpaApi.Scopes.Variables.Behaviours.GlobalNewVariantBehaviour>()
+            registrar.RegisterType<FennoRen.Bpa.BpaApi.Scopes.Variables.Behaviours.GlobalNewVariantBehaviour>()
                 .AsImplementedInterfaces();
-            registrar.RegisterType<BpaApi.Scopes.Variables.Behaviours.GlobalNewPasswordVariable>().AsImplementedInterfaces();
-            registrar.RegisterType<BpaApi.Scopes.Variables.Behaviours.GlobalNewDatafileBehaviour>()
+            registrar.RegisterType<FennoRen.Bpa.BpaApi.Scopes.Variables.Behaviours.GlobalNewPasswordVariable>().AsImplementedInterfaces();
+            registrar.RegisterType<FennoRen.Bpa.BpaApi.Scopes.Variables.Behaviours.GlobalNewDatafileBehaviour>()
                 .AsImplementedInterfaces();
-            registrar.RegisterType<BpaApi.Scopes.Variables.Behaviours.GlobalExistingBehaviour>().AsImplementedInterfaces();
+            registrar.RegisterType<FennoRen.Bpa.BpaApi.Scopes.Variables.Behaviours.GlobalExistingBehaviour>().AsImplementedInterfaces();
 
             // Task Variables Module
             registrar.RegisterType<TaskVariables>().AsImplementedInterfaces();
@@ -41,21 +41,21 @@ namespace FennoRen.Bpa.BpaApi.CoreInfrastructure.Infrastructure.ScopesRegistrati
             registrar.RegisterType<VariantSerializer>().AsImplementedInterfaces();
             registrar.RegisterType<StringVariableValue>().AsImplementedInterfaces();
             registrar.RegisterType<TaskVariableChunksSet>().AsImplementedInterfaces();
-            registrar.RegisterType<BpaApi.Scopes.Variables.Behaviours.TaskNewVariantVariable>().AsImplementedInterfaces();
-            registrar.RegisterType<BpaApi.Scopes.Variables.Behaviours.TaskNewPasswordVariable>().AsImplementedInterfaces();
-            registrar.RegisterType<BpaApi.Scopes.Variables.Behaviours.TaskNewDataFileVariable>().AsImplementedInterfaces();
+            registrar.RegisterType<FennoRen.Bpa.BpaApi.Scopes.Variables.Behaviours.TaskNewVariantVariable>().AsImplementedInterfaces();
+            registrar.RegisterType<FennoRen.Bpa.BpaApi.Scopes.Variables.Behaviours.TaskNewPasswordVariable>().AsImplementedInterfaces();
+            registrar.RegisterType<FennoRen.Bpa.BpaApi.Scopes.Variables.Behaviours.TaskNewDataFileVariable>().AsImplementedInterfaces();
 
-            registrar.RegisterType<BpaApi.Scopes.Variables.Behaviours.TaskExistingVariantVariable>().AsImplementedInterfaces();
-            registrar.RegisterType<BpaApi.Scopes.Variables.Behaviours.TaskExistingPasswordVariable>()
+            registrar.RegisterType<FennoRen.Bpa.BpaApi.Scopes.Variables.Behaviours.TaskExistingVariantVariable>().AsImplementedInterfaces();
+            registrar.RegisterType<FennoRen.Bpa.BpaApi.Scopes.Variables.Behaviours.TaskExistingPasswordVariable>()
                 .AsImplementedInterfaces();
-            registrar.RegisterType<BpaApi.Scopes.Variables.Behaviours.TaskExistingDataFileVariable>()
+            registrar.RegisterType<FennoRen.Bpa.BpaApi.Scopes.Variables.Behaviours.TaskExistingDataFileVariable>()
                 .AsImplementedInterfaces();
 
 
             // One shared instance serves every resolve, so it must not hold per-variable state.
-            registrar.RegisterType<BpaApi.Scopes.Variables.Behaviours.DefaultDatafilePolicy>().AsImplementedInterfaces().SingleInstance();
+            registrar.RegisterType<FennoRen.Bpa.BpaApi.Scopes.Variables.Behaviours.DefaultDatafilePolicy>().AsImplementedInterfaces().SingleInstance();
 
-            registrar.RegisterType<BpaApi.Scopes.Variables.Behaviours.DefaultPolicy>().AsImplementedInterfaces();
+            registrar.RegisterType<FennoRen.Bpa.BpaApi.Scopes.Variables.Behaviours.DefaultPolicy>().AsImplementedInterfaces();
 
             registrar.RegisterType<VariablePolicyRuleResult>().AsImplementedInterfaces();
             registrar.RegisterType<TaskVariableRawValueDataRepository>().AsImplementedInterfaces();

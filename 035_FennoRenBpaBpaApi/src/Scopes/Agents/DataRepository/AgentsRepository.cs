@@ -23,7 +23,7 @@ namespace FennoRen.Bpa.BpaApi.Scopes.Agents.DataRepository
             set
             {
                 _session = value;
-                _registrar.Session = _session as Internal.IInternalBpaSession;
+                _registrar.Session = _session as IInternalBpaSession;
             }
         }
 

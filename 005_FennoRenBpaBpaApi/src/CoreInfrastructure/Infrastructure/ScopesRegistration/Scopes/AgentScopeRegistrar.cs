@@ -14,7 +14,7 @@ namespace FennoRen.Bpa.BpaApi.CoreInfrastructure.Infrastructure.ScopesRegistrati
         {
             // Agent
             registrar.RegisterType<AgentsRepository>().AsImplementedInterfaces();
-            registrar.RegisterType<BpaApi.Scopes.Agents.Agents>().AsImplementedInterfaces();
+            registrar.RegisterType<FennoRen.Bpa.BpaApi.Scopes.Agents.Agents>().AsImplementedInterfaces();
             // The agent registrar is one shared instance, while the repository and collection are
             // created on each resolve.
             registrar.RegisterType<AgentRegistrar>().AsImplementedInterfaces().SingleInstance();

@@ -31,9 +31,9 @@ namespace FennoRen.Bpa.BpaApi.CoreInfrastructure.TcapiSessionProviders
             var store = _configStoreProvider.Invoke();
             // Variable configs are listed under the global root id, sequence 0, built with
             // TksxLimited scope, while the children are searched with SystemLimited scope.
-            var root = _entryIdFactory.CreateEntryId(Bpa.SolutionAccelerator.Infrastructure.ConfigEntry.Models.EntryScopeEnum.TksxLimited, EntryType.ETGUID_GLOBALROOT, 0);
+            var root = _entryIdFactory.CreateEntryId(EntryScopeEnum.TksxLimited, EntryType.ETGUID_GLOBALROOT, 0);
 
-            var entries = store.ListItemsByParent(root, Bpa.SolutionAccelerator.Infrastructure.ConfigEntry.Models.EntryScopeEnum.SystemLimited, EntryType.ETGUID_GLOBALVARCFG).ToArray();
+            var entries = store.ListItemsByParent(root, EntryScopeEnum.SystemLimited, EntryType.ETGUID_GLOBALVARCFG).ToArray();
 
             // The first config whose name matches wins; with no match the out value stays null.
             var config = entries.FirstOrDefault(v => v.Data.GetName() == bstrVarName);
