@@ -1472,6 +1472,16 @@ namespace FennoRen.Bpa.BpaApi
         /// Packs these SMTP settings into a chunk set.
         /// </summary>
         IEntryChunksSet ToChunkSet();
+
+        // The members the admin client's SMTP options read and write (as in
+        // IStoreSMTPSvrConfigEntryManaged).
+        bool SendPlainTextUsingHTML { get; set; }
+
+        bool UnicodeSubject { get; set; }
+
+        int AuthenticationStatus { get; set; }
+
+        bool Authenticated { get; set; }
     }
 
     public interface ISubroutine : INamedItem, IEntryManager

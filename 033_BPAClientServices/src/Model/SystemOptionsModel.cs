@@ -8,6 +8,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Input;
+using OAuth2Statuses = OAuth2CCW.Statuses;
 
 namespace BPAClientServices.Model
 {

@@ -6,6 +6,7 @@ using FennoRen.Bpa.BpaApi;
 using FennoRen.Bpa.BpaApi.Common;
 using BPAClientServices.Model.Workspace.Internal;
 using MessageBox = System.Windows.MessageBox;
+using OAuth2Statuses = OAuth2CCW.Statuses;
 
 namespace BPAClientServices.Model
 {
@@ -377,12 +378,13 @@ namespace BPAClientServices.Model
                 OnPropertyChanged(nameof(Authenticated));
                 return false;
             }
-            var oauth2Connection = new OAuth2Connection();
+            var oauth2Connection = new OAuth2CCW.OAuth2Connection();
             // Authenticating is set before the blocking call so the status binding shows it while
             // the sign-in window is open.
             this.AuthenticationStatus = OAuth2Statuses.AuthenticationStatus.Authenticating;
             OnPropertyChanged(nameof(AuthenticationStatus));
-            this.AuthenticationStatus = oauth2Connection.Authorise(Username);
+            this.AuthenticationStatus = oauth2Connection.Authorise(OAuth2Properties.ClientID, OAuth2Properties.AuthEndpoint,
+                OAuth2Properties.TokenEndpoint, OAuth2Properties.LogoutEndpoint, OAuth2Properties.Scopes, OAuth2Properties.RedirectionURL, Username);
             OnPropertyChanged(nameof(AuthenticationStatus));
 
             if (this.AuthenticationStatus != OAuth2Statuses.AuthenticationStatus.Authenticated)
@@ -392,9 +394,10 @@ namespace BPAClientServices.Model
                 return false;
             } 
 
-            var accessToken = oauth2Connection.AccessToken;
-            var refreshToken = oauth2Connection.RefreshToken;
-            var accessTokenExpiry = oauth2Connection.AccessTokenExpiry;
+            var tokens = oauth2Connection.Tokens();
+            var accessToken = tokens.AccessToken;
+            var refreshToken = tokens.RefreshToken;
+            var accessTokenExpiry = tokens.AccessTokenExpiry;
 
             // Without a refresh token the access token could not be renewed, so a missing one
             // counts as invalid even after a successful sign-in.
