@@ -17,7 +17,7 @@
  *   LicenseFile.<LANG>, ReadMeFile.<LANG>).
  * A missing file, section or key is an error (E_FAIL / ERROR_NOT_FOUND), never a made-up value.
  *
- * Licence calls (GetPrevLicenseKey2, DecodeLK) always refuse: there is no licence in this
+ * Licence calls always refuse (GetPrevLicenseKey2 is absent, DecodeLK fails): there is no licence in this
  * stand-in, so the product's licence checks stay in force.
  */
 #include <stdint.h>
@@ -452,11 +452,9 @@ int32_t GetEditionInf(int32_t oem_code, int32_t edition, const char *oem_exe,
 
 /* ---- licence: always refused ---- */
 
-HRESULT GetPrevLicenseKey2(WCHAR **key)
-{
-    if (key) *key = NULL;
-    return E_ACCESSDENIED;
-}
+/* GetPrevLicenseKey2 is not exported: Mono does not turn a failing HRESULT into an exception for
+ * PreserveSig=false imports, so a refusing export would hand back an empty key without an error.
+ * The missing entry point makes the key lookup fail as a refused lookup does on Windows. */
 
 int32_t DecodeLK(const char *key, int32_t *key_type, int32_t *oem_code, int32_t *edition_code, int32_t *eval_code)
 {

@@ -106,8 +106,9 @@ namespace Configurator.Tests
         public void LicenceCheck_RefusesWithTheLicenceError()
         {
             var error = Assert.Throws<BaseCoreException>(() => TaskCentreHelper.Initialize(false));
-            Assert.Contains(error.ResourceId, new[] { 604u, 605u });
-            TaskCentreHelper.Initialize(true);
+            Assert.Equal(604u, error.ResourceId);
+            error = Assert.Throws<BaseCoreException>(() => TaskCentreHelper.Initialize(true));
+            Assert.Equal(604u, error.ResourceId);
         }
 
         // J2: the Client pages, and UPGRADE rewriting the iwntypen redirects.
