@@ -209,6 +209,11 @@ namespace FennoRen.Bpa.BpaApi
     public interface IGlobalVariable : IVariable
     {
         /// <summary>
+        /// The store entry of the variable (the admin client finds and exports variables by it).
+        /// </summary>
+        IEntryId EntryId { get; }
+
+        /// <summary>
         /// Lets callers check, before editing, which members of this variable they may change.
         /// </summary>
         IVariableMembersAccessPolicy AccessPolicy { get; }
