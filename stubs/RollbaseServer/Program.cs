@@ -35,7 +35,12 @@ namespace RollbaseServer
                 port = FreePort();
             ServiceUrl = "http://127.0.0.1:" + port + "/rpcrouter";
             _host = new ServiceHost(new PlatformService(Platform), new Uri(ServiceUrl));
-            _host.AddServiceEndpoint(typeof(IPlatformService), new BasicHttpBinding { MaxReceivedMessageSize = 6553600 }, "");
+            // SOAP 1.1 over HTTP like the connector's BasicHttpBinding; each response closes its
+            // connection, so no client waits on a kept-alive connection the listener dropped.
+            System.ServiceModel.Channels.CustomBinding binding = new System.ServiceModel.Channels.CustomBinding(
+                new System.ServiceModel.Channels.TextMessageEncodingBindingElement(System.ServiceModel.Channels.MessageVersion.Soap11, Encoding.UTF8),
+                new System.ServiceModel.Channels.HttpTransportBindingElement { KeepAliveEnabled = false, MaxReceivedMessageSize = 6553600 });
+            _host.AddServiceEndpoint(typeof(IPlatformService), binding, "");
             _host.Open();
 
             int listPort = FreePort();

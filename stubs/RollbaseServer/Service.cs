@@ -41,7 +41,7 @@ namespace RollbaseServer
         long getIdByCode(string sessionId, string objectDefName, string fieldName, string code);
     }
 
-    [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single, ConcurrencyMode = ConcurrencyMode.Multiple, IncludeExceptionDetailInFaults = true)]
+    [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single, ConcurrencyMode = ConcurrencyMode.Multiple, IncludeExceptionDetailInFaults = true, UseSynchronizationContext = false)]
     public class PlatformService : IPlatformService
     {
         private readonly Platform _platform;

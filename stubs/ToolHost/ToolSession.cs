@@ -35,6 +35,10 @@ namespace ToolHost
 
         static ToolSession()
         {
+            // The editors run on this thread without a synchronization context: the product's
+            // host has none to offer a tool, and Mono's HTTP stack would otherwise post the
+            // completion of a web call made from an editor back to the blocked UI thread.
+            WindowsFormsSynchronizationContext.AutoInstall = false;
             ProbeDirectories.Add(AppDomain.CurrentDomain.BaseDirectory);
             AppDomain.CurrentDomain.AssemblyResolve += (sender, args) =>
             {
@@ -114,9 +118,25 @@ namespace ToolHost
         /// <summary>Shows the tool's global settings editor, then saves the global entry.</summary>
         public void ShowGlobalSettingsEditor(Action<Form> onShown)
         {
+            using (NoSynchronizationContext())
             using (FormWatcher.Watch(onShown))
                 Global.ShowGlobalSettingsEditor(GlobalEntry, new ToolUtilities());
             _store.Save();
+        }
+
+        /// <summary>Runs the caller's block with no synchronization context on this thread (restored on dispose).</summary>
+        private static IDisposable NoSynchronizationContext()
+        {
+            System.Threading.SynchronizationContext previous = System.Threading.SynchronizationContext.Current;
+            System.Threading.SynchronizationContext.SetSynchronizationContext(null);
+            return new Restore(() => System.Threading.SynchronizationContext.SetSynchronizationContext(previous));
+        }
+
+        private class Restore : IDisposable
+        {
+            private readonly Action _action;
+            public Restore(Action action) { _action = action; }
+            public void Dispose() { _action(); }
         }
 
         /// <summary>A configured ToolConfig for a step (SetStoreEntries done).</summary>
@@ -152,6 +172,7 @@ namespace ToolHost
             ApplicationContext loop = new ApplicationContext();
             utilities.EditorClosed += (s, e) => loop.ExitThread();
             IntPtr handle = IntPtr.Zero;
+            using (NoSynchronizationContext())
             using (FormWatcher.Watch(onShown))
             {
                 config.ShowStepEditor(null, newStep, utilities, sources ?? new MappableObjects(), memory, ref handle);

@@ -29,7 +29,7 @@ namespace Allador.IntegrationTools.RBACConnector.Helpers
             // Namespaces
             XmlSerializerNamespaces xsns = new XmlSerializerNamespaces();
             xsns.Add("xs", "http://www.w3.org/2001/XMLSchema");
-            xsns.Add("tc", "http://schemas.vendor.example/ns/tcschemaextensions");
+            xsns.Add("tc", "http://www.allador-software.com/ns/tcschemaextensions");
             _xmlSchema.Namespaces = xsns;
 
             CreateMainSequenceElement(objectName);
