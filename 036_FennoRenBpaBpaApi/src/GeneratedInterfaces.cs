@@ -538,6 +538,16 @@ namespace FennoRen.Bpa.BpaApi
         string FromAddress { get; set; }
 
         string DisplayName { get; set; }
+
+        /// <summary>
+        /// A copy of these settings, for trying changed SMTP settings without saving them.
+        /// </summary>
+        INotificationsSettings Clone();
+
+        /// <summary>
+        /// Sends a test message through the SMTP server of these settings.
+        /// </summary>
+        void TestSmtp();
     }
 
     /// <summary>

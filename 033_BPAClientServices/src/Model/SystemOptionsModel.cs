@@ -354,7 +354,7 @@ namespace BPAClientServices.Model
         {
             // Until the box is set explicitly, this follows the stored timeout: any value above 0
             // counts as forced.
-            get { return !_forceMaintenanceTimeout.HasValue ? _options.RunTimeAndMaintSettings.MaintenanceTimeout > 0 : _forceMaintenanceTimeout.Value; }
+            get { return !_forceMaintenanceTimeout.HasValue ? _options.RunTimeAndMaintSettings.MaintenanceTimout > 0 : _forceMaintenanceTimeout.Value; }
             set
             {
                 if (_forceMaintenanceTimeout == value)
@@ -365,12 +365,12 @@ namespace BPAClientServices.Model
         }
         public int MaintenanceTimeout
         {
-            get { return _options.RunTimeAndMaintSettings.MaintenanceTimeout; }
+            get { return _options.RunTimeAndMaintSettings.MaintenanceTimout; }
             set
             {
-                if (_options.RunTimeAndMaintSettings.MaintenanceTimeout == value)
+                if (_options.RunTimeAndMaintSettings.MaintenanceTimout == value)
                     return;
-                _options.RunTimeAndMaintSettings.MaintenanceTimeout = value;
+                _options.RunTimeAndMaintSettings.MaintenanceTimout = value;
                 OnPropertyChanged();
             }
         }
@@ -591,7 +591,7 @@ namespace BPAClientServices.Model
                 // Converts back to seconds: 2 in Hour(s) gives 2*3600 = 7200. An unticked force
                 // option stores 0, which ForceMaintenanceTimeout reads back as "off" on the next
                 // load.
-                options.RunTimeAndMaintSettings.MaintenanceTimeout = ForceMaintenanceTimeout ? MaintenanceTimeout * MaintenanceUnits[MaintenanceUnit].Factor : 0;
+                options.RunTimeAndMaintSettings.MaintenanceTimout = ForceMaintenanceTimeout ? MaintenanceTimeout * MaintenanceUnits[MaintenanceUnit].Factor : 0;
 
                 // Holidays are replaced as a whole list, so removals and edits on screen carry
                 // through.
@@ -804,9 +804,9 @@ namespace BPAClientServices.Model
             for (int i = 0; i < MaintenanceUnits.Count; i++)
             {
                 var unit = MaintenanceUnits[i];
-                var value = options.RunTimeAndMaintSettings.MaintenanceTimeout / unit.Factor;
+                var value = options.RunTimeAndMaintSettings.MaintenanceTimout / unit.Factor;
                 var divRes = value * unit.Factor;
-                if (divRes == options.RunTimeAndMaintSettings.MaintenanceTimeout)
+                if (divRes == options.RunTimeAndMaintSettings.MaintenanceTimout)
                 {
                     MaintenanceUnit = i;
                     // The MaintenanceTimeout setter writes straight into
