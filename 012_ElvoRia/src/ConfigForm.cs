@@ -19,7 +19,8 @@ namespace ElvoRia
         private readonly StructureControl structure = new StructureControl { Name = "structure", Dock = DockStyle.Fill };
         private readonly NodeViewModel rootView;
         private readonly TreeView sources = new TreeView { Name = "sources", Dock = DockStyle.Fill, HideSelection = false };
-        private readonly TextBox template = new TextBox { Name = "template", Dock = DockStyle.Fill, Multiline = true, ScrollBars = ScrollBars.Both, WordWrap = false, AcceptsReturn = true, AcceptsTab = true, Font = new Font(FontFamily.GenericMonospace, 9f) };
+        private readonly NodeEditorControl editor = new NodeEditorControl { Dock = DockStyle.Fill };
+        private NodeModel currentNode;
 
         public ISimpleStorage Storage { get; set; }
         public bool IsNew { get; set; }
@@ -53,19 +54,41 @@ namespace ElvoRia
 
             var main = new SplitContainer { Dock = DockStyle.Fill };
             main.Panel1.Controls.Add(left);
-            main.Panel2.Controls.Add(template);
+            main.Panel2.Controls.Add(editor);
 
             Controls.Add(main);
             Controls.Add(buttons);
             AcceptButton = ok;
             CancelButton = cancel;
 
-            template.Text = config.Html ?? Resources.DefaultHtml;
-            template.TextChanged += (s, e) => config.Html = template.Text;
+            editor.Html = config.Html ?? Resources.DefaultHtml;
+            editor.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(NodeEditorControl.Html)) config.Html = editor.Html; };
             rootView = new NodeViewModel(config);
+            rootView.NodeSelected += (s, view) => ShowNode(view.Model);
             structure.Views = new[] { rootView };
+            editor.AddFieldDelegate = AddField;
+            editor.RemoveFieldDelegate = f => { currentNode?.Data.Fields.Remove(f.Data); ShowNode(currentNode); };
+            editor.DuplicateFieldDelegate = f => AddField(new NewFieldModel { Name = f.Name, Value = f.Value }, f.Data);
+            editor.AddResourceDelegate = AddResource;
+            editor.RemoveResourceDelegate = r => { config.Tool.Resources.Remove(r.Data); ShowResources(); };
+            editor.SetResourcesDelegate = list => { config.Tool.Resources = list.ToList(); ShowResources(); };
+            editor.ExtractDelegate = ExtractResources;
+            editor.ViewDrop += (s, e) => e.Resolved = config.Nodes.FirstOrDefault(n => n.Id == e.View);
+            ShowNode(config.Root);
+            ShowResources();
             sources.ItemDrag += Sources_ItemDrag;
             FillSources();
+        }
+
+        private static TextBox FindTemplateBox(Control parent)
+        {
+            foreach (Control c in parent.Controls)
+            {
+                if (c is TextBox box && box.Name == "template") return box;
+                var found = FindTemplateBox(c);
+                if (found != null) return found;
+            }
+            return null;
         }
 
         private static Button MakeButton(string text, Action action)
@@ -77,8 +100,75 @@ namespace ElvoRia
 
         public IEnumerable<ConfigValidationError> ValidateConfig()
         {
-            config.Html = template.Text;
+            editor.Commit();
+            config.Html = editor.Html;
             return config.ValidateConfig();
+        }
+
+        /// <summary>The fields editor shows the fields of the node chosen in the structure.</summary>
+        private void ShowNode(NodeModel node)
+        {
+            currentNode = node;
+            var columns = node?.DataSourceColumns ?? new string[0];
+            editor.Columns = columns;
+            editor.Fields = node?.Data.Fields.Select(e => new FieldViewModel(e, columns)).ToList();
+        }
+
+        /// <summary>
+        /// Adds a field to the current node: a marker such as {=Variables("x")} gives an external
+        /// field, anything else a field on the column of that name. The name is made unique.
+        /// </summary>
+        private bool AddField(NewFieldModel field) => AddField(field, null);
+
+        private bool AddField(NewFieldModel field, FieldData copyOf)
+        {
+            var node = currentNode ?? config.Root;
+            var names = new HashSet<string>(node.Data.Fields.Select(e => e.Name));
+            var name = string.IsNullOrWhiteSpace(field.Name) ? "Field" : field.Name.Trim();
+            var unique = name;
+            for (var i = 2; names.Contains(unique); i++) unique = name + i;
+            field.Name = unique;
+            var external = MinoFen.BpaMarker.IsValid(field.Value);
+            node.Data.Fields.Add(new FieldData
+            {
+                Name = unique,
+                Kind = copyOf?.Kind ?? (external ? FieldKind.External : FieldKind.Local),
+                Value = field.Value,
+                ErrorMode = copyOf?.ErrorMode ?? FieldErrorMode.Embed,
+                Format = copyOf?.Format ?? new FieldFormatData(),
+            });
+            ShowNode(node);
+            return true;
+        }
+
+        private void ShowResources()
+        {
+            editor.Resources = (config.Tool.Resources ?? new List<ResourceData>()).Select(e => new ResourceViewModel(e)).ToList();
+        }
+
+        private bool AddResource()
+        {
+            using (var dialog = new OpenFileDialog { Filter = "Images and styles|*.png;*.jpg;*.jpeg;*.gif;*.bmp;*.svg;*.css|All files|*.*" })
+            {
+                if (dialog.ShowDialog(this) != DialogResult.OK) return false;
+                var name = System.IO.Path.GetFileName(dialog.FileName);
+                config.Tool.Resources.RemoveAll(e => e.Name == name);
+                config.Tool.Resources.Add(new ResourceData { Name = name, Data = System.IO.File.ReadAllBytes(dialog.FileName) });
+                ShowResources();
+                return true;
+            }
+        }
+
+        private void ExtractResources()
+        {
+            using (var dialog = new FolderBrowserDialog())
+            {
+                if (dialog.ShowDialog(this) != DialogResult.OK) return;
+                foreach (var resource in config.Tool.Resources)
+                {
+                    System.IO.File.WriteAllBytes(System.IO.Path.Combine(dialog.SelectedPath, resource.Name), resource.Data ?? new byte[0]);
+                }
+            }
         }
 
         private NodeModel SelectedNode => structure.SelectedNode?.ViewModel.Model;
@@ -120,7 +210,8 @@ namespace ElvoRia
             var table = (selected as DataSourceTableTreeNode)?.Table
                 ?? (selected as DataSourceTreeNode)?.DataSource.Tables.FirstOrDefault();
             if (table == null) return;
-            (SelectedNode ?? config.Root).AddChild((SelectedNode ?? config.Root).CreateChild(table));
+            var parent = SelectedNode ?? config.Root;
+            parent.AddChild(parent.CreateChild(table));
         }
 
         internal void RemoveNode()
@@ -146,7 +237,8 @@ namespace ElvoRia
         {
             var node = SelectedNode;
             if (node?.Parent == null) return;
-            template.SelectedText = node.MakeTable(true).Html;
+            var template = FindTemplateBox(this);
+            if (template != null) template.SelectedText = node.MakeTable(true).Html;
         }
     }
 }

@@ -96,7 +96,7 @@ namespace HtmlFormatter.Tests
                 Button(form, "Add Node").PerformClick();
                 var structure = All(form).OfType<TreeView>().Single(e => e.Name == "viewsTree");
                 structure.SelectedNode = structure.Nodes[0].Nodes[0];
-                var template = All(form).OfType<TextBox>().Single();
+                var template = All(form).OfType<TextBox>().Single(e => e.Name == "template");
                 template.Text = "<html><body></body></html>";
                 template.SelectionStart = template.Text.IndexOf("</body>");
                 Button(form, "Insert Table").PerformClick();
