@@ -20,6 +20,7 @@ namespace ElvoRia
         private readonly NodeViewModel rootView;
         private readonly TreeView sources = new TreeView { Name = "sources", Dock = DockStyle.Fill, HideSelection = false };
         private readonly NodeEditorControl editor = new NodeEditorControl { Dock = DockStyle.Fill };
+        private readonly NodeColumnsControl columnsControl = new NodeColumnsControl { Dock = DockStyle.Bottom, Height = 180 };
         private NodeModel currentNode;
 
         public ISimpleStorage Storage { get; set; }
@@ -49,6 +50,7 @@ namespace ElvoRia
 
             var left = new SplitContainer { Dock = DockStyle.Fill, Orientation = Orientation.Horizontal };
             left.Panel1.Controls.Add(structure);
+            left.Panel1.Controls.Add(columnsControl);
             left.Panel2.Controls.Add(sources);
             left.Panel2.Controls.Add(nodeButtons);
 
@@ -112,6 +114,7 @@ namespace ElvoRia
             var columns = node?.DataSourceColumns ?? new string[0];
             editor.Columns = columns;
             editor.Fields = node?.Data.Fields.Select(e => new FieldViewModel(e, columns)).ToList();
+            columnsControl.Columns = node?.Data.Columns.Select(e => new ColumnViewModel(node.Data, e, columns)).ToList();
         }
 
         /// <summary>
