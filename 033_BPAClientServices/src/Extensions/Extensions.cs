@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Media;
+using FennoRen.Bpa.BpaApi;
 
 namespace BPAClientServices.Extensions
 {
@@ -48,6 +49,25 @@ namespace BPAClientServices.Extensions
                 }
             }
             return changed;
+        }
+
+        /// <summary>
+        /// True when the server keeps connections for tools with this configuration class id.
+        /// </summary>
+        public static bool IsProviderSupported(this IGlobalConnectionXmls connections, Guid configClsid)
+        {
+            return connections.ConnectionXmlProviderInfos.Any(p => p.RelatedProviderConfigCLSID == configClsid);
+        }
+
+        /// <summary>
+        /// True when at least one connection is stored for the tools with this configuration class
+        /// id.
+        /// </summary>
+        public static bool HasAnyConnection(this IGlobalConnectionXmls connections, Guid configClsid)
+        {
+            return connections.ConnectionXmlProviderInfos
+                .Where(p => p.RelatedProviderConfigCLSID == configClsid)
+                .Any(p => connections.All(p.RelatedProviderGlobalCLSID).Any());
         }
 
         /// <summary>

@@ -469,7 +469,7 @@ namespace BPAClientServices.Model
             SMTPFromAddress = options.NotificationSettings.FromAddress;
             // This setter masks with IsSqlServerStore, so a stored true reads as false when the
             // event log is not in SQL Server.
-            RunUserDefinedScriptEnabled = options.EventLogSettings.RunUserDefinedScriptEnabled;
+            RunUserDefinedScriptEnabled = options.EventLogSettings.RunUserDefinedScriptEnbaled;
             UserDefinedScriptAuthEnabled = options.EventLogSettings.AuthenticationEnabled;
             UserDefinedScriptUser = options.EventLogSettings.Username;
             UserDefinedScriptPassword = options.EventLogSettings.Password;
@@ -933,7 +933,7 @@ namespace BPAClientServices.Model
             options.EventLogSettings.PurgeLogEntriesDaysOld = PurgeLogEntriesDaysOld;
             if (PurgeLogEntriesEnabled)
             {
-                options.EventLogSettings.RunUserDefinedScriptEnabled = RunUserDefinedScriptEnabled;
+                options.EventLogSettings.RunUserDefinedScriptEnbaled = RunUserDefinedScriptEnabled;
                 options.EventLogSettings.AuthenticationEnabled = UserDefinedScriptAuthEnabled;
                 options.EventLogSettings.UserDefinedScript = RunUserDefinedScriptEnabled ? UserDefinedScript : string.Empty;
                 if (IsPowerShellEnabled && RunUserDefinedScriptEnabled && UserDefinedScriptAuthEnabled)
@@ -960,7 +960,7 @@ namespace BPAClientServices.Model
                 UserDefinedScript = string.Empty;
                 UserDefinedScriptUser = string.Empty;
                 UserDefinedScriptPassword = string.Empty;
-                options.EventLogSettings.RunUserDefinedScriptEnabled = RunUserDefinedScriptEnabled;
+                options.EventLogSettings.RunUserDefinedScriptEnbaled = RunUserDefinedScriptEnabled;
                 options.EventLogSettings.AuthenticationEnabled = UserDefinedScriptAuthEnabled;
                 options.EventLogSettings.UserDefinedScript = UserDefinedScript;
                 options.EventLogSettings.Username = UserDefinedScriptUser;
