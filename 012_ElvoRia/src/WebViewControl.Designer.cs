@@ -33,7 +33,7 @@ namespace ElvoRia
         private void InitializeComponent()
         {
             this.components = new System.ComponentModel.Container();
-            this.browser = new FahWebBrowser();
+            this.browser = new MelvitoWebBrowser();
             this.insertContextMenu = new ContextMenuStrip(this.components);
             this.tableToolStripMenuItem = new ToolStripMenuItem();
             this.tableWithChildrenToolStripMenuItem = new ToolStripMenuItem();
@@ -97,7 +97,7 @@ namespace ElvoRia
 
         #region Private Fields
 
-        private FahWebBrowser browser;
+        private MelvitoWebBrowser browser;
         private ContextMenuStrip insertContextMenu;
         private ToolStripMenuItem tableToolStripMenuItem;
         private ToolStripMenuItem tableWithChildrenToolStripMenuItem;
