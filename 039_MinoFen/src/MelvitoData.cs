@@ -237,7 +237,17 @@ namespace MelvitoData
         /// <summary>CLR type name, read with Type.GetType.</summary>
         public string Type;
         public int Size;
+
+        [XmlIgnore]
         public RALVANO.StrongTypes.ColumnDataType ColumnDataType;
+
+        /// <summary>Stored as its number: the enumeration has several names for one value.</summary>
+        [XmlElement("ColumnDataType")]
+        public int ColumnDataTypeValue
+        {
+            get => (int)ColumnDataType;
+            set => ColumnDataType = (RALVANO.StrongTypes.ColumnDataType)value;
+        }
     }
 
     public class DataTableData
