@@ -26,12 +26,17 @@ namespace BurnEngine
     public class BundleData
     {
         public List<PackageData> Packages = new List<PackageData>();
+        public string BundleId;
+        public string UpgradeCode;
 
         public static BundleData Load(string path)
         {
             XNamespace ns = "http://schemas.microsoft.com/wix/2010/BootstrapperApplicationData";
             var root = XDocument.Load(path).Root;
             var data = new BundleData();
+            var bundle = root.Element(ns + "WixBundleProperties");
+            data.BundleId = (string)bundle?.Attribute("Id");
+            data.UpgradeCode = (string)bundle?.Attribute("UpgradeCode");
             foreach (var p in root.Elements(ns + "WixPackageProperties"))
             {
                 data.Packages.Add(new PackageData

@@ -110,18 +110,48 @@ namespace BurnEngine
             }
         }
 
+        private const string UninstallKey = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall";
+
         /// <summary>
-        /// The BA runs on Mono's .NET 4.8 profile; Windows records the installed framework release
-        /// under this key, which the console's .NET policy reads.
+        /// Keys every Windows machine has that the console reads: the programs list (Uninstall)
+        /// and the installed .NET Framework release (the BA runs on Mono's .NET 4.8 profile).
         /// </summary>
-        public static void RecordFrameworkRelease()
+        public static void PrepareMachine()
         {
+            using (var key = Registry.LocalMachine.CreateSubKey(UninstallKey))
+                key.Flush();
+
             using (var key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Microsoft\NET Framework Setup\NDP\v4\Full"))
             {
                 if (key.GetValue("Release") == null)
                     key.SetValue("Release", 528040, RegistryValueKind.DWord);
                 // Mono keeps registry writes in memory until flushed; other views read the files.
                 key.Flush();
+            }
+        }
+
+        /// <summary>
+        /// Burn's register step: the bundle stands in the programs list while any of its packages
+        /// is installed.
+        /// </summary>
+        public static void RegisterBundle(string bundleId, string upgradeCode, bool registered)
+        {
+            using (var list = Registry.LocalMachine.CreateSubKey(UninstallKey))
+            {
+                if (registered)
+                {
+                    using (var entry = list.CreateSubKey(bundleId))
+                    {
+                        entry.SetValue("BundleUpgradeCode", new[] { upgradeCode }, RegistryValueKind.MultiString);
+                        entry.SetValue("DisplayName", "TaskCentre");
+                        entry.SetValue("BundleCachePath", string.Empty);
+                    }
+                }
+                else
+                {
+                    list.DeleteSubKeyTree(bundleId, false);
+                }
+                list.Flush();
             }
         }
     }

@@ -6,6 +6,7 @@
 // or uninstall changes the next detection.
 //
 //   mono BurnEngine.exe [--setup DIR] [--display full|none|embedded] [-- BA arguments]
+//   mono BurnEngine.exe --make-setup DIR --install DIR [--configurator DIR]   (writes a setup folder)
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -21,6 +22,12 @@ namespace BurnEngine
             string setup = AppDomain.CurrentDomain.BaseDirectory;
             var display = Display.Full;
             var baArgs = new List<string>();
+            if (args.Length > 0 && args[0] == "--make-setup")
+            {
+                int at(string name) => Array.IndexOf(args, name);
+                SetupFolder.Write(Path.GetFullPath(args[1]), Path.GetFullPath(args[at("--install") + 1]), at("--configurator") > 0 ? Path.GetFullPath(args[at("--configurator") + 1]) : null);
+                return 0;
+            }
             for (int i = 0; i < args.Length; i++)
             {
                 if (args[i] == "--setup") setup = Path.GetFullPath(args[++i]);
@@ -33,7 +40,7 @@ namespace BurnEngine
             engine.Variables["WixBundleOriginalSource"] = Path.Combine(setup, "TaskCentre.exe");
             engine.Variables["WixBundleName"] = "TaskCentre";
             engine.Variables["WixBundleLog"] = Path.Combine(MsiState.Root, "bundle.log");
-            MsiState.RecordFrameworkRelease();
+            MsiState.PrepareMachine();
 
             var command = MakeCommand(LaunchAction.Install, display, string.Join(" ", baArgs.ConvertAll(Quote)));
             var application = new BootstrapperApplicationFactory().Create(engine, ref command);

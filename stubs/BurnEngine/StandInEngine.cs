@@ -171,6 +171,8 @@ namespace BurnEngine
             {
                 MsiState.WriteProducts(products);
                 MsiState.WriteExes(exes);
+                if (_bundle.BundleId != null)
+                    MsiState.RegisterBundle(_bundle.BundleId, _bundle.UpgradeCode, products.Count > 0);
             }
             else
             {

@@ -37,7 +37,9 @@ namespace TaskCentre_Installer_Console.Bootstrappers
 
         public virtual void SetStringVariable(string name, string value)
         {
-            _wixEngine.StringVariables[name] = value;
+            // A null value clears the variable; Mono's marshaller rejects null where .NET passes
+            // a null pointer, and an empty value reads the same to the engine and MSI.
+            _wixEngine.StringVariables[name] = value ?? string.Empty;
         }
 
         public virtual string GetStringVariable(string name)

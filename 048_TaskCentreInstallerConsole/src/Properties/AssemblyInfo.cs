@@ -7,3 +7,4 @@ using TaskCentre_Installer_Console;
 [assembly: AssemblyTitle("TaskCentre Installer Console")]
 [assembly: AssemblyVersion("10.0.6500.0")]
 [assembly: AssemblyFileVersion("10.0.6500.0")]
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("InstallerConsole.Tests")]

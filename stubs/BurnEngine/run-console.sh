@@ -1,0 +1,14 @@
+#!/usr/bin/env bash
+# Starts the installation console (048) on the Burn engine stand-in under Xvfb. State (installed
+# products, services, log) goes to $TC_STANDIN_STATE (default ~/.tc-standins); the setup folder and
+# install folder are made there, with the Configurator (049) build as the server package's payload.
+# Extra arguments go to the console (for example: reset=1).
+set -euo pipefail
+here="$(cd "$(dirname "$0")" && pwd)"
+export TC_STANDIN_STATE="${TC_STANDIN_STATE:-$HOME/.tc-standins}"
+export MONO_IOMAP=all
+bin="$here/bin/Debug"
+mono "$bin/BurnEngine.exe" --make-setup "$TC_STANDIN_STATE/setup" --install "$TC_STANDIN_STATE/install" \
+  --configurator "$here/../../049_MeltaTorHostApp/bin/Debug"
+cd "$bin"
+exec xvfb-run -a -s "-screen 0 1024x768x24" mono BurnEngine.exe --setup "$TC_STANDIN_STATE/setup" -- "$@"

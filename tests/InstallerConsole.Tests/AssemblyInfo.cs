@@ -1,0 +1,2 @@
+using System.Runtime.CompilerServices;
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]

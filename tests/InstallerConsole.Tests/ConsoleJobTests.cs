@@ -1,0 +1,129 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using BurnEngine;
+using TaskCentre_Installer_Console;
+using TaskCentre_Installer_Console.Controls;
+using TaskCentre_Installer_Console.Helpers;
+using Xunit;
+
+namespace InstallerConsole.Tests
+{
+    public class ConsoleJobTests
+    {
+        private static TCConsoleMain Console => Bootstrapper.Current?.Controller?.Console;
+
+        private static ComponentInstallationBlock Tile(string id) =>
+            ConsoleSession.WaitFor(() => Console != null && Console["Workflow"] != null ? Console[id] : null);
+
+        private static void Click(ComponentInstallationBlock block, string handler)
+        {
+            var method = typeof(ComponentInstallationBlock).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic);
+            block.BeginInvoke(new Action(() => method.Invoke(block, new object[] { block, EventArgs.Empty })));
+        }
+
+        [Fact]
+        public void Start_RunsPoliciesAndShowsOneTilePerDetectedComponent()
+        {
+            using (var session = new ConsoleSession())
+            {
+                session.Start();
+                var tile = Tile("ClientServer");
+                Assert.Equal(6, Console.Components.Count);
+                Assert.All(new[] { "ClientServer", "Client", "EmailEventAgent", "SQLTriggerAgent", "OracleTriggerAgent", "Workflow" },
+                    id => Assert.Equal(ComponentState.NotInstalled, Console[id].ComponentState));
+            }
+        }
+
+        [Fact]
+        public void Uninstall_RemovesTheServerAndCoreAndTheNextDetectionShowsItAbsent()
+        {
+            using (var session = new ConsoleSession(
+                ConsoleSession.Product("TaskCentre_Core.msi", "10.0.6500.0", "Core"),
+                ConsoleSession.Product("Client_and_Server_Installer.msi", "10.0.6500.0", "Client", "Server", "Scheduler")))
+            {
+                session.Start();
+                Assert.NotEqual(ComponentState.NotInstalled, Tile("ClientServer").ComponentState);
+
+                Click(Tile("ClientServer"), "pbRemove_Click");
+                Assert.Contains("uninstall", session.Answer("Yes"));
+                Assert.Contains("uninstallation", session.Answer("OK"));
+
+                Assert.Empty(MsiState.ReadProducts());
+                ConsoleSession.WaitUntil(() => Console["ClientServer"]?.ComponentState == ComponentState.NotInstalled);
+            }
+        }
+
+        [Fact]
+        public void Install_StopsWhenTheEulaIsDeclined()
+        {
+            using (var session = new ConsoleSession(
+                ConsoleSession.Product("TaskCentre_Core.msi", "10.0.6500.0", "Core"),
+                ConsoleSession.Product("Client_and_Server_Installer.msi", "10.0.6500.0", "Client")))
+            {
+                Microsoft.Win32.Registry.SetValue(@"HKEY_LOCAL_MACHINE\Software\Allador Software\TaskCentre", "LicensingURL", "http://127.0.0.1:9");
+                session.Start();
+                Click(Tile("ClientServer"), "pbInstall_Click");
+                session.Answer("Cancel", f => f.Text.Contains("End User Licence"));
+
+                Assert.Equal(new[] { "Client=3", "Server=2" },
+                    MsiState.ReadProducts().Single(p => p.PackageId == "Client_and_Server_Installer.msi").Features
+                        .Where(f => f.Key == "Client" || f.Key == "Server").Select(f => f.Key + "=" + f.Value));
+            }
+        }
+
+        [Fact]
+        public void Repair_CancelledDuringApplyRollsBackAndReportsTheCancel()
+        {
+            using (var session = new ConsoleSession(
+                ConsoleSession.Product("TaskCentre_Core.msi", "10.0.6500.0", "Core"),
+                ConsoleSession.Product("Client_and_Server_Installer.msi", "10.0.6500.0", "Client", "Server", "Scheduler")))
+            {
+                session.Start();
+                session.Engine.StepDelayMilliseconds = 400;
+                Click(Tile("ClientServer"), "pbRepair_Click");
+                session.Answer("Yes");
+                ConsoleSession.WaitUntil(() => session.Engine.LogLines.ToList().Any(l => l.Contains("Planning complete")));
+                Bootstrapper.Current.CancelModification = true;
+                Assert.Contains("interrupted", session.Answer("OK"));
+                Assert.Equal(2, MsiState.ReadProducts().Count);
+            }
+        }
+
+        [Fact]
+        public void OlderInstall_IsUpgradedAfterTheUserAgrees_WithUnlicensedAgentsLeftOut()
+        {
+            using (var session = new ConsoleSession(
+                ConsoleSession.Product("TaskCentre_Core.msi", "10.0.6400.0", "Core"),
+                ConsoleSession.Product("Client_and_Server_Installer.msi", "10.0.6400.0", "Client", "Server", "Scheduler")))
+            {
+                using (var key = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"Software\Allador Software\TaskCentre"))
+                {
+                    key.SetValue("BuildNumber", 6400, Microsoft.Win32.RegistryValueKind.DWord);
+                    key.Flush();
+                }
+                session.Start();
+                Assert.Contains("upgrade", session.Answer("Yes"));
+                Assert.True(Console["EmailEventAgent"].Unlicensed);
+                Assert.Contains("Upgrade Complete", session.Answer("OK"));
+                Assert.All(MsiState.ReadProducts(), p => Assert.Equal(new Version(10, 0, 6500, 0), p.Version));
+            }
+        }
+
+        [Fact]
+        public void KeyValidator_RefusesKeysThatAreNot31CharactersLong()
+        {
+            Assert.False(new TCKeyValidator().Validate("ABCDE-FGHIJ"));
+        }
+
+        [Fact]
+        public void ArgsParser_ReadsTokensAndRefusesAValueWithoutAName()
+        {
+            var args = ArgsParser.GetParameters(new[] { "/i=Client", "reset", "INSTALLFOLDER=\"C:\\TC\"" });
+            Assert.Equal("Client", args["i"]);
+            Assert.Equal(string.Empty, args["reset"]);
+            Assert.Equal("C:\\TC", args["INSTALLFOLDER"]);
+            Assert.Throws<TaskCentre_Installer_Console.Exceptions.InvalidArgumentsFormatException>(() => ArgsParser.GetParameters(new[] { "=x" }));
+        }
+    }
+}

@@ -1,0 +1,119 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using BurnEngine;
+using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
+
+namespace InstallerConsole.Tests
+{
+    /// <summary>
+    /// Starts the console the way Burn does, through the engine stand-in, over a fresh state folder
+    /// and setup folder, and lets a test drive its window.
+    /// </summary>
+    public sealed class ConsoleSession : IDisposable
+    {
+        public readonly string State = Path.Combine(Path.GetTempPath(), "tc-console-" + Guid.NewGuid().ToString("N"));
+        public StandInEngine Engine;
+        private Thread _engineThread;
+        public int ExitCode = -1;
+
+        public ConsoleSession(params InstalledProduct[] installed)
+        {
+            // The product key of an earlier test would read as an installed version.
+            using (var software = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("Software", true))
+            {
+                software.DeleteSubKeyTree("Allador Software", false);
+                software.Flush();
+            }
+            SetupFolder.Write(Path.Combine(State, "setup"), Path.Combine(State, "install"), null);
+            Environment.SetEnvironmentVariable("TC_STANDIN_STATE", State);
+            MsiState.WriteProducts(installed);
+        }
+
+        public static InstalledProduct Product(string packageId, string version, params string[] localFeatures)
+        {
+            var bundle = BundleData.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "BootstrapperApplicationData.xml"));
+            var package = bundle.Packages.Single(p => p.Id == packageId);
+            var product = new InstalledProduct { ProductCode = package.ProductCode, UpgradeCode = package.UpgradeCode, Version = Version.Parse(version), PackageId = packageId };
+            foreach (var f in package.Features)
+                product.Features[f.Id] = localFeatures.Contains(f.Id) ? MsiState.Local : MsiState.Absent;
+            return product;
+        }
+
+        public void Start()
+        {
+            Engine = new StandInEngine(BundleData.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "BootstrapperApplicationData.xml"))) { StepDelayMilliseconds = 50 };
+            Engine.Variables["WixBundleOriginalSource"] = Path.Combine(State, "setup", "TaskCentre.exe");
+            MsiState.PrepareMachine();
+            TaskCentre_Installer_Console.InstallationHelper.InstallationPath = Path.Combine(State, "install");
+            TaskCentre_Installer_Console.InstallationHelper.TempPath = Path.Combine(State, "temp");
+            var command = Program.MakeCommand(LaunchAction.Install, Display.Full, string.Empty);
+            var application = new BootstrapperApplicationFactory().Create(Engine, ref command);
+            Engine.Application = application;
+            _engineThread = new Thread(() => ExitCode = Engine.RunLoop()) { IsBackground = true };
+            application.OnStartup();
+            _engineThread.Start();
+        }
+
+        public static T WaitFor<T>(Func<T> probe, int seconds = 30) where T : class
+        {
+            var until = DateTime.Now.AddSeconds(seconds);
+            while (DateTime.Now < until)
+            {
+                try
+                {
+                    var value = probe();
+                    if (value != null)
+                        return value;
+                }
+                catch (Exception)
+                {
+                }
+                Thread.Sleep(100);
+            }
+            throw new TimeoutException("Condition not reached");
+        }
+
+        public static void WaitUntil(Func<bool> condition, int seconds = 30) => WaitFor(() => condition() ? "" : null, seconds);
+
+        public Form OpenForm(Func<Form, bool> match) =>
+            WaitFor(() => Application.OpenForms.Cast<Form>().ToList().FirstOrDefault(f => f.Visible && match(f)));
+
+        /// <summary>
+        /// Waits for a message box or wizard step whose text contains the given words and presses
+        /// the button with the given caption.
+        /// </summary>
+        public string Answer(string button, Func<Form, bool> match = null)
+        {
+            var form = OpenForm(f => f.GetType().Name != "TCConsoleMain" && (match == null || match(f)));
+            string text = string.Join(" ", All(form).OfType<Label>().Select(l => l.Text));
+            Engine.Log(LogLevel.Standard, "TEST answering '" + button + "' to: " + form.Text + " / " + text);
+            var target = All(form).OfType<Button>().First(b => b.Text == button);
+            var onClick = typeof(Control).GetMethod("OnClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            form.Invoke(new Action(() => onClick.Invoke(target, new object[] { EventArgs.Empty })));
+            WaitUntil(() => !form.Visible || form.IsDisposed);
+            return text;
+        }
+
+        public static IEnumerable<Control> All(Control root) =>
+            root.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
+
+        public void Dispose()
+        {
+            var console = TaskCentre_Installer_Console.Bootstrapper.Current?.Controller?.Console;
+            if (console != null && !console.IsDisposed)
+            {
+                try { console.Invoke(new Action(console.Close)); } catch (Exception) { }
+            }
+            _engineThread?.Join(10000);
+            Environment.SetEnvironmentVariable("TC_STANDIN_STATE", null);
+            if (Engine != null)
+                lock (Engine.LogLines)
+                    File.WriteAllLines(Path.Combine(Path.GetTempPath(), "tc-console-last.log"), Engine.LogLines);
+            try { Directory.Delete(State, true); } catch (IOException) { }
+        }
+    }
+}
