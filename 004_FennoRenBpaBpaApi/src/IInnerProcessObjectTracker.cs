@@ -5,7 +5,7 @@ using System;
 
 namespace FennoRen.Bpa.BpaApi
 {
-    internal interface IInnerProcessObjectTracker
+    internal interface IInnerProcessObjectTracker : IObjectTracker<IntPtr>
     {
     }
 }

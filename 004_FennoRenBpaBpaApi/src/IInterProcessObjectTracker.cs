@@ -2,7 +2,7 @@ using System;
 
 namespace FennoRen.Bpa.BpaApi
 {
-    internal interface IInterProcessObjectTracker
+    internal interface IInterProcessObjectTracker : IObjectTracker<string>
     {
     }
 }

@@ -3,7 +3,7 @@ using System.Linq;
 
 namespace FennoRen.Bpa.BpaApi
 {
-    internal interface IDecisionToolConfig
+    internal interface IDecisionToolConfig : global::FennoRen.Bpa.BpaApi.IToolConfig
     {
         IEnumerable<IStepParameterMapping> GetInputRuntimeParameters(
             IEnumerable<IStepEditor> availableSteps);

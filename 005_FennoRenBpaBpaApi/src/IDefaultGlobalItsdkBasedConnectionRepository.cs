@@ -7,7 +7,7 @@ using FennoRen.Bpa.BpaApi.Scopes.Connections;
 
 namespace FennoRen.Bpa.BpaApi
 {
-    internal interface IDefaultGlobalItsdkBasedConnectionRepository
+    internal interface IDefaultGlobalItsdkBasedConnectionRepository : global::FennoRen.Bpa.BpaApi.Scopes.Connections.IGlobalConnectionRepository
     {
         void Add(IToolConnection entity);
         void Delete(IToolConnectionId id);

@@ -4,7 +4,7 @@ using FennoRen.Bpa.BpaApi.Scopes.Connections;
 
 namespace FennoRen.Bpa.BpaApi
 {
-    internal interface IGlobalConnectionRepositoryScopeGuard
+    internal interface IGlobalConnectionRepositoryScopeGuard : global::FennoRen.Bpa.BpaApi.Scopes.Connections.IGlobalConnectionRepository
     {
         void Add(IToolConnection entity);
         void Delete(IToolConnectionId id);

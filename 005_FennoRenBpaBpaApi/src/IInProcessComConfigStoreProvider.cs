@@ -2,7 +2,7 @@ using IWTYPESLib;
 
 namespace FennoRen.Bpa.BpaApi
 {
-    internal interface IInProcessComConfigStoreProvider
+    internal interface IInProcessComConfigStoreProvider : IInProcessComProcessComStoreProvider
     {
     }
 }

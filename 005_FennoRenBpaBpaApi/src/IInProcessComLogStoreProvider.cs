@@ -2,7 +2,7 @@ using IWTYPESLib;
 
 namespace FennoRen.Bpa.BpaApi
 {
-    internal interface IInProcessComLogStoreProvider
+    internal interface IInProcessComLogStoreProvider : IInProcessComProcessComStoreProvider
     {
     }
 }

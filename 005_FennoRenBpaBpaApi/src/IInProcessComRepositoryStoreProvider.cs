@@ -2,7 +2,7 @@ using IWTYPESLib;
 
 namespace FennoRen.Bpa.BpaApi
 {
-    internal interface IInProcessComRepositoryStoreProvider
+    internal interface IInProcessComRepositoryStoreProvider : IInProcessComProcessComStoreProvider
     {
     }
 }

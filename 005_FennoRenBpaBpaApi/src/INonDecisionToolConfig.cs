@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace FennoRen.Bpa.BpaApi
 {
-    internal interface INonDecisionToolConfig
+    internal interface INonDecisionToolConfig : global::FennoRen.Bpa.BpaApi.IToolConfig
     {
         void ImportDataRemapping(
             EntryIdMapperDelegate entryIdMapper,

@@ -60,7 +60,7 @@ namespace FennoRen.Bpa.BpaApi
             columnInfo.bStoredFlag = repositoryProperty.IsStored;
             columnInfo.bDisplay = repositoryProperty.IsDisplay;
             columnInfo.bEncrypted = repositoryProperty.IsEncrypted;
-            columnInfo.Compression = repositoryProperty.CompressionMode;
+            columnInfo.Compression = (COMPRESSION_MODE)repositoryProperty.CompressionMode;
             columnInfo.guidColumn = repositoryProperty.Guid;
 
             // A known Type takes priority; VariantType is used only when Type has no mapping, and

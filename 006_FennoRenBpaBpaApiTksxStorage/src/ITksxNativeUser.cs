@@ -5,7 +5,7 @@ using FennoRen.Bpa.BpaApi.TksxStorage;
 
 namespace FennoRen.Bpa.BpaApi
 {
-    internal interface ITksxNativeUser
+    internal interface ITksxNativeUser : global::FennoRen.Bpa.BpaApi.INativeUser
     {
         string Name { get; set; }
         string Domain { get; set; }

@@ -4,7 +4,7 @@ using FennoRen.Bpa.BpaApi.TksxStorage;
 
 namespace FennoRen.Bpa.BpaApi
 {
-    internal interface ITksxUser
+    internal interface ITksxUser : global::FennoRen.Bpa.BpaApi.IUser
     {
         IEntryId UserId { get; }
         string Name { get; }

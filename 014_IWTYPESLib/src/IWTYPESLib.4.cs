@@ -185,12 +185,45 @@ namespace IWTYPESLib
     }
 
     [StructLayout(LayoutKind.Sequential, Pack = 4)]
+    /// <summary>
+    /// Lock details; same layout as LOCKINFO_DOMAIN in the BPA API.
+    /// </summary>
     public struct LOCKINFO
     {
-        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 64)]
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 256)]
         public sbyte[] szUsername;
-        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 64)]
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 128)]
         public sbyte[] szComputerName;
+        public _LI_ORIGINATOR LockOriginator;
+        public int bUseSID;
+        public _SIDMAX Sid;
+    }
+
+    /// <summary>
+    /// Who started a lock. Tool is a lock taken by a tool from the client side (value of Client).
+    /// </summary>
+    public enum _LI_ORIGINATOR
+    {
+        LI_ORIGINATOR_SERVER = 0,
+        LI_ORIGINATOR_CLIENT = 1,
+        Server = 0,
+        Client = 1,
+        Tool = 1,
+    }
+
+    public struct _SID_IDENTIFIER_AUTHORITY
+    {
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 6)]
+        public byte[] Value;
+    }
+
+    public struct _SIDMAX
+    {
+        public byte Revision;
+        public byte SubAuthorityCount;
+        public _SID_IDENTIFIER_AUTHORITY IdentifierAuthority;
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 15)]
+        public uint[] SubAuthority;
     }
 
     public enum RSLS_LOCKTYPE

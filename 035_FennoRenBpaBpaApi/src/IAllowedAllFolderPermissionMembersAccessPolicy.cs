@@ -1,7 +1,7 @@
 
 namespace FennoRen.Bpa.BpaApi
 {
-    internal interface IAllowedAllFolderPermissionMembersAccessPolicy
+    internal interface IAllowedAllFolderPermissionMembersAccessPolicy : global::FennoRen.Bpa.BpaApi.IFolderPermissionsMemberAccessPolicy
     {
     }
 }

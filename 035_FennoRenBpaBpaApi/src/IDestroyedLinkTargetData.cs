@@ -2,7 +2,7 @@ using System;
 
 namespace FennoRen.Bpa.BpaApi
 {
-    internal interface IDestroyedLinkTargetData
+    internal interface IDestroyedLinkTargetData : global::FennoRen.Bpa.BpaApi.ILinkTargetDataReadOnly
     {
         IStepEditor StepEditor { get; }
         bool IsElse { get; }

@@ -1,7 +1,7 @@
 
 namespace FennoRen.Bpa.BpaApi
 {
-    internal interface IDisallowedAllFolderPermissionMembersAccessPolicy
+    internal interface IDisallowedAllFolderPermissionMembersAccessPolicy : global::FennoRen.Bpa.BpaApi.IFolderPermissionsMemberAccessPolicy
     {
     }
 }

@@ -3,7 +3,7 @@ using System.Linq;
 
 namespace FennoRen.Bpa.BpaApi
 {
-    internal interface IFolderMixedFolders
+    internal interface IFolderMixedFolders : global::FennoRen.Bpa.BpaApi.IFolderFolders
     {
     }
 }

@@ -3,7 +3,7 @@ using System.Linq;
 
 namespace FennoRen.Bpa.BpaApi
 {
-    internal interface IFolderSolutionSubFolders
+    internal interface IFolderSolutionSubFolders : global::FennoRen.Bpa.BpaApi.IFolderFolders
     {
     }
 }

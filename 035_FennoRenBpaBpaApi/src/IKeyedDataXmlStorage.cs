@@ -4,7 +4,7 @@ using System.Xml.Linq;
 
 namespace FennoRen.Bpa.BpaApi
 {
-    internal interface IKeyedDataXmlStorage
+    internal interface IKeyedDataXmlStorage : IKeyedData
     {
         string Get(string key, string defaultValue);
         void Delete(string key);

@@ -3,7 +3,7 @@ using System;
 
 namespace FennoRen.Bpa.BpaApi
 {
-    internal interface ILimitedTask : INamedItem
+    internal interface ILimitedTask : INamedItem, global::FennoRen.Bpa.BpaApi.ITask
     {
         string Name { get; set; }
         string Description { get; set; }

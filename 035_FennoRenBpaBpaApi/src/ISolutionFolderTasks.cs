@@ -3,7 +3,7 @@ using System.Linq;
 
 namespace FennoRen.Bpa.BpaApi
 {
-    internal interface ISolutionFolderTasks
+    internal interface ISolutionFolderTasks : global::FennoRen.Bpa.BpaApi.IFolderTasks
     {
     }
 }

@@ -3,7 +3,7 @@ using FennoRen.Bpa.BpaApi;
 
 namespace FennoRen.Bpa.BpaApi
 {
-    internal interface ISolutionSubFolder
+    internal interface ISolutionSubFolder : global::FennoRen.Bpa.BpaApi.IFolder
     {
         void VerifyCanMoveTo(IFolder targetFolder);
     }

@@ -15,7 +15,7 @@ using FennoRen.Sdk.ShellWrapper;
 
 namespace FennoRen.Bpa.BpaApi
 {
-    internal interface IStandardTask
+    internal interface IStandardTask : global::FennoRen.Bpa.BpaApi.ITask, global::FennoRen.Bpa.BpaApi.ITaskFlowRepository
     {
         ITaskCopyright Copyright { get; }
         IEntryId EntryId { get; }

@@ -9,7 +9,7 @@ namespace FennoRen.Bpa.BpaApi {
 	/// Keeps outgoing links per source step plus a separate data record per link; a link removed
 	/// from the data map reads as destroyed.
 	/// </summary>
-	internal class StepsGraph : IStepsGraph {
+	internal class StepsGraph : IStepsGraph, IStepLinksManager {
 
 		public StepsGraph(LinkTargetFactory linkTargetFactory, LinkTargetDataFactory linkTargetDataFactory, IDestroyedLinkTargetData destroyedLinkTargetDataInstance, IEntryIdComparer entryIdComparer) {
 			_linkTargetFactory = linkTargetFactory;

@@ -65,11 +65,11 @@ namespace FennoRen.Bpa.BpaApi
         {
             get 
             {
-                return _taskVariableModel.ParameterType;
+                return (VariableParameterType)_taskVariableModel.ParameterType;
             }
             set
             {
-                _taskVariableModel.ParameterType = value;
+                _taskVariableModel.ParameterType = (NativeStructures.Variables.TASKPARAMFLAGS_DOMAIN)value;
                 if(value==VariableParameterType.None)
                 {
                     _taskVariableModel.Category = NativeStructures.Variables.TASKVARIABLECATEGORY_DOMAIN.TVC_VARIABLE;

@@ -17,7 +17,7 @@ namespace FennoRen.Bpa.BpaApi
         {
             get
             {
-                VariableType type = this.TypeInternal;
+                VariableType type = (VariableType)this.TypeInternal;
                 T behaviour = _behaviours
                     .Where(b => b.SupportedTypes.Contains(type)
                         && b.IsSupportingExisting != IsNew

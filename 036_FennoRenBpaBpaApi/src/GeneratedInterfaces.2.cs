@@ -13,7 +13,7 @@ namespace FennoRen.Bpa.BpaApi
     /// <summary>
     /// A kind of step (event, action or condition provider, or a tool).
     /// </summary>
-    public interface IStepType
+    public interface IStepType : global::FennoRen.Bpa.BpaApi.IProvider
     {
         Guid Type { get; }
 

@@ -7,7 +7,7 @@ using RALVANO.StrongTypes;
 
 namespace FennoRen.Bpa.BpaApi
 {
-    internal interface IToolBuiltInGlobalConnectionRepositoryWrapper
+    internal interface IToolBuiltInGlobalConnectionRepositoryWrapper : global::FennoRen.Bpa.BpaApi.Scopes.Connections.IGlobalConnectionRepository
     {
         IEnumerable<IToolConnection> GetAll();
         void Delete(IToolConnectionId id);

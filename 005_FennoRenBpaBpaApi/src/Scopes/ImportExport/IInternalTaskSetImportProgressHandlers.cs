@@ -3,7 +3,7 @@ using FennoRen.Bpa.BpaApi.Scopes.ImportExport;
 
 namespace FennoRen.Bpa.BpaApi
 {
-    internal interface IInternalTaskSetImportProgressHandlers
+    internal interface IInternalTaskSetImportProgressHandlers : global::FennoRen.Bpa.BpaApi.IExportDialogProgressDialogWrapper, global::FennoRen.Bpa.BpaApi.ITaskSetImportProgressHandlers
     {
         Action OnFinish { get; set; }
         Action OnHide { get; set; }

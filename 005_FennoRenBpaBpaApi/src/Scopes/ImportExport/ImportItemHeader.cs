@@ -18,10 +18,10 @@ namespace FennoRen.Bpa.BpaApi.Scopes.ImportExport
 
         public UInt32 ParentId => _nativeExportItemHeader.ParentId;
 
-        public ImportItemType Type => _nativeExportItemHeader.Type;
+        public ImportItemType Type => (ImportItemType)_nativeExportItemHeader.Type;
 
         public string Name => _nativeExportItemHeader.Name;
 
-        public ImportItemUserSelection ImportAction { get => _nativeExportItemHeader.ImportAction; set => _nativeExportItemHeader.ImportAction = value; }
+        public ImportItemUserSelection ImportAction { get => (ImportItemUserSelection)_nativeExportItemHeader.ImportAction; set => _nativeExportItemHeader.ImportAction = (ExportEntryUserSelection)value; }
     }
 }

@@ -18,7 +18,7 @@ namespace FennoRen.Bpa.BpaApi.Scopes.Locking
 
         /// <inheritdoc />
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1062:Validate arguments of public methods", MessageId = "1")]
-        public LockOriginator Originator => _nativeLockInfo.LockOriginator;
+        public LockOriginator Originator => (LockOriginator)_nativeLockInfo.LockOriginator;
 
         /// <inheritdoc />
         public bool UseSid => _nativeLockInfo.bUseSID != 0;

@@ -5,7 +5,7 @@ using FennoRen.Bpa.BpaApi.Scopes.Steps;
 
 namespace FennoRen.Bpa.BpaApi
 {
-    internal interface IToolStepType
+    internal interface IToolStepType : global::FennoRen.Bpa.BpaApi.IProvider
     {
         Guid RuntimeClsId { get; }
         Guid GlobalClsId { get; }

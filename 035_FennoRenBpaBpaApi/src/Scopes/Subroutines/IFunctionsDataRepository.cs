@@ -8,7 +8,7 @@ using SolutionLib;
 
 namespace FennoRen.Bpa.BpaApi
 {
-    internal interface IFunctionsDataRepository
+    internal interface IFunctionsDataRepository : global::FennoRen.Bpa.BpaApi.Scopes.Subroutines.IGlobalSubroutineDataRepository<global::FennoRen.Bpa.BpaApi.IGlobalFunctionChunksSet>
     {
     }
 }

@@ -4,7 +4,7 @@ using FennoRen.Bpa.BpaApi.Scopes.Subroutines;
 
 namespace FennoRen.Bpa.BpaApi
 {
-    internal interface IGlobalFunctionChunksSet : IGlobalSubroutineChunksSet
+    internal interface IGlobalFunctionChunksSet : IGlobalSubroutineChunksSet, global::FennoRen.Bpa.BpaApi.IFunctionParameters
     {
         FUNCTIONPARAMETER_DOMAIN[] Parameters { get; set; }
     }

@@ -4,7 +4,7 @@ using FennoRen.Bpa.BpaApi.Scopes.Subroutines;
 
 namespace FennoRen.Bpa.BpaApi
 {
-    internal interface INewFormulaDefaultDataFactory
+    internal interface INewFormulaDefaultDataFactory : global::FennoRen.Bpa.BpaApi.Scopes.Subroutines.INewSubroutineDefaultDataFactory<global::FennoRen.Bpa.BpaApi.IGlobalFormulaChunksSet>
     {
     }
 }

@@ -4,7 +4,7 @@ using FennoRen.Bpa.BpaApi.Scopes.Subroutines;
 
 namespace FennoRen.Bpa.BpaApi
 {
-    internal interface INewFunctionDefaultDataFactory
+    internal interface INewFunctionDefaultDataFactory : global::FennoRen.Bpa.BpaApi.Scopes.Subroutines.INewSubroutineDefaultDataFactory<global::FennoRen.Bpa.BpaApi.IGlobalFunctionChunksSet>
     {
     }
 }

@@ -3,7 +3,7 @@ using FennoRen.Bpa.BpaApi.Scopes.Tasks;
 
 namespace FennoRen.Bpa.BpaApi
 {
-    internal interface IRunPending
+    internal interface IRunPending : global::FennoRen.Bpa.BpaApi.Scopes.Tasks.ITaskRunState
     {
         ITaskRunState QueueTask();
         ITaskRunState ScheduleNow();

@@ -3,7 +3,7 @@ using FennoRen.Bpa.BpaApi.Scopes.Data.RegistryProviderInfo;
 
 namespace FennoRen.Bpa.BpaApi
 {
-    internal interface IRegistryMemoryProviderInfo
+    internal interface IRegistryMemoryProviderInfo : global::FennoRen.Bpa.BpaApi.IProviderInfoBase, global::FennoRen.Bpa.BpaApi.IProviderInfoBaseGlobal
     {
         string DisplayName { get; set; }
         Guid ProviderGuid { get; set; }

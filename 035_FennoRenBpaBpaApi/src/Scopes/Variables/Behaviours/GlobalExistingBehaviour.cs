@@ -74,7 +74,7 @@ namespace FennoRen.Bpa.BpaApi.Scopes.Variables.Behaviours
         {
             get
             {
-                return _chunksSet.Type;
+                return (VariableType)_chunksSet.Type;
             }
             set
             {

@@ -56,12 +56,12 @@ namespace FennoRen.Bpa.BpaApi.Scopes.Variables.Behaviours
         {
             get
             {
-                return _chunksSet.Type;
+                return (VariableType)_chunksSet.Type;
             }
             set
             {
                 AccessPolicy.RaiseIfChangingTypeNotAllowed();
-                _chunksSet.Type = value;
+                _chunksSet.Type = (NativeStructures.Variables.TASKVARIABLETYPE_DOMAIN)value;
             }
         }
 

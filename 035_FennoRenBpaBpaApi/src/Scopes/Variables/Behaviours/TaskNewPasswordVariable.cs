@@ -47,7 +47,7 @@ namespace FennoRen.Bpa.BpaApi.Scopes.Variables.Behaviours
 
 		public override VariableType Type
 		{
-			get => _chunksSet.Type;
+			get => (VariableType)_chunksSet.Type;
 			set
 			{
 				base.Type = value;

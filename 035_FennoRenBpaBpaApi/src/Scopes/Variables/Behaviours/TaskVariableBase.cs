@@ -32,12 +32,12 @@ namespace FennoRen.Bpa.BpaApi.Scopes.Variables.Behaviours
 
         public virtual VariableType Type
         {
-            get => _chunksSet.Type;
+            get => (VariableType)_chunksSet.Type;
 
             set
             {
                 AccessPolicy.RaiseIfChangingTypeNotAllowed();
-                _chunksSet.Type = value;
+                _chunksSet.Type = (NativeStructures.Variables.TASKVARIABLETYPE_DOMAIN)value;
             }
         }
 
@@ -46,13 +46,13 @@ namespace FennoRen.Bpa.BpaApi.Scopes.Variables.Behaviours
             get
             {
                 AccessPolicy.RaiseIfAccessingParameterTypeNotAllowed();
-                return _chunksSet.ParameterType;
+                return (VariableParameterType)_chunksSet.ParameterType;
             }
 
             set
             {
                 AccessPolicy.RaiseIfAccessingParameterTypeNotAllowed();
-                _chunksSet.ParameterType = value;
+                _chunksSet.ParameterType = (NativeStructures.Variables.TASKPARAMFLAGS_DOMAIN)value;
 
                 // None keeps the entry a plain variable. Any other parameter type turns it into a
                 // parameter.
