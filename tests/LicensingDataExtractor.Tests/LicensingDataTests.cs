@@ -27,6 +27,10 @@ namespace LicensingDataExtractor.Tests
 
         public void Dispose()
         {
+            // Registry handles the storage leaves open flush when finalized; let them do so before
+            // their key is removed.
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
             Registry.LocalMachine.DeleteSubKeyTree(_root, false);
             if (Directory.Exists(_temp)) Directory.Delete(_temp, true);
         }
