@@ -38,6 +38,11 @@ namespace FennoRen.Bpa.BpaApi
     {
         readonly IEnumerable<ChunkMapping<T>> _mappings;
 
+        public ChunkMappings(params ChunkMapping<T>[] mappings)
+            : this((IEnumerable<ChunkMapping<T>>)mappings)
+        {
+        }
+
         public ChunkMappings(IEnumerable<ChunkMapping<T>> mappings)
         {
             _mappings = mappings;

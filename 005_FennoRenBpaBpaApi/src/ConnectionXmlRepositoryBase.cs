@@ -49,6 +49,36 @@ namespace FennoRen.Bpa.BpaApi
         }
 
         /// <summary>
+        /// The entry of the given type whose first lookup chunk ("LKP1") holds the value; null when
+        /// there is none.
+        /// </summary>
+        protected IEntryChunksSet LookupItemByString1OrDefault(string value, EntryScopeEnum scope, Guid entryType)
+        {
+            return BaseArgs.StoreMain.ListItemsByType(entryType)
+                .Where(e => e.Data.IsChunkPresent("LKP1") && string.Equals(e.Data.GetTextChunk("LKP1"), value, StringComparison.OrdinalIgnoreCase))
+                .Select(e => e.Data)
+                .FirstOrDefault();
+        }
+
+        /// <summary>As LookupItemByString1OrDefault, but a missing entry raises EntryNotFound.</summary>
+        protected IEntryChunksSet LookupItemByString1(string value, EntryScopeEnum scope, Guid entryType)
+        {
+            return LookupItemByString1OrDefault(value, scope, entryType)
+                ?? throw new EntryNotFoundExceptionImpl("Lookup of '" + value + "'", null, null);
+        }
+
+        /// <summary>
+        /// As above; with throwIfMissing a missing entry raises EntryNotFound instead of giving null.
+        /// </summary>
+        protected IEntryChunksSetWithId GetGlobalRootByGlobalClassId(Guid globalClassId, bool throwIfMissing)
+        {
+            var root = GetGlobalRootByGlobalClassId(globalClassId);
+            if (root == null && throwIfMissing)
+                throw new EntryNotFoundExceptionImpl("Global root of " + globalClassId.ToString("B"), null, null);
+            return root;
+        }
+
+        /// <summary>
         /// The provider root entry; it is created below the store root when the tool has none yet.
         /// </summary>
         protected IEntryId GetProviderRootEntryId()

@@ -84,10 +84,10 @@ namespace FennoRen.Bpa.BpaApi
 
                 IToolConnectionHeader header = toolConnectionObjectFactory.CreateHeader(
                     inProviderGlobalClassGuid,
-                    getKey: () => id,
-                    setKey: xn => { },
-                    getDisplayName: () => name,
-                    setDisplayName: xn => { });
+                    getKeyProvider: () => id,
+                    setKeyProvider: xn => { },
+                    getDisplayNameProvider: () => name,
+                    setDisplayNameProvider: xn => { });
 
                 // The settings keep a reference to the parsed element, so renaming through
                 // Set...InConfiguration edits that element only, not the stored XML.

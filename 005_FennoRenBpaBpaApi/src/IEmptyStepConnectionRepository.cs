@@ -6,7 +6,7 @@ using FennoRen.Bpa.BpaApi.Scopes.ToolMeta;
 
 namespace FennoRen.Bpa.BpaApi
 {
-    internal interface IEmptyStepConnectionRepository
+    internal interface IEmptyStepConnectionRepository : IToolStepConnectionRepository
     {
         IEnumerable<IToolConnectionHeader> All(IEntryChunksSet stepData);
         void ReplaceAll(IEntryChunksSet stepData, IEnumerable<IToolConnectionHeader> connectionHeaders);

@@ -6,7 +6,7 @@ using FennoRen.Bpa.BpaApi.Scopes.ToolMeta;
 
 namespace FennoRen.Bpa.BpaApi
 {
-    internal interface IStepConnectionRepositoryScopeGuard
+    internal interface IStepConnectionRepositoryScopeGuard : IToolStepConnectionRepository
     {
         IEnumerable<IToolConnectionHeader> All(IEntryChunksSet stepData);
         void ReplaceAll(IEntryChunksSet stepData,

@@ -49,6 +49,10 @@ namespace FennoRen.Bpa.BpaApi
         public byte[] GetImpExpData(IStoreMain pConfigStore, IMPEXP_OPERATION operation, byte[] rgbData, IAPImportExportCallback pCallback)
             => ImportExportServices.GetImpExpData(pConfigStore, operation, rgbData, pCallback);
 
+        public bool HasOutput() => ConfigServices.HasOutput();
+
+        public byte[] GetSelectedInParams() => ConfigServices.GetSelectedInParams();
+
         private void DestroySchema()
         {
             if (_targetComObject != null && Marshal.IsComObject(_targetComObject))

@@ -209,7 +209,7 @@ namespace FennoRen.Bpa.BpaApi
         }
 
         public IEnumerable<IEntryId> FindRows(string key, bool isKeySearch, bool isCaseSensitive, bool isExactMatch,
-            uint columnNumber)
+            uint columnNumber = 0)
         {
             return _findRows(key, isKeySearch, isCaseSensitive, isExactMatch, columnNumber);
         }

@@ -93,3 +93,25 @@ namespace FennoRen.Bpa.BpaApi.CoreInfrastructure.FromDomain.ConnectionXmls.Conne
         public class SapCsConnection { }
     }
 }
+
+namespace FennoRen.Bpa.BpaApi
+{
+    /// <summary>
+    /// Which index of the table of contents a lookup searches. Only Parent is used here; the
+    /// native numbers are not in the sources, these are chosen.
+    /// </summary>
+    internal enum TableOfContentSeekType : uint
+    {
+        Lookup1 = 1,
+        Lookup2 = 2,
+        Lookup3 = 3,
+        Lookup4 = 4,
+        Parent = 5,
+    }
+
+    /// <summary>System task commands for IClientConnector.DoSysTask; the number is chosen here.</summary>
+    internal static class SysTask
+    {
+        public const uint DoSysMigrateTasksDatabase = 1;
+    }
+}

@@ -22,7 +22,7 @@ namespace FennoRen.Bpa.BpaApi
         {
             _newConnectionRepository =
                 (providerAnyClassGuid) =>
-                providerLookup.DoGlobalGuidJob(providerAnyClassGuid,
+                providerLookup.DoGlobalGuidJob<IToolStepConnectionRepository>(providerAnyClassGuid,
                     toolGuid => {
                         var toolGuidVal = toolGuid.Global;
 

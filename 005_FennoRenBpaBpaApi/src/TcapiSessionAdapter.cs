@@ -30,6 +30,11 @@ namespace FennoRen.Bpa.BpaApi {
             ((ITCAPIContext)_inner).GetUserEntryID(out peidUser);
         }
 
+        // A .tksx session raises no server notifications.
+        public event ITCAPISessionEvents_NotifyAsyncCallCompleteEventHandler NotifyAsyncCallComplete { add { } remove { } }
+        public event ITCAPISessionEvents_APINotifyEventHandler APINotify { add { } remove { } }
+        public event ITCAPISessionEvents_NotifyAsyncCallComplete2EventHandler NotifyAsyncCallComplete2 { add { } remove { } }
+
         public int ResolveTaskID(string TaskPath) {
             throw new NotImplementedException();
         }

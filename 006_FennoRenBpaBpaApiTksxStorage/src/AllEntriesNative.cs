@@ -110,7 +110,7 @@ namespace FennoRen.Bpa.BpaApi.TksxStorage
             {
                 // A chunk without a name attribute throws NullReferenceException, and text that is
                 // not Base64 throws FormatException.
-                chunkSetResult.AddChunk(item.Attribute("name").Value, Convert.FromBase64String(item.Value), isEncrypted: false);
+                chunkSetResult.AddChunk(item.Attribute("name").Value, Convert.FromBase64String(item.Value));
             }
 
             return chunkSetResult;

@@ -63,12 +63,12 @@ namespace FennoRen.Bpa.BpaApi.TksxStorage {
         /// </summary>
         public IBase64EncodedString Lookup1() {
             return _base64EncodedStringFactory(_rawEntryHeaderElement.Attribute("LKP1")?.Value, 
-                                               isLookup: true);
+                                               isEncoded: true);
         }
 
         public IBase64EncodedString Lookup2() {
             return _base64EncodedStringFactory(_rawEntryHeaderElement.Attribute("LKP2")?.Value, 
-                                               isLookup: true);
+                                               isEncoded: true);
         }
 
         /// <summary>

@@ -90,7 +90,7 @@ namespace FennoRen.Bpa.BpaApi.TksxStorage
                 return;
             }
 
-            var entryIdBase2 = _entriesSet.CreateEntry(etEntryType, guidEntryType);
+            var entryIdBase2 = _entriesSet.CreateEntry((EntryScopeEnum)etEntryType, guidEntryType);
             pEntryID = entryIdBase2;
         }
 

@@ -546,6 +546,10 @@ namespace IWTYPESLib
         void SetActionData([In] IWENTRYID eidTask, [In] IWENTRYID eidAction, [In] byte[] rgbData);
         byte[] GetActionData([In, Out] ref IWENTRYID peidTask, [In, Out] ref IWENTRYID peidAction);
         void UpdateActionAttributes([In, MarshalAs(UnmanagedType.BStr)] string bstrName, [In, MarshalAs(UnmanagedType.BStr)] string bstrDescription, [In] object varReserved);
+        /// <summary>Whether the step configured by the last SetActionData has output parameters.</summary>
+        bool HasOutput();
+        /// <summary>The step's selected input parameters, as packed ParameterMap records.</summary>
+        byte[] GetSelectedInParams();
     }
 
     [Guid("6C1F7B0E-1D2A-4B6E-9C40-2E57B1A0C009"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]

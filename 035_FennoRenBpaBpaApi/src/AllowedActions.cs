@@ -91,7 +91,7 @@ namespace FennoRen.Bpa.BpaApi
 
             if (isForSystemAdministrator)
             {
-                return allProviders.Select(p => _toolStepTypeFactory(p.Config)).ToList();
+                return allProviders.Select(p => (IProvider)_toolStepTypeFactory(p.Config)).ToList();
             }
             //all allowed Actions
             var getProviderOrNull = new Func<Guid, IProvider>((Guid x) =>

@@ -93,9 +93,9 @@ namespace FennoRen.Bpa.BpaApi
             => new PublicOperationExceptionImpl($"{contextDescription}: {innerException.Message}", innerException);
 
         public NameBlankException NewNameBlankException(string contextDescription, NameBlankException innerException)
-            => new NameBlankExceptionImpl(innerException.InvalidName, $"{contextDescription}: {innerException.Message}", innerException);
+            => new NameBlankExceptionImpl(innerException.ParamName, $"{contextDescription}: {innerException.Message}", innerException);
 
         public NameTooLongException NewNameTooLongException(string contextDescription, NameTooLongException innerException)
-            => new NameTooLongExceptionImpl(innerException.InvalidName, innerException.MaxLength, $"{contextDescription}: {innerException.Message}", innerException);
+            => new NameTooLongExceptionImpl(innerException.ParamName, innerException.MaxLength, $"{contextDescription}: {innerException.Message}", innerException);
     }
 }

@@ -6,8 +6,8 @@ using FennoRen.Bpa.BpaApi.NativeStructures;
 
 namespace FennoRen.Bpa.BpaApi
 {
-    internal interface IActiveUsers
+    internal interface IActiveUsers : IEnumerable<IActiveUser>
     {
-        IEnumerator<IActiveUser> GetEnumerator();
+        new IEnumerator<IActiveUser> GetEnumerator();
     }
 }

@@ -2,7 +2,7 @@ using System.Linq;
 
 namespace FennoRen.Bpa.BpaApi
 {
-    internal interface IUniqueNamesList
+    internal interface IUniqueNamesList : IConstrainedList<IInternalStepEditor>
     {
     }
 }

@@ -16,3 +16,15 @@ namespace FennoRen.Bpa.BpaApi
         }
     }
 }
+
+namespace FennoRen.Bpa.BpaApi
+{
+    public static partial class ManagedCDataExtension
+    {
+        /// <summary>A DWORD chunk read as a 64-bit value; defaultValue when the chunk is missing.</summary>
+        public static long GetDWORDChunk(this IEntryChunksSet managedCData, string chunkName, long defaultValue)
+        {
+            return managedCData.IsChunkPresent(chunkName) ? managedCData.GetDWORDChunk(chunkName) : defaultValue;
+        }
+    }
+}

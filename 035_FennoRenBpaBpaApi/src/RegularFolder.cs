@@ -177,7 +177,7 @@ namespace FennoRen.Bpa.BpaApi
                                                                  currentEntryId,
                                                                  EntryScopeEnum.ES_FOLDERS,
                                                                  e)
-                        select _folderFactory(_storeEdgeFactory(t.Id), t.Data));
+                        select _folderFactory(_storeEdgeFactory(t.Id, currentEntryId), t.Data));
 
                 return _mixedFolderFoldersFactory(enumerable1);
             }

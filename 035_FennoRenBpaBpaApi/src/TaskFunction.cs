@@ -29,7 +29,7 @@ namespace FennoRen.Bpa.BpaApi
                 getName: () => this.Name,
                 getFullBody: () => base.Body,
                 setFullBody: (newFullBody) => base.Body = newFullBody,
-                getParameter: () => functionParameters);
+                paramatersProvider: () => functionParameters);
         }
 
         /// <summary>

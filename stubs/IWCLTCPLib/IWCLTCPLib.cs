@@ -44,7 +44,7 @@ namespace IWCLTCPLib
 
     public interface ITCAPI
     {
-        TCAPISession Logon(LOGONTYPE LOGONTYPE, object ServerName, object UserName, object Password, object Domain);
+        TCAPISession Logon(LOGONTYPE LOGONTYPE, object ServerName, object UserName, object Password, object Domain = null);
         bool ConnectCallbackOnLogon { get; set; }
     }
 
@@ -54,6 +54,10 @@ namespace IWCLTCPLib
 
     public interface ITCAPISession
     {
+        // The session's events, which the BPA API's session wrapper hands on.
+        event ITCAPISessionEvents_NotifyAsyncCallCompleteEventHandler NotifyAsyncCallComplete;
+        event ITCAPISessionEvents_APINotifyEventHandler APINotify;
+        event ITCAPISessionEvents_NotifyAsyncCallComplete2EventHandler NotifyAsyncCallComplete2;
         ITCAPITaskFolders Folders { get; }
         int ResolveTaskID(string TaskPath);
         ITCAPITaskItem OpenTaskItem(object TaskPathID);
@@ -77,10 +81,6 @@ namespace IWCLTCPLib
 
     public interface TCAPISession : ITCAPISession
     {
-        // The session's events, which the BPA API's session wrapper hands on.
-        event ITCAPISessionEvents_NotifyAsyncCallCompleteEventHandler NotifyAsyncCallComplete;
-        event ITCAPISessionEvents_APINotifyEventHandler APINotify;
-        event ITCAPISessionEvents_NotifyAsyncCallComplete2EventHandler NotifyAsyncCallComplete2;
     }
 
     public interface ITCAPITaskFolders : IEnumerable
@@ -94,6 +94,8 @@ namespace IWCLTCPLib
         string Name { get; }
         ITCAPITaskFolders ChildFolders { get; }
         ITCAPITaskItems Contents { get; }
+        /// <summary>The categories of the session the folder belongs to.</summary>
+        ITCAPICategories Categories { get; }
     }
 
     public interface ITCAPITaskItems : IEnumerable
@@ -342,6 +344,7 @@ namespace IWCLTCPLib
             _name = name;
         }
 
+        public ITCAPICategories Categories { get { return _session.Categories; } }
         public string Name { get { return _name; } }
 
         public ITCAPITaskFolders ChildFolders

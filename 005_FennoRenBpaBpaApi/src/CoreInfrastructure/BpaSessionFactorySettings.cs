@@ -11,6 +11,7 @@ namespace FennoRen.Bpa.BpaApi.CoreInfrastructure
     internal class BpaSessionFactorySettings
     {
         public ITcapiSessionProviderInfo SessionProvider { get; set; }
+        public ConnectionModeEnum ConnectionMode { get; set; }
         public Func<ITcapiSessionProviderInfo, CancellationToken, IBpaSession> SessionFactory { get; set; }
         public CancellationToken CancellationToken { get; set; }
     }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Runtime.InteropServices.ComTypes;
+using FILETIME = System.Runtime.InteropServices.ComTypes.FILETIME;
 using FennoRen.Bpa.BpaApi.CoreInfrastructure.Threaded;
 using FennoRen.Bpa.BpaApi.Solution;
 using SolutionLib.Packages;

@@ -10,6 +10,8 @@ namespace FennoRen.Bpa.BpaApi.Data
         byte[] GetChunkData();
         void RemoveChunk(string fieldName);
         void RemoveChunk(int fieldId);
+        /// <summary>Appends the chunks of a serialized chunk set.</summary>
+        void AddChunkData(byte[] data);
     }
 
     internal class EntryData : IEntryData
@@ -24,6 +26,7 @@ namespace FennoRen.Bpa.BpaApi.Data
         }
 
         public byte[] GetChunkData() => _chunksSet.GetChunkData();
+        public void AddChunkData(byte[] data) => _chunksSet.AddChunkData(data);
 
         public void RemoveChunk(string fieldName) => _chunksSet.RemoveChunk(fieldName);
 

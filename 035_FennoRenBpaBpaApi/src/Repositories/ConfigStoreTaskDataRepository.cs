@@ -117,14 +117,14 @@ namespace FennoRen.Bpa.BpaApi.Repositories
             // old DSBL value, so ~DSB keeps the previous state.
             if (!updateEntry)
             {
-                disabledChunksSet.AddDWORDChunk("DSBL", data.IsDisabled ? 1 : 0, keepCurrentValue: false);
-                disabledChunksSet.AddDWORDChunk("~DSB", data.IsDisabled ? 0 : 1, keepCurrentValue: false);
+                disabledChunksSet.AddDWORDChunk("DSBL", data.IsDisabled ? 1 : 0);
+                disabledChunksSet.AddDWORDChunk("~DSB", data.IsDisabled ? 0 : 1);
             }
             else
             {
                 var disabledState = disabledChunksSet.GetDWORDChunk("DSBL", 0);
-                disabledChunksSet.AddDWORDChunk("DSBL", data.IsDisabled ? 1 : 0, keepCurrentValue: false);
-                disabledChunksSet.AddDWORDChunk("~DSB", disabledState, keepCurrentValue: false);
+                disabledChunksSet.AddDWORDChunk("DSBL", data.IsDisabled ? 1 : 0);
+                disabledChunksSet.AddDWORDChunk("~DSB", disabledState);
             }
 
             DateTime Now = _currentTime.Now;
@@ -140,15 +140,15 @@ namespace FennoRen.Bpa.BpaApi.Repositories
                 var VarVals = _createChunksSetFactory(new byte[0]);
                 // The default TVVD is a set that holds one DWORD 0 in chunk -1; it is replaced
                 // below when there are local variables.
-                VarVals.AddDWORDChunk(-1, 0, keepCurrentValue: false);
-                disabledChunksSet.AddChunk("TVVD", VarVals.GetChunkData(), keepCurrentValue: false);
+                VarVals.AddDWORDChunk(-1, 0);
+                disabledChunksSet.AddChunk("TVVD", VarVals.GetChunkData());
 
                 // Only variables that are not task-instance variables are stored.
                 var localVars = variableValues.Where(v => !v.IsTaskInstance).ToList();
                 if (localVars.Count > 0)
                 {                    
                     var buffer = _tvvdChunksSetBuilder.BuildVarVals(id.EntryId, localVars.ToArray());
-                    disabledChunksSet.AddChunk("TVVD", buffer, keepCurrentValue: false);
+                    disabledChunksSet.AddChunk("TVVD", buffer);
                 }
             }
 

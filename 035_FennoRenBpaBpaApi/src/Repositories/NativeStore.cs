@@ -61,7 +61,7 @@ namespace FennoRen.Bpa.BpaApi.Repositories
             }
             catch (COMException e) when(e.ErrorCode == SVR_E_OUTOFLICENSES)
             {
-                throw new ServerOutOfLicensesExceptionImpl();
+                throw new ServerOutOfLicensesExceptionImpl(ServerOutOfLicensesExceptionObjectClass.Task);
             }
         }
 
@@ -81,7 +81,7 @@ namespace FennoRen.Bpa.BpaApi.Repositories
             }
             catch (COMException e) when (e.ErrorCode == SVR_E_OUTOFLICENSES)
             {
-                throw new ServerOutOfLicensesExceptionImpl();
+                throw new ServerOutOfLicensesExceptionImpl(ServerOutOfLicensesExceptionObjectClass.Task);
             }
         }
 

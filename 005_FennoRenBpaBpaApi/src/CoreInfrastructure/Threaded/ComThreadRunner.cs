@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 
 namespace FennoRen.Bpa.BpaApi.CoreInfrastructure.Threaded
 {
+	using Task = System.Threading.Tasks.Task;
 	/// <summary>
 	/// Runs work synchronously on the scheduler's worker thread; every caller must share one
 	/// instance so they use the same thread.

@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 
 namespace FennoRen.Bpa.BpaApi.CoreInfrastructure.Threaded
 {
+	using Task = System.Threading.Tasks.Task;
 	/// <summary>
 	/// Base for wrappers that route every call on Inner through the COM scheduler, or run it inline
 	/// when already on that thread.

@@ -12,7 +12,7 @@ namespace FennoRen.Bpa.BpaApi.CoreInfrastructure.Infrastructure.ScopesRegistrati
     {
         public void Register(TypeRegistrarWithPolicy registrar)
         {
-            registrar.RegisterType<Scopes.ServerOptions.ServerOptions>()
+            registrar.RegisterType<global::FennoRen.Bpa.BpaApi.Scopes.ServerOptions.ServerOptions>()
                      .AsImplementedInterfaces()
                      .SingleInstance();
             registrar.RegisterType<CategoriesSettings>()

@@ -1,4 +1,5 @@
 using Autofac;
+using ITSLicensing = FennoRen.Bpa.BpaApi.CoreInfrastructure.FromDomain.Licensing.LicensingNatives.ITSLicensing;
 using FennoRen.Bpa.BpaApi.CoreInfrastructure.FromDomain.Licensing.LicensingNatives;
 using IWTYPESLib;
 
