@@ -2,6 +2,7 @@
 // licence registration call: a window with the title-bar button visibilities, the dock states,
 // and a registration that only keeps the key it is given (it unlocks nothing).
 using System.Windows;
+using System.Windows.Input;
 using System.Windows.Markup;
 
 [assembly: XmlnsDefinition("http://schemas.syncfusion.com/wpf", "Syncfusion.Windows.Shared")]
@@ -17,6 +18,15 @@ namespace Syncfusion.Windows.Shared
     /// </summary>
     public class ChromelessWindow : Window
     {
+        /// <summary>Closes the window it is executed on.</summary>
+        public static readonly RoutedCommand CloseWindow = new RoutedCommand("CloseWindow", typeof(ChromelessWindow));
+
+        static ChromelessWindow()
+        {
+            CommandManager.RegisterClassCommandBinding(typeof(ChromelessWindow),
+                new CommandBinding(CloseWindow, (s, e) => ((Window)s).Close()));
+        }
+
         public static readonly DependencyProperty MaximizeBoxVisibilityProperty =
             DependencyProperty.Register(nameof(MaximizeBoxVisibility), typeof(Visibility), typeof(ChromelessWindow), new PropertyMetadata(Visibility.Visible));
 
