@@ -33,6 +33,27 @@ namespace FennoRen.Bpa.BpaApi.CoreInfrastructure.Infrastructure
         }
 
         /// <summary>
+        /// Builds the container of one session: the common types, this process's COM types, the
+        /// scopes, the session type (resolved as IBpaSession) and the services types given.
+        /// </summary>
+        public IContainer Build(ITcapiSessionProviderInfo sessionProviderInfo, Type sessionType, CancellationToken cancellationToken, Type[] servicesTypeOverride)
+        {
+            var tracer = new BpaApiTracer();
+            var builder = _containerBuilderFactory();
+            new Common.Infrastructure.DomainContainerBuilder().RegisterCoreCommonTypes(builder, sessionProviderInfo, cancellationToken, tracer);
+            RegisterInProces32BitTypes(builder, cancellationToken, sessionProviderInfo);
+            RegisterScopes(tracer, builder);
+            builder.RegisterType(sessionType).As<IBpaSession>();
+            foreach (var servicesType in servicesTypeOverride ?? new Type[0])
+            {
+                builder.RegisterType(servicesType).AsImplementedInterfaces();
+            }
+            var container = builder.Build();
+            tracer.TraceVerbose("Building container finished");
+            return container;
+        }
+
+        /// <summary>
         /// Scope registrars are discovered in a throwaway container built from this assembly, and
         /// their registrations go into the builder used after the session is created.
         /// </summary>
