@@ -24,6 +24,22 @@ namespace FennoRen.Bpa.BpaApi
             _configHostService = configHostService;
         }
 
+        /// <summary>
+        /// Longest step name the designer shows under a step; longer names are cut and end in
+        /// "...".
+        /// </summary>
+        internal const int MaxDiagramNameLength = 30;
+
+        /// <summary>
+        /// The step name as the process designer shows it under the step.
+        /// </summary>
+        public static string GetStepDisplayNameOnDiagram(string name)
+        {
+            if (name == null || name.Length <= MaxDiagramNameLength)
+                return name;
+            return name.Substring(0, MaxDiagramNameLength - 3) + "...";
+        }
+
         public void SetName(IToolConfigData configData, string name)
         {
             DoActionDataJob(configData, (config) =>

@@ -73,6 +73,8 @@ internal class BpaSessionFilteredByServerRole<T> : IInternalBpaSession where T :
 
     public IServerMeta ServerMeta => _inner.ServerMeta;
 
+    public ITokenManager TokenManager => _inner.TokenManager;
+
     /// <summary>
     /// Either the server or the system administrator role grants access.
     /// </summary>

@@ -1024,6 +1024,12 @@ namespace FennoRen.Bpa.BpaApi
         bool ResilienceEnabled { get; set; }
 
         IEntryChunksSet Data { get; }
+
+        /// <summary>
+        /// The addresses the server can listen on: "ANY" (all addresses) first, then those of the
+        /// machine and the ones configured.
+        /// </summary>
+        System.Collections.Generic.IEnumerable<string> AvailableInterfaces { get; }
     }
 
     public interface IServerStatus

@@ -33,6 +33,12 @@ namespace FennoRen.Bpa.BpaApi
         IOemInformation OemInformation { get; }
         IMaintenance Maintenance { get; }
         IServerMeta ServerMeta { get; }
+
+        /// <summary>
+        /// The OAuth2 tokens of tool connections (the SMTP options store the tokens of a sign-in
+        /// here).
+        /// </summary>
+        ITokenManager TokenManager { get; }
         Scopes.Agents.IAgents Agents { get; }
         IRecycleBin RecycleBin { get; }
         IImportExport ImportExport { get; }

@@ -11,6 +11,12 @@ namespace FennoRen.Bpa.BpaApi
         /// <summary>
         ///     Gets or sets switch to enable/disable automatically deleting event log entries that are older then specified number of days.
         /// </summary>
+        /// <summary>
+        /// True when the server keeps its store (and so its event log) in SQL Server; the
+        /// user-defined purge script applies only then.
+        /// </summary>
+        bool IsSqlServerStore { get; }
+
         bool PurgeLogEntriesEnabled { get; set; }
 
         /// <summary>

@@ -64,6 +64,10 @@ namespace FennoRen.Bpa.BpaApi.CoreInfrastructure
 
         public IServerMeta ServerMeta => Resolve<IServerMeta>();
 
+        private ITokenManager _tokenManager;
+
+        public ITokenManager TokenManager => _tokenManager ?? (_tokenManager = new SessionTokenManager());
+
         public IMaintenance Maintenance => Resolve<IMaintenance>();
 
         public IAgents Agents => Resolve<IAgents>();

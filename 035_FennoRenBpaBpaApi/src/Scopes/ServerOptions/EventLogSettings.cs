@@ -29,6 +29,20 @@ namespace FennoRen.Bpa.BpaApi.Scopes.ServerOptions
             Password = _cdata.GetEncryptedTextChunk("PSPW", PS_USRPASS_KEY, string.Empty);
         }
 
+        /// <summary>
+        /// Read from the server's registry value StoreType ("SQL" or "INT"), which the server
+        /// configuration writes.
+        /// </summary>
+        public bool IsSqlServerStore
+        {
+            get
+            {
+                using (var hklm = Microsoft.Win32.RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, Microsoft.Win32.RegistryView.Registry32))
+                using (var key = hklm.OpenSubKey(@"SOFTWARE\Allador Software\TaskCentre"))
+                    return string.Equals(key?.GetValue("StoreType") as string, "SQL", System.StringComparison.OrdinalIgnoreCase);
+            }
+        }
+
         public bool RunUserDefinedScriptEnbaled { get; set; }
 
         public bool AuthenticationEnabled { get; set; }

@@ -47,6 +47,25 @@ namespace FennoRen.Bpa.BpaApi.Scopes.ServerOptions
 
         public IEntryChunksSet Data => _cdata;
 
+        public System.Collections.Generic.IEnumerable<string> AvailableInterfaces
+        {
+            get
+            {
+                var addresses = new System.Collections.Generic.List<string> { "ANY" };
+                foreach (var address in System.Net.Dns.GetHostAddresses(System.Net.Dns.GetHostName()))
+                {
+                    if (address.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork)
+                        addresses.Add(address.ToString());
+                }
+                foreach (var configured in new[] { InterfaceMaster, InterfaceSlave })
+                {
+                    if (!string.IsNullOrEmpty(configured))
+                        addresses.Add(configured);
+                }
+                return System.Linq.Enumerable.ToList(System.Linq.Enumerable.Distinct(addresses, System.StringComparer.OrdinalIgnoreCase));
+            }
+        }
+
         IEntryChunksSet IServerSettingsInternal.ToChunkSet()
         {
             IEntryChunksSet chunks = new FennoRen.Bpa.BpaApi.ManagedCData();
