@@ -22,12 +22,12 @@ using BPAClientServices.Interfaces;
 using BPAClientServices.Model;
 using BPAClientServices.Model.Containers;
 using BPAClientServices.Model.Workspace;
-using BPAClientServices.Model.WorkspaceMessaging;
 using BPAClientServices.Storage;
 using BPAClientServices.ViewModelBase.Commands;
 using BPAClientServices.ViewModelBase.Services;
 using FennoRen.Bpa.BpaApi;
 using IWTYPESLib;
+using Task = System.Threading.Tasks.Task;
 
 namespace BPAClientControl.BPAViewModel
 {

@@ -2,7 +2,6 @@ using System.Windows;
 using BPAClientServices;
 using BPAClientServices.Model;
 using BPAClientServices.Model.Containers;
-using BPAClientServices.Model.TaskVisualization;
 using Syncfusion.UI.Xaml.Diagram;
 
 namespace BPAClientControl.BPAViewModel

@@ -3,7 +3,6 @@ using System.Linq;
 using BPAClientServices;
 using BPAClientServices.Model;
 using BPAClientServices.Model.Containers;
-using BPAClientServices.Model.TaskVisualization;
 using Syncfusion.UI.Xaml.Diagram;
 
 namespace BPAClientControl.BPAViewModel

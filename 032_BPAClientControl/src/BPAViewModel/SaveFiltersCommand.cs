@@ -1,8 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Input;
-using BPAClientServices.DynamicLogging.Controls.GridEmbedded.NavExtensions;
-using BPAClientControl.DynamicLogging;
 
 namespace BPAClientControl.BPAViewModel
 {

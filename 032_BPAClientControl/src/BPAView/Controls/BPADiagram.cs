@@ -16,7 +16,7 @@ using BPAClientServices.BpaMessageBoxControl;
 using BPAClientServices.Exceptions;
 using BPAClientServices.Interfaces;
 using BPAClientServices.Model;
-using BPAClientServices.Model.BPAToolModule;
+using static BPAClientServices.Model.BPAToolModule;
 using BPAClientServices.Model.Containers;
 using BPAClientServices.ViewModelBase.Commands;
 using Syncfusion.UI.Xaml.Diagram;

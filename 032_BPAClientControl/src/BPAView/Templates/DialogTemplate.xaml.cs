@@ -1,4 +1,3 @@
-using BPAClientControl.BPAView.DialogViewModel;
 using BPAClientServices.BpaMessageBoxControl;
 using BPAClientServices.Interfaces;
 using BPAClientServices.Services;

@@ -11,10 +11,8 @@ using System.Threading.Tasks;
 using System.Diagnostics;
 using System.Linq;
 using System.Windows.Interop;
-using BPAClientServices.Configuration;
 using BPAClientServices.Interfaces;
 using BPAClientServices.Model.Containers;
-using BPAClientControl.BPAView.Nodes;
 using BPAClientServices.BpaMessageBoxControl;
 using BPAClientControl.BPAViewModel;
 

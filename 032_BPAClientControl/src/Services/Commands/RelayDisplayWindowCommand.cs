@@ -1,5 +1,4 @@
 using BPAClientServices.BpaMessageBoxControl;
-using BPAClientServices.Configuration;
 using BPAClientServices.Exceptions;
 using BPAClientServices.Interfaces;
 using BPAClientServices.ViewModelBase.Commands;

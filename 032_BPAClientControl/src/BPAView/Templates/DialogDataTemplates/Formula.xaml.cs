@@ -10,7 +10,7 @@ namespace BPAClientControl.BPAView.Templates.DialogDataTemplates
     using System.Windows.Controls;
     using System.Windows.Input;
     using BPAClientServices.Model;
-    using BPAClientServices.Model.SystemFunctionItem;
+    using static BPAClientServices.Model.SystemFunctionItem;
     using Syncfusion.Windows.Edit;
     using System.Xml.Linq;
 
