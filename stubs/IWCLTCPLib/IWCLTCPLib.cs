@@ -167,7 +167,11 @@ namespace IWCLTCPLib
                     userNode = u;
             if (userNode == null)
                 throw new COMException("The logon attempt failed.", E_LOGON_FAILED);
-            return new Session(path, definition);
+            // The session's server objects (see ServerStandIn.cs) are reached as COM objects.
+            ServerState state = ServerState.Get(server);
+            Session session = new Session(path, definition);
+            session.Connector = new ServerConnector(state, state.LogOn(userNode.GetAttribute("Name")), session);
+            return (TCAPISession)ComObject.Wrap(session);
         }
 
         /// <summary>Where the stand-in looks for the definition of a server.</summary>
@@ -182,8 +186,27 @@ namespace IWCLTCPLib
         }
     }
 
-    internal class Session : TCAPISession
+    internal class Session : TCAPISession, ITCAPIExtendedAccess
     {
+        /// <summary>Id under which a session hands out its server's client connector.</summary>
+        public const uint ClientConnectorObjectId = 0x3D00;
+
+        /// <summary>The client connector of the session's server.</summary>
+        internal ServerConnector Connector { get; set; }
+
+        public object GetExtendedObject(uint dwObjID)
+        {
+            if (dwObjID != ClientConnectorObjectId || Connector == null)
+                throw new COMException("No such object: " + dwObjID, unchecked((int)0x80004002));
+            return ComObject.Wrap(Connector);
+        }
+
+        /// <summary>Records a run request the server got by task id.</summary>
+        internal void Record(string kind, int taskId)
+        {
+            Record(kind, (TaskItem)OpenTaskItem(taskId), 0);
+        }
+
         private readonly string _path;
         private readonly XmlDocument _definition;
 

@@ -1,0 +1,725 @@
+// Stand-in for the product server's own objects behind a TCAPI session (the server is a host
+// program that is not here): the client connector (extended object 0x3D00 of a session) and the
+// config, log and repository stores (IWTYPESLib.IStoreMain), held in memory for the life of the
+// process. The objects are handed out the way COM hands out interfaces: ComObject wraps them so
+// that a cast to any interface whose members the object has succeeds (as QueryInterface does
+// for a redeclared interface with the same members), and calls are passed on by member name.
+// Users and passwords come from the server definition file (see IWCLTCPLib.cs). Licence keys the
+// stand-in holds are never valid, and adding a key is refused. Runs and queued tasks are recorded
+// in the server's runs file.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using System.Text;
+using IWTYPESLib;
+
+namespace IWCLTCPLib
+{
+    /// <summary>A server object as its callers see it: castable to any interface it serves.</summary>
+    public class ComObject : RealProxy, System.Runtime.Remoting.IRemotingTypeInfo
+    {
+        private readonly object _target;
+
+        private ComObject(object target) : base(typeof(MarshalByRefObject))
+        {
+            _target = target;
+        }
+
+        public static object Wrap(object target)
+        {
+            if (target == null || System.Runtime.Remoting.RemotingServices.IsTransparentProxy(target))
+                return target;
+            return new ComObject(target).GetTransparentProxy();
+        }
+
+        public string TypeName { get; set; }
+
+        /// <summary>The object serves an interface when it has every member of it.</summary>
+        public bool CanCastTo(Type fromType, object o)
+        {
+            if (fromType.IsInstanceOfType(_target))
+                return true;
+            if (!fromType.IsInterface)
+                return false;
+            return AllMethods(fromType).All(m => FindTarget(m) != null);
+        }
+
+        private static IEnumerable<MethodInfo> AllMethods(Type interfaceType)
+        {
+            return interfaceType.GetMethods().Concat(interfaceType.GetInterfaces().SelectMany(i => i.GetMethods()));
+        }
+
+        private MethodInfo FindTarget(MethodBase called)
+        {
+            int count = called.GetParameters().Length;
+            var candidates = _target.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
+                .Where(m => m.Name == called.Name && m.GetParameters().Length == count).ToList();
+            return candidates.FirstOrDefault(m => m.GetParameters().Select(p => p.ParameterType)
+                       .SequenceEqual(called.GetParameters().Select(p => p.ParameterType)))
+                   ?? candidates.FirstOrDefault();
+        }
+
+        public override IMessage Invoke(IMessage msg)
+        {
+            var call = (IMethodCallMessage)msg;
+            try
+            {
+                if (call.MethodName == "GetType" && call.ArgCount == 0)
+                    return new ReturnMessage(_target.GetType(), null, 0, call.LogicalCallContext, call);
+                var method = FindTarget(call.MethodBase);
+                if (method == null)
+                    throw new COMException("No such interface supported", unchecked((int)0x80004002));
+                var targetParameters = method.GetParameters();
+                var args = call.Args.ToArray();
+                for (int i = 0; i < args.Length; i++)
+                    args[i] = Convert(args[i], targetParameters[i].ParameterType);
+                var result = method.Invoke(_target, args);
+                var calledParameters = call.MethodBase.GetParameters();
+                for (int i = 0; i < args.Length; i++)
+                    args[i] = Convert(args[i], calledParameters[i].ParameterType);
+                var returnType = (call.MethodBase as MethodInfo)?.ReturnType ?? typeof(void);
+                return new ReturnMessage(returnType == typeof(void) ? null : Convert(result, returnType), args, args.Length, call.LogicalCallContext, call);
+            }
+            catch (TargetInvocationException e)
+            {
+                return new ReturnMessage(e.InnerException, call);
+            }
+            catch (Exception e)
+            {
+                return new ReturnMessage(e, call);
+            }
+        }
+
+        /// <summary>
+        /// Values cross as COM would pass them: structures of the same layout by their bytes,
+        /// enumerations by their number, objects as server objects.
+        /// </summary>
+        private static object Convert(object value, Type type)
+        {
+            if (type.IsByRef)
+                type = type.GetElementType();
+            if (value == null || type.IsInstanceOfType(value))
+                return value;
+            if (type.IsEnum)
+                return Enum.ToObject(type, System.Convert.ChangeType(value, Enum.GetUnderlyingType(type)));
+            if (type.IsPrimitive)
+                return System.Convert.ChangeType(value, type);
+            if (type.IsValueType && value.GetType().IsValueType)
+            {
+                int size = Marshal.SizeOf(value);
+                IntPtr p = Marshal.AllocHGlobal(Math.Max(size, Marshal.SizeOf(type)));
+                try
+                {
+                    Marshal.StructureToPtr(value, p, false);
+                    return Marshal.PtrToStructure(p, type);
+                }
+                finally
+                {
+                    Marshal.FreeHGlobal(p);
+                }
+            }
+            if (!value.GetType().IsValueType && !(value is string))
+                return Wrap(value);
+            return value;
+        }
+    }
+
+    /// <summary>
+    /// Extended access to a session's server objects, under the interface id the client uses.
+    /// </summary>
+    [Guid("280D8E23-E784-4031-855D-63C8CC94F2DF")]
+    public interface ITCAPIExtendedAccess
+    {
+        object GetExtendedObject(uint dwObjID);
+    }
+
+    /// <summary>One running server: its stores and the sessions logged on to it.</summary>
+    public class ServerState
+    {
+        private static readonly Dictionary<string, ServerState> Servers = new Dictionary<string, ServerState>(StringComparer.OrdinalIgnoreCase);
+        private static readonly Guid UserEntryType = new Guid("DD5A3EE8-FACA-4de1-BDEB-4EBF6A638E26");
+        private uint _nextSessionId = 1;
+
+        public ServerState(string name)
+        {
+            Name = name;
+            ConfigStore = new ServerStore(_STORETYPE.STORETYPE_CONFIG);
+            LogStore = new ServerStore(_STORETYPE.STORETYPE_LOGFILE);
+            RepositoryStore = new ServerStore(_STORETYPE.STORETYPE_REPOSITORY);
+        }
+
+        public string Name { get; }
+        public ServerStore ConfigStore { get; }
+        public ServerStore LogStore { get; }
+        public ServerStore RepositoryStore { get; }
+        /// <summary>The options block the server keeps (empty until set).</summary>
+        public byte[] Options { get; set; } = new byte[0];
+        /// <summary>Sessions logged on: session id, user entry, user name.</summary>
+        public List<Tuple<uint, IWENTRYID, string>> LoggedOn { get; } = new List<Tuple<uint, IWENTRYID, string>>();
+        /// <summary>Licence keys the server holds (none of them valid).</summary>
+        public List<string> LicenceKeys { get; } = new List<string>();
+
+        /// <summary>The server of this name in this process (started on first logon).</summary>
+        public static ServerState Get(string name)
+        {
+            lock (Servers)
+            {
+                if (!Servers.TryGetValue(name, out var state))
+                    Servers[name] = state = new ServerState(name);
+                return state;
+            }
+        }
+
+        /// <summary>Forgets the servers started in this process.</summary>
+        public static void Reset()
+        {
+            lock (Servers)
+                Servers.Clear();
+        }
+
+        /// <summary>
+        /// Logs the user on: the user's entry in the config store (made on first logon, found by
+        /// its upper-case name as lookup string 1) and a new session id.
+        /// </summary>
+        public Tuple<uint, IWENTRYID, string> LogOn(string user)
+        {
+            IWENTRYID entry;
+            try
+            {
+                ConfigStore.LookupEntry(ENTRYTYPE.ET_USER, UserEntryType, 1, user.ToUpperInvariant(), out entry);
+            }
+            catch (COMException)
+            {
+                ConfigStore.CreateEntry(ENTRYTYPE.ET_USER, UserEntryType, out entry);
+                var data = new ChunkData();
+                data.Add("LKP1", Encoding.Default.GetBytes(user.ToUpperInvariant()));
+                data.Add("NAME", Encoding.Default.GetBytes(user));
+                ConfigStore.Save(entry, new IWENTRYID(), 1, data.ToBytes());
+            }
+            var session = Tuple.Create(_nextSessionId++, entry, user);
+            LoggedOn.Add(session);
+            return session;
+        }
+    }
+
+    /// <summary>The chunked entry data format of the stores: id, length, bytes, 4-byte padding.</summary>
+    public class ChunkData
+    {
+        private readonly List<KeyValuePair<int, byte[]>> _chunks = new List<KeyValuePair<int, byte[]>>();
+
+        public ChunkData() { }
+
+        public ChunkData(byte[] data)
+        {
+            int offset = 0;
+            while (data != null && offset + 8 <= data.Length)
+            {
+                int id = BitConverter.ToInt32(data, offset);
+                int length = BitConverter.ToInt32(data, offset + 4);
+                var value = new byte[length];
+                Array.Copy(data, offset + 8, value, 0, length);
+                _chunks.Add(new KeyValuePair<int, byte[]>(id, value));
+                offset += 8 + length + (4 - length % 4) % 4;
+            }
+        }
+
+        public static int ChunkId(string name)
+        {
+            return BitConverter.ToInt32(Encoding.ASCII.GetBytes(name).Reverse().ToArray(), 0);
+        }
+
+        public byte[] Get(string name)
+        {
+            int id = ChunkId(name);
+            return _chunks.Where(c => c.Key == id).Select(c => c.Value).FirstOrDefault();
+        }
+
+        public void Add(string name, byte[] value)
+        {
+            _chunks.Add(new KeyValuePair<int, byte[]>(ChunkId(name), value));
+        }
+
+        public byte[] ToBytes()
+        {
+            var bytes = new List<byte>();
+            foreach (var c in _chunks)
+            {
+                bytes.AddRange(BitConverter.GetBytes(c.Key));
+                bytes.AddRange(BitConverter.GetBytes(c.Value.Length));
+                bytes.AddRange(c.Value);
+                bytes.AddRange(new byte[(4 - c.Value.Length % 4) % 4]);
+            }
+            return bytes.ToArray();
+        }
+    }
+
+    /// <summary>The client connector of one logged-on session.</summary>
+    public class ServerConnector
+    {
+        private const int E_NOTFOUND = unchecked((int)0x80041205);
+        /// <summary>HRESULT with which the server refuses a licence key it does not accept.</summary>
+        public const int LIC_E_INVALIDKEY = unchecked((int)0x800412A0);
+        private readonly ServerState _server;
+        private readonly Tuple<uint, IWENTRYID, string> _session;
+        private readonly Session _tcapiSession;
+        private readonly Dictionary<string, object> _variables = new Dictionary<string, object>();
+
+        internal ServerConnector(ServerState server, Tuple<uint, IWENTRYID, string> session, Session tcapiSession)
+        {
+            _server = server;
+            _session = session;
+            _tcapiSession = tcapiSession;
+        }
+
+        public void Logon(string strServer, out IWENTRYID peidUserEntry) { peidUserEntry = _session.Item2; }
+
+        public void LogonAsUser(string strServer, string strUserName, string strPassword, string strDomain, out IWENTRYID peidUserEntry) { peidUserEntry = _session.Item2; }
+
+        public void NamedLogon(string strServer, string strUserName, string strPassword, out IWENTRYID peidUserEntry) { peidUserEntry = _session.Item2; }
+
+        public void GetWindowsUser(out string strUserName, out string strDomain)
+        {
+            strUserName = Environment.UserName;
+            strDomain = Environment.UserDomainName;
+        }
+
+        public void GetSessionID(out uint pdwSessionID) { pdwSessionID = _session.Item1; }
+
+        public void GetStore(_STORETYPE StoreType, out IStoreMain ppStore)
+        {
+            ServerStore store = StoreType == _STORETYPE.STORETYPE_CONFIG ? _server.ConfigStore
+                : StoreType == _STORETYPE.STORETYPE_LOGFILE ? _server.LogStore : _server.RepositoryStore;
+            ppStore = (IStoreMain)ComObject.Wrap(store);
+        }
+
+        public void RequestServerTime(uint dwReserved1, out _FILETIME pSystemTime, out _FILETIME pLocalTime, out _IW_TIME_ZONE_INFORMATION pTzi)
+        {
+            var now = DateTime.UtcNow;
+            pSystemTime = ToFileTime(now.ToFileTimeUtc());
+            pLocalTime = ToFileTime(now.ToLocalTime().ToFileTimeUtc() + (long)TimeZoneInfo.Local.GetUtcOffset(now).Ticks);
+            pTzi = new _IW_TIME_ZONE_INFORMATION();
+        }
+
+        private static _FILETIME ToFileTime(long value)
+        {
+            return new _FILETIME { dwLowDateTime = (uint)(value & 0xFFFFFFFF), dwHighDateTime = (uint)(value >> 32) };
+        }
+
+        /// <summary>Logged-on users: entry id, session id, then the computer name (272 bytes each).</summary>
+        public void GetLoggedOnUsers(out uint pdwUsers, IntPtr pprgEntries)
+        {
+            const int EntrySize = 280;
+            var users = _server.LoggedOn.ToList();
+            pdwUsers = (uint)users.Count;
+            IntPtr buffer = Marshal.AllocCoTaskMem(Math.Max(1, EntrySize * users.Count));
+            for (int i = 0; i < users.Count; i++)
+            {
+                var entry = new byte[EntrySize];
+                IntPtr p = new IntPtr(buffer.ToInt64() + i * EntrySize);
+                Marshal.Copy(entry, 0, p, EntrySize);
+                Marshal.StructureToPtr(users[i].Item2, p, false);
+                Marshal.WriteInt32(p, Marshal.SizeOf(typeof(IWENTRYID)), (int)users[i].Item1);
+                var computer = Encoding.Default.GetBytes(Environment.MachineName);
+                Marshal.Copy(computer, 0, new IntPtr(p.ToInt64() + Marshal.SizeOf(typeof(IWENTRYID)) + 4), Math.Min(127, computer.Length));
+            }
+            Marshal.WriteIntPtr(pprgEntries, buffer);
+        }
+
+        public void TerminateTask(Guid guidTaskInstance) { }
+
+        /// <summary>The stand-in holds no valid main licence: the entry comes back empty.</summary>
+        public void GetMainLicense(out _LICENSEENTRY pLicInfo) { pLicInfo = new _LICENSEENTRY(); }
+
+        public void GetServerOptions(out uint pcbData, IntPtr ppbData)
+        {
+            var options = _server.Options;
+            pcbData = (uint)options.Length;
+            IntPtr buffer = Marshal.AllocCoTaskMem(Math.Max(1, options.Length));
+            Marshal.Copy(options, 0, buffer, options.Length);
+            Marshal.WriteIntPtr(ppbData, buffer);
+        }
+
+        public unsafe void SetServerOptions(uint cbData, ref byte pbData)
+        {
+            var options = new byte[cbData];
+            fixed (byte* p = &pbData)
+                Marshal.Copy(new IntPtr(p), options, 0, (int)cbData);
+            _server.Options = options;
+        }
+
+        public void DoSysTask(uint dwSysTaskCmd, ref _SYSTASKPARAMS pParams) { }
+
+        public void ScheduleNow(int lTaskID) { _tcapiSession.Record("Queued", lTaskID); }
+
+        public void GetTaskID(string strTaskPath, out int plTaskID) { plTaskID = _tcapiSession.ResolveTaskID(strTaskPath); }
+
+        public void SendInformCBNotifications(uint dwCBNotificationsBitmask) { }
+
+        // Server variables, by context and name.
+        public void SetVariable(string bstrContext, string bstrVarName, object varValue) { _variables[bstrContext + "\\" + bstrVarName] = varValue; }
+
+        public void GetVariable(string bstrContext, string bstrVarName, out object pVarVal)
+        {
+            if (!_variables.TryGetValue(bstrContext + "\\" + bstrVarName, out pVarVal))
+                throw new COMException("Variable not found: " + bstrVarName, E_NOTFOUND);
+        }
+
+        public void RenameVariable(string bstrContext, string bstrVarName, string bstrNewVarName)
+        {
+            GetVariable(bstrContext, bstrVarName, out var value);
+            _variables.Remove(bstrContext + "\\" + bstrVarName);
+            _variables[bstrContext + "\\" + bstrNewVarName] = value;
+        }
+
+        public void RemoveVariable(string bstrContext, string bstrVarName) { _variables.Remove(bstrContext + "\\" + bstrVarName); }
+
+        public void RemoveAllVariables(string bstrContext)
+        {
+            foreach (var key in _variables.Keys.Where(k => k.StartsWith(bstrContext + "\\")).ToList())
+                _variables.Remove(key);
+        }
+
+        // Licensing: the server accepts no key.
+        public void AddProductKey(string bstrKey) { throw new COMException("The licence key is not valid.", LIC_E_INVALIDKEY); }
+
+        public void UpgradeMainKey(string bstrKey) { throw new COMException("The licence key is not valid.", LIC_E_INVALIDKEY); }
+
+        public void DelProductKey(string bstrKey)
+        {
+            if (!_server.LicenceKeys.Remove(bstrKey))
+                throw new COMException("The licence key is not installed.", E_NOTFOUND);
+        }
+
+        public void EnumProductLicenseEntries(out uint lpdwEntries, IntPtr pprgLicenses)
+        {
+            lpdwEntries = 0;
+            Marshal.WriteIntPtr(pprgLicenses, Marshal.AllocCoTaskMem(1));
+        }
+    }
+
+    /// <summary>An in-memory store of entries (id, parent, user data, chunked data).</summary>
+    public class ServerStore
+    {
+        private const int SM_E_NOTFOUND = -2147220987;
+        private readonly object _lock = new object();
+        private readonly List<Entry> _entries = new List<Entry>();
+        private readonly Dictionary<long, Queue<Entry>> _cursors = new Dictionary<long, Queue<Entry>>();
+        private List<Entry> _transactionCopy;
+        private uint _nextSeq = 1;
+        private long _nextCursor = 1;
+        private Queue<Entry> _defaultCursor = new Queue<Entry>();
+
+        public ServerStore(_STORETYPE type)
+        {
+            StoreType = type;
+        }
+
+        public _STORETYPE StoreType { get; }
+
+        public class Entry
+        {
+            public IWENTRYID Id;
+            public IWENTRYID Parent;
+            public uint UserData;
+            public byte[] Data;
+            public bool Saved;
+            public Entry Clone() { return (Entry)MemberwiseClone(); }
+        }
+
+        private static bool Same(IWENTRYID a, IWENTRYID b)
+        {
+            return a.etEntryType == b.etEntryType && a.guidEntryType == b.guidEntryType && a.dwSeqID == b.dwSeqID;
+        }
+
+        private static COMException NotFound()
+        {
+            return new COMException("Entry not found", SM_E_NOTFOUND);
+        }
+
+        private Entry Find(IWENTRYID id)
+        {
+            return _entries.FirstOrDefault(e => Same(e.Id, id)) ?? throw NotFound();
+        }
+
+        public void InitStore(_STORETYPE StoreType) { }
+
+        public void CreateEntry(ENTRYTYPE etEntryType, Guid guidEntryType, out IWENTRYID pEntryID)
+        {
+            lock (_lock)
+            {
+                pEntryID = new IWENTRYID { etEntryType = etEntryType, guidEntryType = guidEntryType, dwSeqID = _nextSeq++ };
+                _entries.Add(new Entry { Id = pEntryID, Data = new byte[0] });
+            }
+        }
+
+        public void Save(IWENTRYID eidEntry, IWENTRYID eidParent, uint dwUserData, byte[] data)
+        {
+            lock (_lock)
+            {
+                var entry = _entries.FirstOrDefault(e => Same(e.Id, eidEntry));
+                if (entry == null)
+                    _entries.Add(entry = new Entry { Id = eidEntry });
+                entry.Parent = eidParent;
+                entry.UserData = dwUserData;
+                entry.Data = data;
+                entry.Saved = true;
+            }
+        }
+
+        public void SaveEntry(IWENTRYID eidEntry, IWENTRYID eidParent, uint dwUserData, uint cbData, IntPtr lpbData)
+        {
+            var data = new byte[cbData];
+            if (cbData > 0)
+                Marshal.Copy(lpbData, data, 0, (int)cbData);
+            Save(eidEntry, eidParent, dwUserData, data);
+        }
+
+        public void OpenEntry(IWENTRYID eidEntry, IntPtr LOCKINFO, IntPtr lpeidParent, IntPtr lpdwUserData, IntPtr lpcbData, IntPtr lppbData)
+        {
+            Entry entry;
+            lock (_lock)
+                entry = Find(eidEntry);
+            if (lpeidParent != IntPtr.Zero)
+                Marshal.StructureToPtr(entry.Parent, lpeidParent, false);
+            if (lpdwUserData != IntPtr.Zero)
+                Marshal.WriteInt32(lpdwUserData, (int)entry.UserData);
+            WriteData(entry, lpcbData, lppbData);
+        }
+
+        private static void WriteData(Entry entry, IntPtr lpcbData, IntPtr lppbData)
+        {
+            if (lpcbData != IntPtr.Zero)
+                Marshal.WriteInt32(lpcbData, entry.Data.Length);
+            if (lppbData != IntPtr.Zero)
+            {
+                IntPtr buffer = Marshal.AllocCoTaskMem(Math.Max(1, entry.Data.Length));
+                Marshal.Copy(entry.Data, 0, buffer, entry.Data.Length);
+                Marshal.WriteIntPtr(lppbData, buffer);
+            }
+        }
+
+        private static void WriteData(Entry entry, out uint lpcbData, IntPtr lppbData)
+        {
+            lpcbData = (uint)entry.Data.Length;
+            if (lppbData != IntPtr.Zero)
+            {
+                IntPtr buffer = Marshal.AllocCoTaskMem(Math.Max(1, entry.Data.Length));
+                Marshal.Copy(entry.Data, 0, buffer, entry.Data.Length);
+                Marshal.WriteIntPtr(lppbData, buffer);
+            }
+        }
+
+        public void DeleteEntry(IWENTRYID eidEntry)
+        {
+            lock (_lock)
+                _entries.Remove(Find(eidEntry));
+        }
+
+        private IEnumerable<Entry> Children(IWENTRYID parent)
+        {
+            return _entries.Where(e => e.Saved && Same(e.Parent, parent));
+        }
+
+        public void RecursiveDelete(IWENTRYID eidParent, IntPtr lpetEntryType, IntPtr lpguidEntryType)
+        {
+            lock (_lock)
+            {
+                foreach (var child in Filter(Children(eidParent), lpetEntryType, lpguidEntryType).ToList())
+                    DeleteTree(child);
+                var self = _entries.FirstOrDefault(e => Same(e.Id, eidParent));
+                if (self != null && lpetEntryType == IntPtr.Zero && lpguidEntryType == IntPtr.Zero)
+                    _entries.Remove(self);
+            }
+        }
+
+        private void DeleteTree(Entry entry)
+        {
+            foreach (var child in Children(entry.Id).ToList())
+                DeleteTree(child);
+            _entries.Remove(entry);
+        }
+
+        public void IsChildEntry(IWENTRYID eidParent, IWENTRYID eidEntry)
+        {
+            lock (_lock)
+            {
+                for (var e = Find(eidEntry); ; e = Find(e.Parent))
+                {
+                    if (Same(e.Parent, eidParent))
+                        return;
+                    if (e.Parent.dwSeqID == 0)
+                        throw NotFound();
+                }
+            }
+        }
+
+        private static IEnumerable<Entry> Filter(IEnumerable<Entry> entries, IntPtr lpetEntryType, IntPtr lpguidEntryType)
+        {
+            if (lpetEntryType != IntPtr.Zero)
+            {
+                var type = (ENTRYTYPE)Marshal.ReadInt32(lpetEntryType);
+                entries = entries.Where(e => e.Id.etEntryType == type);
+            }
+            if (lpguidEntryType != IntPtr.Zero)
+            {
+                var guid = (Guid)Marshal.PtrToStructure(lpguidEntryType, typeof(Guid));
+                entries = entries.Where(e => e.Id.guidEntryType == guid);
+            }
+            return entries;
+        }
+
+        private bool LookupMatches(Entry entry, uint stringNum, string lookup)
+        {
+            var value = new ChunkData(entry.Data).Get("LKP" + stringNum);
+            return value != null && string.Equals(Encoding.Default.GetString(value).TrimEnd('\0'), lookup, StringComparison.OrdinalIgnoreCase);
+        }
+
+        private IntPtr NewCursor(IEnumerable<Entry> entries, out Queue<Entry> queue)
+        {
+            lock (_lock)
+            {
+                queue = new Queue<Entry>(entries.ToList());
+                long handle = _nextCursor++;
+                _cursors[handle] = queue;
+                return new IntPtr(handle);
+            }
+        }
+
+        private static Entry Next(Queue<Entry> queue)
+        {
+            if (queue == null || queue.Count == 0)
+                throw NotFound();
+            return queue.Dequeue();
+        }
+
+        private Queue<Entry> Cursor(IntPtr hCtx)
+        {
+            lock (_lock)
+                return _cursors.TryGetValue(hCtx.ToInt64(), out var q) ? q : throw new ArgumentException("hCtx");
+        }
+
+        public void LookupEntry(ENTRYTYPE etEntryType, Guid guidEntryType, uint dwStringNum, string szLookupStr, out IWENTRYID lpeidEntry)
+        {
+            lock (_lock)
+                lpeidEntry = (_entries.FirstOrDefault(e => e.Saved && e.Id.etEntryType == etEntryType && e.Id.guidEntryType == guidEntryType && LookupMatches(e, dwStringNum, szLookupStr)) ?? throw NotFound()).Id;
+        }
+
+        public void FindFirstByGUID(Guid guidEntryType, out IWENTRYID lpeidEntry, out uint lpcbData, IntPtr lppbData)
+        {
+            lock (_lock)
+                _defaultCursor = new Queue<Entry>(_entries.Where(e => e.Saved && e.Id.guidEntryType == guidEntryType).ToList());
+            FindNext(out lpeidEntry, out lpcbData, lppbData);
+        }
+
+        public void FindFirstByParent(IWENTRYID eidParent, IntPtr lpetEntryType, IntPtr lpguidEntryType, out IWENTRYID lpeidEntry, out uint lpcbData, IntPtr lppbData)
+        {
+            lock (_lock)
+                _defaultCursor = new Queue<Entry>(Filter(Children(eidParent), lpetEntryType, lpguidEntryType).ToList());
+            FindNext(out lpeidEntry, out lpcbData, lppbData);
+        }
+
+        public void FindNext(out IWENTRYID lpeidEntry, out uint lpcbData, IntPtr lppbData)
+        {
+            var entry = Next(_defaultCursor);
+            lpeidEntry = entry.Id;
+            WriteData(entry, out lpcbData, lppbData);
+        }
+
+        public void CtxFindFirstByGUID(out IntPtr lphCtx, Guid guidEntryType, out IWENTRYID lpeidEntry, out uint lpcbData, IntPtr lppbData)
+        {
+            List<Entry> entries;
+            lock (_lock)
+                entries = _entries.Where(e => e.Saved && e.Id.guidEntryType == guidEntryType).ToList();
+            lphCtx = NewCursor(entries, out var queue);
+            var entry = Next(queue);
+            lpeidEntry = entry.Id;
+            WriteData(entry, out lpcbData, lppbData);
+        }
+
+        public void CtxFindFirstByParent(out IntPtr lphCtx, IWENTRYID eidParent, IntPtr lpetEntryType, IntPtr lpguidEntryType, out IWENTRYID lpeidEntry, out uint lpcbData, IntPtr lppbData)
+        {
+            List<Entry> entries;
+            lock (_lock)
+                entries = Filter(Children(eidParent), lpetEntryType, lpguidEntryType).ToList();
+            lphCtx = NewCursor(entries, out var queue);
+            var entry = Next(queue);
+            lpeidEntry = entry.Id;
+            WriteData(entry, out lpcbData, lppbData);
+        }
+
+        public void CtxFindNext(IntPtr hCtx, out IWENTRYID lpeidEntry, out uint lpcbData, IntPtr lppbData)
+        {
+            var entry = Next(Cursor(hCtx));
+            lpeidEntry = entry.Id;
+            WriteData(entry, out lpcbData, lppbData);
+        }
+
+        public void CloseCtxHandle(IntPtr hCtx)
+        {
+            lock (_lock)
+                _cursors.Remove(hCtx.ToInt64());
+        }
+
+        public void CtxLookupEntry(out IntPtr lphCtx, ENTRYTYPE etEntryType, Guid guidEntryType, uint dwStringNum, string szLookupStr, out IWENTRYID lpeidEntry)
+        {
+            List<Entry> entries;
+            lock (_lock)
+                entries = _entries.Where(e => e.Saved && e.Id.etEntryType == etEntryType && e.Id.guidEntryType == guidEntryType && LookupMatches(e, dwStringNum, szLookupStr)).ToList();
+            lphCtx = NewCursor(entries, out var queue);
+            lpeidEntry = Next(queue).Id;
+        }
+
+        public void CtxLookupByParent(out IntPtr lphCtx, IWENTRYID eidParent, ENTRYTYPE etEntryType, Guid guidEntryType, uint dwStringNum, string szLookupStr, out IWENTRYID lpeidEntry)
+        {
+            List<Entry> entries;
+            lock (_lock)
+                entries = Children(eidParent).Where(e => e.Id.etEntryType == etEntryType && e.Id.guidEntryType == guidEntryType && LookupMatches(e, dwStringNum, szLookupStr)).ToList();
+            lphCtx = NewCursor(entries, out var queue);
+            lpeidEntry = Next(queue).Id;
+        }
+
+        public void CtxLookupNextEntry(IntPtr hCtx, out IWENTRYID lpeidEntry)
+        {
+            lpeidEntry = Next(Cursor(hCtx)).Id;
+        }
+
+        // Locks: the stand-in serves one client at a time, so an entry is never locked by another.
+        public void UnlockEntry(IWENTRYID eidEntry) { }
+
+        public void GetLockInfo(IWENTRYID eidEntry, out int lpbLocked, out LOCKINFO lpLockInfo)
+        {
+            lpbLocked = 0;
+            lpLockInfo = new LOCKINFO();
+        }
+
+        // Transactions: a rollback puts back the entries as they were at BeginTrans.
+        public void BeginTrans()
+        {
+            lock (_lock)
+                _transactionCopy = _entries.Select(e => e.Clone()).ToList();
+        }
+
+        public void CommitTrans()
+        {
+            lock (_lock)
+                _transactionCopy = null;
+        }
+
+        public void RollbackTrans()
+        {
+            lock (_lock)
+            {
+                if (_transactionCopy != null)
+                {
+                    _entries.Clear();
+                    _entries.AddRange(_transactionCopy);
+                }
+                _transactionCopy = null;
+            }
+        }
+    }
+}
