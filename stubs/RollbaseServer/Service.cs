@@ -52,11 +52,11 @@ namespace RollbaseServer
         }
 
         /// <summary>Runs a call; a refused request becomes a SOAP fault with the platform's message.</summary>
-        private T Call<T>(string sessionId, Func<T> call)
+        private T Call<T>(string sessionId, Func<T> call, bool needsSession = true)
         {
             try
             {
-                if (sessionId != null)
+                if (needsSession)
                     _platform.CheckSession(sessionId);
                 return call();
             }
@@ -73,7 +73,7 @@ namespace RollbaseServer
 
         public string login(string username, string password)
         {
-            return Call(null, () => _platform.Login(username, password));
+            return Call(null, () => _platform.Login(username, password), false);
         }
 
         public StringArr getObjectDefNames(string sessionId)
