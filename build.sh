@@ -9,12 +9,19 @@ for s in stubs/*/build.sh; do
 done
 dotnet build TaskCentre.sln -nologo -v q -clp:ErrorsOnly
 runner="$HOME/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
-mapfile -t tests < <(ls tests/*/bin/Debug/*.Tests.dll)
+# The test assemblies of the test projects that the solution lists.
+mapfile -t tests < <(grep -oP '"tests[\\/]\K[^"\\/]+(?=[\\/][^"]+\.csproj")' TaskCentre.sln | sort -u | sed 's#.*#tests/&/bin/Debug/&.dll#')
 log=$(mktemp)
-set +e
-xvfb-run -a mono "$runner" "${tests[@]}" -noshadow -parallel none 2>&1 | tee "$log"
-rc=${PIPESTATUS[0]}
-set -e
+rc=0
+# Each test assembly runs in its own Mono process, so one assembly's registry or window state
+# cannot leak into the next.
+for t in "${tests[@]}"; do
+  set +e
+  timeout 900 xvfb-run -a mono "$runner" "$t" -noshadow -parallel none 2>&1 | tee -a "$log"
+  r=${PIPESTATUS[0]}
+  set -e
+  if [ "$r" -ne 0 ]; then echo "FAILED: $t (exit $r)"; rc=1; fi
+done
 total=$(grep -oP '  Total: \K\d+' "$log" | awk '{s+=$1} END {print s+0}')
 failed=$(grep -oP '(Errors|Failed): \K\d+' "$log" | awk '{s+=$1} END {print s+0}')
 echo "tests: $((total - failed)) passed, $failed failed"
