@@ -28,6 +28,8 @@ using BPAClientServices.ViewModelBase.Services;
 using FennoRen.Bpa.BpaApi;
 using IWTYPESLib;
 using Task = System.Threading.Tasks.Task;
+using MessageBoxResult = System.Windows.MessageBoxResult;
+using ITask = FennoRen.Bpa.BpaApi.ITask;
 
 namespace BPAClientControl.BPAViewModel
 {

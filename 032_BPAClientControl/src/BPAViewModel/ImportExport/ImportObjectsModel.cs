@@ -66,8 +66,8 @@ namespace BPAClientControl.BPAViewModel.ImportExport
         public void Import(string path)
         {
             var progress = new ImportProgressDialog { DataContext = this, Owner = Application.Current?.MainWindow };
-            SetRangeHandler setRange = (min, max) => { Minimum = min; Maximum = max; Position = min; };
-            StepItHandler stepIt = step => Position += step;
+            BPAClientServices.ViewModelBase.Services.SetRangeHandler setRange = (min, max) => { Minimum = min; Maximum = max; Position = min; };
+            BPAClientServices.ViewModelBase.Services.StepItHandler stepIt = step => Position += step;
             Action hide = () => progress.Hide();
             ConfirmObjectReplaceHandler confirm = ConfirmReplace;
             EventHandler finished = (s, e) => ImportFinished?.Invoke(this, e);
