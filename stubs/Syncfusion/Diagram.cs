@@ -15,17 +15,29 @@ using System.Windows.Media;
 
 namespace Syncfusion.Data.Extensions
 {
-    /// <summary>Placeholder of the namespace (its extensions are not called).</summary>
     public static class DataExtensions
     {
+        /// <summary>Runs the action on each item.</summary>
+        public static void ForEach<T>(this IEnumerable<T> source, Action<T> action)
+        {
+            foreach (var item in source)
+                action(item);
+        }
     }
 }
 
 namespace Syncfusion.UI.Xaml.Diagram.Utility
 {
-    /// <summary>Placeholder of the namespace (its helpers are not called).</summary>
     public static class DiagramUtility
     {
+        /// <summary>The nearest visual ancestor of the given type, or null.</summary>
+        public static T FindVisualParent<T>(this DependencyObject child) where T : DependencyObject
+        {
+            var parent = child == null ? null : System.Windows.Media.VisualTreeHelper.GetParent(child);
+            while (parent != null && !(parent is T))
+                parent = System.Windows.Media.VisualTreeHelper.GetParent(parent);
+            return parent as T;
+        }
     }
 }
 

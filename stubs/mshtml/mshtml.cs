@@ -20,3 +20,30 @@ namespace mshtml
         public int bottom;
     }
 }
+
+// The HTML document and element members the admin client's help tab (032 Browser) uses to
+// adjust the loaded help page: late-bound (IDispatch) interfaces, called by name.
+namespace mshtml
+{
+    using System.Collections;
+    using System.Runtime.InteropServices;
+
+    [ComImport, Guid("3050F1FF-98B5-11CF-BB82-00AA00BDCE0B"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+    public interface IHTMLElement
+    {
+        string innerHTML { get; set; }
+        string outerHTML { get; set; }
+    }
+
+    [ComImport, Guid("3050F502-98B5-11CF-BB82-00AA00BDCE0B"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+    public interface DispHTMLAnchorElement
+    {
+        string outerHTML { get; set; }
+    }
+
+    [ComImport, Guid("3050F485-98B5-11CF-BB82-00AA00BDCE0B"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+    public interface HTMLDocumentClass
+    {
+        IEnumerable getElementsByTagName(string v);
+    }
+}

@@ -30,6 +30,7 @@ using IWTYPESLib;
 using Task = System.Threading.Tasks.Task;
 using MessageBoxResult = System.Windows.MessageBoxResult;
 using ITask = FennoRen.Bpa.BpaApi.ITask;
+using User = BPAClientControl.BPAView.Templates.DialogDataTemplates.User;
 
 namespace BPAClientControl.BPAViewModel
 {

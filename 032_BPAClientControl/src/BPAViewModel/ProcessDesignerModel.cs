@@ -37,6 +37,7 @@ namespace BPAClientControl.BPAViewModel
         private bool _isStepEditChecked;
         private bool _hasStepEditContent;
         private int _zoomLevel;
+        private bool _isScriptVisible;
 
         public ProcessDesignerModel(Func<IEnumerable<SystemUser>> getUsers, ContainerTask task, ClientModel rootModel, ITaskProcessor queue)
         {
@@ -47,6 +48,7 @@ namespace BPAClientControl.BPAViewModel
             _zoomLevel = task.Zoom;
             task.CheckActionPermission = rootModel.CheckActionPermission;
             task.GetDisplayId = () => DisplayId;
+            task.GetIsScriptVisible = () => IsScriptVisible;
             StepsOnPlanner = new ObservableCollection<INode>(task.TaskSteps.Select(CreateNode));
             Links = new ObservableLinkList(task.StepLinks.Select(CreateConnector).ToList(), task, null);
             task.OnStepAdded = step => StepsOnPlanner.Add(CreateNode(step));
@@ -129,6 +131,20 @@ namespace BPAClientControl.BPAViewModel
                     return;
                 _zoomLevel = value;
                 ThisTask.Zoom = value;
+                OnPropertyChanged();
+            }
+        }
+
+        /// <summary>True while the script tab is shown; the task is told when it changes.</summary>
+        public bool IsScriptVisible
+        {
+            get => _isScriptVisible;
+            set
+            {
+                if (_isScriptVisible == value)
+                    return;
+                _isScriptVisible = value;
+                ThisTask.OnIsScriptVisibleChanged();
                 OnPropertyChanged();
             }
         }
@@ -258,8 +274,8 @@ namespace BPAClientControl.BPAViewModel
 
             public event EventHandler CanExecuteChanged
             {
-                add => CommandManager.RequerySuggested += value;
-                remove => CommandManager.RequerySuggested -= value;
+                add => System.Windows.Input.CommandManager.RequerySuggested += value;
+                remove => System.Windows.Input.CommandManager.RequerySuggested -= value;
             }
         }
     }

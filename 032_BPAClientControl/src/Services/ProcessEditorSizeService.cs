@@ -39,6 +39,12 @@ namespace BPAClientServices.Services
             }
         }
 
+        /// <summary>The saved layout of a legacy tool's object browser.</summary>
+        public static WindowLayout GetLegacyBrowser(ILayoutObjectData browser)
+        {
+            return Get(browser);
+        }
+
         public static void Save(ILayoutObjectData item, WindowLayout layout)
         {
             using (var key = Registry.CurrentUser.CreateSubKey(KeyPath + item.LayoutID))

@@ -75,7 +75,7 @@ namespace BPAClientControl.BPAView.Templates.DialogDataTemplates
                     finalCaption = System.Windows.Application.Current.MainWindow?.Title + " - " + caption ?? "";
                 else
                     finalCaption = System.Windows.Application.Current.MainWindow?.Title ?? "";
-                return BpaMessageBoxControl.BpaMessageBox.Show(finalCaption, text, MessageBoxButton.OK, image);
+                return BPAClientServices.BpaMessageBoxControl.BpaMessageBox.Show(finalCaption, text, MessageBoxButton.OK, image);
             };
 
             newLicenseWindow.DataContext = newLicenseModel;
@@ -134,11 +134,11 @@ namespace BPAClientControl.BPAView.Templates.DialogDataTemplates
                                 }
                                 // The warning is shown even when the upgrade succeeded, and then
                                 // it carries the original not-a-product-key message.
-                                BpaMessageBoxControl.BpaMessageBox.ShowWarning(System.Windows.Application.Current.MainWindow?.Title ?? "", innerException.Message, MessageBoxButton.OK);
+                                BPAClientServices.BpaMessageBoxControl.BpaMessageBox.ShowWarning(System.Windows.Application.Current.MainWindow?.Title ?? "", innerException.Message, MessageBoxButton.OK);
                             }
                             catch (Exception ex2)
                             {
-                                BpaMessageBoxControl.BpaMessageBox.ShowWarning(System.Windows.Application.Current.MainWindow?.Title ?? "", ex2.Message, MessageBoxButton.OK);
+                                BPAClientServices.BpaMessageBoxControl.BpaMessageBox.ShowWarning(System.Windows.Application.Current.MainWindow?.Title ?? "", ex2.Message, MessageBoxButton.OK);
                             }
                         }
                     }

@@ -22,6 +22,7 @@ using System.Threading.Tasks;
 using System.Windows.Media;
 using System.Windows.Controls.Primitives;
 using System.Windows.Interop;
+using Browser = BPAClientControl.BPAView.Controls.Browser;
 
 namespace BPAClientControl.BPAView.Templates.DialogDataTemplates
 {
