@@ -91,18 +91,28 @@ namespace RollbaseServer
 
     public static class Program
     {
-        /// <summary>RollbaseServer.exe &lt;definition.xml&gt; [port] — runs until Enter is pressed (or stdin closes).</summary>
+        /// <summary>
+        /// RollbaseServer.exe &lt;definition.xml&gt; [port] [--register] — runs until Enter is pressed
+        /// (or stdin closes). --register points the connection editor's server list setting
+        /// (HKLM\SOFTWARE\Misaza Platforms\AppPlatformIntegration, ConDefs) at this server.
+        /// </summary>
         public static int Main(string[] args)
         {
             if (args.Length < 1)
             {
-                Console.Error.WriteLine("RollbaseServer <definition.xml> [port]");
+                Console.Error.WriteLine("RollbaseServer <definition.xml> [port] [--register]");
                 return 2;
             }
             XmlDocument definition = new XmlDocument();
             definition.Load(args[0]);
-            using (PlatformServer server = new PlatformServer(definition, args.Length > 1 ? int.Parse(args[1]) : 0))
+            int port = args.Length > 1 && args[1] != "--register" ? int.Parse(args[1]) : 0;
+            using (PlatformServer server = new PlatformServer(definition, port))
             {
+                if (Array.IndexOf(args, "--register") >= 0)
+                {
+                    using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Misaza Platforms\AppPlatformIntegration"))
+                        key.SetValue("ConDefs", server.ServerListUrl);
+                }
                 Console.WriteLine("service: " + server.ServiceUrl);
                 Console.WriteLine("server list: " + server.ServerListUrl);
                 Console.ReadLine();
