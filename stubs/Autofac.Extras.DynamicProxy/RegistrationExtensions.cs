@@ -22,7 +22,9 @@ namespace Autofac.Extras.DynamicProxy
         {
             if (registration == null) throw new ArgumentNullException(nameof(registration));
 
-            registration.OnActivating(e =>
+            // The proxy serves the component's interfaces, not its class, so it replaces the
+            // instance as an object (a typed handler would cast it to the class).
+            registration.RegistrationData.ActivatingHandlers.Add((sender, e) =>
             {
                 var interceptorServices = GetInterceptorServices(e.Component);
                 if (interceptorServices.Length == 0)

@@ -201,6 +201,26 @@ namespace IWCLTCPLib
             return ComObject.Wrap(Connector);
         }
 
+        /// <summary>Records a run request the server got as a parameters block.</summary>
+        internal void RecordRequest(string kind, uint size, IntPtr data)
+        {
+            byte[] bytes = new byte[size];
+            IntPtr block = data == IntPtr.Zero ? IntPtr.Zero : Marshal.ReadIntPtr(data);
+            if (size > 0 && block != IntPtr.Zero)
+                Marshal.Copy(block, bytes, 0, (int)size);
+            string runsPath = Path.ChangeExtension(_path, ".runs.xml");
+            XmlDocument runs = new XmlDocument();
+            if (File.Exists(runsPath))
+                runs.Load(runsPath);
+            else
+                runs.AppendChild(runs.CreateElement("Runs"));
+            XmlElement record = runs.CreateElement(kind);
+            record.SetAttribute("Time", DateTime.UtcNow.ToString("o"));
+            record.SetAttribute("Parameters", Convert.ToBase64String(bytes));
+            runs.DocumentElement.AppendChild(record);
+            runs.Save(runsPath);
+        }
+
         /// <summary>Records a run request the server got by task id.</summary>
         internal void Record(string kind, int taskId)
         {

@@ -309,10 +309,10 @@ namespace IWCLTCPLib
             return new _FILETIME { dwLowDateTime = (uint)(value & 0xFFFFFFFF), dwHighDateTime = (uint)(value >> 32) };
         }
 
-        /// <summary>Logged-on users: entry id, session id, then the computer name (272 bytes each).</summary>
+        /// <summary>Logged-on users: entry id, session id, computer name, reserved bytes, peer address, hidden flag (292 bytes each).</summary>
         public void GetLoggedOnUsers(out uint pdwUsers, IntPtr pprgEntries)
         {
-            const int EntrySize = 280;
+            const int EntrySize = 292;
             var users = _server.LoggedOn.ToList();
             pdwUsers = (uint)users.Count;
             IntPtr buffer = Marshal.AllocCoTaskMem(Math.Max(1, EntrySize * users.Count));
@@ -330,6 +330,66 @@ namespace IWCLTCPLib
         }
 
         public void TerminateTask(Guid guidTaskInstance) { }
+
+        /// <summary>No task is running on the stand-in, so the status list is empty.</summary>
+        public void RequestStatusList(uint dwReserved1, out uint pdwSlots, out uint pdwStructs, IntPtr ppStatusEntries)
+        {
+            pdwSlots = 0;
+            pdwStructs = 0;
+            if (ppStatusEntries != IntPtr.Zero)
+                Marshal.WriteIntPtr(ppStatusEntries, IntPtr.Zero);
+        }
+
+        // Run requests (the run parameters block the client sends) are recorded as runs.
+        public void RunSync(ref uint lpcbData, IntPtr ppData) { _tcapiSession.RecordRequest("Run", lpcbData, ppData); }
+
+        public void RunAsync(uint dwInstanceID, ref uint lpcbData, IntPtr ppData) { _tcapiSession.RecordRequest("RunAsync", lpcbData, ppData); }
+
+        public void QueueTask(ref uint lpcbData, IntPtr ppData) { _tcapiSession.RecordRequest("Queued", lpcbData, ppData); }
+
+        /// <summary>System tasks give no data back on the stand-in.</summary>
+        public void DoSysTaskEx(uint dwSysTaskCmd, ref uint lpcbData, IntPtr ppData)
+        {
+            lpcbData = 0;
+            if (ppData != IntPtr.Zero)
+                Marshal.WriteIntPtr(ppData, IntPtr.Zero);
+        }
+
+        public void StreamDataPacket(IWSTREAMTYPE StreamType, uint dwPacketNo, uint cbTotalDataSize, uint cbPacketData, ref byte pPacketData) { }
+
+        public void GetLicenseDetails(string bstrKey, out _LPLICENSEDETAILS pLicDetails)
+        {
+            throw new COMException("The licence key is not valid.", LIC_E_INVALIDKEY);
+        }
+
+        // Row locks: the stand-in serves one client at a time, so a lock is always granted.
+        public void RSLock(IWENTRYID eidEntry, int bRow, ref RSLS_LOCKTYPE prsLockType, out ENTRYTYPE pParentType, out RSLS_LOCKTYPE prsParentLockType)
+        {
+            pParentType = eidEntry.etEntryType;
+            prsParentLockType = prsLockType;
+        }
+
+        public void RSUnLock(IWENTRYID eidEntry) { }
+
+        /// <summary>Registers an agent: an entry in the config store under the provider's type.</summary>
+        public void RegisterAgent(Guid guidEvProv, string strEPAInstanceName, string strComputerName, out IWENTRYID lpeidAgent, out string pbstrUsername, out string pbstrPassword)
+        {
+            _server.ConfigStore.CreateEntry(ENTRYTYPE.ET_SYSTEM, guidEvProv, out lpeidAgent);
+            var data = new ChunkData();
+            data.Add("NAME", Encoding.Default.GetBytes(strEPAInstanceName ?? ""));
+            data.Add("COMP", Encoding.Default.GetBytes(strComputerName ?? ""));
+            _server.ConfigStore.Save(lpeidAgent, new IWENTRYID(), 0, data.ToBytes());
+            pbstrUsername = _session.Item3;
+            pbstrPassword = "";
+        }
+
+        public void UnRegisterAgent(IWENTRYID eidAgent, out string pbstrEPAInstanceName, out string pbstrComputerName)
+        {
+            var data = new ChunkData(_server.ConfigStore.Data(eidAgent));
+            pbstrEPAInstanceName = Encoding.Default.GetString(data.Get("NAME") ?? new byte[0]);
+            pbstrComputerName = Encoding.Default.GetString(data.Get("COMP") ?? new byte[0]);
+            _server.ConfigStore.DeleteEntry(eidAgent);
+        }
 
         /// <summary>The stand-in holds no valid main licence: the entry comes back empty.</summary>
         public void GetMainLicense(out _LICENSEENTRY pLicInfo) { pLicInfo = new _LICENSEENTRY(); }
@@ -511,6 +571,31 @@ namespace IWCLTCPLib
                 Marshal.Copy(entry.Data, 0, buffer, entry.Data.Length);
                 Marshal.WriteIntPtr(lppbData, buffer);
             }
+        }
+
+        /// <summary>Saving several entries at once is not offered by the stand-in store.</summary>
+        public void SaveMultipleEntries(uint dwEntries, IntPtr prgEntries)
+        {
+            throw new COMException("Not implemented", unchecked((int)0x80004001));
+        }
+
+        /// <summary>Opening several entries at once is not offered by the stand-in store.</summary>
+        public void OpenMultipleEntries(uint dwEntries, ref IWENTRYID prgEntryIDs, IntPtr pprgEntries)
+        {
+            throw new COMException("Not implemented", unchecked((int)0x80004001));
+        }
+
+        /// <summary>Opening the children as one block is not offered by the stand-in store.</summary>
+        public void OpenChildrenByParent(IWENTRYID eidParent, ref ENTRYTYPE lpetEntryType, ref Guid lpguidEntryType, out uint lpdwEntries, IntPtr pprgEntries)
+        {
+            throw new COMException("Not implemented", unchecked((int)0x80004001));
+        }
+
+        /// <summary>The data of an entry.</summary>
+        public byte[] Data(IWENTRYID eidEntry)
+        {
+            lock (_lock)
+                return Find(eidEntry).Data;
         }
 
         public void DeleteEntry(IWENTRYID eidEntry)

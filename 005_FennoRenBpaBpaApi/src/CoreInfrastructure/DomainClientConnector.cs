@@ -104,7 +104,7 @@ namespace FennoRen.Bpa.BpaApi.CoreInfrastructure
         }
         public void GetSessionID(out uint pdwSessionID)
         {
-            throw new System.NotImplementedException();
+            _inner.GetSessionID(out pdwSessionID);
         }
         public void GetStore(_STORETYPE_DOMAIN StoreType, out IStoreMainDomain ppStore)
         {

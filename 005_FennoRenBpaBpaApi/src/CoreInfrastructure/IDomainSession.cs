@@ -4,7 +4,7 @@ using IWCLTCPLib;
 
 namespace FennoRen.Bpa.BpaApi
 {
-    internal interface IDomainSession
+    internal interface IDomainSession : ITCAPISessionDomain
     {
         ITCAPITaskItemDomain OpenTaskItem(object taskPathID);
         event ITCAPISessionEventsDomain_NotifyAsyncCallCompleteEventHandler NotifyAsyncCallComplete;

@@ -73,7 +73,7 @@ namespace FennoRen.Bpa.BpaApi.CoreInfrastructure.Infrastructure
         public StoreMainDomainCore(string innerObjectToken, IInnerProcessObjectTracker tracker)
         {
             InnerObjectToken = innerObjectToken;
-            _store = new Lazy<IStoreMain>(() => (IStoreMain)tracker.GetObject(new IntPtr(int.Parse(innerObjectToken))));
+            _store = new Lazy<IStoreMain>(() => (IStoreMain)tracker.GetObject(new IntPtr(long.Parse(innerObjectToken))));
         }
 
         public string InnerObjectToken { get; }
