@@ -5,6 +5,7 @@ namespace BPAClientServices.Interfaces
 		/// <summary>
 		/// item has been changed since last save or copy
 		/// </summary>
+		string DisplayName { get; }
 		bool HasChanged { get; set; }
 		/// <summary>
 		/// Copy a configurable item.

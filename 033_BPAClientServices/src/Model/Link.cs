@@ -14,5 +14,10 @@ namespace BPAClientServices.Model
         public IToolStepConfig Source { get; }
 
         public IToolStepConfig Target { get; }
+
+        public bool FromToEquals(IToolStepConfig source, IToolStepConfig target)
+        {
+            return Source == source && Target == target;
+        }
     }
 }

@@ -59,6 +59,10 @@ namespace BPAClientServices.Model
             }
         }
 
+        public System.Exception Error { get; set; }
+
+        public bool HasErrors { get; set; }
+
         public virtual bool CanOpenAnother => true;
 
         public virtual bool ModalMode => true;

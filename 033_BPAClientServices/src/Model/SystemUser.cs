@@ -43,6 +43,37 @@ namespace BPAClientServices.Model
         public DateTime? LastLoggedIn => User?.LastLoggedIn;
 
         /// <summary>
+        /// The users container the user is listed in (null for the logged-on user's own item).
+        /// </summary>
+        public ISystemContainerItem Container => _container;
+
+        /// <summary>
+        /// Licensing is open to system and server administrators.
+        /// </summary>
+        public bool CanOpenLicensing => User != null && (User.NativeUser.IsSystemAdministrator || User.NativeUser.IsServerAdministrator);
+
+        /// <summary>
+        /// Whether the user may use the tool with this global class id: system and tool
+        /// administrators may use every tool, other users the tools granted to them.
+        /// </summary>
+        public bool CanAccessProvider(Guid global)
+        {
+            if (User == null)
+                return false;
+            if (User.NativeUser.IsSystemAdministrator || User.NativeUser.IsToolAdministrator)
+                return true;
+            return User.Actions != null && User.Actions.Any(p => p.GlobalClsId == global);
+        }
+
+        /// <summary>
+        /// Change password dialog model of this (the logged-on) user.
+        /// </summary>
+        public IChangePasswordModel OpenChangePassword()
+        {
+            return new ChangePasswordModel(_session, _passwordEncryption, Communications.DirectAPI.AuthService.Instance);
+        }
+
+        /// <summary>
         /// Security administrators may create users.
         /// </summary>
         public bool CanCreateUsers => User != null && (User.NativeUser.IsSecurityAdministrator || User.NativeUser.IsSystemAdministrator);

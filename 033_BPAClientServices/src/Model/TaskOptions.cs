@@ -82,6 +82,11 @@ namespace BPAClientServices.Model
         }
 
         /// <summary>
+        /// Shown in the password box in place of a stored password.
+        /// </summary>
+        public string PasswordPlaceholder => _impersonationSpecified && !string.IsNullOrEmpty(_impersonationUser) ? "********" : string.Empty;
+
+        /// <summary>
         /// A new password; null keeps the stored one.
         /// </summary>
         public SecureString ImpersonatedPassword { get; set; }

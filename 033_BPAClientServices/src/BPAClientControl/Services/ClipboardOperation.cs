@@ -12,6 +12,10 @@ namespace BPAClientControl.Services
 		/// </summary>
 		None,
 		/// <summary>
+		/// The name the client model uses for None.
+		/// </summary>
+		NotSet = None,
+		/// <summary>
 		/// Item has been copied.
 		/// </summary>
 		Copy,

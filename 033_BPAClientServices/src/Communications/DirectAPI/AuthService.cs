@@ -2,6 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 using System.Security;
 using BPAClientServices.Interfaces;
+using BPAClientServices.Model;
 using FennoRen.Bpa.BpaApi;
 
 namespace BPAClientServices.Communications.DirectAPI
@@ -23,10 +24,28 @@ namespace BPAClientServices.Communications.DirectAPI
 
         public static IAuthenticationService Instance { get; set; }
 
+        private static ServerStatusMonitor _serverStatus;
+        private static IBpaSession _serverStatusSession;
+
         /// <summary>
-        /// Status of the server the current session is connected to.
+        /// Monitor of the running tasks of the server the current session is connected to (one per
+        /// session).
         /// </summary>
-        public static IServerStatus ServerStatus => Instance?.GetSession()?.ServerStatus;
+        public static ServerStatusMonitor ServerStatus
+        {
+            get
+            {
+                var session = Instance?.GetSession();
+                if (session == null)
+                    return null;
+                if (_serverStatus == null || !ReferenceEquals(_serverStatusSession, session))
+                {
+                    _serverStatus = new ServerStatusMonitor(session.ServerStatus);
+                    _serverStatusSession = session;
+                }
+                return _serverStatus;
+            }
+        }
 
         /// <summary>
         /// The user the current session is logged on as.
