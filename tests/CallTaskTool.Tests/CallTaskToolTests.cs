@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using System.Xml;
@@ -19,6 +20,7 @@ public class CallTaskToolTests : IDisposable
     private const string Server = "<Server><User Name=\"admin\" Password=\"secret\" /><Folder Name=\"Tasks\"><Folder Name=\"Sales\"><Task Id=\"7\" Name=\"Invoice\"><Variable Name=\"Customer\" Type=\"String\" Flags=\"1\" Parameter=\"true\" Value=\"(none)\" /><Variable Name=\"Total\" Type=\"String\" Flags=\"2\" Parameter=\"true\" Expression=\"Invoice for {Customer}\" /></Task></Folder></Folder></Server>";
     private readonly string _dir;
     private readonly ToolSession _session;
+    private readonly System.Threading.Timer _watchdog;
 
     public CallTaskToolTests()
     {
@@ -27,10 +29,18 @@ public class CallTaskToolTests : IDisposable
         File.WriteAllText(Path.Combine(_dir, "localhost.xml"), Server);
         Environment.SetEnvironmentVariable("TCAPI_STANDIN_DIR", _dir);
         _session = new ToolSession(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CallTaskTool.dll"), Path.Combine(_dir, "task.store"));
+        // A dialog left waiting for an answer would stall the run: after two minutes every open
+        // form is closed, so the test ends (and fails) instead of hanging.
+        _watchdog = new System.Threading.Timer(_ =>
+        {
+            foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
+                form.BeginInvoke(new Action(form.Close));
+        }, null, 120000, System.Threading.Timeout.Infinite);
     }
 
     public void Dispose()
     {
+        _watchdog.Dispose();
         Directory.Delete(_dir, true);
     }
 

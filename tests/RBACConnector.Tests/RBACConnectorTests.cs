@@ -38,6 +38,7 @@ public class RBACConnectorTests : IDisposable
     private readonly string _dir;
     private readonly PlatformServer _server;
     private readonly ToolSession _session;
+    private readonly System.Threading.Timer _watchdog;
     private readonly List<string> _messages = new List<string>();
     private readonly Dictionary<string, string> _globals = new Dictionary<string, string> { { "RBSession", "" } };
 
@@ -52,10 +53,18 @@ public class RBACConnectorTests : IDisposable
         using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Misaza Platforms\AppPlatformIntegration"))
             key.SetValue("ConDefs", _server.ServerListUrl);
         _session = new ToolSession(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Allador.IntegrationTools.RBACConnector.dll"), Path.Combine(_dir, "rbac.store"));
+        // A dialog left waiting for an answer would stall the run: after two minutes every open
+        // form is closed, so the test ends (and fails) instead of hanging.
+        _watchdog = new System.Threading.Timer(_ =>
+        {
+            foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
+                form.BeginInvoke(new Action(form.Close));
+        }, null, 120000, System.Threading.Timeout.Infinite);
     }
 
     public void Dispose()
     {
+        _watchdog.Dispose();
         _server.Dispose();
         Directory.Delete(_dir, true);
     }
