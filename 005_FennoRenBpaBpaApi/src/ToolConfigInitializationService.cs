@@ -15,14 +15,15 @@ namespace FennoRen.Bpa.BpaApi
         private readonly Func<IAPConfigCallback> _getAPConfigCallback;
 
         public ToolConfigInitializationService(
-            IInProcessComConfigStoreProvider inProcessStoreProvider,
-            IInProcessComLogStoreProvider inProcessLogStoreProvider,
+            Lazy<IInProcessComConfigStoreProvider> inProcessStoreProvider,
+            Lazy<IInProcessComLogStoreProvider> inProcessLogStoreProvider,
             Func<IAPConfigCallback> getAPConfigCallback)
         {
-            // The providers are read on each call, not captured once, so every job sees the store
-            // current at that time.
-            _getStoreMain = () => inProcessStoreProvider.Store;
-            _getStoreLog = () => inProcessLogStoreProvider.Store;
+            // The providers are created and read on each call, not when this service is made, so
+            // every job sees the store current at that time and a .tksx session without a
+            // background full product session opens until a tool configuration is needed.
+            _getStoreMain = () => inProcessStoreProvider.Value.Store;
+            _getStoreLog = () => inProcessLogStoreProvider.Value.Store;
             _getAPConfigCallback = getAPConfigCallback;
         }
 

@@ -4,7 +4,7 @@ using FennoRen.Bpa.BpaApi.TksxStorage;
 
 namespace FennoRen.Bpa.BpaApi
 {
-    internal interface ITksxStoreSecurity
+    internal interface ITksxStoreSecurity : IStoreSecurity
     {
         IEnumerable<IEntryChunksSetWithId> ApplySecurity(IEnumerable<IEntryChunksSetWithId> itemsProvider);
         IEnumerable<IEntryChunksSetWithId> ApplySecurity(IEntryId scopeEntryId, IEnumerable<IEntryChunksSetWithId> itemsProvider);

@@ -18,7 +18,19 @@ namespace FennoRen.Bpa.BpaApi.TksxStorage
 
     internal partial class TksxNativeUser
     {
-        public IEntryId EntryId { get; set; }
+        private readonly IEntryIdFactory _entryIdFactory;
+
+        public TksxNativeUser(IEntryIdFactory entryIdFactory)
+        {
+            _entryIdFactory = entryIdFactory;
+        }
+
+        /// <summary>The same fixed global user id as TksxUser.UserId; assignments are ignored.</summary>
+        public IEntryId EntryId
+        {
+            get => _entryIdFactory.CreateEntryId(EntryScopeEnum.ESGLOBAL, EntryType.ETGUID_USER, 0);
+            set { }
+        }
         public ISidMax Sid { get => null; set { } }
         public void SetPassword(string password) { }
         public byte[] ToByteArray() => new byte[0];

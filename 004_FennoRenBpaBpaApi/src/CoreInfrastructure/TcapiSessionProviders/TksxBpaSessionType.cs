@@ -64,6 +64,25 @@ namespace FennoRen.Bpa.BpaApi.CoreInfrastructure.TcapiSessionProviders
                 .AsImplementedInterfaces()
                 .SingleInstance();
 
+            // The provider hands out sessions over the file; its session factory is set when the
+            // provider is created.
+            builderWithoutTcapiSession
+                .RegisterType<SessionFromTksxLogon>()
+                .AsImplementedInterfaces()
+                .SingleInstance()
+                .OnActivated(e => e.Instance.SetTksxTCAPISessionFactory(e.Context.Resolve<TksxTCAPISessionFactory>()));
+
+            // The file is the session's configuration store: the "config" store the domain
+            // stores are built on comes from the file's client connector (initialised once).
+            builderWithoutTcapiSession
+                .Register(c =>
+                {
+                    c.Resolve<ITksxClientConnector>().GetStore(_STORETYPE_DOMAIN.STYP_CONFIG, out var store);
+                    return store;
+                })
+                .Keyed<IStoreMainDomain>("config")
+                .SingleInstance();
+
             builderWithoutTcapiSession
                 .RegisterType<EntryDataService>()
                 .AsImplementedInterfaces()

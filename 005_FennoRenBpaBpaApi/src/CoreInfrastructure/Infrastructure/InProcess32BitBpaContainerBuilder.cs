@@ -43,7 +43,9 @@ namespace FennoRen.Bpa.BpaApi.CoreInfrastructure.Infrastructure
             new Common.Infrastructure.DomainContainerBuilder().RegisterCoreCommonTypes(builder, sessionProviderInfo, cancellationToken, tracer);
             RegisterInProces32BitTypes(builder, cancellationToken, sessionProviderInfo);
             RegisterScopes(tracer, builder);
-            builder.RegisterType(sessionType).As<IBpaSession>();
+            // One session per container: the first resolve (given the container) makes it, and the
+            // objects that take IBpaSession get that same session.
+            builder.RegisterType(sessionType).As<IBpaSession>().SingleInstance();
             foreach (var servicesType in servicesTypeOverride ?? new Type[0])
             {
                 builder.RegisterType(servicesType).AsImplementedInterfaces();
@@ -228,7 +230,8 @@ namespace FennoRen.Bpa.BpaApi.CoreInfrastructure.Infrastructure
             }
 
             containerBuilder.RegisterType<StoreMainDomainCore>().AsSelf();
-            containerBuilder.RegisterType<CurrentUserService>().AsImplementedInterfaces().SingleInstance();
+            // A .tksx session registers its own current user beforehand; that one stays the default.
+            containerBuilder.RegisterType<CurrentUserService>().AsImplementedInterfaces().SingleInstance().PreserveExistingDefaults();
             containerBuilder.RegisterType<CurrentNativeUserService>().AsImplementedInterfaces().SingleInstance();
             containerBuilder.RegisterType<SpecializedNativeUserFactory>().AsImplementedInterfaces().SingleInstance();
             containerBuilder.RegisterType<ComThreadScheduler>().AsSelf().SingleInstance();

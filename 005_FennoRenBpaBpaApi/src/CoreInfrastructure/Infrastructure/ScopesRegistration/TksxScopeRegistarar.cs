@@ -12,7 +12,7 @@ namespace FennoRen.Bpa.BpaApi.CoreInfrastructure.Infrastructure.ScopesRegistrati
   /// Registers the storage engine in two phases: the policy-aware registrar at startup, then a
   /// separate builder once a session exists.
   /// </summary>
-  internal class TksxScopeRegistarar : IAutoScopeRegistrar
+  internal class TksxScopeRegistarar : IAutoScopeRegistrar, IScopeRegistrar
   {
     /// <summary>
     /// Registrations without SingleInstance use Autofac's default lifetime, so each resolve builds

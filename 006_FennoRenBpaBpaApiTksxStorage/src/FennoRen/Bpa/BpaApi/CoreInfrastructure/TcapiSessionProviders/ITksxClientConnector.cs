@@ -4,7 +4,7 @@ using FennoRen.Bpa.BpaApi.TksxStorage;
 
 namespace FennoRen.Bpa.BpaApi
 {
-    internal interface ITksxClientConnector : global::FennoRen.Bpa.BpaApi.IUnknown
+    internal interface ITksxClientConnector : global::FennoRen.Bpa.BpaApi.IUnknown, global::FennoRen.Bpa.BpaApi.ISystemVariableAccessor
     {
         void GetStore(_STORETYPE_DOMAIN StoreType, out IStoreMainDomain ppStore);
         void SetVariable(string bstrContext, string bstrVarName, object varValue);
