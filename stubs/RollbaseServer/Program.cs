@@ -93,7 +93,7 @@ namespace RollbaseServer
     {
         /// <summary>
         /// RollbaseServer.exe &lt;definition.xml&gt; [port] [--register] — runs until Enter is pressed
-        /// (or stdin closes). --register points the connection editor's server list setting
+        /// (or, with no console input, until it is ended). --register points the connection editor's server list setting
         /// (HKLM\SOFTWARE\Misaza Platforms\AppPlatformIntegration, ConDefs) at this server.
         /// </summary>
         public static int Main(string[] args)
@@ -115,7 +115,10 @@ namespace RollbaseServer
                 }
                 Console.WriteLine("service: " + server.ServiceUrl);
                 Console.WriteLine("server list: " + server.ServerListUrl);
-                Console.ReadLine();
+                // Enter stops the server; without a console input (started in the background) it
+                // runs until it is ended.
+                if (Console.ReadLine() == null)
+                    Thread.Sleep(Timeout.Infinite);
             }
             return 0;
         }
