@@ -93,7 +93,7 @@ namespace BPAClientControl.BPAViewModel
 
         /// <summary>Pastes the copied or cut tasks into the first selected folder.</summary>
         public ICommand CmdPaste => new RelayCommand<object>(s => Paste(First<FolderViewModel>(s)),
-            s => GetClipboardOperation() != ClipboardOperation.NotSet && First<FolderViewModel>(s) != null);
+            s => GetClipboardOperation() != ClipboardOperation.None && First<FolderViewModel>(s) != null);
 
         /// <summary>Sends the selected tasks and folders to the recycle bin, once confirmed.</summary>
         public ICommand CmdRecycle => new RelayCommand<object>(s =>

@@ -61,10 +61,15 @@ namespace BPAClientControl.BPAViewModel
             };
             CmdClose = new DesignerCommand(() => Close?.Invoke(), () => !ThisTask.IsBusy);
             CmdSelectionClear = new RelayCommand<object>(_ => ClearSelection());
-            CmdEditItem = new RelayCommand<object>(item => (item as IConfigurableItem)?.Configure(), item => item is IConfigurableItem);
-            CmdDeleteItemGeneric = new RelayCommand<object>(
-                item => ((item as ISystemItem)?.Container as ISystemContainerItem)?.DeleteChildItem((ISystemItem)item),
-                item => (item as ISystemItem)?.Container != null);
+            CmdEditItem = new RelayCommand<object>(item => ContainerOf(item).CmdConfigure.Execute(item),
+                item => ContainerOf(item)?.CmdConfigure.CanExecute(item) == true);
+            CmdDeleteItemGeneric = new RelayCommand<object>(item =>
+            {
+                if (item is IToolStepConfig step)
+                    ThisTask.RemoveFromDesigner(step);
+                else
+                    ContainerOf(item).DeleteChildItem((ISystemItem)item);
+            }, item => item is IToolStepConfig || (item is ISystemItem && ContainerOf(item) != null));
             CmdSave = new RelayCommand<object>(async _ => await SaveAsync(false));
             CmdTaskOptions = new RelayCommand<object>(_ => RootModel.Commands.OpenTaskOptions(this));
         }
@@ -78,7 +83,8 @@ namespace BPAClientControl.BPAViewModel
 
         public IEnumerable<SystemUser> Users => _getUsers() ?? Enumerable.Empty<SystemUser>();
 
-        public EntryID APIID => ThisTask.APIID;
+        /// <summary>The task's id: one editor window per task.</summary>
+        public uint APIID => ThisTask.Id;
 
         public string LayoutID => "ProcessEditor";
 
@@ -235,6 +241,18 @@ namespace BPAClientControl.BPAViewModel
         public void Closed()
         {
             ThisTask.Closed();
+        }
+
+        /// <summary>The task's own container of a formula, function or variable shown in the browser.</summary>
+        private ISystemContainerItem ContainerOf(object item)
+        {
+            if (item is SystemFunctionItem)
+                return ThisTask.Functions;
+            if (item is SystemFormulaItem)
+                return ThisTask.Formulas;
+            if (item is SystemVariableItem)
+                return ThisTask.Variables;
+            return null;
         }
 
         private static INode CreateNode(IToolStepConfig step)

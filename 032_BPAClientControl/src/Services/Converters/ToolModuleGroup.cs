@@ -19,7 +19,7 @@ namespace BPAClientControl.Services.Converters
 		/// </summary>
 		private static Dictionary<string, IEnumerable<ToolModuleBase>> _categorisedTools;
 
-		protected Dictionary<string, IEnumerable<ToolModuleBase>> GetCategorisedTools(IEnumerable<ToolModuleBase> tools, SystemContainerItem container)
+		protected Dictionary<string, IEnumerable<ToolModuleBase>> GetCategorisedTools(IEnumerable<ToolModuleBase> tools, SystemContainerItem container = null)
 		{
 			IList<ToolModuleBase> validTools = new List<ToolModuleBase>();
 
