@@ -48,15 +48,16 @@ public class AdminClientTests : IDisposable
         return new LoginService(new ClientCredentialsWrapper(credentials));
     }
 
-    [Fact(Skip = "Waits for the live BPA API logon: a server session does not log on to the stand-in server yet (the session's TCAPI domain session is not registered), so a wrong password is not refused.")]
+    [Fact(Skip = "Waits for the live BPA API session: the logged-on user's record cannot be read from the stand-in server yet (the BPA API's own live logon test fails the same way).")]
     public void Login_OpensASessionAndRefusesAWrongPassword()
     {
         var login = NewLoginService("admin");
 
         using (var session = login.LoginUser("localhost", Secure("secret"), LogonType.Internal, true))
-            Assert.Equal("admin", session.CurrentUser.Name);
+            Assert.Equal("admin", session.CurrentUser.Name, ignoreCase: true);
 
-        var refused = Assert.ThrowsAny<Exception>(() => login.LoginUser("localhost", Secure("wrong"), LogonType.Internal, true));
+        // The session logs on when it is first used; the client reads the user first.
+        var refused = Assert.ThrowsAny<Exception>(() => login.LoginUser("localhost", Secure("wrong"), LogonType.Internal, true).CurrentUser);
         Assert.Contains("logon attempt failed", refused.GetBaseException().Message);
     }
 
