@@ -22,7 +22,7 @@ namespace FennoRen.Bpa.BpaApi
         private readonly IConfigStore _configStore;
 
 
-        private const string UserEncKey = "USER_ENCRYPTION_KEY_PLACEHOLDER";
+        private const string UserEncKey = "<USER_ENCRYPTION_KEY>";
 
         public User(IEntryId entryId, 
             IEntryChunksSet userData, 

@@ -138,10 +138,13 @@ namespace IWCLTCPLib
     }
 
     /// <summary>One running server: its stores and the sessions logged on to it.</summary>
-    public class ServerState
+    public partial class ServerState
     {
         private static readonly Dictionary<string, ServerState> Servers = new Dictionary<string, ServerState>(StringComparer.OrdinalIgnoreCase);
         private static readonly Guid UserEntryType = new Guid("DD5A3EE8-FACA-4de1-BDEB-4EBF6A638E26");
+        private static readonly Guid FolderEntryType = new Guid("85EC12D5-96AF-435a-9D4F-334C9DF47CBB");
+        /// <summary>Key of the encrypted user record (USRE chunk) the server shares with its clients.</summary>
+        private const string UserRecordKey = "<USER_ENCRYPTION_KEY>";
         private uint _nextSessionId = 1;
 
         public ServerState(string name)
@@ -150,6 +153,9 @@ namespace IWCLTCPLib
             ConfigStore = new ServerStore(_STORETYPE.STORETYPE_CONFIG);
             LogStore = new ServerStore(_STORETYPE.STORETYPE_LOGFILE);
             RepositoryStore = new ServerStore(_STORETYPE.STORETYPE_REPOSITORY);
+            // The well-known folders every server has: sequence 1 and the task root, sequence 2.
+            for (uint seq = 1; seq <= 2; seq++)
+                ConfigStore.Save(new IWENTRYID { etEntryType = ENTRYTYPE.ET_FOLDER, guidEntryType = FolderEntryType, dwSeqID = seq }, new IWENTRYID(), 0, new byte[0]);
         }
 
         public string Name { get; }
@@ -196,13 +202,51 @@ namespace IWCLTCPLib
             {
                 ConfigStore.CreateEntry(ENTRYTYPE.ET_USER, UserEntryType, out entry);
                 var data = new ChunkData();
+                data.Add("USRE", Encrypt(UserRecord(user, entry)));
                 data.Add("LKP1", Encoding.Default.GetBytes(user.ToUpperInvariant()));
-                data.Add("NAME", Encoding.Default.GetBytes(user));
                 ConfigStore.Save(entry, new IWENTRYID(), 1, data.ToBytes());
             }
             var session = Tuple.Create(_nextSessionId++, entry, user);
             LoggedOn.Add(session);
             return session;
+        }
+    }
+
+    partial class ServerState
+    {
+        /// <summary>
+        /// The server's user record (916 bytes): name, domain, password, e-mail, last logon,
+        /// entry id, role flags, authentication type, SID, reserved, default administrator flag.
+        /// A user the server definition names is a system administrator.
+        /// </summary>
+        private static byte[] UserRecord(string user, IWENTRYID entry)
+        {
+            var record = new byte[916];
+            var name = Encoding.UTF8.GetBytes(user);
+            Array.Copy(name, record, Math.Min(255, name.Length));
+            Array.Copy(BitConverter.GetBytes(DateTime.UtcNow.ToFileTimeUtc()), 0, record, 768, 8);
+            Array.Copy(BitConverter.GetBytes((int)entry.etEntryType), 0, record, 776, 4);
+            Array.Copy(entry.guidEntryType.ToByteArray(), 0, record, 780, 16);
+            Array.Copy(BitConverter.GetBytes(entry.dwSeqID), 0, record, 796, 4);
+            for (int flag = 0; flag < 4; flag++)
+                Array.Copy(BitConverter.GetBytes(1), 0, record, 800 + flag * 4, 4);
+            return record;
+        }
+
+        /// <summary>3DES (ECB, PKCS7) with the key's bytes, zero-padded to 24, as the client decrypts it.</summary>
+        private static byte[] Encrypt(byte[] data)
+        {
+            var key = new byte[24];
+            var given = Encoding.UTF8.GetBytes(UserRecordKey);
+            Array.Copy(given, key, Math.Min(given.Length, key.Length));
+            using (var des = System.Security.Cryptography.TripleDES.Create())
+            {
+                des.Mode = System.Security.Cryptography.CipherMode.ECB;
+                des.Padding = System.Security.Cryptography.PaddingMode.PKCS7;
+                des.Key = key;
+                using (var encryptor = des.CreateEncryptor())
+                    return encryptor.TransformFinalBlock(data, 0, data.Length);
+            }
         }
     }
 
@@ -469,7 +513,7 @@ namespace IWCLTCPLib
         private readonly List<Entry> _entries = new List<Entry>();
         private readonly Dictionary<long, Queue<Entry>> _cursors = new Dictionary<long, Queue<Entry>>();
         private List<Entry> _transactionCopy;
-        private uint _nextSeq = 1;
+        private uint _nextSeq = 3;
         private long _nextCursor = 1;
         private Queue<Entry> _defaultCursor = new Queue<Entry>();
 

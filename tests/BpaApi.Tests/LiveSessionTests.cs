@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Runtime.InteropServices;
 using FennoRen.Bpa.BpaApi;
 using FennoRen.Bpa.BpaApi.NoExternalDependencies;
@@ -28,6 +30,12 @@ public class LiveSessionTests : IDisposable
         Directory.Delete(_dir, true);
     }
 
+    private static IEnumerable<Exception> Causes(Exception e)
+    {
+        for (; e != null; e = e.InnerException)
+            yield return e;
+    }
+
     private IBpaSession LogOn(string password) =>
         new BpaApi(false, BpaApiResolverMode.Loaded).SessionFromTcLogon(_server, "admin", password);
 
@@ -54,6 +62,7 @@ public class LiveSessionTests : IDisposable
             Assert.Equal("admin", session.CurrentUser.Name, ignoreCase: true);
         }
         var error = Assert.ThrowsAny<Exception>(() => LogOn("wrong").CurrentUser);
-        Assert.Equal(unchecked((int)0x8009030C), (error as COMException)?.ErrorCode ?? (error.InnerException as COMException)?.ErrorCode);
+        var refused = Causes(error).OfType<PublicOperationException>().First();
+        Assert.Equal(unchecked((int)0x8009030C), ((COMException)refused.InnerException).ErrorCode);
     }
 }

@@ -299,7 +299,7 @@ namespace FennoRen.Bpa.BpaApi.CoreInfrastructure.Infrastructure
     /// </summary>
     internal class SpecializedNativeUserFactory : ISpecializedNativeUserFactory
     {
-        private const string UserEncKey = "USER_ENCRYPTION_KEY_PLACEHOLDER";
+        private const string UserEncKey = "<USER_ENCRYPTION_KEY>";
 
         private readonly CreateNativeUserDelegate _fromData;
         private readonly CreateNativeUserWithDefaultValuesDelegate _withDefaults;

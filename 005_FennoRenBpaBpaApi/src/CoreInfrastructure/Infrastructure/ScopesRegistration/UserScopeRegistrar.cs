@@ -27,6 +27,14 @@ namespace FennoRen.Bpa.BpaApi.CoreInfrastructure.Infrastructure.ScopesRegistrati
       registrar.RegisterType<ActionProvidersEnumerator>().AsImplementedInterfaces();
       registrar.RegisterType<UserCollection>().AsImplementedInterfaces();
       registrar.RegisterType<NativeUser>().AsImplementedInterfaces();
+      // A user with default values has no record bytes: the constructor without them is used
+      // (the generated factory would take the record constructor with an empty byte array).
+      registrar.Register<CreateNativeUserWithDefaultValuesDelegate>(c =>
+      {
+        var context = c.Resolve<IComponentContext>();
+        return (entryId, convertionService, sidmaxFactory) => new NativeUser(entryId, convertionService, sidmaxFactory,
+          context.Resolve<UserNamePolicy>(), context.Resolve<IPasswordEncryptor>(), context.Resolve<IOemInformation>());
+      });
       registrar.RegisterType<ProviderLookup>().AsImplementedInterfaces();
       // AsSelf, so consumers must depend on the concrete type; the single instance is shared by
       // all of them.
