@@ -224,7 +224,7 @@ namespace BPAClientHost
       else if (actualException.HResult == E_CONNECTIONLOST)
       { } // Failure because of socket is closed. Reconnect modal window appeared and error status has been shown.
       else if (actualException is ServerOutOfLicensesException serverOutOfLicensesException &&
-        serverOutOfLicensesException.ObjectClass == ServerOutOfLicensesExceptionObjectClass.Cai_OLC_Tasks)
+        serverOutOfLicensesException.ObjectClass == ServerOutOfLicensesExceptionObjectClass.Task)
         BpaMessageBox.ShowWarning(Current.MainWindow?.Title, "Cannot create task. Maximum number of licensed tasks has been reached.", MessageBoxButton.OK, Current.MainWindow);
       else
         BpaMessageBox.ShowWarning(Current.MainWindow?.Title, actualException.Message);

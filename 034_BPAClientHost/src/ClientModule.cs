@@ -1,10 +1,6 @@
 using Autofac;
 using BPAClientServices.ViewModelBase;
 using BPAClientControl.BPAViewModel;
-using BPAClientControl.BPAViewModel.Api.Request;
-using BPAClientControl.BPAViewModel.Api.Response;
-using BPAClientControl.BPAViewModel.Api.Response.Business;
-using BPAClientControl.BPAViewModel.Wrappers;
 using BPAClientControl.BPAViewModel.Components;
 using BPAClientServices.Storage;
 using System;
@@ -19,7 +15,6 @@ using BPAClientHost.Services.Commands;
 using BPAClientServices.Interfaces;
 using BPAClientServices.ViewModelBase.Services;
 using FennoRen.Bpa.BpaApi.Interfaces;
-using IAuthenticationService = BPAClientHost.Services.IAuthenticationService;
 
 namespace BPAClientHost
 {

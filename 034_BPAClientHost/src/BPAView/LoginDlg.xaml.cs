@@ -38,6 +38,11 @@ namespace BPAClientHost.BPAView
       TxtPassword?.Clear();
     }
 
+    private void TxtPassword_PasswordChanged(object sender, RoutedEventArgs e)
+    {
+      ((BPAClientHost.BPAViewModel.Login)DataContext).Password = TxtPassword.SecurePassword;
+    }
+
     private void PasswordBox_KeyDown(object sender, KeyEventArgs e)
     {
       HandleCapsLockTip(sender);
