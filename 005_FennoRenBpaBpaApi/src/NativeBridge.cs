@@ -1,5 +1,6 @@
 // Managed rewrite of the parts of the native bridge (037, C++/CLI) that this assembly calls:
-// the tool configuration host, the language service and the variable values builder.
+// the tool configuration host, the language service and the variable values builder. The other
+// halves of these partial classes (fields, Dispose) are 037's src/FennoRen/Bpa/BpaApi/Methods.General.cs.
 using System;
 using System.Runtime.InteropServices;
 using IWTYPESLib;
@@ -18,10 +19,8 @@ namespace FennoRen.Bpa.BpaApi
     /// Creates the configuration object of a tool from its class id and hands the calls on to
     /// it; disposing releases the object.
     /// </summary>
-    internal class ToolConfigWrapper : IToolConfigWrapper
+    partial class ToolConfigWrapper : IToolConfigWrapper
     {
-        private object _targetComObject;
-
         public ToolConfigWrapper(Guid toolConfigClsId)
         {
             var type = Type.GetTypeFromCLSID(toolConfigClsId, true);
@@ -61,19 +60,13 @@ namespace FennoRen.Bpa.BpaApi
             }
             _targetComObject = null;
         }
-
-        public void Dispose()
-        {
-            DestroySchema();
-            GC.SuppressFinalize(this);
-        }
     }
 
     /// <summary>
     /// Texts from the server are looked up in the product's language resource DLL, which is not
     /// part of this build, so the text comes back as the server sent it.
     /// </summary>
-    internal class NativeLanguageService
+    partial class NativeLanguageService
     {
         public string Translate(string text)
         {
@@ -85,7 +78,7 @@ namespace FennoRen.Bpa.BpaApi
     /// Builds the variable values chunk of a task run. The native bridge asks the server's
     /// client connector to encode the values; without that bridge the run cannot carry values.
     /// </summary>
-    internal class BuildVarValsChunkBuilder
+    partial class BuildVarValsChunkBuilder
     {
         public byte[] BuildVarVals(IntPtr clientConnector, IEntryId entryId, ITaskVariable[] variables)
         {

@@ -7,7 +7,7 @@ using IWTYPESLib;
 
 namespace FennoRen.Bpa.BpaApi
 {
-   public class BuildVarValsChunkBuilder : IDisposable
+   public partial class BuildVarValsChunkBuilder : IDisposable
    {
       public BuildVarValsChunkBuilder()
       {
@@ -27,7 +27,7 @@ namespace FennoRen.Bpa.BpaApi
       }
    }
 
-   public class NativeLanguageService : IDisposable
+   public partial class NativeLanguageService : IDisposable
    {
       public NativeLanguageService()
       {
@@ -98,7 +98,7 @@ namespace FennoRen.Bpa.BpaApi
 
    public unsafe partial class ToolConfigWrapper : IToolConfigWrapper
    {
-      public ATL.cp* _targetComObject;
+      public object _targetComObject;
       public nint _storeMainHandle;
       public nint _storeLogHandle;
 
