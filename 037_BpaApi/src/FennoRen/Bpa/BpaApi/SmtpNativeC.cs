@@ -1,4 +1,5 @@
 using System;
+using IWTYPESLib;
 
 namespace FennoRen.Bpa.BpaApi
 {
