@@ -6,6 +6,7 @@ using System.Security;
 using System.ServiceModel.Description;
 using BPAClientServices;
 using BPAClientServices.Model;
+using BPAClientServices.Model.Workspace;
 using BPAClientServices.Wrappers;
 using FennoRen.Bpa.BpaApi;
 using Xunit;
@@ -48,7 +49,7 @@ public class AdminClientTests : IDisposable
         return new LoginService(new ClientCredentialsWrapper(credentials));
     }
 
-    [Fact(Skip = "Waits for the live BPA API session: the logged-on user's record cannot be read from the stand-in server yet (the BPA API's own live logon test fails the same way).")]
+    [Fact]
     public void Login_OpensASessionAndRefusesAWrongPassword()
     {
         var login = NewLoginService("admin");
@@ -59,6 +60,27 @@ public class AdminClientTests : IDisposable
         // The session logs on when it is first used; the client reads the user first.
         var refused = Assert.ThrowsAny<Exception>(() => login.LoginUser("localhost", Secure("wrong"), LogonType.Internal, true).CurrentUser);
         Assert.Contains("logon attempt failed", refused.GetBaseException().Message);
+    }
+
+    [Fact]
+    public void TaskTree_CreatesAFolderAndATaskAndListsThemInANewSession()
+    {
+        var login = NewLoginService("admin");
+        using (var session = login.LoginUser("localhost", Secure("secret"), LogonType.Internal, true))
+        {
+            var root = new FolderApiModel(session.RootFolder, tasks => { });
+            var folder = root.CreateSubfolder();
+            folder.Rename("Purchasing");
+            var task = folder.NewTask();
+            task.Rename("Orders");
+        }
+
+        using (var session = login.LoginUser("localhost", Secure("secret"), LogonType.Internal, true))
+        {
+            var root = new FolderApiModel(session.RootFolder, tasks => { });
+            var folder = root.Folders.Single(f => f.Name == "Purchasing");
+            Assert.Equal(new[] { "Orders" }, folder.Tasks.Select(t => t.Name));
+        }
     }
 
     [Fact]
