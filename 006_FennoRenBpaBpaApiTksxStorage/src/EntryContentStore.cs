@@ -178,6 +178,13 @@ namespace FennoRen.Bpa.BpaApi.TksxStorage
                 _currentlyLoadedInnerFileHeader,
                 _currentlyLoadedInnerFileDataElement
             );
+            // An inner file left without entries is removed from the file and its header from the
+            // headers; it is no longer loaded, so a later flush does not remove it a second time.
+            if (_currentlyLoadedInnerFileHeader.Parent == null)
+            {
+                _currentlyLoadedInnerFileHeader = null;
+                _currentlyLoadedInnerFileDataElement = null;
+            }
         }
 
         /// <summary>

@@ -410,6 +410,10 @@ namespace FennoRen.Bpa.BpaApi.TksxStorage
 			{
 				this._entriesSet.DeleteEntryTree(child.Id);
 			}
+
+			// With no type given the entry itself goes too, as the callers (data repositories)
+			// expect: "the entry together with everything under it".
+			this._entriesSet.DeleteEntryTree(eidParent);
 		}
 
 		public void IsChildEntry(IWENTRYID_DOMAIN eidParent, IWENTRYID_DOMAIN eidEntry)

@@ -29,6 +29,9 @@ namespace FennoRen.Bpa.BpaApi
             var ptr = Marshal.AllocHGlobal(size);
             try
             {
+                // Start from zeros: fields the marshaller leaves unwritten (null strings) must read
+                // back as empty, not as whatever the memory held.
+                Marshal.Copy(bytes, 0, ptr, size);
                 Marshal.StructureToPtr(structure, ptr, false);
                 Marshal.Copy(ptr, bytes, 0, size);
             }

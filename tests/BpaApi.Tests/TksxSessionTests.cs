@@ -54,4 +54,74 @@ public class TksxSessionTests : IDisposable
             Assert.Equal(new[] { "Invoices" }, session.RootFolder.Folders["Sales"].Tasks.Select(t => t.Name).ToArray());
         }
     }
+
+    [Fact]
+    public void FolderAndTaskAreRenamedAndDeleted()
+    {
+        var path = Path.Combine(_dir, "store.tksx");
+        using (var session = Open(path))
+        {
+            var folder = session.RootFolder.CreateSubFolder("Old");
+            folder.CreateEmptyTask("First");
+            folder.CreateEmptyTask("Second");
+            folder.Name = "New";
+            folder.Save();
+            folder.Tasks["First"].Delete();
+            session.Flush();
+        }
+
+        using (var session = Open(path))
+        {
+            var folder = session.RootFolder.Folders["New"];
+            Assert.Equal(new[] { "Second" }, folder.Tasks.Select(t => t.Name).ToArray());
+            folder.Tasks["Second"].Delete();
+            session.Flush();
+        }
+
+        using (var session = Open(path))
+        {
+            Assert.Empty(session.RootFolder.Folders["New"].Tasks);
+            session.RootFolder.Folders["New"].Delete();
+            session.Flush();
+        }
+
+        using (var session = Open(path))
+        {
+            Assert.Empty(session.RootFolder.Folders);
+        }
+    }
+
+    [Fact]
+    public void VariablesFormulasAndFunctionsAreKept()
+    {
+        var path = Path.Combine(_dir, "store.tksx");
+        using (var session = Open(path))
+        {
+            var task = session.RootFolder.CreateSubFolder("Sales").CreateEmptyTask("Invoice");
+            var customer = task.Variables.New("Customer");
+            customer.DefaultValue = "ACME";
+            customer.Save();
+            var total = task.Formulas.New("Total");
+            total.Body = "1 + 2";
+            total.Save();
+            task.Save();
+
+            var region = session.Variables.New("Region");
+            region.Description = "Sales region";
+            region.Save();
+            var tax = session.Functions.New("Tax");
+            tax.Body = "Tax = 0";
+            tax.Save();
+            session.Flush();
+        }
+
+        using (var session = Open(path))
+        {
+            var task = session.RootFolder.Folders["Sales"].Tasks["Invoice"];
+            Assert.Equal("ACME", task.Variables.Single(v => v.Name == "Customer").DefaultValue);
+            Assert.Equal("1 + 2", task.Formulas.Single(f => f.Name == "Total").Body);
+            Assert.Equal("Sales region", session.Variables.Single(v => v.Name == "Region").Description);
+            Assert.Contains(session.Functions, f => f.Name == "Tax");
+        }
+    }
 }

@@ -131,7 +131,8 @@ namespace FennoRen.Bpa.BpaApi.CoreInfrastructure.Infrastructure
             // throws InvalidCastException.
             containerBuilder.Register(ctx => (ISVAccessor)ctx.Resolve<IClientConnector>()).As<ISVAccessor>();
             containerBuilder.Register(ctx => new DomainClientConnector(ctx.Resolve<IClientConnector>())).AsImplementedInterfaces();
-            containerBuilder.Register(ctx => new DomainSystemVariableAccessor(ctx.Resolve<ISVAccessor>())).AsImplementedInterfaces();
+            // A .tksx session registers its own variable accessor beforehand; that one stays the default.
+            containerBuilder.Register(ctx => new DomainSystemVariableAccessor(ctx.Resolve<ISVAccessor>())).AsImplementedInterfaces().PreserveExistingDefaults();
 
             // With the TKSX logon provider only the "config" store is wired from the existing full
             // product store; "repository" gets no keyed IStoreMain here, so

@@ -66,7 +66,7 @@ namespace FennoRen.Bpa.BpaApi.Scopes.Subroutines
       // instead of failing.
       _getFormulaConfig = () => {
         var cfg = new TNativeItem();
-        var srcBuffer = _chunksSet.GetChunk(configChunkName);
+        var srcBuffer = _chunksSet.GetChunk(configChunkName, (byte[])null);
         if (srcBuffer != null) {
           cfg = byteConversionService.ByteArrayToStructure<TNativeItem>(srcBuffer);
         }
