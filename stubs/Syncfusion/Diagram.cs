@@ -430,8 +430,23 @@ namespace Syncfusion.UI.Xaml.Diagram
         public ScrollSettings ScrollSettings { get; set; } = new ScrollSettings();
         public SnapSettings SnapSettings { get; set; } = new SnapSettings();
         public SelectorViewModel SelectedItems { get; set; } = new SelectorViewModel();
-        public object Nodes { get; set; }
-        public object Connectors { get; set; }
+        public static readonly DependencyProperty NodesProperty =
+            DependencyProperty.Register(nameof(Nodes), typeof(object), typeof(SfDiagram));
+
+        public static readonly DependencyProperty ConnectorsProperty =
+            DependencyProperty.Register(nameof(Connectors), typeof(object), typeof(SfDiagram));
+
+        public object Nodes
+        {
+            get => GetValue(NodesProperty);
+            set => SetValue(NodesProperty, value);
+        }
+
+        public object Connectors
+        {
+            get => GetValue(ConnectorsProperty);
+            set => SetValue(ConnectorsProperty, value);
+        }
         public new CommandManager CommandManager { get; } = new CommandManager();
         public IGraphInfo Info => this;
         public GraphCommands Commands { get; }
