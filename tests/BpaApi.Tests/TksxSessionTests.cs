@@ -80,8 +80,22 @@ public class TksxSessionTests : IDisposable
 
         using (var session = Open(path))
         {
-            Assert.Empty(session.RootFolder.Folders["New"].Tasks);
-            session.RootFolder.Folders["New"].Delete();
+            var folder = session.RootFolder.Folders["New"];
+            Assert.Empty(folder.Tasks);
+            var other = session.RootFolder.CreateSubFolder("Other");
+            other.CreateEmptyTask("Kept");
+            folder.Delete();
+            other.Description = "Stays after the folder before it went";
+            other.Save();
+            session.Flush();
+        }
+
+        using (var session = Open(path))
+        {
+            var other = session.RootFolder.Folders["Other"];
+            Assert.Equal("Stays after the folder before it went", other.Description);
+            other.Tasks["Kept"].Delete();
+            other.Delete();
             session.Flush();
         }
 
