@@ -145,6 +145,52 @@ namespace BPAClientControl
             _model.Commands.Import(new ArrayList { target });
         }
 
+        /// <summary>The solution the selected folder belongs to, or null.</summary>
+        private ISolutionRootFolder SelectedSolution =>
+            ((FolderTree.SelectedItem as FolderViewModel)?.Model.Model as ISolutionFolder)?.SolutionRoot;
+
+        private void ShowSolutionDialog(Window dialog, object model)
+        {
+            dialog.DataContext = model;
+            dialog.Owner = Window.GetWindow(this);
+            dialog.WindowStartupLocation = WindowStartupLocation.CenterOwner;
+            dialog.ShowDialog();
+            dialog.DataContext = null;
+        }
+
+        private void SolutionProperties_Click(object sender, RoutedEventArgs e)
+        {
+            var solution = SelectedSolution;
+            if (solution != null)
+                ShowSolutionDialog(new BPAView.Templates.DialogDataTemplates.SolutionProperties(), solution.Properties);
+        }
+
+        private void SolutionParameters_Click(object sender, RoutedEventArgs e)
+        {
+            var solution = SelectedSolution;
+            if (solution != null)
+                ShowSolutionDialog(new BPAView.Templates.DialogDataTemplates.SolutionParameters(), solution.Properties);
+        }
+
+        /// <summary>Asks for the solution's password and unlocks it; a wrong password is said so.</summary>
+        private void UnlockSolution_Click(object sender, RoutedEventArgs e)
+        {
+            var solution = SelectedSolution;
+            if (solution == null || !solution.IsLocked || !solution.CanCallUnlock)
+                return;
+            var dialog = new BPAView.Templates.DialogDataTemplates.SolutionPassword();
+            var model = new SolutionPassword
+            {
+                Execute = password =>
+                {
+                    if (!solution.Unlock(password))
+                        BPAClientServices.BpaMessageBoxControl.BpaMessageBox.ShowWarning(Window.GetWindow(this)?.Title, "The password is not correct.");
+                },
+                Close = () => dialog.Close()
+            };
+            ShowSolutionDialog(dialog, model);
+        }
+
         private void SystemOptions_Click(object sender, RoutedEventArgs e)
         {
             SystemOptionsOpener.Show(_session, Window.GetWindow(this), new WindowsUserOperations(), new BpaMessageBoxWrapper());
