@@ -22,7 +22,7 @@ namespace FennoRen.Bpa.BpaApi
             };
             _getInstalledLicenseKeys = () => {
                 var licenseKeys = new List<ILicenseKey>();
-                var buf = new byte[4];
+                var buf = new byte[IntPtr.Size];
                 
                 uint entriesCount;
                 fixed (byte* pbuf = buf)
@@ -31,7 +31,7 @@ namespace FennoRen.Bpa.BpaApi
                     _licensing.EnumProductLicenseEntries(out entriesCount, ptrBuf);
                 }
 
-                var licenseEntriesBuffer = new IntPtr(BitConverter.ToInt32(buf, 0));
+                var licenseEntriesBuffer = new IntPtr(IntPtr.Size == 8 ? BitConverter.ToInt64(buf, 0) : BitConverter.ToInt32(buf, 0));
                 try
                 {
                     var licenceEntryRecordSize = Marshal.SizeOf<LICENSEENTRY>();

@@ -90,14 +90,22 @@ namespace FennoRen.Bpa.BpaApi
 namespace FennoRen.Bpa.BpaApi
 {
     /// <summary>
-    /// The native bridge reads the main licence key from the server's own installation; without
-    /// that bridge no key can be read (and none is made up), so the call fails.
+    /// Reads the main licence key the server holds, through the licensing of the server this
+    /// session is logged on to. A server without a main licence gives an empty key.
     /// </summary>
     internal class OemServiceNative
     {
+        private readonly Func<ITSLicensingWithErrorHandling> _getLicensing;
+
+        public OemServiceNative(Func<ITSLicensingWithErrorHandling> getLicensing)
+        {
+            _getLicensing = getLicensing;
+        }
+
         public string GetMainLicenseKey(string server)
         {
-            throw new System.NotSupportedException($"Reading the main licence key of server '{server}' needs the server's native bridge.");
+            _getLicensing().GetMainLicense(out var licenseEntry);
+            return licenseEntry.LicenseKey.szLicenseKey ?? string.Empty;
         }
     }
 }

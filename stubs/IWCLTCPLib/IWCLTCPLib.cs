@@ -171,6 +171,7 @@ namespace IWCLTCPLib
             ServerState state = ServerState.Get(server);
             Session session = new Session(path, definition);
             session.Connector = new ServerConnector(state, state.LogOn(userNode.GetAttribute("Name")), session);
+            session.Server = state;
             return (TCAPISession)ComObject.Wrap(session);
         }
 
@@ -193,6 +194,9 @@ namespace IWCLTCPLib
 
         /// <summary>The client connector of the session's server.</summary>
         internal ServerConnector Connector { get; set; }
+
+        /// <summary>The server whose config store holds the tasks its clients made.</summary>
+        internal ServerState Server { get; set; }
 
         public object GetExtendedObject(uint dwObjID)
         {
@@ -249,6 +253,17 @@ namespace IWCLTCPLib
             }
         }
 
+        /// <summary>A Windows account the server can resolve: this machine's own, or a WindowsUser of the definition.</summary>
+        internal bool KnowsWindowsAccount(string domain, string name)
+        {
+            if (string.Equals(domain, Environment.UserDomainName, StringComparison.OrdinalIgnoreCase) && string.Equals(name, Environment.UserName, StringComparison.OrdinalIgnoreCase))
+                return true;
+            foreach (XmlElement u in _definition.SelectNodes("/Server/WindowsUser"))
+                if (string.Equals(u.GetAttribute("Domain"), domain, StringComparison.OrdinalIgnoreCase) && string.Equals(u.GetAttribute("Name"), name, StringComparison.OrdinalIgnoreCase))
+                    return true;
+            return false;
+        }
+
         public int ResolveTaskID(string TaskPath)
         {
             return ((TaskItem)OpenTaskItem(TaskPath)).TaskID;
@@ -256,11 +271,16 @@ namespace IWCLTCPLib
 
         public ITCAPITaskItem OpenTaskItem(object TaskPathID)
         {
+            if (TaskPathID is uint)
+                TaskPathID = (int)(uint)TaskPathID; // an id may come as an unsigned number
             foreach (XmlElement task in _definition.SelectNodes("//Task"))
             {
                 if (TaskPathID is int ? task.GetAttribute("Id") == TaskPathID.ToString() : TaskPath(task) == Convert.ToString(TaskPathID))
                     return new TaskItem(this, task);
             }
+            XmlElement stored = TaskPathID is int && Server != null ? Server.TaskNode((int)TaskPathID) : null;
+            if (stored != null)
+                return new TaskItem(this, stored);
             throw new COMException("Task not found: " + TaskPathID, unchecked((int)0x80070002));
         }
 

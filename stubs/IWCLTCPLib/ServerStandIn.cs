@@ -111,9 +111,11 @@ namespace IWCLTCPLib
             if (type.IsValueType && value.GetType().IsValueType)
             {
                 int size = Marshal.SizeOf(value);
-                IntPtr p = Marshal.AllocHGlobal(Math.Max(size, Marshal.SizeOf(type)));
+                int bufferSize = Math.Max(size, Marshal.SizeOf(type));
+                IntPtr p = Marshal.AllocHGlobal(bufferSize);
                 try
                 {
+                    Marshal.Copy(new byte[bufferSize], 0, p, bufferSize);
                     Marshal.StructureToPtr(value, p, false);
                     return Marshal.PtrToStructure(p, type);
                 }
@@ -143,6 +145,7 @@ namespace IWCLTCPLib
         private static readonly Dictionary<string, ServerState> Servers = new Dictionary<string, ServerState>(StringComparer.OrdinalIgnoreCase);
         private static readonly Guid UserEntryType = new Guid("DD5A3EE8-FACA-4de1-BDEB-4EBF6A638E26");
         private static readonly Guid FolderEntryType = new Guid("85EC12D5-96AF-435a-9D4F-334C9DF47CBB");
+        private static readonly Guid GlobalRootEntryType = new Guid("CA8D3B58-1DC8-4f6b-B314-76C6DC4D56F4");
         /// <summary>Key of the encrypted user record (USRE chunk) the server shares with its clients.</summary>
         private const string UserRecordKey = "<USER_ENCRYPTION_KEY>";
         private uint _nextSessionId = 1;
@@ -156,6 +159,8 @@ namespace IWCLTCPLib
             // The well-known folders every server has: sequence 1 and the task root, sequence 2.
             for (uint seq = 1; seq <= 2; seq++)
                 ConfigStore.Save(new IWENTRYID { etEntryType = ENTRYTYPE.ET_FOLDER, guidEntryType = FolderEntryType, dwSeqID = seq }, new IWENTRYID(), 0, new byte[0]);
+            // The root of the global variables, formulas and functions.
+            ConfigStore.Save(new IWENTRYID { etEntryType = ENTRYTYPE.ET_GLOBALROOT, guidEntryType = GlobalRootEntryType }, new IWENTRYID(), 0, new byte[0]);
         }
 
         public string Name { get; }
@@ -214,6 +219,21 @@ namespace IWCLTCPLib
 
     partial class ServerState
     {
+        /// <summary>
+        /// A task a client saved in the config store, as a task of the definition file (id and the
+        /// name of its lookup string 1), so that it can be run and queued by id.
+        /// </summary>
+        public System.Xml.XmlElement TaskNode(int taskId)
+        {
+            var entry = ConfigStore.Entries().FirstOrDefault(e => e.Id.etEntryType == ENTRYTYPE.ET_TASK && e.Id.dwSeqID == (uint)taskId);
+            if (entry == null)
+                return null;
+            var node = new System.Xml.XmlDocument().CreateElement("Task");
+            node.SetAttribute("Id", taskId.ToString());
+            node.SetAttribute("Name", Encoding.Default.GetString(new ChunkData(entry.Data).Get("LKP1") ?? new byte[0]).TrimEnd('\0'));
+            return node;
+        }
+
         /// <summary>
         /// The server's user record (916 bytes): name, domain, password, e-mail, last logon,
         /// entry id, role flags, authentication type, SID, reserved, default administrator flag.
@@ -455,7 +475,38 @@ namespace IWCLTCPLib
             _server.Options = options;
         }
 
-        public void DoSysTask(uint dwSysTaskCmd, ref _SYSTASKPARAMS pParams) { }
+        /// <summary>System task 3 looks a Windows account up.</summary>
+        public void DoSysTask(uint dwSysTaskCmd, ref _SYSTASKPARAMS pParams)
+        {
+            if (dwSysTaskCmd == LookupWindowsAccount)
+                pParams.szParam6 = WindowsAccountSid(Text(pParams.szParam5), Text(pParams.szParam6));
+        }
+
+        private const uint LookupWindowsAccount = 3;
+
+        private static string Text(sbyte[] chars)
+        {
+            var bytes = (chars ?? new sbyte[0]).TakeWhile(c => c != 0).Select(c => (byte)c).ToArray();
+            return Encoding.ASCII.GetString(bytes);
+        }
+
+        /// <summary>
+        /// The SID of a Windows account the server knows (this machine's account, or one the
+        /// server definition names as a WindowsUser): S-1-5-21-n, n taken from the account name.
+        /// An unknown account is not mapped (ERROR_NONE_MAPPED).
+        /// </summary>
+        private sbyte[] WindowsAccountSid(string domain, string name)
+        {
+            if (!_tcapiSession.KnowsWindowsAccount(domain, name))
+                throw new COMException("No mapping between account names and security IDs was done.", unchecked((int)0x80070534));
+            var sid = new byte[256];
+            sid[0] = 1;
+            sid[1] = 2;
+            sid[7] = 5;
+            Array.Copy(BitConverter.GetBytes(21), 0, sid, 8, 4);
+            Array.Copy(BitConverter.GetBytes((domain + "\\" + name).ToUpperInvariant().Aggregate(17, (h, c) => h * 31 + c)), 0, sid, 12, 4);
+            return sid.Select(b => (sbyte)b).ToArray();
+        }
 
         public void ScheduleNow(int lTaskID) { _tcapiSession.Record("Queued", lTaskID); }
 
@@ -546,7 +597,7 @@ namespace IWCLTCPLib
 
         private Entry Find(IWENTRYID id)
         {
-            return _entries.FirstOrDefault(e => Same(e.Id, id)) ?? throw NotFound();
+            return _entries.FirstOrDefault(e => Same(e.Id, id)) ?? throw new COMException("Entry not found " + id.etEntryType + " " + id.guidEntryType + " " + id.dwSeqID, SM_E_NOTFOUND);
         }
 
         public void InitStore(_STORETYPE StoreType) { }
@@ -633,6 +684,13 @@ namespace IWCLTCPLib
         public void OpenChildrenByParent(IWENTRYID eidParent, ref ENTRYTYPE lpetEntryType, ref Guid lpguidEntryType, out uint lpdwEntries, IntPtr pprgEntries)
         {
             throw new COMException("Not implemented", unchecked((int)0x80004001));
+        }
+
+        /// <summary>The saved entries as they are now.</summary>
+        public List<Entry> Entries()
+        {
+            lock (_lock)
+                return _entries.Where(e => e.Saved).ToList();
         }
 
         /// <summary>The data of an entry.</summary>

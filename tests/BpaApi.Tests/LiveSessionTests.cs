@@ -21,7 +21,7 @@ public class LiveSessionTests : IDisposable
         _dir = Path.Combine(Path.GetTempPath(), "bpaapi-live-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(_dir);
         File.WriteAllText(Path.Combine(_dir, _server + ".xml"),
-            "<Server><User Name=\"admin\" Password=\"secret\" /><Folder Name=\"Tasks\" /></Server>");
+            "<Server><User Name=\"admin\" Password=\"secret\" /><WindowsUser Domain=\"OFFICE\" Name=\"mary\" /><Folder Name=\"Tasks\" /></Server>");
         Environment.SetEnvironmentVariable("TCAPI_STANDIN_DIR", _dir);
     }
 
@@ -64,5 +64,81 @@ public class LiveSessionTests : IDisposable
         var error = Assert.ThrowsAny<Exception>(() => LogOn("wrong").CurrentUser);
         var refused = Causes(error).OfType<PublicOperationException>().First();
         Assert.Equal(unchecked((int)0x8009030C), ((COMException)refused.InnerException).ErrorCode);
+    }
+
+    [Fact]
+    public void TaskIsRunAndQueued()
+    {
+        using (var session = LogOn("secret"))
+        {
+            var task = session.RootFolder.CreateEmptyTask("Invoice");
+            task.Save();
+            task.NewTaskRun().RunSync();
+            task.NewTaskRun().QueueTask();
+        }
+        var runs = System.Xml.Linq.XDocument.Load(Path.Combine(_dir, _server + ".runs.xml")).Root.Elements().Select(e => e.Name.LocalName);
+        Assert.Equal(new[] { "Run", "Queued" }, runs.ToArray());
+    }
+
+    [Fact]
+    public void UsersAreAddedUpdatedAndDeleted()
+    {
+        using (var session = LogOn("secret"))
+        {
+            var user = session.Users.New();
+            user.NativeUser.UserAuthenticationType = UserAuthenticationTypeEnum.UserAuthenticationType_Internal;
+            user.NativeUser.Name = "clerk";
+            user.NativeUser.Password = "pass1234";
+            session.Users.Add(user);
+            user.NativeUser.EmailAddress = "clerk@example.com";
+            session.Users.Update(user);
+            Assert.Equal("clerk@example.com", session.Users.GetSingle(u => u.Name == "clerk").NativeUser.EmailAddress);
+
+            var windowsUser = session.Users.New();
+            windowsUser.NativeUser.UserAuthenticationType = UserAuthenticationTypeEnum.UserAuthenticationType_WindowsNT;
+            windowsUser.NativeUser.Domain = "OFFICE";
+            windowsUser.NativeUser.Name = "nobody";
+            Assert.ThrowsAny<InvalidWindowsUserException>(() => session.Users.Add(windowsUser));
+            windowsUser.NativeUser.Name = "mary";
+            session.Users.Add(windowsUser);
+            Assert.NotEqual(0, session.Users.GetSingle(u => u.Name == "mary").NativeUser.Sid.SubAuthorityCount);
+
+            session.Users.Delete(session.Users.GetSingle(u => u.Name == "clerk"));
+            Assert.Null(session.Users.GetSingle(u => u.Name == "clerk"));
+        }
+    }
+
+    [Fact]
+    public void GlobalVariablesFormulasAndFunctionsAreKept()
+    {
+        using (var session = LogOn("secret"))
+        {
+            var region = session.Variables.New("Region");
+            region.Description = "Sales region";
+            region.Save();
+            var total = session.Formulas.New("Total");
+            total.Body = "1 + 2";
+            total.Save();
+            var tax = session.Functions.New("Tax");
+            tax.Body = "Tax = 0";
+            tax.Save();
+        }
+        using (var session = LogOn("secret"))
+        {
+            Assert.Equal("Sales region", session.Variables.Single(v => v.Name == "Region").Description);
+            Assert.Equal("1 + 2", session.Formulas.Single(f => f.Name == "Total").Body);
+            Assert.Contains(session.Functions, f => f.Name == "Tax");
+        }
+    }
+
+    [Fact]
+    public void LicenceKeysAreListedAndAddingAKeyIsRefused()
+    {
+        using (var session = LogOn("secret"))
+        {
+            Assert.Empty(session.LicenseKeys.GetInstalledLicenseKeys());
+            Assert.ThrowsAny<Exception>(() => session.LicenseKeys.AddProductKey("ABCDE-12345-FGHIJ-67890"));
+            Assert.Empty(session.LicenseKeys.GetInstalledLicenseKeys());
+        }
     }
 }

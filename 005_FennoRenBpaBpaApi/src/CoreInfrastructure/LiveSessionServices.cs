@@ -331,15 +331,22 @@ namespace FennoRen.Bpa.BpaApi.CoreInfrastructure.Infrastructure
     internal class SystemRegistry32Service : ISystemRegistry32
     {
         private readonly string _rootPath;
+        private readonly RegistryHive _hive;
 
-        public SystemRegistry32Service(string rootPath)
+        /// <summary>
+        /// Made with a path prefix and scope by the registry service factory; served directly it
+        /// reads from the root of the local machine's registry.
+        /// </summary>
+        public SystemRegistry32Service(string pathPrefix = "", SystemRegistry.RegistryScopeEnum scope = SystemRegistry.RegistryScopeEnum.LocalMachine)
         {
-            _rootPath = rootPath ?? string.Empty;
+            _rootPath = pathPrefix ?? string.Empty;
+            _hive = scope == SystemRegistry.RegistryScopeEnum.ClassesRoot ? RegistryHive.ClassesRoot
+                : scope == SystemRegistry.RegistryScopeEnum.CurrentUser ? RegistryHive.CurrentUser : RegistryHive.LocalMachine;
         }
 
         private RegistryKey Open(string path)
         {
-            var baseKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32);
+            var baseKey = RegistryKey.OpenBaseKey(_hive, RegistryView.Registry32);
             return baseKey.OpenSubKey(System.IO.Path.Combine(_rootPath, path ?? string.Empty).TrimEnd('\\'));
         }
 

@@ -20,7 +20,26 @@ namespace FennoRen.Bpa.BpaApi.CoreInfrastructure
     internal class ServerNotifications { }
     internal class ActionStatusInfo { }
     internal class ServerTime { }
-    internal class ActiveUser { }
+    /// <summary>
+    /// A user logged on to the server: the session's user, the server session id and the peer
+    /// address the server gives (an IPv4 address as it is held in memory).
+    /// </summary>
+    internal class ActiveUser : IActiveUser
+    {
+        public ActiveUser(IUser user, NativeStructures.ACTIVEUSERENTRY_DOMAIN activeUser)
+        {
+            User = user;
+            SessionId = activeUser.dwSessionID;
+            PeerAddress = new System.Net.IPAddress((uint)activeUser.ulPeerAddr);
+        }
+
+        public IUser User { get; }
+
+        public System.Net.IPAddress PeerAddress { get; }
+
+        public int SessionId { get; }
+    }
+
     internal class NotificationsSettings { }
     internal class RunTimeAndMaintSettings { }
     internal class EntriesPage { }

@@ -2,7 +2,7 @@ using System;
 
 namespace FennoRen.Bpa.BpaApi.Scopes.Data
 {
-    internal class EntryIdComparer : IEntryIdComparer
+    internal class EntryIdComparer : IInternalEntryIdComparer
     {
         private readonly IEntryIdFactory _entryIdFactory;
 
