@@ -50,7 +50,7 @@ namespace BPAClientControl.BPAViewModel
             task.GetDisplayId = () => DisplayId;
             task.GetIsScriptVisible = () => IsScriptVisible;
             StepsOnPlanner = new ObservableCollection<INode>(task.TaskSteps.Select(CreateNode));
-            Links = new ObservableLinkList(task.StepLinks.Select(CreateConnector).ToList(), task, null);
+            Links = new ObservableLinkList(task.StepLinks.Select(CreateConnector).ToList(), task, LinkDrawnConnector);
             task.OnStepAdded = step => StepsOnPlanner.Add(CreateNode(step));
             task.OnStepRemoved = step =>
             {
@@ -255,10 +255,40 @@ namespace BPAClientControl.BPAViewModel
             return null;
         }
 
-        private static INode CreateNode(IToolStepConfig step)
+        private INode CreateNode(IToolStepConfig step)
         {
             var location = step.DesignLocation ?? new System.Drawing.Point(100, 100);
-            return new StepNodeViewModel(step, new Rect(location.X, location.Y, 100, 100));
+            var node = new StepNodeViewModel(step, new Rect(location.X, location.Y, 100, 100));
+            node.PropertyChanged += (sender, args) =>
+            {
+                if (args.PropertyName == nameof(INode.IsSelected))
+                    RaiseSelectionChanged();
+            };
+            return node;
+        }
+
+        /// <summary>The step a connector end refers to: the step itself or its node's id.</summary>
+        private IToolStepConfig StepOf(object end)
+        {
+            if (end is IToolStepConfig step)
+                return step;
+            return StepsOnPlanner.FirstOrDefault(n => Equals(n.ID, end))?.Content as IToolStepConfig;
+        }
+
+        /// <summary>
+        /// A connector drawn on the diagram links its two steps in the task (once); its ends are
+        /// set to the steps, as for the connectors read from the task.
+        /// </summary>
+        private void LinkDrawnConnector(IConnector connector)
+        {
+            var source = StepOf(connector.SourceNodeID);
+            var target = StepOf(connector.TargetNodeID);
+            if (source == null || target == null)
+                return;
+            connector.SourceNodeID = source;
+            connector.TargetNodeID = target;
+            if (!ThisTask.StepLinks.Any(l => l.FromToEquals(source, target)))
+                ThisTask.AddLink(new Link(source, target));
         }
 
         private static IConnector CreateConnector(Link link)
