@@ -263,27 +263,42 @@ namespace Syncfusion.UI.Xaml.Grid
         }
     }
 
-    /// <summary>The data grid as a plain items control. The column filters are kept on the
-    /// columns; Serialize writes each column's filter predicates and Deserialize reads them
-    /// back.</summary>
-    public class SfDataGrid : ItemsControl
+    /// <summary>The data grid as a plain list box (its rows are the items, one selected at a
+    /// time; it has no cell panel of its own). The column filters are kept on the columns;
+    /// Serialize writes each column's filter predicates and Deserialize reads them back.</summary>
+    public class SfDataGrid : ListBox
     {
-        public static readonly DependencyProperty SelectedItemProperty =
-            DependencyProperty.Register(nameof(SelectedItem), typeof(object), typeof(SfDataGrid));
-
-        public object SelectedItem
-        {
-            get => GetValue(SelectedItemProperty);
-            set => SetValue(SelectedItemProperty, value);
-        }
-
         public bool AllowFiltering { get; set; }
         public Columns Columns { get; } = new Columns();
-        internal VisualContainer VisualContainer { get; } = new VisualContainer();
+        /// <summary>The grid's cell panel: none in the stand-in, so no clicked cell is known.</summary>
+        internal VisualContainer VisualContainer => null;
 
         public event GridFilterEventHandler FilterChanged;
         public event GridFilterEventHandler FilterChanging;
         public event GridFilterItemsPopulatingEventHandler FilterItemsPopulating;
+
+        private const uint PageSize = 100;
+
+        public SfDataGrid()
+        {
+            AddHandler(ScrollViewer.ScrollChangedEvent, new ScrollChangedEventHandler(OnScrollChanged));
+        }
+
+        /// <summary>A paged source gets its first page when it is set.</summary>
+        protected override void OnItemsSourceChanged(IEnumerable oldValue, IEnumerable newValue)
+        {
+            base.OnItemsSourceChanged(oldValue, newValue);
+            if (newValue is IIncrementalSource source && source.HasMoreItems)
+                source.LoadMoreItems(PageSize);
+        }
+
+        /// <summary>Scrolling to the end asks a paged source for its next page.</summary>
+        private void OnScrollChanged(object sender, ScrollChangedEventArgs e)
+        {
+            if (ItemsSource is IIncrementalSource source && source.HasMoreItems &&
+                e.VerticalOffset + e.ViewportHeight >= e.ExtentHeight)
+                source.LoadMoreItems(PageSize);
+        }
 
         public void RaiseFilterChanging(GridFilterEventArgs e) => FilterChanging?.Invoke(this, e);
         public void RaiseFilterChanged(GridFilterEventArgs e) => FilterChanged?.Invoke(this, e);

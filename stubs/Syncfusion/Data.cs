@@ -53,11 +53,19 @@ namespace Syncfusion.Data
 
 namespace Syncfusion.UI.Xaml.Grid
 {
+    /// <summary>What the grid asks of a paged item source (see <see cref="IncrementalList{T}"/>).</summary>
+    public interface IIncrementalSource
+    {
+        bool HasMoreItems { get; }
+
+        void LoadMoreItems(uint count);
+    }
+
     /// <summary>
     /// Items loaded page by page: the grid calls <see cref="LoadMoreItems"/> with how many items it
     /// wants and where they start, and the loader adds them with <see cref="LoadItems"/>.
     /// </summary>
-    public class IncrementalList<T> : ObservableCollection<T>
+    public class IncrementalList<T> : ObservableCollection<T>, IIncrementalSource
     {
         private readonly Action<uint, int> _loadMoreItems;
 
