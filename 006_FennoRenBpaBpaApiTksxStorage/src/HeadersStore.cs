@@ -123,7 +123,7 @@ namespace FennoRen.Bpa.BpaApi.TksxStorage
                 // counted from the end of the stream.
                 markerOffset = _binaryPatternSearch.FindPattern(
                     reversedStream,
-                    Encoding.ASCII.GetBytes(HEADERS_MARKER_ELEMENT).Reverse().ToArray()
+                    Enumerable.Reverse(Encoding.ASCII.GetBytes(HEADERS_MARKER_ELEMENT)).ToArray()
                 );
             }
             if (markerOffset < 0)

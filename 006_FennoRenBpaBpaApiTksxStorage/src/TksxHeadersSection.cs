@@ -63,7 +63,7 @@ namespace FennoRen.Bpa.BpaApi.TksxStorage
                 // file is found without scanning the whole body forwards.
                 var marker = _binaryPatternSearch.FindPattern(
                     reversedStream, 
-                    Encoding.ASCII.GetBytes(HEADERS_MARKER_ELEMENT).Reverse().ToArray()
+                    Enumerable.Reverse(Encoding.ASCII.GetBytes(HEADERS_MARKER_ELEMENT)).ToArray()
                     );
                 if(marker < 0)
                 {
@@ -87,7 +87,7 @@ namespace FennoRen.Bpa.BpaApi.TksxStorage
                 var beforeMarker = Encoding.ASCII.GetBytes(HEADERS_MARKER_ELEMENT);
                 var marker = _binaryPatternSearch.FindPattern(
                     reversedStream,
-                    Encoding.ASCII.GetBytes(HEADERS_MARKER_ELEMENT).Reverse().ToArray()
+                    Enumerable.Reverse(Encoding.ASCII.GetBytes(HEADERS_MARKER_ELEMENT)).ToArray()
                 );
                 if (marker < 0)
                 {

@@ -12,7 +12,7 @@ namespace FennoRen.Bpa.BpaApi
         /// </summary>
         public static string ChunkIdToChunkName(int chunkId)
         {
-            return HttpUtility.UrlEncode(BitConverter.GetBytes(chunkId).Reverse().ToArray());
+            return HttpUtility.UrlEncode(Enumerable.Reverse(BitConverter.GetBytes(chunkId)).ToArray());
         }
     }
 }

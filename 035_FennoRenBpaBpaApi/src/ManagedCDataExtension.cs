@@ -745,7 +745,7 @@ namespace FennoRen.Bpa.BpaApi
         internal static int ChunkNameToChunkId(string urlEncodedchunkName)
         {
             var bytes = HttpUtility.UrlDecodeToBytes(urlEncodedchunkName);
-            return BitConverter.ToInt32(bytes.Reverse().ToArray(), 0);
+            return BitConverter.ToInt32(Enumerable.Reverse(bytes).ToArray(), 0);
         }
     }
 }

@@ -158,4 +158,25 @@ public class TksxSessionTests : IDisposable
         Assert.Equal(new byte[] { 1, 2, 3 }, copy.GetChunk("XCDA"));
         Assert.Equal(chunks.GetChunkData(), copy.GetChunkData());
     }
+
+    [Fact]
+    public void SavedFileCarriesTheChecksumOfItsContent()
+    {
+        var path = Path.Combine(_dir, "store.tksx");
+        using (var session = Open(path))
+        {
+            session.RootFolder.CreateSubFolder("Sales").CreateEmptyTask("Invoice");
+            session.Flush();
+        }
+
+        var bytes = File.ReadAllBytes(path);
+        var text = System.Text.Encoding.ASCII.GetString(bytes);
+        var start = text.IndexOf("checksumSha256=\"", StringComparison.Ordinal) + "checksumSha256=\"".Length;
+        var stored = text.Substring(start, 64);
+        // The stamp is the SHA-256 of the file with the checksum field holding the dirty marker.
+        for (var i = 0; i < 64; i++)
+            bytes[start + i] = (byte)'0';
+        using (var sha = System.Security.Cryptography.SHA256.Create())
+            Assert.Equal(BitConverter.ToString(sha.ComputeHash(bytes)).Replace("-", ""), stored);
+    }
 }
