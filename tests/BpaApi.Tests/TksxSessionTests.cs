@@ -179,4 +179,20 @@ public class TksxSessionTests : IDisposable
         using (var sha = System.Security.Cryptography.SHA256.Create())
             Assert.Equal(BitConverter.ToString(sha.ComputeHash(bytes)).Replace("-", ""), stored);
     }
+
+    [Fact]
+    public void FileWithDamagedChecksumFieldIsRefusedOnSave()
+    {
+        var path = Path.Combine(_dir, "store.tksx");
+        using (var session = Open(path))
+        {
+            session.RootFolder.CreateSubFolder("Sales");
+        }
+        File.WriteAllText(path, File.ReadAllText(path).Replace("checksumSha256=\"", "checksumSha256='"));
+
+        var damaged = Open(path);
+        damaged.RootFolder.CreateSubFolder("Purchasing");
+        var error = Assert.ThrowsAny<Exception>(() => damaged.Flush());
+        Assert.Equal("File corrupted - checksum quote start not found", error.Message);
+    }
 }
