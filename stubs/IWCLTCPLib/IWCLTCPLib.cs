@@ -340,6 +340,7 @@ namespace IWCLTCPLib
             }
             runs.DocumentElement.AppendChild(record);
             runs.Save(runsPath);
+            Server?.LogTaskEvent(task.TaskID, task.Name, 0, kind == "Queued" ? "Task '" + task.Name + "' queued." : "Task '" + task.Name + "' completed.");
         }
     }
 

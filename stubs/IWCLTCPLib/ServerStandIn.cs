@@ -220,8 +220,26 @@ namespace IWCLTCPLib
     partial class ServerState
     {
         /// <summary>
+        /// The server's log entry of a task run or queue request (task category, information
+        /// type): source is the task, text tells what happened, with the task id and run instance.
+        /// </summary>
+        public void LogTaskEvent(int taskId, string task, int instanceId, string text)
+        {
+            LogStore.CreateEntry(ENTRYTYPE.ET_TASK, Guid.Empty, out var entry);
+            var data = new ChunkData();
+            data.Add("NAME", Encoding.Default.GetBytes(task ?? ""));
+            data.Add("TEXT", Encoding.Default.GetBytes(text));
+            data.Add("TYPE", BitConverter.GetBytes(0));
+            data.Add("HRST", BitConverter.GetBytes(0));
+            data.Add("TKID", BitConverter.GetBytes(taskId));
+            data.Add("TINS", BitConverter.GetBytes(instanceId));
+            data.Add("TIME", BitConverter.GetBytes(DateTime.UtcNow.ToFileTimeUtc()));
+            LogStore.Save(entry, new IWENTRYID(), 0, data.ToBytes());
+        }
+
+        /// <summary>
         /// A task a client saved in the config store, as a task of the definition file (id and the
-        /// name of its lookup string 1), so that it can be run and queued by id.
+        /// name of its NAME chunk), so that it can be run and queued by id.
         /// </summary>
         public System.Xml.XmlElement TaskNode(int taskId)
         {
@@ -230,7 +248,7 @@ namespace IWCLTCPLib
                 return null;
             var node = new System.Xml.XmlDocument().CreateElement("Task");
             node.SetAttribute("Id", taskId.ToString());
-            node.SetAttribute("Name", Encoding.Default.GetString(new ChunkData(entry.Data).Get("LKP1") ?? new byte[0]).TrimEnd('\0'));
+            node.SetAttribute("Name", Encoding.Default.GetString(new ChunkData(entry.Data).Get("NAME") ?? new byte[0]).TrimEnd('\0'));
             return node;
         }
 
@@ -293,7 +311,7 @@ namespace IWCLTCPLib
 
         public static int ChunkId(string name)
         {
-            return BitConverter.ToInt32(Encoding.ASCII.GetBytes(name).Reverse().ToArray(), 0);
+            return BitConverter.ToInt32(Enumerable.Reverse(Encoding.ASCII.GetBytes(name)).ToArray(), 0);
         }
 
         public byte[] Get(string name)
@@ -872,6 +890,57 @@ namespace IWCLTCPLib
         public void CtxLookupNextEntry(IntPtr hCtx, out IWENTRYID lpeidEntry)
         {
             lpeidEntry = Next(Cursor(hCtx)).Id;
+        }
+
+        // Paging of the log store: a query picks the log entries (see EventLogQuery.cs), which are
+        // then read page by page as store entries (id, parent, user data, data in COM task memory).
+        private List<Entry> _queryResult = new List<Entry>();
+
+        public void ExecuteSqlQuery(int bRootLevelOnly, string queryWherePart)
+        {
+            var matched = EventLogQuery.Run(Entries(), queryWherePart ?? "");
+            lock (_lock)
+                _queryResult = matched;
+            if (matched.Count == 0)
+                throw NotFound();
+        }
+
+        /// <summary>The filter views of the log viewer are not offered by the stand-in server.</summary>
+        public void ExecuteQuery(int bRootLevelOnly, object logFilter)
+        {
+            throw new COMException("Not implemented", unchecked((int)0x80004001));
+        }
+
+        public void GetEntryCount(out uint lpdwEntries)
+        {
+            lock (_lock)
+                lpdwEntries = (uint)_queryResult.Count;
+        }
+
+        public void RequestRows(uint dwStartRow, uint dwRequestRows, out uint lpdwEntries, ref IntPtr pprgEntries)
+        {
+            List<Entry> rows;
+            lock (_lock)
+                rows = _queryResult.Skip((int)dwStartRow).Take((int)dwRequestRows).ToList();
+            if (rows.Count == 0)
+                throw NotFound();
+            int rowSize = Marshal.SizeOf(typeof(_STOREENTRY));
+            IntPtr buffer = Marshal.AllocCoTaskMem(rowSize * rows.Count);
+            for (int i = 0; i < rows.Count; i++)
+            {
+                IntPtr data = Marshal.AllocCoTaskMem(Math.Max(1, rows[i].Data.Length));
+                Marshal.Copy(rows[i].Data, 0, data, rows[i].Data.Length);
+                var row = new _STOREENTRY { eidEntry = rows[i].Id, eidParent = rows[i].Parent, dwUserData = rows[i].UserData, cbData = (uint)rows[i].Data.Length, pData = data };
+                Marshal.StructureToPtr(row, new IntPtr(buffer.ToInt64() + i * rowSize), false);
+            }
+            lpdwEntries = (uint)rows.Count;
+            pprgEntries = buffer;
+        }
+
+        public void CleanupCache(uint dwReserved1)
+        {
+            lock (_lock)
+                _queryResult = new List<Entry>();
         }
 
         // Locks: the stand-in serves one client at a time, so an entry is never locked by another.

@@ -141,4 +141,35 @@ public class LiveSessionTests : IDisposable
             Assert.Empty(session.LicenseKeys.GetInstalledLicenseKeys());
         }
     }
+
+    [Fact]
+    public void EventLogQueryReturnsTheMatchingRows()
+    {
+        using (var session = LogOn("secret"))
+        {
+            var invoice = session.RootFolder.CreateEmptyTask("Invoice");
+            invoice.Save();
+            var other = session.RootFolder.CreateEmptyTask("Other");
+            other.Save();
+            invoice.NewTaskRun().RunSync();
+            other.NewTaskRun().RunSync();
+            invoice.NewTaskRun().QueueTask();
+
+            var view = session.EventLog.NewQueryView();
+            var task = view.NewTaskIdCondition();
+            task.Operator = EventQueryLinerOrderOperator.Equal;
+            task.Value = invoice.EntryId.Id;
+            var text = view.NewEventDescriptionCondition();
+            text.Operator = EventQueryTextOperator.Contains;
+            text.Value = "completed";
+            var entries = view.GetEntries(view.NewLogicalAndCondition(task, text));
+
+            Assert.Equal(1u, entries.Count);
+            var entry = entries.GetAll().Single();
+            Assert.Equal("Invoice", entry.Source);
+            Assert.Equal(invoice.EntryId.Id, entry.TaskId);
+            text.Value = "no such text";
+            Assert.Equal(0u, view.GetEntries(text).Count);
+        }
+    }
 }

@@ -42,5 +42,47 @@ namespace FennoRen.Bpa.BpaApi.CoreInfrastructure
 
     internal class NotificationsSettings { }
     internal class RunTimeAndMaintSettings { }
-    internal class EntriesPage { }
+    /// <summary>
+    /// A page of event log entries as read (they may be fewer than requested), which can be
+    /// saved as an XML or CSV file with one row per entry.
+    /// </summary>
+    internal class EntriesPage : IEventEntriesPage
+    {
+        private readonly List<IEventLogEntry> _entries;
+
+        public EntriesPage(uint requestedStart, uint requestedSize, IEnumerable<IEventLogEntry> eventLogEntries)
+        {
+            RequestedStart = requestedStart;
+            RequestedSize = requestedSize;
+            _entries = eventLogEntries.ToList();
+        }
+
+        public uint RequestedStart { get; }
+
+        public uint RequestedSize { get; }
+
+        public IEnumerator<IEventLogEntry> GetEnumerator() => _entries.GetEnumerator();
+
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
+
+        private static readonly string[] Columns = { "Time", "Type", "Category", "Source", "Description", "EventId", "HResult", "TaskId", "TaskInstanceId" };
+
+        private static object[] Values(IEventLogEntry e) =>
+            new object[] { e.Time.ToString("o"), e.Type, e.Category, e.Source, e.Description, e.EventId, e.HResult, e.TaskId, e.TaskInstanceId };
+
+        public void SaveXml(string targetFile)
+        {
+            new System.Xml.Linq.XElement("EventLog",
+                _entries.Select(e => new System.Xml.Linq.XElement("Event",
+                    Columns.Zip(Values(e), (name, value) => new System.Xml.Linq.XElement(name, value))))).Save(targetFile);
+        }
+
+        public void SaveCsv(string targetFile)
+        {
+            string field(object value) => "\"" + System.Convert.ToString(value).Replace("\"", "\"\"") + "\"";
+            var lines = new[] { string.Join(",", Columns) }
+                .Concat(_entries.Select(e => string.Join(",", Values(e).Select(field))));
+            System.IO.File.WriteAllLines(targetFile, lines);
+        }
+    }
 }

@@ -1,17 +1,35 @@
 using System;
 using System.Collections.Generic;
+using System.Runtime.InteropServices;
 
 namespace FennoRen.Bpa.BpaApi.CoreInfrastructure.FromDomain.EventLog.EventEntriesCollection
 {
     internal partial class EventEntriesCollection
     {
         /// <summary>
-        /// The rows come from the log store's native paging interface; their native layout is not
-        /// in the sources.
+        /// The rows come from the log store's paging interface as store entries (entry id, parent,
+        /// user data and the entry's data block in COM task memory, freed here once copied); the
+        /// entry type is the event's category.
         /// </summary>
         private IEnumerable<IEventLogEntry> ConvertToManagedEntries(IntPtr requestedEvents, uint rowsCount)
         {
-            throw NativeServicesNotAvailable.Error("Reading event log rows");
+            var rowSize = Marshal.SizeOf<IWTYPESLib._STOREENTRY>();
+            var entries = new List<IEventLogEntry>();
+            for (var i = 0; i < rowsCount; i++)
+            {
+                var row = Marshal.PtrToStructure<IWTYPESLib._STOREENTRY>(new IntPtr(requestedEvents.ToInt64() + i * rowSize));
+                var cdata = new byte[row.cbData];
+                if (row.cbData > 0)
+                {
+                    Marshal.Copy(row.pData, cdata, 0, (int)row.cbData);
+                }
+                if (row.pData != IntPtr.Zero)
+                {
+                    Marshal.FreeCoTaskMem(row.pData);
+                }
+                entries.Add(_eventLogEntryFactory((EntryScopeEnum)(int)row.eidEntry.etEntryType, cdata));
+            }
+            return entries;
         }
     }
 
