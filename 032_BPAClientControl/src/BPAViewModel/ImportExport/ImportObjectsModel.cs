@@ -51,7 +51,7 @@ namespace BPAClientControl.BPAViewModel.ImportExport
                 case ImportFileFilters.AllFiles:
                     return "All Files (*.*)|*.*";
                 default:
-                    return "Export Files (*.tks;*.tksx)|*.tks;*.tksx|All Files (*.*)|*.*";
+                    return "Export Files (*.tks, *.tkss)|*.tks;*.tkss|All Files (*.*)|*.*";
             }
         }
 
