@@ -172,4 +172,27 @@ public class LiveSessionTests : IDisposable
             Assert.Equal(0u, view.GetEntries(text).Count);
         }
     }
+
+    [Fact]
+    public void FolderIsExportedToAFileAndImportedIntoAnotherFolder()
+    {
+        var file = Path.Combine(_dir, "sales.tks");
+        using (var session = LogOn("secret"))
+        {
+            var sales = session.RootFolder.CreateSubFolder("Sales");
+            var task = sales.CreateEmptyTask("Invoice");
+            task.Description = "Monthly invoices";
+            task.Save();
+            var result = session.ImportExport.NewExporter(new[] { sales.EntryId }).Export(file);
+            Assert.True(result.IsCompleted);
+
+            var archive = (IRegularFolder)session.RootFolder.CreateSubFolder("Archive");
+            archive.NewTaskSetImporter().Import(result.ExportedFile, true);
+        }
+        using (var session = LogOn("secret"))
+        {
+            Assert.Equal("Monthly invoices", session.RootFolder.Folders["Archive"].Folders["Sales"].Tasks["Invoice"].Description);
+            Assert.Equal("Monthly invoices", session.RootFolder.Folders["Sales"].Tasks["Invoice"].Description);
+        }
+    }
 }

@@ -26,13 +26,13 @@ namespace FennoRen.Bpa.BpaApi.Scopes.ImportExport
         {
             GetSolutionPasswordHandler mapSolutionPassword = () => OnGetSolutionPasswordHandler?.Invoke();
             Func<object, object, string> mapSolutionNoUIInteractive = (a, b) => SolutionExportDialogNoUICallback?.Invoke(a, b);
-            // The entries are replaced only if the handler returns true; otherwise the native list
-            // is left as it was.
+            // The entries are replaced only if the handler returns true; otherwise (or without a
+            // handler) the native list is left as it was.
             TableOfContentExportEntryHeaderMappingByRefDelegate onTableOfContentProcessing =
                 (ref TableOfContentExportEntryHeader[] entries) =>
                 {
                     var iExportSpecification = exportSpecificationFactory(entries);
-                    var result = OnTableOfContentProcessingHandler(iExportSpecification);
+                    var result = OnTableOfContentProcessingHandler?.Invoke(iExportSpecification) == true;
                     if (result)
                     {
                         entries = iExportSpecification.GetUpdatedEntries();
