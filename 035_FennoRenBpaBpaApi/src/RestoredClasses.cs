@@ -110,15 +110,75 @@ namespace FennoRen.Bpa.BpaApi
     }
 
     /// <summary>
-    /// The server's recycle bin store. Recycling and restoring are done by the server, which is not
-    /// part of this build; the bin reads as empty.
+    /// The recycle bin of the config store: the bin is the built-in entry 3 of the recycle bin
+    /// type. A recycled task is moved below a recycled entry of the bin, which records the task's
+    /// id, when it was deleted, its name and its folder path. Restoring moves the task into a
+    /// folder under the given name; deleting removes the recycled entry with the task.
     /// </summary>
     internal class RecycleBinRepository : IRecycleBinRepository
     {
-        public IEnumerable<IRecycleBinRepositoryTask> ListItems() => Enumerable.Empty<IRecycleBinRepositoryTask>();
-        public IRecycleBinRepositoryTask Recycle(IEntryId task) => throw NativeServicesNotAvailable.Error("The recycle bin");
-        public void Restore(string name, IEntryId recycled, IEntryId target) => throw NativeServicesNotAvailable.Error("The recycle bin");
-        public void Delete(IEntryId eid) => throw NativeServicesNotAvailable.Error("The recycle bin");
+        private const uint RecycleBinSeqId = 3;
+        private readonly INativeStore _store;
+        private readonly RecycleBinTaskChunksSetFactory _chunksSetFactory;
+        private readonly ICurrentTime _currentTime;
+        private readonly IEntryId _bin;
+
+        public RecycleBinRepository(IConfigStore configStore, IEntryIdFactory entryIdFactory, RecycleBinTaskChunksSetFactory chunksSetFactory, ICurrentTime currentTime)
+        {
+            _store = (INativeStore)configStore;
+            _chunksSetFactory = chunksSetFactory;
+            _currentTime = currentTime;
+            _bin = entryIdFactory.CreateEntryId(EntryScopeEnum.ESCOPE_BUILDIN, EntryType.ETGUID_RECYCLEBIN, RecycleBinSeqId);
+        }
+
+        private class RepositoryTask : IRecycleBinRepositoryTask
+        {
+            public RepositoryTask(IEntryChunksSetWithId entry) => EntryChunksSetWithId = entry;
+            public IEntryChunksSetWithId EntryChunksSetWithId { get; }
+        }
+
+        public IEnumerable<IRecycleBinRepositoryTask> ListItems() =>
+            _store.ListItemsByParent(_bin, EntryScopeEnum.ESCOPE_BUILDIN, EntryType.ETGUID_RECYCLED).Select(e => new RepositoryTask(e)).ToList();
+
+        public IRecycleBinRepositoryTask Recycle(IEntryId task)
+        {
+            var taskData = _store.OpenEntry(task);
+            var recycledId = _store.CreateEntry(ENTRYTYPE_DOMAIN.ET_SYSTEM, EntryType.ETGUID_RECYCLED);
+            var recycledData = new ManagedCData();
+            var chunks = _chunksSetFactory(recycledData);
+            chunks.TaskEid = task;
+            chunks.DeletedOn = _currentTime.Now;
+            chunks.Name = taskData.GetName();
+            chunks.Path = FolderPath(task);
+            _store.SaveEntry(recycledId, _bin, 0, recycledData);
+            _store.SaveEntry(task, recycledId, 0, taskData);
+            return new RepositoryTask(new ChunksSetWithId(recycledId, recycledData));
+        }
+
+        private string FolderPath(IEntryId entry)
+        {
+            var names = new List<string>();
+            for (var parent = _store.OpenParent(entry); parent.parentId.Type == EntryType.ETGUID_FOLDER; parent = _store.OpenParent(parent.parentId))
+            {
+                var name = parent.parentChuncks.GetName();
+                if (!string.IsNullOrEmpty(name))
+                {
+                    names.Insert(0, name);
+                }
+            }
+            return string.Join("\\", names);
+        }
+
+        public void Restore(string name, IEntryId recycled, IEntryId target)
+        {
+            var task = _chunksSetFactory(_store.OpenEntry(recycled)).TaskEid;
+            var taskData = _store.OpenEntry(task);
+            taskData.AddName(name);
+            _store.SaveEntry(task, target, 0, taskData);
+            _store.DeleteEntry(recycled);
+        }
+
+        public void Delete(IEntryId eid) => _store.RecursiveDelete(eid);
     }
 
     /// <summary>

@@ -145,6 +145,7 @@ namespace IWCLTCPLib
         private static readonly Dictionary<string, ServerState> Servers = new Dictionary<string, ServerState>(StringComparer.OrdinalIgnoreCase);
         private static readonly Guid UserEntryType = new Guid("DD5A3EE8-FACA-4de1-BDEB-4EBF6A638E26");
         private static readonly Guid FolderEntryType = new Guid("85EC12D5-96AF-435a-9D4F-334C9DF47CBB");
+        private static readonly Guid RecycleBinEntryType = new Guid("A5F47966-9EAC-43C4-97DE-A330CA661C46");
         private static readonly Guid GlobalRootEntryType = new Guid("CA8D3B58-1DC8-4f6b-B314-76C6DC4D56F4");
         /// <summary>Key of the encrypted user record (USRE chunk) the server shares with its clients.</summary>
         private const string UserRecordKey = "<USER_ENCRYPTION_KEY>";
@@ -159,6 +160,8 @@ namespace IWCLTCPLib
             // The well-known folders every server has: sequence 1 and the task root, sequence 2.
             for (uint seq = 1; seq <= 2; seq++)
                 ConfigStore.Save(new IWENTRYID { etEntryType = ENTRYTYPE.ET_FOLDER, guidEntryType = FolderEntryType, dwSeqID = seq }, new IWENTRYID(), 0, new byte[0]);
+            // The recycle bin, built-in entry 3.
+            ConfigStore.Save(new IWENTRYID { etEntryType = ENTRYTYPE.ET_SYSTEM, guidEntryType = RecycleBinEntryType, dwSeqID = 3 }, new IWENTRYID(), 0, new byte[0]);
             // The root of the global variables, formulas and functions.
             ConfigStore.Save(new IWENTRYID { etEntryType = ENTRYTYPE.ET_GLOBALROOT, guidEntryType = GlobalRootEntryType }, new IWENTRYID(), 0, new byte[0]);
         }

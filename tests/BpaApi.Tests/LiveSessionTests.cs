@@ -195,4 +195,25 @@ public class LiveSessionTests : IDisposable
             Assert.Equal("Monthly invoices", session.RootFolder.Folders["Sales"].Tasks["Invoice"].Description);
         }
     }
+
+    [Fact]
+    public void RecycledTaskIsRestoredIntoAFolder()
+    {
+        using (var session = LogOn("secret"))
+        {
+            var sales = session.RootFolder.CreateSubFolder("Sales");
+            var task = sales.CreateEmptyTask("Invoice");
+            task.Description = "Monthly invoices";
+            task.Save();
+            session.RecycleBin.Recycle(task);
+            Assert.Empty(session.RootFolder.Folders["Sales"].Tasks);
+            var recycled = session.RecycleBin.Single();
+            Assert.Equal("Invoice", recycled.Name);
+            Assert.Equal("Sales", recycled.Path);
+
+            recycled.Restore(session.RootFolder);
+            Assert.Empty(session.RecycleBin);
+            Assert.Equal("Monthly invoices", session.RootFolder.Tasks["Invoice"].Description);
+        }
+    }
 }
