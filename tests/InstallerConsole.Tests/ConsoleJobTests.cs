@@ -55,20 +55,61 @@ namespace InstallerConsole.Tests
         }
 
         [Fact]
+        public void Install_OnACleanMachineAsksForAKeyAndTheValidatorRefusesIt()
+        {
+            using (var session = new ConsoleSession())
+            {
+                session.Start();
+                Click(Tile("ClientServer"), "pbInstall_Click");
+                var dialog = session.OpenForm(f => f is TaskCentre_Installer_Console.Dialogs.GetTaskCentreKeyDialog);
+                var boxes = ConsoleSession.All(dialog).OfType<CustomTextBox>().OrderBy(b => b.Name).ToList();
+                dialog.Invoke(new Action(() => boxes.ForEach(b => b.Text = new string('A', b.MaxLength))));
+                session.Answer("Next", f => f == dialog);
+                Assert.Contains("Invalid Key", ConsoleSession.All(dialog).OfType<System.Windows.Forms.Label>().Select(l => l.Text));
+
+                session.Answer("Cancel", f => f == dialog);
+                Assert.Empty(MsiState.ReadProducts());
+            }
+        }
+
+        [Fact]
         public void Install_StopsWhenTheEulaIsDeclined()
         {
             using (var session = new ConsoleSession(
                 ConsoleSession.Product("TaskCentre_Core.msi", "10.0.6500.0", "Core"),
-                ConsoleSession.Product("Client_and_Server_Installer.msi", "10.0.6500.0", "Client")))
+                ConsoleSession.Product("SMTPEventInstaller.msi", "10.0.6500.0", "SMTPAgent")))
             {
+                // The EULA service setting points at this machine, where nothing answers.
                 Microsoft.Win32.Registry.SetValue(@"HKEY_LOCAL_MACHINE\Software\Allador Software\TaskCentre", "LicensingURL", "http://127.0.0.1:9");
                 session.Start();
                 Click(Tile("ClientServer"), "pbInstall_Click");
                 session.Answer("Cancel", f => f.Text.Contains("End User Licence"));
 
-                Assert.Equal(new[] { "Client=3", "Server=2" },
-                    MsiState.ReadProducts().Single(p => p.PackageId == "Client_and_Server_Installer.msi").Features
-                        .Where(f => f.Key == "Client" || f.Key == "Server").Select(f => f.Key + "=" + f.Value));
+                Assert.Equal(new[] { "SMTPEventInstaller.msi", "TaskCentre_Core.msi" }, MsiState.ReadProducts().Select(p => p.PackageId).OrderBy(p => p));
+            }
+        }
+
+        [Fact]
+        public void Configure_LaunchesTheConfiguratorWithTheConsoleWindowHandle()
+        {
+            using (var session = new ConsoleSession(
+                ConsoleSession.Product("TaskCentre_Core.msi", "10.0.6500.0", "Core"),
+                ConsoleSession.Product("Client_and_Server_Installer.msi", "10.0.6500.0", "Client", "Server", "Scheduler")))
+            {
+                string install = System.IO.Path.Combine(session.State, "install");
+                System.IO.Directory.CreateDirectory(install);
+                string configurator = System.IO.Path.Combine(install, "TCConfig.exe");
+                System.IO.File.WriteAllText(configurator, "#!/bin/sh\necho \"$@\" > \"$(dirname \"$0\")/args.txt\"\n");
+                System.Diagnostics.Process.Start("chmod", "+x \"" + configurator + "\"").WaitForExit();
+                session.Start();
+                Assert.Equal(ComponentState.Configurable, Tile("ClientServer").ComponentState);
+                var handle = (IntPtr)Console.Invoke(new Func<IntPtr>(() => Console.Handle));
+
+                Click(Tile("ClientServer"), "pbInstall_Click");
+                string args = ConsoleSession.WaitFor(() => System.IO.File.Exists(System.IO.Path.Combine(install, "args.txt")) ? System.IO.File.ReadAllText(System.IO.Path.Combine(install, "args.txt")).Trim() : null);
+                Assert.Equal("/ParentWindowHandle:" + handle, args);
+                // The console stays locked while the Configurator runs and is given back when it exits.
+                ConsoleSession.WaitUntil(() => Console.componentContainer.Enabled);
             }
         }
 
@@ -83,7 +124,7 @@ namespace InstallerConsole.Tests
                 session.Engine.StepDelayMilliseconds = 400;
                 Click(Tile("ClientServer"), "pbRepair_Click");
                 session.Answer("Yes");
-                ConsoleSession.WaitUntil(() => session.Engine.LogLines.ToList().Any(l => l.Contains("Planning complete")));
+                ConsoleSession.WaitUntil(() => session.Engine.LogLines.ToList().Any(l => l.Contains("PlanCompleteHandler")));
                 Bootstrapper.Current.CancelModification = true;
                 Assert.Contains("interrupted", session.Answer("OK"));
                 Assert.Equal(2, MsiState.ReadProducts().Count);

@@ -50,6 +50,7 @@ namespace InstallerConsole.Tests
             MsiState.PrepareMachine();
             TaskCentre_Installer_Console.InstallationHelper.InstallationPath = Path.Combine(State, "install");
             TaskCentre_Installer_Console.InstallationHelper.TempPath = Path.Combine(State, "temp");
+            TaskCentre_Installer_Console.InstallationHelper.SetupFolder = Path.Combine(State, "setup");
             var command = Program.MakeCommand(LaunchAction.Install, Display.Full, string.Empty);
             var application = new BootstrapperApplicationFactory().Create(Engine, ref command);
             Engine.Application = application;
@@ -74,7 +75,8 @@ namespace InstallerConsole.Tests
                 }
                 Thread.Sleep(100);
             }
-            throw new TimeoutException("Condition not reached");
+            throw new TimeoutException("Condition not reached; open windows: " +
+                string.Join(" | ", Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + " " + f.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)?.GetValue(f) + " " + f.Text + ": " + string.Join(" ", All(f).Select(c => c.Text)))));
         }
 
         public static void WaitUntil(Func<bool> condition, int seconds = 30) => WaitFor(() => condition() ? "" : null, seconds);
@@ -94,8 +96,37 @@ namespace InstallerConsole.Tests
             var target = All(form).OfType<Button>().First(b => b.Text == button);
             var onClick = typeof(Control).GetMethod("OnClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
             form.Invoke(new Action(() => onClick.Invoke(target, new object[] { EventArgs.Empty })));
-            WaitUntil(() => !form.Visible || form.IsDisposed);
+            if (button != "Next")
+                WaitUntil(() => !form.Visible || form.IsDisposed);
             return text;
+        }
+
+        /// <summary>
+        /// The console's single-instance mutex is released only when its process ends (the
+        /// console thread leaves it owned); the next console of this test process takes it over.
+        /// </summary>
+        private static void ReleaseConsoleMutex()
+        {
+            using (var mutex = new Mutex(false, @"Global\d759bf02-9426-4c92-9ddb-ac14e1f5fc86"))
+            {
+                for (int i = 0; i < 100; i++)
+                {
+                    try
+                    {
+                        if (mutex.WaitOne(0))
+                        {
+                            mutex.ReleaseMutex();
+                            return;
+                        }
+                    }
+                    catch (AbandonedMutexException)
+                    {
+                        mutex.ReleaseMutex();
+                        return;
+                    }
+                    Thread.Sleep(100);
+                }
+            }
         }
 
         public static IEnumerable<Control> All(Control root) =>
@@ -106,9 +137,10 @@ namespace InstallerConsole.Tests
             var console = TaskCentre_Installer_Console.Bootstrapper.Current?.Controller?.Console;
             if (console != null && !console.IsDisposed)
             {
-                try { console.Invoke(new Action(console.Close)); } catch (Exception) { }
+                try { console.BeginInvoke(new Action(console.Close)); } catch (Exception) { }
             }
             _engineThread?.Join(10000);
+            ReleaseConsoleMutex();
             Environment.SetEnvironmentVariable("TC_STANDIN_STATE", null);
             if (Engine != null)
                 lock (Engine.LogLines)
