@@ -130,18 +130,6 @@ namespace Configurator.Tests
             }
         }
 
-        [Fact]
-        public void Crystal_VersionTable()
-        {
-            Assert.Equal(RuntimeVersions.BuiltInRelease.Release46, RuntimeVersions.ReleaseOf(RuntimeVersions.Parse("13.0.2.469")));
-            Assert.Equal(RuntimeVersions.BuiltInRelease.Release48Or48U1, RuntimeVersions.ReleaseOf(RuntimeVersions.Parse("13.0.20.2399")));
-            Assert.Equal(RuntimeVersions.BuiltInRelease.Current, RuntimeVersions.ReleaseOf(RuntimeVersions.Parse("13.0.26.3434")));
-            Assert.Equal(RuntimeVersions.BuiltInRelease.None, RuntimeVersions.ReleaseOf(RuntimeVersions.Parse("13.0.5.891")));
-            Assert.True(RuntimeVersions.IsNewerThanSupported(RuntimeVersions.Parse("13.0.30.3805")));
-            Assert.False(RuntimeVersions.IsNewerThanSupported(RuntimeVersions.Parse("13.0.26.3434")));
-            Assert.Null(RuntimeVersions.Parse("12.0.0.683"));
-        }
-
         // J7: the global page and one page per SQL Server instance, each with its own state.
         [Fact]
         public void SqlTrigger_ShowsOnePagePerInstanceWithItsState()

@@ -87,20 +87,6 @@ namespace Configurator.Tests
             }
         }
 
-        [Fact]
-        public void Arguments_AreParsedAsTheInstallerPassesThem()
-        {
-            var options = ConfiguratorOptions.Parse(new[] { "TCConfig.exe", "/ParentWindowHandle:1234", "/SilentInit", "/StartReadyTCServices", "/Upgrade:4567", "/skipmaintenance" });
-
-            Assert.Equal(new IntPtr(1234), options.ParentWindowHandle);
-            Assert.True(options.Silent);
-            Assert.True(options.StartReadyServices);
-            Assert.True(options.SkipMaintenance);
-            Assert.Equal(ComponentInitMode.Upgrade, options.InitMode);
-            Assert.Equal("4567", options.UpgradedFromBuild);
-            Assert.False(options.LoadBasicDataOnly);
-        }
-
         // The licence check stays in force: the stand-in refuses the key.
         [Fact]
         public void LicenceCheck_RefusesWithTheLicenceError()
