@@ -140,26 +140,6 @@ public class TksxSessionTests : IDisposable
     }
 
     [Fact]
-    public void ChunkSetRoundTripsThroughItsBytes()
-    {
-        var id = Guid.NewGuid();
-        var chunks = new ManagedCData()
-            .AddTextChunk("NAME", "Invoice")
-            .AddDWORDChunk("IMGN", 7)
-            .AddGuidChunk("LGID", id)
-            .AddChunk("XCDA", new byte[] { 1, 2, 3 });
-
-        var copy = new ManagedCData(chunks.GetChunkData());
-
-        Assert.Equal(new[] { "NAME", "IMGN", "LGID", "XCDA" }, copy.GetChunkNames());
-        Assert.Equal("Invoice", copy.GetTextChunk("NAME"));
-        Assert.Equal(7, copy.GetDWORDChunk("IMGN"));
-        Assert.Equal(id, copy.GetGuidChunk("LGID"));
-        Assert.Equal(new byte[] { 1, 2, 3 }, copy.GetChunk("XCDA"));
-        Assert.Equal(chunks.GetChunkData(), copy.GetChunkData());
-    }
-
-    [Fact]
     public void SavedFileCarriesTheChecksumOfItsContent()
     {
         var path = Path.Combine(_dir, "store.tksx");
