@@ -7,6 +7,10 @@ using FennoRen.Bpa.BpaApi;
 using FennoRen.Bpa.BpaApi.NoExternalDependencies;
 using Xunit;
 
+// Every BPA API object attaches the assembly resolver, whose cache is process-wide and not made
+// for several threads at once: the test classes run one after the other.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 /// <summary>
 /// The BPA API against the server stand-in (stubs/IWCLTCPLib): a session logged on with a user
 /// and password the server holds.
