@@ -19,7 +19,7 @@ namespace InstallerConsole.Tests
         private static void Click(ComponentInstallationBlock block, string handler)
         {
             var method = typeof(ComponentInstallationBlock).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic);
-            block.BeginInvoke(new Action(() => method.Invoke(block, new object[] { block, EventArgs.Empty })));
+            Console.BeginInvoke(new Action(() => method.Invoke(block, new object[] { block, EventArgs.Empty })));
         }
 
         [Fact]

@@ -23,10 +23,21 @@ namespace InstallerConsole.Tests
         public ConsoleSession(params InstalledProduct[] installed)
         {
             // The product key of an earlier test would read as an installed version.
-            using (var software = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("Software", true))
+            for (int attempt = 0; attempt < 5; attempt++)
             {
-                software.DeleteSubKeyTree("Allador Software", false);
-                software.Flush();
+                try
+                {
+                    using (var software = Microsoft.Win32.Registry.LocalMachine.CreateSubKey("Software"))
+                    {
+                        software.DeleteSubKeyTree("Allador Software", false);
+                        software.Flush();
+                    }
+                    break;
+                }
+                catch (IOException)
+                {
+                    Thread.Sleep(200);
+                }
             }
             SetupFolder.Write(Path.Combine(State, "setup"), Path.Combine(State, "install"), null);
             Environment.SetEnvironmentVariable("TC_STANDIN_STATE", State);
