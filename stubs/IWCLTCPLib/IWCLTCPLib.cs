@@ -169,6 +169,7 @@ namespace IWCLTCPLib
                 throw new COMException("The logon attempt failed.", E_LOGON_FAILED);
             // The session's server objects (see ServerStandIn.cs) are reached as COM objects.
             ServerState state = ServerState.Get(server);
+            state.Seed(definition);
             Session session = new Session(path, definition);
             session.Connector = new ServerConnector(state, state.LogOn(userNode.GetAttribute("Name")), session);
             session.Server = state;

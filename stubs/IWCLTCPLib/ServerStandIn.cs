@@ -222,6 +222,40 @@ namespace IWCLTCPLib
 
     partial class ServerState
     {
+        private static readonly Guid EventAgentEntryType = new Guid("FCDE15AC-F8AD-4925-9804-0C781571232C");
+        private bool _seeded;
+
+        /// <summary>
+        /// An agent (event provider instance) registered with the server: an event agent entry in
+        /// the config store with its instance name, computer and event provider.
+        /// </summary>
+        public IWENTRYID AddAgent(Guid provider, string name, string computer)
+        {
+            ConfigStore.CreateEntry(ENTRYTYPE.ET_EVENTAGENT, EventAgentEntryType, out var agent);
+            var data = new ChunkData();
+            data.Add("NAME", Encoding.Default.GetBytes(name ?? ""));
+            data.Add("COMP", Encoding.Default.GetBytes(computer ?? ""));
+            data.Add("TYPE", Encoding.Default.GetBytes(provider.ToString("B")));
+            ConfigStore.Save(agent, new IWENTRYID(), 0, data.ToBytes());
+            return agent;
+        }
+
+        /// <summary>
+        /// When the server starts, the agents its definition names (Agent elements with Name,
+        /// Computer and Provider) are registered.
+        /// </summary>
+        public void Seed(System.Xml.XmlDocument definition)
+        {
+            lock (this)
+            {
+                if (_seeded)
+                    return;
+                _seeded = true;
+                foreach (System.Xml.XmlElement agent in definition.SelectNodes("/Server/Agent"))
+                    AddAgent(new Guid(agent.GetAttribute("Provider")), agent.GetAttribute("Name"), agent.GetAttribute("Computer"));
+            }
+        }
+
         /// <summary>
         /// The server's log entry of a task run or queue request (task category, information
         /// type): source is the task, text tells what happened, with the task id and run instance.
@@ -456,14 +490,10 @@ namespace IWCLTCPLib
 
         public void RSUnLock(IWENTRYID eidEntry) { }
 
-        /// <summary>Registers an agent: an entry in the config store under the provider's type.</summary>
+        /// <summary>Registers an agent (see ServerState.AddAgent); it runs as the session's user.</summary>
         public void RegisterAgent(Guid guidEvProv, string strEPAInstanceName, string strComputerName, out IWENTRYID lpeidAgent, out string pbstrUsername, out string pbstrPassword)
         {
-            _server.ConfigStore.CreateEntry(ENTRYTYPE.ET_SYSTEM, guidEvProv, out lpeidAgent);
-            var data = new ChunkData();
-            data.Add("NAME", Encoding.Default.GetBytes(strEPAInstanceName ?? ""));
-            data.Add("COMP", Encoding.Default.GetBytes(strComputerName ?? ""));
-            _server.ConfigStore.Save(lpeidAgent, new IWENTRYID(), 0, data.ToBytes());
+            lpeidAgent = _server.AddAgent(guidEvProv, strEPAInstanceName, strComputerName);
             pbstrUsername = _session.Item3;
             pbstrPassword = "";
         }

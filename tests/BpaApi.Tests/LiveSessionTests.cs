@@ -25,7 +25,7 @@ public class LiveSessionTests : IDisposable
         _dir = Path.Combine(Path.GetTempPath(), "bpaapi-live-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(_dir);
         File.WriteAllText(Path.Combine(_dir, _server + ".xml"),
-            "<Server><User Name=\"admin\" Password=\"secret\" /><WindowsUser Domain=\"OFFICE\" Name=\"mary\" /><Folder Name=\"Tasks\" /></Server>");
+            "<Server><User Name=\"admin\" Password=\"secret\" /><WindowsUser Domain=\"OFFICE\" Name=\"mary\" /><Agent Name=\"Mail agent\" Computer=\"SRV1\" Provider=\"{6F1C2B1E-4D5A-4E8B-9C3D-2A1B0C9D8E7F}\" /><Folder Name=\"Tasks\" /></Server>");
         Environment.SetEnvironmentVariable("TCAPI_STANDIN_DIR", _dir);
     }
 
@@ -41,7 +41,7 @@ public class LiveSessionTests : IDisposable
     }
 
     private IBpaSession LogOn(string password) =>
-        new BpaApi(false, BpaApiResolverMode.Loaded).SessionFromTcLogon(_server, "admin", password);
+        new BpaApi(true, BpaApiResolverMode.Loaded).SessionFromTcLogon(_server, "admin", password); // as new BpaApi() does, without the install folder resolver
 
     [Fact]
     public void FoldersAndTasksAreCreatedAndSaved()
@@ -218,6 +218,21 @@ public class LiveSessionTests : IDisposable
             recycled.Restore(session.RootFolder);
             Assert.Empty(session.RecycleBin);
             Assert.Equal("Monthly invoices", session.RootFolder.Tasks["Invoice"].Description);
+        }
+    }
+
+    [Fact]
+    public void AgentsAreListedAndUnregistered()
+    {
+        using (var session = LogOn("secret"))
+        {
+            var agents = session.Agents;
+            agents.Session = session;
+            var agent = agents.All().Single();
+            Assert.Equal("Mail agent", agent.Name);
+            Assert.Equal("SRV1", agent.MachineName);
+            agents.Unregister(agent.EntryId);
+            Assert.Empty(agents.All());
         }
     }
 }
