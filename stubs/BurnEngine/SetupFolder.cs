@@ -26,11 +26,11 @@ namespace BurnEngine
                 "BmpSplash=" + P("banner.png"),
                 "OemExe=" + P("TaskCentre.exe"),
                 "OemResDir=" + setup,
-                "SetupTextColor=#1F3B57",
+                "SetupTextColor=#FFFFFF",
                 "SetupBorderColor=#1F4E79",
                 "SetupBackgroundColor=#F4F6F8",
                 "SetupUnavailableColor=#B0B0B0",
-                "SetupHelpColor=#1F4E79",
+                "SetupHelpColor=#FFFFFF",
                 "SetupIconsBackColor=#2E75B6",
                 "InstallDataModeller=0"
             });
@@ -64,7 +64,7 @@ namespace BurnEngine
             using (var bitmap = new Bitmap(width, height, PixelFormat.Format32bppArgb))
             using (var g = Graphics.FromImage(bitmap))
             {
-                g.Clear(Color.FromArgb(0x1F, 0x4E, 0x79));
+                g.Clear(Color.FromArgb(0x2E, 0x75, 0xB6));
                 bitmap.Save(path, ImageFormat.Png);
             }
         }
