@@ -156,13 +156,15 @@ namespace FennoRen.Bpa.BpaApi.CoreInfrastructure.Threaded
 			pcbData = pcbDataOut;
 		}
 
-		public void SetServerOptions(uint cbData, ref byte pbData)
+		public unsafe void SetServerOptions(uint cbData, ref byte pbData)
 		{
-			// Only the single byte behind the reference is copied into the lambda and back.
-			byte pbDataRef = pbData;
-
-			RunVoid(() => Inner.SetServerOptions(cbData, ref pbDataRef));
-			pbData = pbDataRef;
+			// The reference is the first byte of the caller's block of cbData bytes: the block stays
+			// pinned while the COM thread hands it on.
+			fixed (byte* block = &pbData)
+			{
+				var address = new IntPtr(block);
+				RunVoid(() => Inner.SetServerOptions(cbData, ref *(byte*)address));
+			}
 		}
 
 		public void DoSysTask(uint dwSysTaskCmd, ref IWTYPESLib._SYSTASKPARAMS pParams)
