@@ -28,9 +28,6 @@ namespace FennoRen.Bpa.BpaApi.CoreInfrastructure.TcapiSessionProviders
         }
 
         /// <summary>
-        /// Always reports the built-in user entry, sequence 0, which StaticEntries adds.
-        /// </summary>
-        /// <summary>
         /// A .tksx file holds no running server, so there are no task items to open for a run.
         /// </summary>
         public ITCAPITaskItemDomain OpenTaskItem(object TaskPathID)
@@ -38,6 +35,9 @@ namespace FennoRen.Bpa.BpaApi.CoreInfrastructure.TcapiSessionProviders
             throw new NotSupportedException("Task items cannot be opened for a run in a .tksx file");
         }
 
+        /// <summary>
+        /// Always reports the built-in user entry, sequence 0, which StaticEntries adds.
+        /// </summary>
         public void GetUserEntryID(out IWENTRYID_DOMAIN peidUser)
         {
             peidUser = new IWENTRYID_DOMAIN { dwSeqID = 0, etEntryType = ENTRYTYPE_DOMAIN.ETDEFINITION, guidEntryType = EntryType.ETGUID_USER };
