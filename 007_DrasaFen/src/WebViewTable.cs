@@ -8,9 +8,6 @@ using MinoFen;
 namespace DrasaFen
 {
     /// <summary>
-    /// Représente une vue tabulaire d'un modèle.
-    /// </summary>
-    /// <summary>
     /// Lets the designer build a node's table as node.MakeTable(recursive) and node.MakeFlatTable().
     /// </summary>
     public static class WebViewTableExtensions
@@ -20,6 +17,9 @@ namespace DrasaFen
         public static WebViewTable MakeFlatTable(this NodeModel node) => WebViewTable.MakeFlatTable(node);
     }
 
+    /// <summary>
+    /// Représente une vue tabulaire d'un modèle.
+    /// </summary>
     public class WebViewTable : IWebViewValue
     {
         /// <summary>

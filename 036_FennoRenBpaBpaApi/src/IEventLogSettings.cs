@@ -9,14 +9,14 @@ namespace FennoRen.Bpa.BpaApi
         #region Event Log auto delete
 
         /// <summary>
-        ///     Gets or sets switch to enable/disable automatically deleting event log entries that are older then specified number of days.
-        /// </summary>
-        /// <summary>
         /// True when the server keeps its store (and so its event log) in SQL Server; the
         /// user-defined purge script applies only then.
         /// </summary>
         bool IsSqlServerStore { get; }
 
+        /// <summary>
+        ///     Gets or sets switch to enable/disable automatically deleting event log entries that are older then specified number of days.
+        /// </summary>
         bool PurgeLogEntriesEnabled { get; set; }
 
         /// <summary>
