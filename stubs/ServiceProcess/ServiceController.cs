@@ -52,6 +52,11 @@ namespace System.ServiceProcess
 
         private string GetDisplayName() => ServiceControlStandIn.GetDisplayName(ServiceName);
 
+        /// <summary>
+        /// The stand-in's service records hold no dependencies.
+        /// </summary>
+        public ServiceController[] DependentServices => new ServiceController[0];
+
         public void Start() => ServiceControlStandIn.Start(Check().ServiceName);
 
         public void Start(string[] args) => Start();

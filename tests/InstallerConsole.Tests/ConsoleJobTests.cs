@@ -90,6 +90,25 @@ namespace InstallerConsole.Tests
         }
 
         [Fact]
+        public void Install_BehindTheKeyCheck_AcceptingTheEulaInstallsTheServer()
+        {
+            using (var session = new ConsoleSession(
+                ConsoleSession.Product("TaskCentre_Core.msi", "10.0.6500.0", "Core"),
+                ConsoleSession.Product("SMTPEventInstaller.msi", "10.0.6500.0", "SMTPAgent")))
+            {
+                Microsoft.Win32.Registry.SetValue(@"HKEY_LOCAL_MACHINE\Software\Allador Software\TaskCentre", "LicensingURL", "http://127.0.0.1:9");
+                session.Start();
+                Click(Tile("ClientServer"), "pbInstall_Click");
+                session.Answer("Accept", f => f.Text.Contains("End User Licence"));
+                Assert.Contains("concludes your installation", session.Answer("OK"));
+
+                var server = MsiState.ReadProducts().Single(p => p.PackageId == "Client_and_Server_Installer.msi");
+                Assert.Equal(MsiState.Local, server.Features["Scheduler"]);
+                ConsoleSession.WaitUntil(() => Console["ClientServer"]?.ComponentState == ComponentState.Configurable);
+            }
+        }
+
+        [Fact]
         public void Configure_LaunchesTheConfiguratorWithTheConsoleWindowHandle()
         {
             using (var session = new ConsoleSession(
@@ -110,6 +129,25 @@ namespace InstallerConsole.Tests
                 Assert.Equal("/ParentWindowHandle:" + handle, args);
                 // The console stays locked while the Configurator runs and is given back when it exits.
                 ConsoleSession.WaitUntil(() => Console.componentContainer.Enabled);
+            }
+        }
+
+        [Fact]
+        public void Maintain_WorkflowModifiesOnlyItsInstalledFeaturesAfterTheIisQuestion()
+        {
+            using (var session = new ConsoleSession(
+                ConsoleSession.Product("TaskCentre_Core.msi", "10.0.6500.0", "Core"),
+                ConsoleSession.Product("WorkflowComponents.msi", "10.0.6500.0", "WorkflowAgent", "WebShared")))
+            {
+                session.Start();
+                Click(Tile("Workflow"), "pbRepair_Click");
+                Assert.Contains("restart IIS", session.Answer("Yes"));
+                Assert.Contains("maintain", session.Answer("Yes"));
+                Assert.Contains("Repair completed", session.Answer("OK"));
+
+                var workflow = MsiState.ReadProducts().Single(p => p.PackageId == "WorkflowComponents.msi");
+                Assert.Equal(MsiState.Local, workflow.Features["WorkflowAgent"]);
+                Assert.Equal(MsiState.Absent, workflow.Features["WebPortal"]);
             }
         }
 

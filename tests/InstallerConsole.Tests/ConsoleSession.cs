@@ -41,6 +41,10 @@ namespace InstallerConsole.Tests
             }
             SetupFolder.Write(Path.Combine(State, "setup"), Path.Combine(State, "install"), null);
             Environment.SetEnvironmentVariable("TC_STANDIN_STATE", State);
+            // The console runs "net start|stop W3SVC"; the stand-in sits next to the host.
+            string path = Environment.GetEnvironmentVariable("PATH") ?? string.Empty;
+            if (!path.StartsWith(AppDomain.CurrentDomain.BaseDirectory))
+                Environment.SetEnvironmentVariable("PATH", AppDomain.CurrentDomain.BaseDirectory + Path.PathSeparator + path);
             MsiState.WriteProducts(installed);
         }
 
