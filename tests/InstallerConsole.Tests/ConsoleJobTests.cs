@@ -190,6 +190,49 @@ namespace InstallerConsole.Tests
         }
 
         [Fact]
+        public void UnlicensedAgent_TellsTheLicenceDoesNotCoverItsUpgrade()
+        {
+            using (var session = new ConsoleSession(
+                ConsoleSession.Product("TaskCentre_Core.msi", "10.0.6400.0", "Core"),
+                ConsoleSession.Product("Client_and_Server_Installer.msi", "10.0.6400.0", "Client", "Server", "Scheduler")))
+            {
+                using (var key = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"Software\Allador Software\TaskCentre"))
+                {
+                    key.SetValue("BuildNumber", 6400, Microsoft.Win32.RegistryValueKind.DWord);
+                    key.Flush();
+                }
+                session.Start();
+                session.Answer("No");
+                Assert.Equal(ComponentState.Upgradable, Tile("ClientServer").ComponentState);
+                Assert.True(Tile("SQLTriggerAgent").Unlicensed);
+
+                Click(Tile("SQLTriggerAgent"), "pbInstall_Click");
+                Assert.Contains("not valid", session.Answer("OK"));
+                Assert.All(MsiState.ReadProducts(), p => Assert.Equal(new Version(10, 0, 6400, 0), p.Version));
+            }
+        }
+
+        [Fact]
+        public void ComponentReaders_ReadTheFileAndTakeTheDetectedPackageStates()
+        {
+            string path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "components-" + Guid.NewGuid().ToString("N") + ".xml");
+            Assert.Throws<System.IO.FileNotFoundException>(() => new XmlComponentReader(path).Read());
+
+            System.IO.File.WriteAllText(path, "<InstallationComponents><Component Id=\"Client\" PackageId=\"a.msi\" Name=\"Client\" IsAgent=\"true\" /><Component Id=\"X\" PackageId=\"b.msi\" /></InstallationComponents>");
+            var components = new XmlComponentReader(path).Read();
+            var states = new TaskCentre_Installer_Console.Configuration.PackageStateComponents(components,
+                new[] { new TaskCentre_Installer_Console.InstallationInfo.PackageInfo { PackageId = "a.msi", PackageState = Microsoft.Tools.WindowsInstallerXml.Bootstrapper.PackageState.Present, InstalledVersion = new Version(1, 2) } }).Components;
+            Assert.Equal(Microsoft.Tools.WindowsInstallerXml.Bootstrapper.PackageState.Present, states[0].PackageState);
+            Assert.Equal(new Version(1, 2), states[0].ComponentInstalledVersion);
+            Assert.True(states[0].IsAgent);
+            Assert.Equal(Microsoft.Tools.WindowsInstallerXml.Bootstrapper.PackageState.Absent, states[1].PackageState);
+
+            System.IO.File.WriteAllText(path, "<InstallationComponents><Component Id=\"Client\" /></InstallationComponents>");
+            Assert.Throws<FormatException>(() => new XmlComponentReader(path).Read());
+            System.IO.File.Delete(path);
+        }
+
+        [Fact]
         public void KeyValidator_RefusesKeysThatAreNot31CharactersLong()
         {
             Assert.False(new TCKeyValidator().Validate("ABCDE-FGHIJ"));
