@@ -381,7 +381,7 @@ namespace IWCLTCPLib
     {
         private const int E_NOTFOUND = unchecked((int)0x80041205);
         /// <summary>HRESULT with which the server refuses a licence key it does not accept.</summary>
-        public const int LIC_E_INVALIDKEY = unchecked((int)0x800412A0);
+        public const int LIC_E_INVALIDKEY = unchecked((int)0x80041191);
         private readonly ServerState _server;
         private readonly Tuple<uint, IWENTRYID, string> _session;
         private readonly Session _tcapiSession;

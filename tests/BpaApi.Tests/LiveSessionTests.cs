@@ -141,7 +141,8 @@ public class LiveSessionTests : IDisposable
         using (var session = LogOn("secret"))
         {
             Assert.Empty(session.LicenseKeys.GetInstalledLicenseKeys());
-            Assert.ThrowsAny<Exception>(() => session.LicenseKeys.AddProductKey("ABCDE-12345-FGHIJ-67890"));
+            var refused = Assert.ThrowsAny<LicensingInvalidKeyException>(() => session.LicenseKeys.AddProductKey("ABCDE-12345-FGHIJ-67890"));
+            Assert.Equal("ABCDE-12345-FGHIJ-67890", refused.Key);
             Assert.Empty(session.LicenseKeys.GetInstalledLicenseKeys());
         }
     }
@@ -233,6 +234,27 @@ public class LiveSessionTests : IDisposable
             Assert.Equal("SRV1", agent.MachineName);
             agents.Unregister(agent.EntryId);
             Assert.Empty(agents.All());
+        }
+    }
+
+    [Fact]
+    public void EventQueryConditionsRenderAsSql()
+    {
+        using (var session = LogOn("secret"))
+        {
+            var view = session.EventLog.NewQueryView();
+            var source = view.NewEventSourceCondition();
+            source.Operator = EventQueryTextOperator.StartsWith;
+            source.Value = "O'Neil";
+            var task = view.NewTaskIdCondition();
+            task.Operator = EventQueryLinerOrderOperator.GreaterThanOrEqual;
+            task.Value = 5;
+            var description = view.NewEventDescriptionCondition();
+            description.Value = null;
+            var query = view.NewLogicalAndCondition(view.NewLogicalOrCondition(source, task), description);
+
+            Assert.Equal("((EventSource LIKE 'O''Neil%' OR TaskID >= 5) AND EventDesc IS NULL)",
+                ((ISqlConditionProvider)query).ToWhereClauseSqlCondition());
         }
     }
 }
