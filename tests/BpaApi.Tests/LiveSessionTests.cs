@@ -257,4 +257,28 @@ public class LiveSessionTests : IDisposable
                 ((ISqlConditionProvider)query).ToWhereClauseSqlCondition());
         }
     }
+
+    [Fact]
+    public void FoldersAndTasksAreMovedAndDeleted()
+    {
+        using (var session = LogOn("secret"))
+        {
+            var sales = session.RootFolder.CreateSubFolder("Sales");
+            var archive = session.RootFolder.CreateSubFolder("Archive");
+            var invoice = sales.CreateEmptyTask("Invoice");
+            var reminder = sales.CreateEmptyTask("Reminder");
+            invoice.MoveTo(archive);
+            sales.MoveFolderTo(archive);
+            reminder.Delete();
+        }
+        using (var session = LogOn("secret"))
+        {
+            var archive = session.RootFolder.Folders["Archive"];
+            Assert.Equal(new[] { "Invoice" }, archive.Tasks.Select(t => t.Name).ToArray());
+            Assert.Empty(archive.Folders["Sales"].Tasks);
+            Assert.Equal(new[] { "Archive" }, session.RootFolder.Folders.Select(f => f.Name).ToArray());
+            archive.Folders["Sales"].Delete();
+            Assert.Empty(session.RootFolder.Folders["Archive"].Folders);
+        }
+    }
 }
