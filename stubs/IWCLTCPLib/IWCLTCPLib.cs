@@ -161,19 +161,45 @@ namespace IWCLTCPLib
             definition.Load(path);
             string user = Convert.ToString(UserName);
             string password = Convert.ToString(Password);
+            string windowsDomain = null;
             XmlElement userNode = null;
-            foreach (XmlElement u in definition.SelectNodes("/Server/User"))
-                if (string.Equals(u.GetAttribute("Name"), user, StringComparison.OrdinalIgnoreCase) && u.GetAttribute("Password") == password)
-                    userNode = u;
+            if (LOGONTYPE == LOGONTYPE.LOGONTYPE_Windows)
+            {
+                // A Windows logon: this machine's account when no user is given, else a
+                // WindowsUser of the definition (with its Password, when it names one).
+                Session known = new Session(path, definition);
+                windowsDomain = Given(Domain) ?? Environment.UserDomainName;
+                user = Given(UserName) ?? Environment.UserName;
+                bool passwordMatches = true;
+                foreach (XmlElement u in definition.SelectNodes("/Server/WindowsUser"))
+                    if (string.Equals(u.GetAttribute("Domain"), windowsDomain, StringComparison.OrdinalIgnoreCase) && string.Equals(u.GetAttribute("Name"), user, StringComparison.OrdinalIgnoreCase))
+                        passwordMatches = !u.HasAttribute("Password") || u.GetAttribute("Password") == Given(Password);
+                if (known.KnowsWindowsAccount(windowsDomain, user) && passwordMatches)
+                    userNode = definition.CreateElement("User");
+                if (userNode != null)
+                    userNode.SetAttribute("Name", user);
+            }
+            else
+            {
+                foreach (XmlElement u in definition.SelectNodes("/Server/User"))
+                    if (string.Equals(u.GetAttribute("Name"), user, StringComparison.OrdinalIgnoreCase) && u.GetAttribute("Password") == password)
+                        userNode = u;
+            }
             if (userNode == null)
                 throw new COMException("The logon attempt failed.", E_LOGON_FAILED);
             // The session's server objects (see ServerStandIn.cs) are reached as COM objects.
             ServerState state = ServerState.Get(server);
             state.Seed(definition);
             Session session = new Session(path, definition);
-            session.Connector = new ServerConnector(state, state.LogOn(userNode.GetAttribute("Name")), session);
+            session.Connector = new ServerConnector(state, state.LogOn(userNode.GetAttribute("Name"), windowsDomain), session);
             session.Server = state;
             return (TCAPISession)ComObject.Wrap(session);
+        }
+
+        /// <summary>A logon argument the caller gave (an omitted one comes as Missing or null).</summary>
+        private static string Given(object value)
+        {
+            return value == null || value is System.Reflection.Missing || value == Type.Missing ? null : Convert.ToString(value);
         }
 
         /// <summary>Where the stand-in looks for the definition of a server.</summary>

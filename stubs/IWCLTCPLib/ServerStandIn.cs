@@ -197,9 +197,10 @@ namespace IWCLTCPLib
 
         /// <summary>
         /// Logs the user on: the user's entry in the config store (made on first logon, found by
-        /// its upper-case name as lookup string 1) and a new session id.
+        /// its upper-case name as lookup string 1) and a new session id. A Windows account comes
+        /// with its domain.
         /// </summary>
-        public Tuple<uint, IWENTRYID, string> LogOn(string user)
+        public Tuple<uint, IWENTRYID, string> LogOn(string user, string windowsDomain = null)
         {
             IWENTRYID entry;
             try
@@ -210,7 +211,7 @@ namespace IWCLTCPLib
             {
                 ConfigStore.CreateEntry(ENTRYTYPE.ET_USER, UserEntryType, out entry);
                 var data = new ChunkData();
-                data.Add("USRE", Encrypt(UserRecord(user, entry)));
+                data.Add("USRE", Encrypt(UserRecord(user, windowsDomain, entry)));
                 data.Add("LKP1", Encoding.Default.GetBytes(user.ToUpperInvariant()));
                 ConfigStore.Save(entry, new IWENTRYID(), 1, data.ToBytes());
             }
@@ -294,11 +295,15 @@ namespace IWCLTCPLib
         /// entry id, role flags, authentication type, SID, reserved, default administrator flag.
         /// A user the server definition names is a system administrator.
         /// </summary>
-        private static byte[] UserRecord(string user, IWENTRYID entry)
+        private static byte[] UserRecord(string user, string windowsDomain, IWENTRYID entry)
         {
             var record = new byte[916];
             var name = Encoding.UTF8.GetBytes(user);
             Array.Copy(name, record, Math.Min(255, name.Length));
+            var domain = Encoding.Default.GetBytes(windowsDomain ?? "");
+            Array.Copy(domain, 0, record, 256, Math.Min(255, domain.Length));
+            // Authentication: 0 a Windows account, 1 a user of the server's own.
+            Array.Copy(BitConverter.GetBytes(windowsDomain == null ? 1 : 0), 0, record, 836, 4);
             Array.Copy(BitConverter.GetBytes(DateTime.UtcNow.ToFileTimeUtc()), 0, record, 768, 8);
             Array.Copy(BitConverter.GetBytes((int)entry.etEntryType), 0, record, 776, 4);
             Array.Copy(entry.guidEntryType.ToByteArray(), 0, record, 780, 16);

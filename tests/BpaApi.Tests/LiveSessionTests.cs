@@ -65,6 +65,10 @@ public class LiveSessionTests : IDisposable
         {
             Assert.Equal("admin", session.CurrentUser.Name, ignoreCase: true);
         }
+        using (var session = new BpaApi(true, BpaApiResolverMode.Loaded).SessionFromWindowsLogon(_server, "mary", null, "OFFICE"))
+        {
+            Assert.Equal(UserAuthenticationTypeEnum.UserAuthenticationType_WindowsNT, session.CurrentUser.NativeUser.UserAuthenticationType);
+        }
         var error = Assert.ThrowsAny<Exception>(() => LogOn("wrong").CurrentUser);
         var refused = Causes(error).OfType<PublicOperationException>().First();
         Assert.Equal(unchecked((int)0x8009030C), ((COMException)refused.InnerException).ErrorCode);
