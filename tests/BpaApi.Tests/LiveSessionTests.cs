@@ -50,11 +50,16 @@ public class LiveSessionTests : IDisposable
         {
             var task = session.RootFolder.CreateSubFolder("Sales").CreateEmptyTask("Invoice");
             task.Description = "Monthly invoices";
+            var customer = task.Variables.New("Customer");
+            customer.DefaultValue = "ACME";
+            customer.Save();
             task.Save();
         }
         using (var session = LogOn("secret"))
         {
-            Assert.Equal("Monthly invoices", session.RootFolder.Folders["Sales"].Tasks["Invoice"].Description);
+            var task = session.RootFolder.Folders["Sales"].Tasks["Invoice"];
+            Assert.Equal("Monthly invoices", task.Description);
+            Assert.Equal("ACME", task.Variables.Single(v => v.Name == "Customer").DefaultValue);
         }
     }
 
