@@ -167,14 +167,13 @@ namespace IWCLTCPLib
             {
                 // A Windows logon: this machine's account when no user is given, else a
                 // WindowsUser of the definition (with its Password, when it names one).
-                Session known = new Session(path, definition);
                 windowsDomain = Given(Domain) ?? Environment.UserDomainName;
                 user = Given(UserName) ?? Environment.UserName;
                 bool passwordMatches = true;
                 foreach (XmlElement u in definition.SelectNodes("/Server/WindowsUser"))
                     if (string.Equals(u.GetAttribute("Domain"), windowsDomain, StringComparison.OrdinalIgnoreCase) && string.Equals(u.GetAttribute("Name"), user, StringComparison.OrdinalIgnoreCase))
                         passwordMatches = !u.HasAttribute("Password") || u.GetAttribute("Password") == Given(Password);
-                if (known.KnowsWindowsAccount(windowsDomain, user) && passwordMatches)
+                if (Session.KnowsWindowsAccount(definition, windowsDomain, user) && passwordMatches)
                     userNode = definition.CreateElement("User");
                 if (userNode != null)
                     userNode.SetAttribute("Name", user);
@@ -283,9 +282,14 @@ namespace IWCLTCPLib
         /// <summary>A Windows account the server can resolve: this machine's own, or a WindowsUser of the definition.</summary>
         internal bool KnowsWindowsAccount(string domain, string name)
         {
+            return KnowsWindowsAccount(_definition, domain, name);
+        }
+
+        internal static bool KnowsWindowsAccount(XmlDocument definition, string domain, string name)
+        {
             if (string.Equals(domain, Environment.UserDomainName, StringComparison.OrdinalIgnoreCase) && string.Equals(name, Environment.UserName, StringComparison.OrdinalIgnoreCase))
                 return true;
-            foreach (XmlElement u in _definition.SelectNodes("/Server/WindowsUser"))
+            foreach (XmlElement u in definition.SelectNodes("/Server/WindowsUser"))
                 if (string.Equals(u.GetAttribute("Domain"), domain, StringComparison.OrdinalIgnoreCase) && string.Equals(u.GetAttribute("Name"), name, StringComparison.OrdinalIgnoreCase))
                     return true;
             return false;
