@@ -420,6 +420,9 @@ namespace IWCLTCPLib
             ppStore = (IStoreMain)ComObject.Wrap(store);
         }
 
+        /// <summary>The same stores, for the client's main thread.</summary>
+        public void GetStoreMainThread(_STORETYPE StoreType, out IStoreMain ppStore) { GetStore(StoreType, out ppStore); }
+
         public void RequestServerTime(uint dwReserved1, out _FILETIME pSystemTime, out _FILETIME pLocalTime, out _IW_TIME_ZONE_INFORMATION pTzi)
         {
             var now = DateTime.UtcNow;
@@ -502,6 +505,8 @@ namespace IWCLTCPLib
             pbstrUsername = _session.Item3;
             pbstrPassword = "";
         }
+
+        public void UnregisterAgent(IWENTRYID id, string instanceName, string computerName) { UnRegisterAgent(id, out _, out _); }
 
         public void UnRegisterAgent(IWENTRYID eidAgent, out string pbstrEPAInstanceName, out string pbstrComputerName)
         {

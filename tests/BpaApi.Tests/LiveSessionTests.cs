@@ -290,4 +290,23 @@ public class LiveSessionTests : IDisposable
             Assert.Empty(session.RootFolder.Folders["Archive"].Folders);
         }
     }
+
+    [Fact]
+    public void ServerStatusGivesTimeAndLoggedOnUsers()
+    {
+        using (var session = LogOn("secret"))
+        {
+            var status = session.ServerStatus;
+            Assert.InRange(status.RequestServerTime().UtcTime, DateTime.UtcNow.AddMinutes(-1), DateTime.UtcNow.AddMinutes(1));
+            Assert.Equal("admin", status.GetCurrentUserName());
+            Assert.Contains(status.ActiveUsers(), u => u.User.Name == "admin");
+            var running = new List<ITaskStatusInfo>();
+            using (var sink = status.NewConnectionSink(true))
+            {
+                sink.SetOnTaskNotify(running.Add);
+                sink.RequestStatusList();
+            }
+            Assert.Empty(running);
+        }
+    }
 }

@@ -15,11 +15,140 @@ using Microsoft.Win32;
 // LiveSessionServices.cs.
 namespace FennoRen.Bpa.BpaApi.CoreInfrastructure
 {
-    internal class ServerStatus { }
-    internal class ConnectionSink { }
-    internal class ServerNotifications { }
+    /// <summary>
+    /// The state of the server the session is logged on to: its time, the users logged on, the
+    /// session's user and the server's name, and connection sinks for its notifications.
+    /// </summary>
+    internal class ServerStatus : IServerStatus
+    {
+        private readonly Func<IServerTimeSource> _getServerTime;
+        private readonly Func<IActiveUsers> _getActiveUsers;
+        private readonly ICurrentUserProvider _currentUserProvider;
+        private readonly ITcServerAddress _serverAddress;
+        private readonly Func<IConnectionSink> _newConnectionSink;
+        private readonly Func<IServerNotifications> _getServerNotifications;
+
+        public ServerStatus(Func<IServerTimeSource> getServerTime, Func<IActiveUsers> getActiveUsers, ICurrentUserProvider currentUserProvider,
+            ITcServerAddress serverAddress, Func<IConnectionSink> newConnectionSink, Func<IServerNotifications> getServerNotifications)
+        {
+            _getServerTime = getServerTime;
+            _getActiveUsers = getActiveUsers;
+            _currentUserProvider = currentUserProvider;
+            _serverAddress = serverAddress;
+            _newConnectionSink = newConnectionSink;
+            _getServerNotifications = getServerNotifications;
+        }
+
+        public IServerTime RequestServerTime() => _getServerTime().RequestServerTime();
+
+        public IEnumerable<IActiveUser> ActiveUsers() => _getActiveUsers().ToList();
+
+        public string GetCurrentUserName() => _currentUserProvider.GetCurrentUser().Name;
+
+        public string GetServerMachineName() => _serverAddress.Server;
+
+        public IConnectionSink NewConnectionSink(bool enableServerNotifications)
+        {
+            var sink = _newConnectionSink();
+            if (enableServerNotifications)
+            {
+                _getServerNotifications().EnableAllNotifications();
+            }
+            return sink;
+        }
+    }
+
+    /// <summary>
+    /// A connection to the server's notifications: the jobs set for task, step and server
+    /// notifications; asked for the status list, the server's task status entries (an array of
+    /// task status structures in COM task memory) are handed to the task job as additions.
+    /// </summary>
+    internal class ConnectionSink : IConnectionSink
+    {
+        private readonly Func<IClientConnector> _getClientConnector;
+        private readonly TaskStatusInfoFactory _taskStatusInfoFactory;
+        private Action<ITaskStatusInfo> _onTaskNotify;
+        private Action<IActionStatusInfo> _onActionNotify;
+        private Action<IServerNotifyInfo> _onServerNotify;
+
+        public ConnectionSink(Func<IClientConnector> getClientConnector, TaskStatusInfoFactory taskStatusInfoFactory)
+        {
+            _getClientConnector = getClientConnector;
+            _taskStatusInfoFactory = taskStatusInfoFactory;
+        }
+
+        public void SetOnTaskNotify(Action<ITaskStatusInfo> job) => _onTaskNotify = job;
+
+        public void SetOnActionNotify(Action<IActionStatusInfo> job) => _onActionNotify = job;
+
+        public void SetOnServerNotify(Action<IServerNotifyInfo> job) => _onServerNotify = job;
+
+        public unsafe void RequestStatusList()
+        {
+            IntPtr entries = IntPtr.Zero;
+            _getClientConnector().RequestStatusList(0, out _, out var count, new IntPtr(&entries));
+            try
+            {
+                var size = Marshal.SizeOf<IW_STATUS_TASK_INFO>();
+                for (var i = 0; i < count; i++)
+                {
+                    var info = Marshal.PtrToStructure<IW_STATUS_TASK_INFO>(new IntPtr(entries.ToInt64() + i * size));
+                    _onTaskNotify?.Invoke(_taskStatusInfoFactory(StatusInfoEventType.IW_EVENT_TYPE_ADDITION, info));
+                }
+            }
+            finally
+            {
+                if (entries != IntPtr.Zero)
+                {
+                    Marshal.FreeCoTaskMem(entries);
+                }
+            }
+        }
+
+        public void Dispose()
+        {
+            _onTaskNotify = null;
+            _onActionNotify = null;
+            _onServerNotify = null;
+        }
+    }
+
+    /// <summary>Asks the server to send this client every kind of notification.</summary>
+    internal class ServerNotifications : IServerNotifications
+    {
+        private const uint AllNotifications = 0xFFFFFFFF;
+        private readonly Func<IClientConnector> _getClientConnector;
+
+        public ServerNotifications(Func<IClientConnector> getClientConnector)
+        {
+            _getClientConnector = getClientConnector;
+        }
+
+        public void EnableAllNotifications() => ((IClientConnector4)_getClientConnector()).SendInformCBNotifications(AllNotifications);
+    }
+
     internal class ActionStatusInfo { }
-    internal class ServerTime { }
+    /// <summary>The server's time as it gave it: UTC, local, and the name of its time zone.</summary>
+    internal class ServerTime : IServerTime
+    {
+        private readonly Func<DateTime> _getUtcTime;
+        private readonly Func<DateTime> _getLocalTime;
+        private readonly Func<string> _getLocalizedTimeZoneName;
+
+        public ServerTime(Func<DateTime> getUtcTime, Func<DateTime> getLocalTime, Func<string> getLocalizedTimeZoneName)
+        {
+            _getUtcTime = getUtcTime;
+            _getLocalTime = getLocalTime;
+            _getLocalizedTimeZoneName = getLocalizedTimeZoneName;
+        }
+
+        public DateTime UtcTime => _getUtcTime();
+
+        public DateTime LocalTime => _getLocalTime();
+
+        public string LocalizedTimeZoneName => _getLocalizedTimeZoneName();
+    }
+
     /// <summary>
     /// A user logged on to the server: the session's user, the server session id and the peer
     /// address the server gives (an IPv4 address as it is held in memory).
