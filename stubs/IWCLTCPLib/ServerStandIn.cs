@@ -243,7 +243,7 @@ namespace IWCLTCPLib
 
         /// <summary>
         /// When the server starts, the agents its definition names (Agent elements with Name,
-        /// Computer and Provider) are registered.
+        /// Computer and Provider) are registered and its options are set (Option elements).
         /// </summary>
         public void Seed(System.Xml.XmlDocument definition)
         {
@@ -254,6 +254,13 @@ namespace IWCLTCPLib
                 _seeded = true;
                 foreach (System.Xml.XmlElement agent in definition.SelectNodes("/Server/Agent"))
                     AddAgent(new Guid(agent.GetAttribute("Provider")), agent.GetAttribute("Name"), agent.GetAttribute("Computer"));
+                // The server's options block: one chunk per Option element (a Dword or a Text value).
+                var options = new ChunkData();
+                foreach (System.Xml.XmlElement option in definition.SelectNodes("/Server/Option"))
+                    options.Add(option.GetAttribute("Name"), option.HasAttribute("Dword")
+                        ? BitConverter.GetBytes(int.Parse(option.GetAttribute("Dword")))
+                        : Encoding.Default.GetBytes(option.GetAttribute("Text")));
+                Options = options.ToBytes();
             }
         }
 
@@ -528,12 +535,16 @@ namespace IWCLTCPLib
             Marshal.WriteIntPtr(ppbData, buffer);
         }
 
-        public unsafe void SetServerOptions(uint cbData, ref byte pbData)
+        /// <summary>
+        /// A block passed as its first byte by reference reaches the stand-in through its proxy
+        /// (ComObject) as that byte alone, so a block of more than one byte cannot be taken: the
+        /// options stay as they are.
+        /// </summary>
+        public void SetServerOptions(uint cbData, ref byte pbData)
         {
-            var options = new byte[cbData];
-            fixed (byte* p = &pbData)
-                Marshal.Copy(new IntPtr(p), options, 0, (int)cbData);
-            _server.Options = options;
+            if (cbData > 1)
+                throw new COMException("The server stand-in cannot take an options block through its proxy.", unchecked((int)0x80004001));
+            _server.Options = cbData == 1 ? new[] { pbData } : new byte[0];
         }
 
         /// <summary>System task 3 looks a Windows account up.</summary>

@@ -25,7 +25,7 @@ public class LiveSessionTests : IDisposable
         _dir = Path.Combine(Path.GetTempPath(), "bpaapi-live-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(_dir);
         File.WriteAllText(Path.Combine(_dir, _server + ".xml"),
-            "<Server><User Name=\"admin\" Password=\"secret\" /><WindowsUser Domain=\"OFFICE\" Name=\"mary\" /><Agent Name=\"Mail agent\" Computer=\"SRV1\" Provider=\"{6F1C2B1E-4D5A-4E8B-9C3D-2A1B0C9D8E7F}\" /><Folder Name=\"Tasks\" /></Server>");
+            "<Server><User Name=\"admin\" Password=\"secret\" /><WindowsUser Domain=\"OFFICE\" Name=\"mary\" /><Agent Name=\"Mail agent\" Computer=\"SRV1\" Provider=\"{6F1C2B1E-4D5A-4E8B-9C3D-2A1B0C9D8E7F}\" /><Option Name=\"TTTH\" Dword=\"4\" /><Option Name=\"CTTH\" Dword=\"4\" /><Option Name=\"SRTH\" Dword=\"4\" /><Option Name=\"PPRT\" Dword=\"4500\" /><Option Name=\"SPRT\" Dword=\"4501\" /><Option Name=\"RESI\" Dword=\"0\" /><Option Name=\"SRIP\" Text=\"ANY\" /><Option Name=\"NHNM\" Dword=\"0\" /><Folder Name=\"Tasks\" /></Server>");
         Environment.SetEnvironmentVariable("TCAPI_STANDIN_DIR", _dir);
     }
 
@@ -307,6 +307,18 @@ public class LiveSessionTests : IDisposable
                 sink.RequestStatusList();
             }
             Assert.Empty(running);
+        }
+    }
+
+    [Fact(Skip = "EventLogSettings reads its password chunk with the placeholder key <PS_USRPASS_KEY>, which the chunk codec refuses (keys are 21 characters); no key is made up")]
+    public void ServerOptionsAreRead()
+    {
+        using (var session = LogOn("secret"))
+        {
+            var options = session.Options;
+            Assert.Equal(4, options.ServerSettings.TaskThreads);
+            Assert.Equal(336, options.RunTimeAndMaintSettings.RuntimeData.RgbAllowedTimeSlice.Length);
+            Assert.Equal(string.Empty, options.NotificationSettings.FromAddress);
         }
     }
 }

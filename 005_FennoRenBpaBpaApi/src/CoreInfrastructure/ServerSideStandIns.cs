@@ -7,11 +7,10 @@ using FennoRen.Bpa.BpaApi.SystemRegistry;
 using IWTYPESLib;
 using Microsoft.Win32;
 
-// Classes of the full-product (server) side that are not in the sources. The classes that the
-// registrars register with AsImplementedInterfaces are empty stand-ins: they register nothing, so
-// the services they would provide (server status, notifications, active users, server time,
-// notification/maintenance settings, event log pages) are not available. A .tksx session does
-// not use them. The live-session services (stores, current user, registry) are in
+// Classes of the full-product (server) side that are not in the sources, written from their
+// callers: server status and time, connection sink, server notifications, active users,
+// notification and run-time/maintenance settings, event log pages. ActionStatusInfo is still an
+// empty class. The live-session services (stores, current user, registry) are in
 // LiveSessionServices.cs.
 namespace FennoRen.Bpa.BpaApi.CoreInfrastructure
 {
@@ -169,8 +168,198 @@ namespace FennoRen.Bpa.BpaApi.CoreInfrastructure
         public int SessionId { get; }
     }
 
-    internal class NotificationsSettings { }
-    internal class RunTimeAndMaintSettings { }
+    /// <summary>
+    /// The notification part of the server options: which warnings and errors are mailed to the
+    /// system administrator and to task owners (bit flags: task 1, step 2, system 4, security 8),
+    /// the sender, and the SMTP server they are sent through.
+    /// </summary>
+    internal class NotificationsSettings : INotificationsSettingsInternal
+    {
+        private const int TaskFlag = 1, ActionFlag = 2, SystemFlag = 4, SecurityFlag = 8;
+        private readonly StoreSMTPSvrConfigEntry _smtp;
+
+        public NotificationsSettings(ServerOptionsDataProvider cdata)
+        {
+            var data = cdata.ServerOptionsData;
+            SysAdminWarningsConfig = Config(data.GetDWORDChunk("NSAW", 0));
+            SysAdminErrorsConfig = Config(data.GetDWORDChunk("NSAE", 0));
+            TaskOwnerWarningsConfig = Config(data.GetDWORDChunk("NTOW", 0));
+            TaskOwnerErrorsConfig = Config(data.GetDWORDChunk("NTOE", 0));
+            FromAddress = data.GetTextChunk("NFRM", string.Empty);
+            DisplayName = data.GetTextChunk("NDSP", string.Empty);
+            _smtp = new StoreSMTPSvrConfigEntry(new ManagedCData(data.IsChunkPresent("NSMT") ? data.GetChunk("NSMT") : new byte[0]));
+        }
+
+        private static NotificationConfig Config(int flags) => new NotificationConfig
+        {
+            Task = (flags & TaskFlag) != 0,
+            Action = (flags & ActionFlag) != 0,
+            System = (flags & SystemFlag) != 0,
+            Security = (flags & SecurityFlag) != 0
+        };
+
+        private static int Flags(IBaseNotificationConfig config) =>
+            (config.Task ? TaskFlag : 0) | (config.Action ? ActionFlag : 0)
+            | (config is INotificationConfig full ? (full.System ? SystemFlag : 0) | (full.Security ? SecurityFlag : 0) : 0);
+
+        public INotificationConfig SysAdminWarningsConfig { get; }
+
+        public INotificationConfig SysAdminErrorsConfig { get; }
+
+        public IBaseNotificationConfig TaskOwnerWarningsConfig { get; }
+
+        public IBaseNotificationConfig TaskOwnerErrorsConfig { get; }
+
+        public IStoreSMTPSvrConfigEntry StoreSMTPSvrConfigEntry => _smtp;
+
+        public string FromAddress { get; set; }
+
+        public string DisplayName { get; set; }
+
+        public INotificationsSettings Clone() => new NotificationsSettings(new ServerOptionsDataProvider(ToChunkSet()));
+
+        /// <summary>
+        /// Sends a test message from the sender address to itself through the SMTP server of these
+        /// settings, with its logon credentials when they are given.
+        /// </summary>
+        public void TestSmtp()
+        {
+            using (var client = new System.Net.Mail.SmtpClient(_smtp.ServerName, _smtp.ServerPort) { EnableSsl = _smtp.UseSecureSMTP })
+            using (var message = new System.Net.Mail.MailMessage(new System.Net.Mail.MailAddress(FromAddress, DisplayName), new System.Net.Mail.MailAddress(FromAddress)))
+            {
+                if (_smtp.UseAuthentication && _smtp.SpecifyLogonCredentials)
+                {
+                    client.Credentials = new System.Net.NetworkCredential(_smtp.LogonCredUsername, _smtp.LogonCredPassword, _smtp.LogonCredDomain);
+                }
+                message.Subject = "Test message";
+                message.Body = "This is a test message of the server's notification settings.";
+                message.IsBodyHtml = _smtp.SendPlainTextUsingHTML;
+                client.Send(message);
+            }
+        }
+
+        public IEntryChunksSet ToChunkSet()
+        {
+            IEntryChunksSet data = new ManagedCData();
+            data.AddDWORDChunk("NSAW", Flags(SysAdminWarningsConfig));
+            data.AddDWORDChunk("NSAE", Flags(SysAdminErrorsConfig));
+            data.AddDWORDChunk("NTOW", Flags(TaskOwnerWarningsConfig));
+            data.AddDWORDChunk("NTOE", Flags(TaskOwnerErrorsConfig));
+            data.AddTextChunk("NFRM", FromAddress ?? string.Empty);
+            data.AddTextChunk("NDSP", DisplayName ?? string.Empty);
+            data.AddChunk("NSMT", _smtp.ToChunkSet().GetChunkData());
+            return data;
+        }
+    }
+
+    /// <summary>The SMTP server the notifications are sent through, kept as a chunk set.</summary>
+    internal class StoreSMTPSvrConfigEntry : IStoreSMTPSvrConfigEntry, IStoreSMTPSvrConfigEntryManaged
+    {
+        public StoreSMTPSvrConfigEntry(IEntryChunksSet data)
+        {
+            ServerName = data.GetTextChunk("SRVN", string.Empty);
+            ServerPort = data.GetDWORDChunk("PORT", 25);
+            SendPlainTextUsingHTML = data.GetBOOLChunk("HTML", false);
+            UseAuthentication = data.GetBOOLChunk("AUTH", false);
+            AuthenticationType = data.GetDWORDChunk("AUTY", 0);
+            SpecifyLogonCredentials = data.GetBOOLChunk("CRED", false);
+            LogonCredUsername = data.GetTextChunk("USER", string.Empty);
+            LogonCredPassword = data.GetTextChunk("PSWD", string.Empty);
+            LogonCredDomain = data.GetTextChunk("DOMN", string.Empty);
+            AbortSendAuthNotSupp = data.GetBOOLChunk("ABNS", false);
+            AbortSendAuthFail = data.GetBOOLChunk("ABAF", false);
+            UseSecureSMTP = data.GetBOOLChunk("SSMT", false);
+            RequireSecureSMTP = data.GetBOOLChunk("RSMT", false);
+            ConnectionData = data.IsChunkPresent("CNDT") ? data.GetChunk("CNDT") : new byte[0];
+            UnicodeSubject = data.GetBOOLChunk("UNIS", false);
+            AuthenticationStatus = data.GetDWORDChunk("AUST", 0);
+            Authenticated = data.GetBOOLChunk("AUTD", false);
+        }
+
+        public string ServerName { get; set; }
+        public int ServerPort { get; set; }
+        public bool SendPlainTextUsingHTML { get; set; }
+        public bool SendPlayTextUsingHTML { get => SendPlainTextUsingHTML; set => SendPlainTextUsingHTML = value; }
+        public bool UseAuthentication { get; set; }
+        public int AuthenticationType { get; set; }
+        public bool SpecifyLogonCredentials { get; set; }
+        public string LogonCredUsername { get; set; }
+        public string LogonCredPassword { get; set; }
+        public string LogonCredDomain { get; set; }
+        public bool AbortSendAuthNotSupp { get; set; }
+        public bool AbortSendAuthFail { get; set; }
+        public bool UseSecureSMTP { get; set; }
+        public bool RequireSecureSMTP { get; set; }
+        /// <summary>The connection data holds at most one connection.</summary>
+        public int ConnetionCount => ConnectionData != null && ConnectionData.Length > 0 ? 1 : 0;
+        public byte[] ConnectionData { get; set; }
+        public bool UnicodeSubject { get; set; }
+        public int AuthenticationStatus { get; set; }
+        public bool Authenticated { get; set; }
+
+        public IEntryChunksSet ToChunkSet()
+        {
+            IEntryChunksSet data = new ManagedCData();
+            data.AddTextChunk("SRVN", ServerName ?? string.Empty);
+            data.AddDWORDChunk("PORT", ServerPort);
+            data.AddBOOLChunk("HTML", SendPlainTextUsingHTML);
+            data.AddBOOLChunk("AUTH", UseAuthentication);
+            data.AddDWORDChunk("AUTY", AuthenticationType);
+            data.AddBOOLChunk("CRED", SpecifyLogonCredentials);
+            data.AddTextChunk("USER", LogonCredUsername ?? string.Empty);
+            data.AddTextChunk("PSWD", LogonCredPassword ?? string.Empty);
+            data.AddTextChunk("DOMN", LogonCredDomain ?? string.Empty);
+            data.AddBOOLChunk("ABNS", AbortSendAuthNotSupp);
+            data.AddBOOLChunk("ABAF", AbortSendAuthFail);
+            data.AddBOOLChunk("SSMT", UseSecureSMTP);
+            data.AddBOOLChunk("RSMT", RequireSecureSMTP);
+            data.AddChunk("CNDT", ConnectionData ?? new byte[0]);
+            data.AddBOOLChunk("UNIS", UnicodeSubject);
+            data.AddDWORDChunk("AUST", AuthenticationStatus);
+            data.AddBOOLChunk("AUTD", Authenticated);
+            return data;
+        }
+    }
+
+    /// <summary>
+    /// The run-time part of the server options: the week grid of times tasks may run, the grid of
+    /// maintenance times (336 half-hour slices each; a missing grid allows every slice) and the
+    /// maintenance timeout.
+    /// </summary>
+    internal class RunTimeAndMaintSettings : IRunTimeAndMaintSettingsInternal
+    {
+        private const int Slices = 336;
+        private readonly IByteConvertionService _convertionService;
+
+        public RunTimeAndMaintSettings(ServerOptionsDataProvider cdata, IByteConvertionService convertionService, CreateTimeGridDelegate timeGridFactory)
+        {
+            var data = cdata.ServerOptionsData;
+            _convertionService = convertionService;
+            RuntimeData = timeGridFactory(Grid(data, "RTGD"));
+            MaintenanceData = timeGridFactory(Grid(data, "MTGD"));
+            MaintenanceTimout = data.GetDWORDChunk("MTTO", 0);
+        }
+
+        private _TIMEGRID_DOMAIN Grid(IEntryChunksSet data, string chunk) =>
+            data.IsChunkPresent(chunk)
+                ? _convertionService.ByteArrayToStructure<_TIMEGRID_DOMAIN>(data.GetChunk(chunk))
+                : new _TIMEGRID_DOMAIN { rgbAllowedTimeSlice = Enumerable.Repeat(1, Slices).ToArray() };
+
+        public ITimeGrid RuntimeData { get; }
+
+        public ITimeGrid MaintenanceData { get; }
+
+        public int MaintenanceTimout { get; set; }
+
+        public IEntryChunksSet ToChunkSet()
+        {
+            IEntryChunksSet data = new ManagedCData();
+            data.AddChunk("RTGD", _convertionService.StructureToByteArray(new _TIMEGRID_DOMAIN { rgbAllowedTimeSlice = RuntimeData.RgbAllowedTimeSlice }));
+            data.AddChunk("MTGD", _convertionService.StructureToByteArray(new _TIMEGRID_DOMAIN { rgbAllowedTimeSlice = MaintenanceData.RgbAllowedTimeSlice }));
+            data.AddDWORDChunk("MTTO", MaintenanceTimout);
+            return data;
+        }
+    }
     /// <summary>
     /// A page of event log entries as read (they may be fewer than requested), which can be
     /// saved as an XML or CSV file with one row per entry.
