@@ -21,7 +21,8 @@ namespace FennoRen.Bpa.BpaApi
         /// </summary>
         protected override string GetSqlSafeValue(TValue value)
         {
-            return ((int)(object)value).ToString();
+            // The values are code-based objects (category, type); their code is the number.
+            return System.Convert.ToInt32(((dynamic)value).Code).ToString();
         }
     }
 }

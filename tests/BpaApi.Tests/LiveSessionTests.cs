@@ -184,6 +184,9 @@ public class LiveSessionTests : IDisposable
             Assert.Equal(invoice.EntryId.Id, entry.TaskId);
             text.Value = "no such text";
             Assert.Equal(0u, view.GetEntries(text).Count);
+            var category = view.NewEventCategoryCondition();
+            category.Value = session.EventLog.WellKnownEventLogCategories.Task;
+            Assert.Equal(2u, view.GetEntries(view.NewLogicalAndCondition(task, category)).Count);
         }
     }
 
