@@ -1,7 +1,8 @@
 // Part of the Burn engine stand-in: what the MSI packages leave on the machine. Installed products
 // live in $TC_STANDIN_STATE/msi/products (read by the native msi stand-in too); installed exe
-// packages in msi/exes. Installing the core package records the product's build number under the
-// product key, as its MSI does; payload files of a package (setup folder payload/<package>/) are
+// packages in msi/exes. Installing the core package records the product's build number, OEM exe and
+// install definition paths under the product key and copies insdef.dat and the OEM data to the
+// install folder, as its MSI does; payload files of a package (setup folder payload/<package>/) are
 // copied to INSTALLFOLDER.
 using System;
 using System.Collections.Generic;
@@ -76,9 +77,23 @@ namespace BurnEngine
         {
             if (package.Id == "TaskCentre_Core.msi")
             {
+                // The core package carries the install definition and the OEM data into the install
+                // folder and records where they are, as the Configurator reads them.
+                if (!string.IsNullOrEmpty(installFolder))
+                {
+                    Directory.CreateDirectory(installFolder);
+                    foreach (var file in new[] { "insdef.dat", "TaskCentre.exe.oem" })
+                        if (File.Exists(Path.Combine(setupFolder, file)))
+                            File.Copy(Path.Combine(setupFolder, file), Path.Combine(installFolder, file), true);
+                }
                 using (var key = Registry.LocalMachine.CreateSubKey(@"Software\Allador Software\TaskCentre"))
                 {
                     key.SetValue("BuildNumber", package.Version.Build, RegistryValueKind.DWord);
+                    if (!string.IsNullOrEmpty(installFolder))
+                    {
+                        key.SetValue("OEMEXEPath", Path.Combine(installFolder, "TaskCentre.exe"));
+                        key.SetValue("InsDefPath", Path.Combine(installFolder, "insdef.dat"));
+                    }
                     key.Flush();
                 }
             }
@@ -98,7 +113,8 @@ namespace BurnEngine
             {
                 using (var key = Registry.LocalMachine.OpenSubKey(@"Software\Allador Software\TaskCentre", true))
                 {
-                    key?.DeleteValue("BuildNumber", false);
+                    foreach (var name in new[] { "BuildNumber", "OEMEXEPath", "InsDefPath" })
+                        key?.DeleteValue(name, false);
                     key?.Flush();
                 }
             }

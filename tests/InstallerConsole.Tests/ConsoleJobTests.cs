@@ -14,7 +14,7 @@ namespace InstallerConsole.Tests
         private static TCConsoleMain Console => Bootstrapper.Current?.Controller?.Console;
 
         private static ComponentInstallationBlock Tile(string id) =>
-            ConsoleSession.WaitFor(() => Console != null && Console["Workflow"] != null ? Console[id] : null);
+            ConsoleSession.WaitFor(() => Console != null && Console.IsHandleCreated && Console["Workflow"] != null ? Console[id] : null);
 
         private static void Click(ComponentInstallationBlock block, string handler)
         {

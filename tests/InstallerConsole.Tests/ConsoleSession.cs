@@ -66,6 +66,8 @@ namespace InstallerConsole.Tests
             TaskCentre_Installer_Console.InstallationHelper.InstallationPath = Path.Combine(State, "install");
             TaskCentre_Installer_Console.InstallationHelper.TempPath = Path.Combine(State, "temp");
             TaskCentre_Installer_Console.InstallationHelper.SetupFolder = Path.Combine(State, "setup");
+            // The console of an earlier test must not be taken for this one's.
+            TaskCentre_Installer_Console.Bootstrapper.Current = null;
             var command = Program.MakeCommand(LaunchAction.Install, Display.Full, string.Empty);
             var application = new BootstrapperApplicationFactory().Create(Engine, ref command);
             Engine.Application = application;
