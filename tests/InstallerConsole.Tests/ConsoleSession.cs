@@ -19,26 +19,11 @@ namespace InstallerConsole.Tests
         public StandInEngine Engine;
         private Thread _engineThread;
         public int ExitCode = -1;
+        private readonly string _previousState = Environment.GetEnvironmentVariable("TC_STANDIN_STATE");
 
         public ConsoleSession(params InstalledProduct[] installed)
         {
-            // The product key of an earlier test would read as an installed version.
-            for (int attempt = 0; attempt < 5; attempt++)
-            {
-                try
-                {
-                    using (var software = Microsoft.Win32.Registry.LocalMachine.CreateSubKey("Software"))
-                    {
-                        software.DeleteSubKeyTree("Allador Software", false);
-                        software.Flush();
-                    }
-                    break;
-                }
-                catch (IOException)
-                {
-                    Thread.Sleep(200);
-                }
-            }
+            ClearProductKey();
             SetupFolder.Write(Path.Combine(State, "setup"), Path.Combine(State, "install"), null);
             Environment.SetEnvironmentVariable("TC_STANDIN_STATE", State);
             // The console runs "net start|stop W3SVC"; the stand-in sits next to the host.
@@ -146,6 +131,29 @@ namespace InstallerConsole.Tests
             }
         }
 
+        /// <summary>
+        /// The product's registry key of another test would read as an installed version.
+        /// </summary>
+        private static void ClearProductKey()
+        {
+            for (int attempt = 0; attempt < 5; attempt++)
+            {
+                try
+                {
+                    using (var software = Microsoft.Win32.Registry.LocalMachine.CreateSubKey("Software"))
+                    {
+                        software.DeleteSubKeyTree("Allador Software", false);
+                        software.Flush();
+                    }
+                    return;
+                }
+                catch (IOException)
+                {
+                    Thread.Sleep(200);
+                }
+            }
+        }
+
         public static IEnumerable<Control> All(Control root) =>
             root.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
 
@@ -158,7 +166,8 @@ namespace InstallerConsole.Tests
             }
             _engineThread?.Join(10000);
             ReleaseConsoleMutex();
-            Environment.SetEnvironmentVariable("TC_STANDIN_STATE", null);
+            ClearProductKey();
+            Environment.SetEnvironmentVariable("TC_STANDIN_STATE", _previousState);
             if (Engine != null)
                 lock (Engine.LogLines)
                     File.WriteAllLines(Path.Combine(Path.GetTempPath(), "tc-console-last.log"), Engine.LogLines);
