@@ -959,10 +959,42 @@ namespace IWCLTCPLib
                 throw NotFound();
         }
 
-        /// <summary>The filter views of the log viewer are not offered by the stand-in server.</summary>
+        /// <summary>
+        /// The log viewer's filter (see EventLogQuery.Filter): the event types and categories it
+        /// shows and the time range. A filter on one task's runs is not offered by the stand-in.
+        /// </summary>
         public void ExecuteQuery(int bRootLevelOnly, object logFilter)
         {
-            throw new COMException("Not implemented", unchecked((int)0x80004001));
+            if (Flag(logFilter, "bFilterOnTask"))
+                throw new COMException("Filtering on a task run is not offered by the server stand-in.", unchecked((int)0x80004001));
+            var matched = EventLogQuery.Filter(Entries(),
+                new[] { Flag(logFilter, "bInformation"), Flag(logFilter, "bWarning"), Flag(logFilter, "bError") },
+                new Dictionary<ENTRYTYPE, bool>
+                {
+                    { ENTRYTYPE.ET_SYSTEM, Flag(logFilter, "bSystem") },
+                    { ENTRYTYPE.ET_TASK, Flag(logFilter, "bTask") },
+                    { ENTRYTYPE.ET_ACTION, Flag(logFilter, "bAction") },
+                    { ENTRYTYPE.ET_EVENT, Flag(logFilter, "bEvent") },
+                    { ENTRYTYPE.ET_SECURITYLOGENTRY, Flag(logFilter, "bSecurity") },
+                    { ENTRYTYPE.ET_AUDIT, Flag(logFilter, "bAudit") }
+                },
+                Flag(logFilter, "bTimedMin") ? Time(logFilter, "ftTimedMin") : (DateTime?)null,
+                Flag(logFilter, "bTimedMax") ? Time(logFilter, "ftTimedMax") : (DateTime?)null);
+            lock (_lock)
+                _queryResult = matched;
+            if (matched.Count == 0)
+                throw NotFound();
+        }
+
+        // The filter comes as the client's own structure: its fields are read by name.
+        private static bool Flag(object filter, string field) => System.Convert.ToInt32(filter.GetType().GetField(field).GetValue(filter)) != 0;
+
+        private static DateTime Time(object filter, string field)
+        {
+            var time = filter.GetType().GetField(field).GetValue(filter);
+            long high = System.Convert.ToUInt32(time.GetType().GetField("dwHighDateTime").GetValue(time));
+            long low = System.Convert.ToUInt32(time.GetType().GetField("dwLowDateTime").GetValue(time));
+            return DateTime.FromFileTimeUtc((high << 32) | low);
         }
 
         public void GetEntryCount(out uint lpdwEntries)

@@ -187,6 +187,14 @@ public class LiveSessionTests : IDisposable
             var category = view.NewEventCategoryCondition();
             category.Value = session.EventLog.WellKnownEventLogCategories.Task;
             Assert.Equal(2u, view.GetEntries(view.NewLogicalAndCondition(task, category)).Count);
+
+            var log = session.EventLog.NewView();
+            log.IsInformation = true;
+            log.IsTask = true;
+            Assert.Equal(3u, log.GetEntries().Count);
+            log.IsTask = false;
+            log.IsSystem = true;
+            Assert.Equal(0u, log.GetEntries().Count);
         }
     }
 
