@@ -254,6 +254,14 @@ namespace IWCLTCPLib
                 _seeded = true;
                 foreach (System.Xml.XmlElement agent in definition.SelectNodes("/Server/Agent"))
                     AddAgent(new Guid(agent.GetAttribute("Provider")), agent.GetAttribute("Name"), agent.GetAttribute("Computer"));
+                // The task root folder is named as the definition's top task folder.
+                var top = definition.SelectSingleNode("/Server/Folder") as System.Xml.XmlElement;
+                if (top != null)
+                {
+                    var root = new ChunkData();
+                    root.Add("NAME", Encoding.Default.GetBytes(top.GetAttribute("Name")));
+                    ConfigStore.Save(new IWENTRYID { etEntryType = ENTRYTYPE.ET_FOLDER, guidEntryType = FolderEntryType, dwSeqID = 2 }, new IWENTRYID(), 0, root.ToBytes());
+                }
                 // The server's options block: one chunk per Option element (a Dword or a Text value).
                 var options = new ChunkData();
                 foreach (System.Xml.XmlElement option in definition.SelectNodes("/Server/Option"))

@@ -57,6 +57,7 @@ public class LiveSessionTests : IDisposable
         }
         using (var session = LogOn("secret"))
         {
+            Assert.Equal("Tasks", session.RootFolder.Name);
             var task = session.RootFolder.Folders["Sales"].Tasks["Invoice"];
             Assert.Equal("Monthly invoices", task.Description);
             Assert.Equal("ACME", task.Variables.Single(v => v.Name == "Customer").DefaultValue);
@@ -234,7 +235,7 @@ public class LiveSessionTests : IDisposable
             Assert.Empty(session.RootFolder.Folders["Sales"].Tasks);
             var recycled = session.RecycleBin.Single();
             Assert.Equal("Invoice", recycled.Name);
-            Assert.Equal("Sales", recycled.Path);
+            Assert.Equal("Tasks\\Sales", recycled.Path);
 
             recycled.Restore(session.RootFolder);
             Assert.Empty(session.RecycleBin);
