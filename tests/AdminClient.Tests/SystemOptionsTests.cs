@@ -104,4 +104,28 @@ public class SystemOptionsTests
         Assert.False(reread.NotificationsAuthenticated);
         Assert.True(reread.NotificationsAuthenticate);
     }
+
+    [Fact]
+    public void ScheduleGrid_BricksSetTheFlagOfTheModeShown()
+    {
+        var weekWithMaintenance = Enumerable.Range(0, 336).Select(i => i == 0).ToList();
+        List<bool> runTimes = null, maintenance = null;
+        var options = Bag.Of<IServerOptions>();
+        options.ServerSettings.PrimaryPort = 2222;
+        options.ServerSettings.SecondaryPort = 2223;
+        var model = new SystemOptionsModel(null, options, () => true, () => { }, null, null, null, null, null, null,
+            () => new bool[336], () => weekWithMaintenance, r => runTimes = r.ToList(), m => maintenance = m.ToList(), null, null, null);
+        var changed = new List<string>();
+        model.TimeArray[0].PropertyChanged += (s, e) => changed.Add(e.PropertyName);
+
+        model.TimeArray[1].Runtime = true;
+        model.ScheduleMaintenance = true;
+        Assert.True(model.TimeArray[0].Runtime);
+        Assert.Contains("Runtime", changed);
+        model.TimeArray[2].Runtime = true;
+        model.CmdOK.Execute(null);
+
+        Assert.Equal(new[] { 1 }, Enumerable.Range(0, 336).Where(i => runTimes[i]));
+        Assert.Equal(new[] { 0, 2 }, Enumerable.Range(0, 336).Where(i => maintenance[i]));
+    }
 }

@@ -762,7 +762,7 @@ namespace BPAClientServices.Model
             var maintenance = (getMaintenance?.Invoke() ?? Enumerable.Range(0, TimeArray.Length).Select(e => false)).ToList();
             for (int i = 0; i < TimeArray.Length; i++)
             {
-                TimeArray[i] = new TimeSlot
+                TimeArray[i] = new TimeSlot(this)
                 {
                     Selected = runTimes[i],
                     Maintenance = maintenance[i]
