@@ -81,6 +81,34 @@ public class LiveSessionTests : IDisposable
     }
 
     [Fact]
+    public void FolderPermissionsHideFoldersAndRefuseChanges()
+    {
+        using (var session = LogOn("secret"))
+        {
+            var user = session.Users.New();
+            user.NativeUser.UserAuthenticationType = UserAuthenticationTypeEnum.UserAuthenticationType_Internal;
+            user.NativeUser.Name = "clerk";
+            user.NativeUser.Password = "pass1234";
+            session.Users.Add(user);
+            var readOnly = session.RootFolder.CreateSubFolder("Read only").Permissions.Single(p => p.UserId.Type == EntryType.ETGUID_EVERYONE_USER);
+            readOnly.IsFullControl = readOnly.CanCreate = readOnly.CanEditOwn = readOnly.CanEditAll = false;
+            readOnly.Save();
+            var hidden = session.RootFolder.CreateSubFolder("Hidden").Permissions.Single(p => p.UserId.Type == EntryType.ETGUID_EVERYONE_USER);
+            hidden.IsVisible = false;
+            hidden.Save();
+        }
+        var definition = System.Xml.Linq.XDocument.Load(Path.Combine(_dir, _server + ".xml"));
+        definition.Root.AddFirst(new System.Xml.Linq.XElement("User", new System.Xml.Linq.XAttribute("Name", "clerk"), new System.Xml.Linq.XAttribute("Password", "pass1234")));
+        definition.Save(Path.Combine(_dir, _server + ".xml"));
+        using (var session = new BpaApi(true, BpaApiResolverMode.Loaded).SessionFromTcLogon(_server, "clerk", "pass1234"))
+        {
+            Assert.Equal(new[] { "Read only" }, session.RootFolder.Folders.Select(f => f.Name).ToArray());
+            var error = Assert.ThrowsAny<Exception>(() => session.RootFolder.Folders["Read only"].CreateEmptyTask("Invoice").Save());
+            Assert.Contains(Causes(error), e => e is System.Security.SecurityException);
+        }
+    }
+
+    [Fact]
     public void TaskIsRunAndQueued()
     {
         using (var session = LogOn("secret"))

@@ -269,27 +269,24 @@ namespace FennoRen.Bpa.BpaApi.CoreInfrastructure.Infrastructure
     }
 
     /// <summary>
-    /// The logged-on user as a user of the session: the user of the session's user list with the
-    /// entry id of the server's logged-on user.
+    /// The logged-on user as a user of the session, made from the server's logged-on user entry
+    /// (the session's user list is empty for a user who is no administrator).
     /// </summary>
     internal class CurrentUserService : ICurrentUserProvider
     {
         private readonly ICurrentNativeUserProvider _nativeUserProvider;
-        private readonly Func<IUsers> _getUsers;
-        private readonly IEntryIdComparer _entryIdComparer;
+        private readonly UserFactory _userFactory;
 
-        public CurrentUserService(ICurrentNativeUserProvider nativeUserProvider, Func<IUsers> getUsers, IEntryIdComparer entryIdComparer)
+        public CurrentUserService(ICurrentNativeUserProvider nativeUserProvider, UserFactory userFactory)
         {
             _nativeUserProvider = nativeUserProvider;
-            _getUsers = getUsers;
-            _entryIdComparer = entryIdComparer;
+            _userFactory = userFactory;
         }
 
         public IUser GetCurrentUser()
         {
-            var nativeUser = _nativeUserProvider.GetCurrentUser().NativeUser;
-            return _getUsers().FirstOrDefault(u => _entryIdComparer.Equals(u.UserId, nativeUser.EntryId))
-                   ?? throw new AcquireCurrentUserException("The logged-on user is not in the user list.");
+            var currentUser = _nativeUserProvider.GetCurrentUser();
+            return _userFactory(currentUser.NativeUser.EntryId, currentUser.SourceData);
         }
     }
 
