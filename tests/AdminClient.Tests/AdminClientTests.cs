@@ -8,6 +8,7 @@ using BPAClientServices;
 using BPAClientServices.Model;
 using BPAClientServices.Model.Workspace;
 using BPAClientServices.Wrappers;
+using Syncfusion.Data;
 using FennoRen.Bpa.BpaApi;
 using Xunit;
 
@@ -80,6 +81,38 @@ public class AdminClientTests : IDisposable
             var root = new FolderApiModel(session.RootFolder, tasks => { });
             var folder = root.Folders.Single(f => f.Name == "Purchasing");
             Assert.Equal(new[] { "Orders" }, folder.Tasks.Select(t => t.Name));
+        }
+    }
+
+    [Fact]
+    public void EventLog_FiltersOfTheGridBecomeTheServerQuery()
+    {
+        var login = NewLoginService("admin");
+        using (var session = login.LoginUser("localhost", Secure("secret"), LogonType.Internal, true))
+        {
+            var orders = session.RootFolder.CreateEmptyTask("Orders");
+            orders.Save();
+            var other = session.RootFolder.CreateEmptyTask("Other");
+            other.Save();
+            orders.NewTaskRun().RunSync();
+            other.NewTaskRun().RunSync();
+            var log = new EventLogEntries(session);
+            log.SetFilter(new Dictionary<string, List<FilterPredicate>>
+            {
+                ["Source"] = new List<FilterPredicate> { new FilterPredicate { FilterType = FilterType.StartsWith, FilterValue = "Ord" } },
+                ["Description"] = new List<FilterPredicate>
+                {
+                    new FilterPredicate { FilterType = FilterType.Contains, FilterValue = "completed" },
+                    new FilterPredicate { FilterType = FilterType.Contains, FilterValue = "no such text" },
+                },
+            });
+
+            log.Init();
+            log.IncrementalItemsSource.LoadMoreItems(10);
+
+            var entry = Assert.Single(log.IncrementalItemsSource);
+            Assert.Equal("Orders", entry.Source);
+            Assert.Contains("completed", entry.Description);
         }
     }
 
