@@ -144,6 +144,15 @@ namespace BurnEngine
                 // Mono keeps registry writes in memory until flushed; other views read the files.
                 key.Flush();
             }
+
+            // The console's temp folder defaults to C:\iwtemp, which a Linux machine has not; the
+            // product's TempPath value (read first) names this machine's folder instead.
+            using (var key = Registry.LocalMachine.CreateSubKey(@"Software\Allador Software\TaskCentre"))
+            {
+                if (key.GetValue("TempPath") == null)
+                    key.SetValue("TempPath", Path.Combine(Root, "iwtemp"));
+                key.Flush();
+            }
         }
 
         /// <summary>
