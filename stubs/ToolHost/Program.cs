@@ -97,6 +97,19 @@ options:
                 closer = form => Console.WriteLine("editor shown: " + form.GetType().FullName + " \"" + form.Text + "\"");
             }
 
+            // The product's tool stub lets a tool be configured or run only when the tool names its
+            // licence key type (ILicenseInformation) and that type resolves to an installed licence
+            // key. This stand-in has no licence keys, so it refuses as the tool stub does for a tool
+            // with no key. The tests drive ToolSession behind this check.
+            if (command == "global" || command == "edit" || command == "run")
+            {
+                ILicenseInformation licence = session.Global as ILicenseInformation;
+                Console.Error.WriteLine(licence != null
+                    ? "tool not licensed: no licence key of type " + licence.GetLicenseKeyTypeCode()
+                    : "tool not licensed: the tool names no licence key type");
+                return 3;
+            }
+
             switch (command)
             {
                 case "info":

@@ -3,7 +3,8 @@
 // ToolConfig.SetStoreEntries -> GetOutputs -> InitMemory -> ShowStepEditor (non-modal, until the
 // tool reports NotifyStepEditorClosed) -> GetSelectedSources -> NotifyEntrySaved.
 // Run time: ToolRuntime Initialise -> PostInitialise -> property inputs -> Run -> outputs.
-// The host's licence check on a tool (in the product's tool stub) is not part of the stand-in.
+// The host's licence check on a tool (in the product's tool stub) is made by the command line
+// (Program.cs), which refuses: there are no licence keys. ToolSession itself runs behind it.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
