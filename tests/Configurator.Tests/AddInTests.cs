@@ -135,6 +135,25 @@ namespace Configurator.Tests
         public void SqlTrigger_ShowsOnePagePerInstanceWithItsState()
         {
             const string sqlKey = @"SOFTWARE\Microsoft\Microsoft SQL Server";
+            // The instances registered on this machine (stubs/SqlServer) are put back when the tests end.
+            var registered = new System.Collections.Generic.Dictionary<string, object>();
+            using (RegistryKey names = Registry.LocalMachine.OpenSubKey(sqlKey + @"\Instance Names\SQL"))
+            {
+                foreach (string name in names?.GetValueNames() ?? new string[0])
+                {
+                    registered[name] = names.GetValue(name);
+                }
+            }
+            EventHandler restore = (s, e) =>
+            {
+                Registry.LocalMachine.DeleteSubKeyTree(sqlKey + @"\Instance Names", false);
+                foreach (var instance in registered)
+                {
+                    Registry.SetValue(@"HKEY_LOCAL_MACHINE\" + sqlKey + @"\Instance Names\SQL", instance.Key, instance.Value);
+                }
+            };
+            AppDomain.CurrentDomain.DomainUnload += restore;
+            AppDomain.CurrentDomain.ProcessExit += restore;
             Registry.LocalMachine.DeleteSubKeyTree(sqlKey + @"\Instance Names", false);
             Registry.SetValue(@"HKEY_LOCAL_MACHINE\" + sqlKey + @"\Instance Names\SQL", "MSSQLSERVER", "MSSQL14.MSSQLSERVER");
             Registry.SetValue(@"HKEY_LOCAL_MACHINE\" + sqlKey + @"\Instance Names\SQL", "OLDSQL", "MSSQL10.OLDSQL");
