@@ -29,11 +29,12 @@ namespace MeltaTor.HostApp.Internals
         public static ConfiguratorOptions Parse(string[] args)
         {
             var options = new ConfiguratorOptions();
-            foreach (string arg in args ?? new string[0])
+            // GetCommandLineArgs puts the executable path first (under Mono it starts with '/').
+            foreach (string arg in (args ?? new string[0]).Skip(1))
             {
                 if (string.IsNullOrEmpty(arg) || (arg[0] != '/' && arg[0] != '-'))
                 {
-                    // The executable path that GetCommandLineArgs puts first, or a stray word.
+                    // A stray word.
                     continue;
                 }
                 string body = arg.Substring(1);
