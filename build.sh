@@ -24,5 +24,6 @@ for t in "${tests[@]}"; do
 done
 total=$(grep -oP '  Total: \K\d+' "$log" | awk '{s+=$1} END {print s+0}')
 failed=$(grep -oP '(Errors|Failed): \K\d+' "$log" | awk '{s+=$1} END {print s+0}')
-echo "tests: $((total - failed)) passed, $failed failed"
+skipped=$(grep -oP 'Skipped: \K\d+' "$log" | awk '{s+=$1} END {print s+0}')
+echo "tests: $((total - failed - skipped)) passed, $failed failed, $skipped skipped"
 exit $rc
