@@ -7,7 +7,8 @@
 #   /Online ... /Disable-Feature /FeatureName:<f>... [/Remove] disables every named feature
 # Feature names compare case-insensitively, as DISM does. An unknown request exits with 87.
 # Like the real feature, an enabled MSMQ server registers HKLM\SOFTWARE\Microsoft\MSMQ\Parameters
-# (CurrentBuild) in Mono's registry folder, and disabling it removes that key.
+# (CurrentBuild) in Mono's registry folder ($MONO_REGISTRY_PATH when set, as Mono reads it), and
+# disabling it removes that key.
 state_root="${TC_STANDIN_STATE:-$HOME/.tc-standins}"
 mkdir -p "$state_root/dism"
 features="$state_root/dism/features.txt"
@@ -27,8 +28,8 @@ done
 
 is_enabled() { grep -qixF -- "$1" "$features"; }
 
-registry_root=/etc/mono/registry/LocalMachine
-[ -d "$registry_root" ] && [ -w "$registry_root" ] || registry_root="$HOME/.mono/registry/LocalMachine"
+registry_root="${MONO_REGISTRY_PATH:-/etc/mono/registry}/LocalMachine"
+[ -n "$MONO_REGISTRY_PATH" ] || { [ -d "$registry_root" ] && [ -w "$registry_root" ]; } || registry_root="$HOME/.mono/registry/LocalMachine"
 msmq_key="$registry_root/software/microsoft/msmq/parameters"
 sync_msmq_registry() {
   if is_enabled MSMQ-Server; then
