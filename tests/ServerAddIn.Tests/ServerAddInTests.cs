@@ -1,9 +1,14 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using MeltaTor.AddIns.ServerAddIn;
 using MeltaTor.AddIns.ServerAddIn.Exceptions;
+using MeltaTor.HostApp.Internals;
+using MeltaTor.HostApp.Internals.Core;
+using MeltaTor.HostApp.Internals.WinForms;
 using MeltaTor.Shared.Classes;
 using MeltaTor.Shared.Enums;
 using MeltaTor.Shared.Helpers;
@@ -231,6 +236,52 @@ namespace ServerAddIn.Tests
 
             Assert.Empty(Host.Errors);
             Assert.True(ServicesHelper.CoreServicesStarted());
+        }
+
+        // A store set up but not marked configured gets its maintenance at a normal start of the
+        // Configurator, unless /SkipMaintenance is given.
+        [Fact]
+        public void Start_RunsMaintenanceUnlessSkipped()
+        {
+            ChooseSqlStore();
+            SaveNewStore();
+            ServicesHelper.DeleteCoreServices();
+            string addIns = Directory.CreateDirectory(Path.Combine(Root, "addins")).FullName;
+            File.Copy(typeof(ServerComponent).Assembly.Location, Path.Combine(addIns, Path.GetFileName(typeof(ServerComponent).Assembly.Location)));
+
+            foreach (bool skipMaintenance in new[] { true, false })
+            {
+                using (var manager = new ComponentsManager())
+                {
+                    manager.AddInsLoader.AddInsFolder = addIns;
+                    manager.Initialize(null, false, false, ComponentInitMode.Normal, false, skipMaintenance);
+                    Assert.Equal(!skipMaintenance, ServicesHelper.CoreServicesStarted());
+                }
+            }
+        }
+
+        // OK in the wizard: a save that fails shows its error, keeps the wizard open and does not
+        // mark the server configured.
+        [Fact]
+        public void WizardSave_FailureKeepsTheWizardOpenAndTheServerUnconfigured()
+        {
+            ChooseSqlStore("wrong");
+            var host = new ComponentHost();
+            host.Initialize(null, Component, Host, new GlobalStore());
+            using (var wizard = new WizardForm(new List<ComponentHost> { host }))
+            {
+                wizard.Show();
+                var timer = new Timer { Interval = 100 };
+                timer.Tick += (s, e) => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal)?.Close();
+                timer.Start();
+
+                Assert.False(wizard.Save());
+                timer.Stop();
+
+                Assert.IsType<SQLAuthenticationException>(wizard.LastError);
+                Assert.True(wizard.Visible);
+                Assert.NotEqual("1", RegistryHelper.ReadRegistryKey(RegistryHelper.MainTCKeyPath + "\\" + RegistryHelper.ComponentsKeyName + "\\SERVER", "Configured"));
+            }
         }
 
         [Fact]

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using MeltaTor.HostApp.Internals.Core;
+using MeltaTor.Shared.Classes;
 using MeltaTor.Shared.Interfaces;
 using MeltaTor.HostApp.Internals.WinForms;
 using MeltaTor.Shared.Enums;
@@ -93,6 +94,15 @@ namespace MeltaTor.HostApp.Internals
                 // Silent runs always skip maintenance, whatever skipMaintenance says.
                 componentHost.Component.SkipMaintenance = _skipMaintenance || _silent;
                 componentHost.Component.Initialize(componentHost, _loadBasicDataOnly, _initMode, _installerInit);
+                // At a normal start a component that needs it gets its maintenance (RequiresMaintenance
+                // is false under /SkipMaintenance), then its data is refreshed.
+                if (_initMode == ComponentInitMode.Normal && componentHost.Component.RequiresMaintenance)
+                {
+                    componentHost.Component.Storage.Event = EventsDictionaryBase.PERFORM_MAINTENANCE;
+                    componentHost.RunOperationFlow();
+                    componentHost.Component.Storage.Event = EventsDictionaryBase.REQUEST_REFRESHING_DATA;
+                    componentHost.RunOperationFlow();
+                }
             }
             catch (Exception ex)
             {

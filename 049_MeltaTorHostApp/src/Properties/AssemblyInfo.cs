@@ -1,3 +1,4 @@
 using System.Runtime.CompilerServices;
 
 [assembly: InternalsVisibleTo("Configurator.Tests")]
+[assembly: InternalsVisibleTo("ServerAddIn.Tests")]

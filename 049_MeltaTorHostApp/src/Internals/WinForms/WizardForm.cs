@@ -313,7 +313,8 @@ namespace MeltaTor.HostApp.Internals.WinForms
 
         /// <summary>
         /// OK: every component must have its required fields entered; then each one saves its
-        /// changes and is marked configured.
+        /// changes and is marked configured. A failed save (its error shown) stops there and
+        /// leaves the wizard open.
         /// </summary>
         public bool Save()
         {
@@ -326,8 +327,13 @@ namespace MeltaTor.HostApp.Internals.WinForms
             }
             foreach (ComponentHost host in _hosts)
             {
+                LastError = null;
                 host.Component.Storage.Event = EventsDictionaryBase.SAVE_CHANGES;
                 host.RunOperationFlow();
+                if (LastError != null)
+                {
+                    return false;
+                }
                 if (host.Component.IsInstalled)
                 {
                     try
