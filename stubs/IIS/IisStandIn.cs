@@ -1,13 +1,12 @@
-// Stand-in for the IIS web server (outside the project: the Configurator detects IIS 5/6/7 and
-// ASP.NET 4.0, and creates and removes web applications). The state is the text file
-// <state>/iis/iis.txt ($TC_STANDIN_STATE or ~/.tc-standins), one "key=value" a line:
-//   version=7                 installed IIS major version (absent: no IIS)
-//   aspnet40=1                ASP.NET 4.0 registered
-//   permissions=1             .NET folder permissions set
-//   iis6compat=1              IIS 6 management compatibility installed
-//   site=<name>|<root folder> a web site
-//   app=<site>|<app>|<folder>|<default document>   a web application
-// New applications get the folder <site root>/<app>. Compiled into MeltaTor.Shared (043).
+// Stand-in for the IIS web server's configuration (outside the project: the Configurator lists
+// web sites and creates and removes web applications through appcmd.exe, see Program.cs). The
+// state is the text file <state>/iis/iis.txt ($TC_STANDIN_STATE or ~/.tc-standins), one
+// "key=value" a line:
+//   site=<name>|<root folder>                                   a web site
+//   app=<site>|<path>|<folder>|<default documents, comma-separated>   a web application
+//   restriction=<ISAPI or CGI path>|<true or false>             an ISAPI and CGI restriction
+// The IIS version, components and ASP.NET registration are registry values the tests seed
+// (HKLM\SOFTWARE\Microsoft\InetStp, HKLM\SOFTWARE\Microsoft\ASP.NET\4.0.30319.0).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -37,115 +36,80 @@ namespace StandIns
             return File.Exists(StateFile) ? File.ReadAllLines(StateFile).Where(l => l.Length > 0).ToList() : new List<string>();
         }
 
-        private static string value(string key)
+        /// <summary>The fields of every line with the key.</summary>
+        private static List<string[]> entries(string key)
         {
-            string line = lines().FirstOrDefault(l => l.StartsWith(key + "="));
-            return line == null ? null : line.Substring(key.Length + 1);
-        }
-
-        public static int InstalledVersion
-        {
-            get
-            {
-                int version;
-                return int.TryParse(value("version"), out version) ? version : 0;
-            }
-        }
-
-        public static bool Flag(string key)
-        {
-            return value(key) == "1";
+            return lines().Where(l => l.StartsWith(key + "=")).Select(l => l.Substring(key.Length + 1).Split('|')).ToList();
         }
 
         public static List<string> Sites()
         {
-            return lines().Where(l => l.StartsWith("site=")).Select(l => l.Substring(5).Split('|')[0]).ToList();
+            return entries("site").Select(s => s[0]).ToList();
         }
 
-        private static string siteRoot(string site)
+        public static string SiteRoot(string site)
         {
-            string line = lines().FirstOrDefault(l => l.StartsWith("site=") && l.Substring(5).Split('|')[0] == site);
-            if (line == null)
+            string[] entry = entries("site").FirstOrDefault(s => s[0] == site);
+            return entry == null ? null : entry[1];
+        }
+
+        /// <summary>Every application as site, path, folder, default documents.</summary>
+        public static List<string[]> Apps()
+        {
+            return entries("app");
+        }
+
+        public static string[] App(string site, string path)
+        {
+            return Apps().FirstOrDefault(a => a[0] == site && string.Equals(a[1], path, StringComparison.OrdinalIgnoreCase));
+        }
+
+        public static void AddApp(string site, string path, string folder)
+        {
+            if (SiteRoot(site) == null)
             {
-                throw new InvalidOperationException("Web site not found: " + site);
+                throw new InvalidOperationException("Cannot find SITE object with identifier \"" + site + "\".");
             }
-            return line.Substring(5).Split('|')[1];
+            if (App(site, path) != null)
+            {
+                throw new InvalidOperationException("Cannot add duplicate collection entry of type 'application' with unique key attribute 'path' set to '" + path + "'");
+            }
+            List<string> all = lines();
+            all.Add("app=" + site + "|" + path + "|" + folder + "|");
+            File.WriteAllLines(StateFile, all);
         }
 
-        private static string[] app(string site, string name)
+        public static void DeleteApp(string site, string path)
         {
-            string line = lines().FirstOrDefault(l => l.StartsWith("app=") && appMatches(l, site, name));
-            return line == null ? null : line.Substring(4).Split('|');
+            List<string> all = lines();
+            all.RemoveAll(l => l.StartsWith("app=") && isApp(l, site, path));
+            File.WriteAllLines(StateFile, all);
         }
 
-        private static bool appMatches(string line, string site, string name)
+        public static void AddDefaultDocument(string site, string path, string document)
+        {
+            string[] app = App(site, path);
+            List<string> documents = app[3].Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
+            if (documents.Contains(document, StringComparer.OrdinalIgnoreCase))
+            {
+                throw new InvalidOperationException("Cannot add duplicate collection entry of type 'add' with unique key attribute 'value' set to '" + document + "'");
+            }
+            documents.Add(document);
+            List<string> all = lines().Select(l => l.StartsWith("app=") && isApp(l, site, path)
+                ? "app=" + site + "|" + app[1] + "|" + app[2] + "|" + string.Join(",", documents) : l).ToList();
+            File.WriteAllLines(StateFile, all);
+        }
+
+        private static bool isApp(string line, string site, string path)
         {
             string[] parts = line.Substring(4).Split('|');
-            return parts[0] == site && string.Equals(parts[1], name, StringComparison.OrdinalIgnoreCase);
+            return parts[0] == site && string.Equals(parts[1], path, StringComparison.OrdinalIgnoreCase);
         }
 
-        public static bool AppExists(string site, string name)
+        /// <summary>Every ISAPI and CGI restriction as path, allowed.</summary>
+        public static List<string[]> Restrictions()
         {
-            return app(site, name) != null;
-        }
-
-        /// <summary>Creates the application and its folder; returns the folder.</summary>
-        public static string CreateApp(string site, string name, string defaultDocument)
-        {
-            if (AppExists(site, name))
-            {
-                throw new InvalidOperationException("Application already exists: " + site + "/" + name);
-            }
-            string folder = Path.Combine(siteRoot(site), name);
-            Directory.CreateDirectory(folder);
-            List<string> all = lines();
-            all.Add("app=" + site + "|" + name + "|" + folder + "|" + (defaultDocument ?? ""));
-            File.WriteAllLines(StateFile, all);
-            return folder;
-        }
-
-        public static void SetDefaultDocument(string site, string name, string defaultDocument)
-        {
-            string[] parts = app(site, name);
-            if (parts == null)
-            {
-                throw new InvalidOperationException("Application not found: " + site + "/" + name);
-            }
-            List<string> all = lines().Where(l => !(l.StartsWith("app=") && appMatches(l, site, name))).ToList();
-            all.Add("app=" + site + "|" + name + "|" + parts[2] + "|" + (defaultDocument ?? ""));
-            File.WriteAllLines(StateFile, all);
-        }
-
-        public static void DestroyApp(string site, string name)
-        {
-            List<string> all = lines();
-            int removed = all.RemoveAll(l => l.StartsWith("app=") && appMatches(l, site, name));
-            if (removed == 0)
-            {
-                throw new InvalidOperationException("Application not found: " + site + "/" + name);
-            }
-            File.WriteAllLines(StateFile, all);
-        }
-
-        public static string AppFolder(string site, string name)
-        {
-            string[] parts = app(site, name);
-            return parts == null ? string.Empty : parts[2];
-        }
-
-        /// <summary>Site of the application named so whose folder is the given one, or "".</summary>
-        public static string SiteOfAppFolder(string folder, string name)
-        {
-            foreach (string line in lines().Where(l => l.StartsWith("app=")))
-            {
-                string[] parts = line.Substring(4).Split('|');
-                if (string.Equals(parts[1], name, StringComparison.OrdinalIgnoreCase)
-                    && string.Equals(Path.GetFullPath(parts[2]).TrimEnd('/', '\\'), Path.GetFullPath(folder).TrimEnd('/', '\\'), StringComparison.OrdinalIgnoreCase))
-                {
-                    return parts[0];
-                }
-            }
-            return string.Empty;
+            return entries("restriction");
         }
     }
 }

@@ -1,6 +1,6 @@
 // Stand-in for the framework's ServiceController (Windows Service Control Manager client) under
-// Mono: services are the files of StandIns.ServiceControlStandIn, which the Configurator stand-in
-// path creates, starts and stops.
+// Mono: services are the files of StandIns.ServiceControlStandIn, which the sc.exe stand-in
+// (stubs/ServiceControl) creates and this class starts and stops.
 using System.ComponentModel;
 using System.IO;
 using System.Linq;

@@ -1,7 +1,8 @@
 // Stand-in for the Windows directory object picker (outside the project: the Active Directory
 // "Select Users" dialog the product wraps in Tool.GlobalConfig.Forms.ConnectionProperties.UserPicker).
 // Here the user types the account, as the picker's "user entered" location allows: "name",
-// "DOMAIN\name" or "name@domain" (the last gives the UPN). Compiled into MeltaTor.Shared (043).
+// "DOMAIN\name" or "name@domain" (the last gives the UPN). Built as its own assembly
+// (UserPicker.csproj), which MeltaTor.Shared (043) references.
 using System;
 using System.Windows.Forms;
 

@@ -38,7 +38,7 @@ namespace Configurator.Tests
             });
         }
 
-        // J5: the runtimes are installed only after their licence is accepted, and removed again.
+        // The runtimes are installed only after their licence is accepted, and removed again.
         [Fact]
         public void Msrs_InstallsAfterTheLicenceIsAcceptedAndUninstalls()
         {
@@ -96,7 +96,7 @@ namespace Configurator.Tests
             }
         }
 
-        // J6: an earlier release's runtime is told apart, and the built-in one is installed and removed.
+        // An earlier release's runtime is told apart, and the built-in one is installed and removed.
         [Fact]
         public void Crystal_TellsRuntimesApartAndInstallsTheBuiltInOne()
         {
@@ -130,7 +130,7 @@ namespace Configurator.Tests
             }
         }
 
-        // J7: the global page and one page per SQL Server instance, each with its own state.
+        // The global page and one page per SQL Server instance, each with its own state.
         [Fact]
         public void SqlTrigger_ShowsOnePagePerInstanceWithItsState()
         {
@@ -159,15 +159,11 @@ namespace Configurator.Tests
             Registry.SetValue(@"HKEY_LOCAL_MACHINE\" + sqlKey + @"\Instance Names\SQL", "OLDSQL", "MSSQL10.OLDSQL");
             Registry.SetValue(@"HKEY_LOCAL_MACHINE\" + sqlKey + @"\MSSQL14.MSSQLSERVER\MSSQLServer\CurrentVersion", "CurrentVersion", "14.0.1000.169");
             Registry.SetValue(@"HKEY_LOCAL_MACHINE\" + sqlKey + @"\MSSQL10.OLDSQL\MSSQLServer\CurrentVersion", "CurrentVersion", "10.50.1600.1");
-            foreach (string service in new[] { "MSSQLSERVER", "MSSQL$OLDSQL" })
-            {
-                if (!StandIns.ServiceControlStandIn.Exists(service))
-                {
-                    StandIns.ServiceControlStandIn.Create(service, service, "sqlservr.exe");
-                }
-            }
-            StandIns.ServiceControlStandIn.Start("MSSQLSERVER");
-            StandIns.ServiceControlStandIn.Stop("MSSQL$OLDSQL");
+            // Their services, as stubs/SqlServer registers them with the Service Control Manager stand-in.
+            string services = Path.Combine(Product.Root, "state", "services");
+            Directory.CreateDirectory(services);
+            File.WriteAllText(Path.Combine(services, "MSSQLSERVER"), "running|SQL Server (MSSQLSERVER)|sqlservr.exe -sMSSQLSERVER");
+            File.WriteAllText(Path.Combine(services, "MSSQL$OLDSQL"), "stopped|SQL Server (OLDSQL)|sqlservr.exe -sOLDSQL");
 
             var component = new SQLTriggerComponent();
             Product.Host(component);

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -7,6 +8,7 @@ using MeltaTor.Shared.Interfaces;
 using MeltaTor.Shared.OperationFlows;
 using MeltaTor.Shared.Operations;
 using MeltaTor.Shared.Storages;
+using Microsoft.Win32;
 using Xunit;
 
 namespace Configurator.Tests
@@ -43,18 +45,29 @@ namespace Configurator.Tests
             Product.Ensure();
         }
 
-        // J8: IIS is detected, and a web application is created, found and removed again.
+        // IIS is detected, and a web application is created, found and removed again.
         [Fact]
         public void Iis_DetectsAndCreatesAndRemovesAWebApplication()
         {
-            string wwwroot = Path.Combine(Product.Root, "wwwroot");
-            File.WriteAllLines(StandIns.IisStandIn.StateFile, new[] { "version=7", "aspnet40=1", "permissions=1", "site=Default Web Site|" + wwwroot });
+            // IIS 10 and ASP.NET 4 as they register themselves; appcmd.exe (stubs/IIS) sits beside the tests.
+            Registry.SetValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\Microsoft\InetStp", "MajorVersion", 10);
+            Registry.SetValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\Microsoft\InetStp", "InstallPath", AppDomain.CurrentDomain.BaseDirectory);
+            Registry.SetValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\Microsoft\ASP.NET\4.0.30319.0", "Path", @"C:\Windows\Microsoft.NET\Framework64\v4.0.30319");
+            AppDomain.CurrentDomain.ProcessExit += (s, e) => Registry.LocalMachine.DeleteSubKeyTree(@"SOFTWARE\Microsoft\InetStp", false);
+            AppDomain.CurrentDomain.ProcessExit += (s, e) => Registry.LocalMachine.DeleteSubKeyTree(@"SOFTWARE\Microsoft\ASP.NET\4.0.30319.0", false);
+            Directory.CreateDirectory(Path.Combine(Product.Root, "state", "iis"));
+            File.WriteAllLines(Path.Combine(Product.Root, "state", "iis", "iis.txt"), new[]
+            {
+                "site=Default Web Site|" + Path.Combine(Product.Root, "wwwroot"),
+                @"restriction=%windir%\Microsoft.NET\Framework64\v4.0.30319\aspnet_isapi.dll|true"
+            });
             var storage = new WebAppStorage { Event = EventsDictionary.REQUEST_REFRESHING_DATA };
             new BaseExtendedIISInfoOperationFlow<WebAppStorage>().FlowImpl(storage, new TestRuntime());
 
             Assert.True(storage.IsIIS7Installed);
             Assert.True(storage.IsWebServerInstalled);
             Assert.True(storage.IsIIS7NETAccessible);
+            Assert.True(storage.AreIIS7NETPermissionsSet);
 
             var operations = new WebModuleOperations(storage);
             operations.GetWebSites();
@@ -75,7 +88,7 @@ namespace Configurator.Tests
             Assert.False(Directory.Exists(storage.Location));
         }
 
-        // J8: service and interactive logons are checked against the account's rights.
+        // Service and interactive logons are checked against the account's rights.
         [Fact]
         public void Logon_ChecksTheAccountTheWayItIsWritten()
         {

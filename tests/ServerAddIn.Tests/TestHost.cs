@@ -108,6 +108,7 @@ namespace ServerAddIn.Tests
 
         private readonly Dictionary<string, object> _saved = new Dictionary<string, object>();
         private readonly string _savedState = Environment.GetEnvironmentVariable("TC_STANDIN_STATE");
+        private readonly string _savedPath = Environment.GetEnvironmentVariable("PATH");
         protected readonly string Root;
         protected readonly string StoreHome;
         protected readonly TestHost Host = new TestHost();
@@ -120,6 +121,13 @@ namespace ServerAddIn.Tests
             Directory.CreateDirectory(install);
             File.WriteAllText(Path.Combine(install, "iwtsksvr.exe"), "");
             Environment.SetEnvironmentVariable("TC_STANDIN_STATE", Path.Combine(Root, "state"));
+            // sc.exe on the PATH is the stand-in stubs/ServiceControl/build.sh places.
+            string repo = AppDomain.CurrentDomain.BaseDirectory;
+            while (!Directory.Exists(Path.Combine(repo, "stubs", "ServiceControl")))
+            {
+                repo = Path.GetDirectoryName(repo);
+            }
+            Environment.SetEnvironmentVariable("PATH", Path.Combine(repo, "stubs", "ServiceControl", "system32") + Path.PathSeparator + _savedPath);
             StoreHome = Path.Combine(Root, "state", "store");
             Directory.CreateDirectory(StoreHome);
             File.WriteAllLines(Path.Combine(StoreHome, "sqlservers.txt"), new[]
@@ -208,6 +216,7 @@ namespace ServerAddIn.Tests
                 }
             }
             Environment.SetEnvironmentVariable("TC_STANDIN_STATE", _savedState);
+            Environment.SetEnvironmentVariable("PATH", _savedPath);
             SetMinPasswordLength(0);
             try { Directory.Delete(Root, true); } catch (IOException) { }
         }

@@ -1,11 +1,15 @@
+using System;
+using System.Diagnostics;
 using System.IO;
-using StandIns;
+using System.Linq;
+using System.ServiceProcess;
 
 namespace MeltaTor.Shared.Helpers
 {
     /// <summary>
-    /// The product's core services (server and scheduler). Service control goes through the
-    /// Service Control Manager stand-in (stubs/ServiceControl).
+    /// The product's core services (server and scheduler). They are queried, started and stopped
+    /// through ServiceController, and created, reconfigured and deleted with the Service Control
+    /// Manager's command line tool sc.exe.
     /// </summary>
     public static class ServicesHelper
     {
@@ -20,14 +24,23 @@ namespace MeltaTor.Shared.Helpers
 
         private const string ServerBinary = "iwtsksvr.exe";
 
+        private static readonly TimeSpan ServiceTimeout = TimeSpan.FromSeconds(60);
+
         public static bool ServiceExists(string serviceName)
         {
-            return ServiceControlStandIn.Exists(serviceName);
+            return ServiceController.GetServices().Any(s => string.Equals(s.ServiceName, serviceName, StringComparison.OrdinalIgnoreCase));
         }
 
         public static bool IsServiceRunning(string serviceName)
         {
-            return ServiceControlStandIn.Exists(serviceName) && ServiceControlStandIn.GetState(serviceName) == ServiceControlStandIn.Running;
+            if (!ServiceExists(serviceName))
+            {
+                return false;
+            }
+            using (var service = new ServiceController(serviceName))
+            {
+                return service.Status == ServiceControllerStatus.Running;
+            }
         }
 
         private static string serverDisplayName
@@ -40,16 +53,61 @@ namespace MeltaTor.Shared.Helpers
             get { return string.IsNullOrEmpty(OEMHelper.ScheduleAgentName) ? "Scheduler" : OEMHelper.ScheduleAgentName; }
         }
 
-        private static string binary(string name)
+        /// <summary>The service's command line: the quoted server executable and its arguments.</summary>
+        private static string commandLine(string arguments)
         {
-            return Path.Combine(TaskCentreHelper.InstallPath ?? string.Empty, name);
+            return "\"" + Path.Combine(TaskCentreHelper.InstallPath ?? string.Empty, ServerBinary) + "\"" + arguments;
+        }
+
+        /// <summary>Runs sc.exe with the arguments and returns what it prints; a failure throws.</summary>
+        private static string sc(params string[] arguments)
+        {
+            var info = new ProcessStartInfo("sc.exe", string.Join(" ", arguments.Select(a => "\"" + a.Replace("\"", "\\\"") + "\"")))
+            {
+                UseShellExecute = false,
+                CreateNoWindow = true,
+                RedirectStandardOutput = true
+            };
+            using (Process process = Process.Start(info))
+            {
+                string output = process.StandardOutput.ReadToEnd();
+                process.WaitForExit();
+                if (process.ExitCode != 0)
+                {
+                    throw new InvalidOperationException("sc.exe " + arguments[0] + " " + arguments[1] + " failed (" + process.ExitCode + "): " + output.Trim());
+                }
+                return output;
+            }
+        }
+
+        private static void create(string name, string displayName, string binaryPath)
+        {
+            sc("create", name, "binPath=", binaryPath, "DisplayName=", displayName, "start=", "auto");
+        }
+
+        private static void delete(string name)
+        {
+            stop(name);
+            sc("delete", name);
+        }
+
+        private static void start(string name)
+        {
+            using (var service = new ServiceController(name))
+            {
+                if (service.Status != ServiceControllerStatus.Running)
+                {
+                    service.Start();
+                    service.WaitForStatus(ServiceControllerStatus.Running, ServiceTimeout);
+                }
+            }
         }
 
         public static void CreateServer()
         {
             if (!ServiceExists(TCServerServiceName))
             {
-                ServiceControlStandIn.Create(TCServerServiceName, serverDisplayName, binary(ServerBinary));
+                create(TCServerServiceName, serverDisplayName, commandLine(string.Empty));
             }
         }
 
@@ -57,9 +115,9 @@ namespace MeltaTor.Shared.Helpers
         {
             if (ServiceExists(SchedulerServiceName))
             {
-                ServiceControlStandIn.Delete(SchedulerServiceName);
+                delete(SchedulerServiceName);
             }
-            ServiceControlStandIn.Create(SchedulerServiceName, schedulerDisplayName, binary(ServerBinary) + " /scheduler:" + type);
+            create(SchedulerServiceName, schedulerDisplayName, commandLine(" /scheduler:" + type));
         }
 
         public static void CreateCoreServices()
@@ -77,8 +135,7 @@ namespace MeltaTor.Shared.Helpers
             {
                 if (ServiceExists(name))
                 {
-                    ServiceControlStandIn.Stop(name);
-                    ServiceControlStandIn.Delete(name);
+                    delete(name);
                 }
             }
         }
@@ -96,7 +153,7 @@ namespace MeltaTor.Shared.Helpers
         public static void StartOrCreateServer()
         {
             CreateServer();
-            ServiceControlStandIn.Start(TCServerServiceName);
+            start(TCServerServiceName);
         }
 
         public static void StartOrCreateScheduler(SchedulerType type)
@@ -105,7 +162,7 @@ namespace MeltaTor.Shared.Helpers
             {
                 CreateScheduler(type);
             }
-            ServiceControlStandIn.Start(SchedulerServiceName);
+            start(SchedulerServiceName);
         }
 
         /// <summary>Stops the server; false when it was not running.</summary>
@@ -123,11 +180,11 @@ namespace MeltaTor.Shared.Helpers
         {
             if (ServiceExists(TCServerServiceName))
             {
-                ServiceControlStandIn.SetDisplayName(TCServerServiceName, serverDisplayName);
+                sc("config", TCServerServiceName, "DisplayName=", serverDisplayName);
             }
             if (ServiceExists(SchedulerServiceName))
             {
-                ServiceControlStandIn.SetDisplayName(SchedulerServiceName, schedulerDisplayName);
+                sc("config", SchedulerServiceName, "DisplayName=", schedulerDisplayName);
             }
         }
 
@@ -137,7 +194,11 @@ namespace MeltaTor.Shared.Helpers
             {
                 return false;
             }
-            ServiceControlStandIn.Stop(name);
+            using (var service = new ServiceController(name))
+            {
+                service.Stop();
+                service.WaitForStatus(ServiceControllerStatus.Stopped, ServiceTimeout);
+            }
             return true;
         }
     }

@@ -1,7 +1,8 @@
-// Stand-in for the Windows Service Control Manager (outside the project: the Configurator creates,
-// starts, stops and deletes the product's Windows services). Each service is one file
+// Stand-in for the Windows Service Control Manager's service records, as the ServiceController
+// stand-in (ServiceController.cs) reads, starts and stops them. Each service is one file
 // <state>/services/<name> holding "state|display name|binary"; the state folder is
-// $TC_STANDIN_STATE or ~/.tc-standins. Compiled into MeltaTor.Shared (043).
+// $TC_STANDIN_STATE or ~/.tc-standins. The sc.exe stand-in (stubs/ServiceControl) creates,
+// reconfigures and deletes them.
 using System;
 using System.IO;
 
@@ -37,24 +38,6 @@ namespace StandIns
             return File.Exists(file(name));
         }
 
-        public static void Create(string name, string displayName, string binaryPath)
-        {
-            if (Exists(name))
-            {
-                throw new InvalidOperationException("The specified service already exists: " + name);
-            }
-            write(name, Stopped, displayName, binaryPath);
-        }
-
-        public static void Delete(string name)
-        {
-            if (!Exists(name))
-            {
-                throw new InvalidOperationException("The specified service does not exist: " + name);
-            }
-            File.Delete(file(name));
-        }
-
         public static string GetState(string name)
         {
             return read(name)[0];
@@ -63,12 +46,6 @@ namespace StandIns
         public static string GetDisplayName(string name)
         {
             return read(name)[1];
-        }
-
-        public static void SetDisplayName(string name, string displayName)
-        {
-            string[] parts = read(name);
-            write(name, parts[0], displayName, parts[2]);
         }
 
         public static void Start(string name)
