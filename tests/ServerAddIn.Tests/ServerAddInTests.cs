@@ -114,6 +114,7 @@ namespace ServerAddIn.Tests
             Assert.Equal(StoreMode.SQL, Storage.StoreType);
             Assert.Equal(@"SQLHOST\TC", Storage.SQLServer);
             Assert.True(ServicesHelper.CoreServicesStarted());
+            Assert.EndsWith(" /scheduler:SQL", SchedulerCommandLine);
             Assert.False(Storage.UIModifyStoreSettings);
             Assert.Equal(RequestedRestartLevel.None, Storage.RestartLevel);
         }
@@ -139,6 +140,7 @@ namespace ServerAddIn.Tests
             Assert.Equal("task=1", File.ReadAllText(Path.Combine(sqlStore, "config.store")));
             Assert.Contains(Host.Progress, p => p.StartsWith("<Migrating Config Store>: "));
             Assert.True(ServicesHelper.CoreServicesStarted());
+            Assert.EndsWith(" /scheduler:SQL", SchedulerCommandLine);
 
             // A second migration into the same, now filled, database is refused.
             ChooseInternalStore(Path.Combine(Root, "internal2"));

@@ -205,6 +205,9 @@ namespace ServerAddIn.Tests
             Run("SAVE_CHANGES");
         }
 
+        /// <summary>The command line the scheduler service is registered with.</summary>
+        protected string SchedulerCommandLine => File.ReadAllText(Path.Combine(Root, "state", "services", ServicesHelper.SchedulerServiceName)).Split('|')[2];
+
         public void Dispose()
         {
             using (RegistryKey key = Registry.LocalMachine.CreateSubKey(ProductKey))

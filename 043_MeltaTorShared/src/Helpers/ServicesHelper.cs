@@ -91,6 +91,13 @@ namespace MeltaTor.Shared.Helpers
             sc("delete", name);
         }
 
+        /// <summary>The command line the service is registered with (BINARY_PATH_NAME).</summary>
+        private static string binaryPath(string name)
+        {
+            string line = sc("qc", name).Split('\n').First(l => l.Trim().StartsWith("BINARY_PATH_NAME"));
+            return line.Substring(line.IndexOf(':') + 1).Trim();
+        }
+
         private static void start(string name)
         {
             using (var service = new ServiceController(name))
@@ -156,9 +163,10 @@ namespace MeltaTor.Shared.Helpers
             start(TCServerServiceName);
         }
 
+        /// <summary>A scheduler registered for the other kind of store is created anew.</summary>
         public static void StartOrCreateScheduler(SchedulerType type)
         {
-            if (!ServiceExists(SchedulerServiceName))
+            if (!ServiceExists(SchedulerServiceName) || !binaryPath(SchedulerServiceName).EndsWith(" /scheduler:" + type))
             {
                 CreateScheduler(type);
             }
