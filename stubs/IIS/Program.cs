@@ -1,7 +1,7 @@
 // Stand-in for IIS's command line tool appcmd.exe (%windir%\system32\inetsrv; outside the
 // project), working on the configuration kept by IisStandIn. Understands:
 //   appcmd list site [/text:name]
-//   appcmd list app [<site>/<app>] [/site.name:<site>] [/path:/<app>] [/text:site.name|path]
+//   appcmd list app [<site>/<app>] [/site.name:<site>] [/path:/<app>] [/text:site.name]
 //   appcmd list vdir <site>/[<app>/] [/text:physicalPath]
 //   appcmd add app /site.name:<site> /path:/<app> /physicalPath:<folder>
 //   appcmd delete app <site>/<app>
@@ -98,7 +98,7 @@ namespace StandIns
             }
             foreach (string[] app in apps)
             {
-                Console.WriteLine(text == "site.name" ? app[0] : text == "path" ? app[1] : "APP \"" + app[0] + app[1] + "\"");
+                Console.WriteLine(text == "site.name" ? app[0] : "APP \"" + app[0] + app[1] + "\"");
             }
             return 0;
         }
