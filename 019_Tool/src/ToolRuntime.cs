@@ -248,10 +248,10 @@ namespace Tool
             get { return _responseXmlString; }
         }
 
-        /// <summary>The step has no dynamic data callbacks.</summary>
+        /// <summary>The step has no dynamic data callbacks: the SDK fills the nodes with the expanded marker text.</summary>
         public bool ProcessDynamicData(XmlNodeList taskcentreObjectNodes, object taskcentreObject)
         {
-            throw new NotSupportedException();
+            return false;
         }
     }
 }

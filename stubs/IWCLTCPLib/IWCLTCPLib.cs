@@ -185,7 +185,7 @@ namespace IWCLTCPLib
                         userNode = u;
             }
             if (userNode == null)
-                throw new COMException("The logon attempt failed.", E_LOGON_FAILED);
+                throw new COMException("The logon attempt failed. (Exception from HRESULT: 0x" + E_LOGON_FAILED.ToString("X8") + ")", E_LOGON_FAILED);
             // The session's server objects (see ServerStandIn.cs) are reached as COM objects.
             ServerState state = ServerState.Get(server);
             state.Seed(definition);

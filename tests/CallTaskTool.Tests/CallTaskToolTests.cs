@@ -86,8 +86,11 @@ public class CallTaskToolTests : IDisposable
         });
     }
 
-    /// <summary>Configures step "Call" in the step editor: task Invoice, the operation, Order/Customer mapped to Customer.</summary>
-    private DialogResult ConfigureStep(string operation, bool passNulls)
+    /// <summary>
+    /// Configures step "Call" in the step editor: task Invoice, the operation, Order/Customer (or
+    /// the marker, dropped on Order) mapped to Customer.
+    /// </summary>
+    private DialogResult ConfigureStep(string operation, bool passNulls, string marker = null)
     {
         MappableObjects sources = new MappableObjects();
         sources.Add(new MappableObject("Read orders", "OutputData", OrdersSchema, RALVANO.StrongTypes.ObjectType.ProgramVariable));
@@ -110,6 +113,13 @@ public class CallTaskToolTests : IDisposable
             TreeView sourceTree = (TreeView)Field(mapper, "sourceTree");
             TreeView destinationTree = (TreeView)Field(mapper, "destinationTree");
             TreeNode customer = sourceTree.Nodes["Orders"].Nodes["Order"].Nodes["Customer"];
+            if (marker != null)
+            {
+                // as a drop of the marker on Order does
+                customer = sourceTree.Nodes["Orders"].Nodes["Order"].Nodes.Insert(0, marker, marker);
+                Type dynamicData = mapper.GetType().Assembly.GetType("RALVANO.IntegrationToolSDK.DynamicData");
+                ((System.Collections.IList)Field(mapper, "_dynamicData")).Add(Activator.CreateInstance(dynamicData, marker, customer.FullPath));
+            }
             TreeNode target = destinationTree.Nodes["InputData"].Nodes["Customer"];
             mapper.GetType().GetMethod("CreateMappingLink", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(mapper, new object[] { customer, target, true });
             mapper.GetType().GetMethod("RefreshXSLT").Invoke(mapper, null);
@@ -161,6 +171,49 @@ public class CallTaskToolTests : IDisposable
         Assert.Equal("1", output.SelectSingleNode("/DataOutput/OutputData/TaskRunStatus").InnerText);
         Assert.Equal(2, result.SuccessCount);
         Assert.Equal(2, Runs().SelectNodes("/Runs/Run[@TaskId='7']").Count);
+    }
+
+    [Fact]
+    public void AMappedVariableIsPassedToTheTask()
+    {
+        AddConnection();
+        Assert.Equal(DialogResult.OK, ConfigureStep("Run Sync", false, "{=Variables(\"Region\")}"));
+
+        RunResult result = _session.Run("Call", new Dictionary<string, object> { { "InputData", new XmlDataObject("<Orders><Order><Customer>Acme</Customer></Order></Orders>") } },
+            new Dictionary<string, string> { { "Region", "North" } }, null, null);
+
+        Assert.Null(result.Error);
+        Assert.Equal("North", Runs().SelectSingleNode("/Runs/Run/Variable[@Name='Customer']").InnerText);
+    }
+
+    [Fact]
+    public void AWrongPasswordInTheConnectionEditorSaysLoginFailed()
+    {
+        string message = null;
+        _session.ShowGlobalSettingsEditor(form =>
+        {
+            if (form is ConnectorGlobalForm)
+            {
+                ((ConnectorGlobalForm)form).AddConnection();
+                form.Close();
+            }
+            else if (form.GetType().Name == "GlobalConnectionForm")
+            {
+                ((TextBox)Field(form, "connectionNameEdit")).Text = "Local";
+                ((TextBox)Field(form, "serverEdit")).Text = "localhost";
+                ((TextBox)Field(form, "usernameEdit")).Text = "admin";
+                ((TextBox)Field(form, "passwordEdit")).Text = "wrong";
+                ((TabControl)Field(form, "tabControl1")).SelectedIndex = 1;
+                form.Close();
+            }
+            else
+            {
+                message = (string)Field(form, "msgbox_text");
+                form.Close();
+            }
+        });
+
+        Assert.StartsWith("Login failed.", message);
     }
 
     [Fact]
