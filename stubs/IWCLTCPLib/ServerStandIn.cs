@@ -4,7 +4,8 @@
 // process. The objects are handed out the way COM hands out interfaces: ComObject wraps them so
 // that a cast to any interface whose members the object has succeeds (as QueryInterface does
 // for a redeclared interface with the same members), and calls are passed on by member name.
-// Users and passwords come from the server definition file (see IWCLTCPLib.cs). Licence keys the
+// Users and passwords come from the server definition file (see IWCLTCPLib.cs), and its folders and
+// tasks are seeded into the config store when the server starts. Licence keys the
 // stand-in holds are never valid, and adding a key is refused. Runs and queued tasks are recorded
 // in the server's runs file.
 using System;
@@ -145,6 +146,7 @@ namespace IWCLTCPLib
         private static readonly Dictionary<string, ServerState> Servers = new Dictionary<string, ServerState>(StringComparer.OrdinalIgnoreCase);
         private static readonly Guid UserEntryType = new Guid("DD5A3EE8-FACA-4de1-BDEB-4EBF6A638E26");
         private static readonly Guid FolderEntryType = new Guid("85EC12D5-96AF-435a-9D4F-334C9DF47CBB");
+        private static readonly Guid TaskEntryType = new Guid("929C76D6-F7DC-47af-9058-1C56CC77EB7E");
         private static readonly Guid RecycleBinEntryType = new Guid("A5F47966-9EAC-43C4-97DE-A330CA661C46");
         private static readonly Guid GlobalRootEntryType = new Guid("CA8D3B58-1DC8-4f6b-B314-76C6DC4D56F4");
         /// <summary>Key of the encrypted user record (USRE chunk) the server shares with its clients.</summary>
@@ -243,7 +245,8 @@ namespace IWCLTCPLib
 
         /// <summary>
         /// When the server starts, the agents its definition names (Agent elements with Name,
-        /// Computer and Provider) are registered and its options are set (Option elements).
+        /// Computer and Provider) are registered, its folders and tasks are seeded and its options
+        /// are set (Option elements).
         /// </summary>
         public void Seed(System.Xml.XmlDocument definition)
         {
@@ -260,7 +263,9 @@ namespace IWCLTCPLib
                 {
                     var root = new ChunkData();
                     root.Add("NAME", Encoding.Default.GetBytes(top.GetAttribute("Name")));
-                    ConfigStore.Save(new IWENTRYID { etEntryType = ENTRYTYPE.ET_FOLDER, guidEntryType = FolderEntryType, dwSeqID = 2 }, new IWENTRYID(), 0, root.ToBytes());
+                    var rootId = new IWENTRYID { etEntryType = ENTRYTYPE.ET_FOLDER, guidEntryType = FolderEntryType, dwSeqID = 2 };
+                    ConfigStore.Save(rootId, new IWENTRYID(), 0, root.ToBytes());
+                    SeedFolder(top, rootId);
                 }
                 // The server's options block: one chunk per Option element (a Dword or a Text value).
                 var options = new ChunkData();
@@ -269,6 +274,32 @@ namespace IWCLTCPLib
                         ? BitConverter.GetBytes(int.Parse(option.GetAttribute("Dword")))
                         : Encoding.Default.GetBytes(option.GetAttribute("Text")));
                 Options = options.ToBytes();
+            }
+        }
+
+        /// <summary>
+        /// The folders and tasks of a definition folder, by name, under its entry; a task keeps the
+        /// definition's Id as its entry id, so that it is run by that id.
+        /// </summary>
+        private void SeedFolder(System.Xml.XmlElement folder, IWENTRYID parent)
+        {
+            foreach (System.Xml.XmlElement child in folder.SelectNodes("Folder|Task"))
+            {
+                var data = new ChunkData();
+                data.Add("NAME", Encoding.Default.GetBytes(child.GetAttribute("Name")));
+                IWENTRYID entry;
+                if (child.Name == "Task")
+                {
+                    // Its description and an empty variable table (its Variables serve TCAPI runs).
+                    data.Add("DESC", Encoding.Default.GetBytes(child.GetAttribute("Description")));
+                    data.Add("TVCT", BitConverter.GetBytes(0));
+                    data.Add("TVAR", new byte[0]);
+                    entry = new IWENTRYID { etEntryType = ENTRYTYPE.ET_TASK, guidEntryType = TaskEntryType, dwSeqID = uint.Parse(child.GetAttribute("Id")) };
+                }
+                else
+                    ConfigStore.CreateEntry(ENTRYTYPE.ET_FOLDER, FolderEntryType, out entry);
+                ConfigStore.Save(entry, parent, 0, data.ToBytes());
+                SeedFolder(child, entry);
             }
         }
 
@@ -698,6 +729,8 @@ namespace IWCLTCPLib
                 var entry = _entries.FirstOrDefault(e => Same(e.Id, eidEntry));
                 if (entry == null)
                     _entries.Add(entry = new Entry { Id = eidEntry });
+                // An entry saved under an id of its own (a task of the definition) keeps later ids clear of it.
+                _nextSeq = Math.Max(_nextSeq, eidEntry.dwSeqID + 1);
                 entry.Parent = eidParent;
                 entry.UserData = dwUserData;
                 entry.Data = data;

@@ -65,6 +65,18 @@ public class LiveSessionTests : IDisposable
     }
 
     [Fact]
+    public void TheDefinitionsFoldersAndTasksAreSeeded()
+    {
+        File.WriteAllText(Path.Combine(_dir, _server + ".xml"), "<Server><User Name=\"admin\" Password=\"secret\" /><Folder Name=\"Tasks\"><Folder Name=\"Sales\"><Task Id=\"7\" Name=\"Invoice\" Description=\"Monthly invoices\" /></Folder></Folder></Server>");
+        using (var session = LogOn("secret"))
+        {
+            var task = session.RootFolder.Folders["Sales"].Tasks["Invoice"];
+            Assert.Equal(7, (int)task.EntryId.Id);
+            Assert.Equal("Monthly invoices", task.Description);
+        }
+    }
+
+    [Fact]
     public void LogsOnAndAWrongPasswordIsRefused()
     {
         using (var session = LogOn("secret"))
