@@ -184,7 +184,7 @@ namespace FennoRen.Bpa.BpaApi
         private bool IsProviderManaged(Guid providerGuid)
         {
             var CLSIDs = _createRegistryServiceDelegate("CLSID", RegistryScopeEnum.LocalMachine);
-            return CLSIDs.GetSubKeyNames(providerGuid.ToString("B")).Contains("ToolStub");
+            return CLSIDs.GetSubKeyNames(providerGuid.ToString("B")).Contains("ToolStub", StringComparer.OrdinalIgnoreCase);
         }
 
         /// <summary>

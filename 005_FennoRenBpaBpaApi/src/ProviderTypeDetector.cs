@@ -26,7 +26,7 @@ namespace FennoRen.Bpa.BpaApi
             var systemRegistry = _createRegistryServiceDelegate("CLSID", SystemRegistry.RegistryScopeEnum.Machine);
             var subkeys = systemRegistry.GetSubKeyNames(providerAnyClassGuid.ToString("B"));
 
-            return subkeys.Contains("ToolStub");
+            return subkeys.Contains("ToolStub", StringComparer.OrdinalIgnoreCase);
         }
 
         /// <summary>

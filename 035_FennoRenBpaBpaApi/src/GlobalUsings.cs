@@ -6,6 +6,7 @@ global using FennoRen.Bpa.BpaApi.CoreInfrastructure.BpaSession;
 global using FennoRen.Bpa.BpaApi.CoreInfrastructure.FromDomain.Agents;
 global using FennoRen.Bpa.BpaApi.CoreInfrastructure.FromDomain.ConnectionSink.NativeStructures;
 global using FennoRen.Bpa.BpaApi.CoreInfrastructure.FromDomain.ConnectionXmls.ConnectionXmlRepositories.ManagedItsdknBased.StandardRepositories;
+global using static FennoRen.Bpa.BpaApi.ItsdknToolXmlModel;
 global using FennoRen.Bpa.BpaApi.CoreInfrastructure.FromDomain.EventLog.EventEntriesCollection;
 global using FennoRen.Bpa.BpaApi.CoreInfrastructure.FromDomain.Licensing.LicensingNatives;
 global using FennoRen.Bpa.BpaApi.CoreInfrastructure.Infrastructure;

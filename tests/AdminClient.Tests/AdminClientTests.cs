@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Security;
 using System.ServiceModel.Description;
+using System.Xml.Linq;
 using BPAClientServices;
 using BPAClientServices.Model;
 using BPAClientServices.Model.Workspace;
@@ -113,6 +114,29 @@ public class AdminClientTests : IDisposable
             var entry = Assert.Single(log.IncrementalItemsSource);
             Assert.Equal("Orders", entry.Source);
             Assert.Contains("completed", entry.Description);
+        }
+    }
+
+    [Fact]
+    public void ExportList_ShowsTheStoredToolConnections()
+    {
+        // An SMTP connection as the connections export file holds it (the BPA API's data contract).
+        const string core = "http://fennoren.example/FennoRen.Bpa.BpaApi/ConnectionsXml/Core";
+        XNamespace smtp = core + "/SmtpConnection", ids = core + "/ConnectionIdentities";
+        var connection = new XDocument(new XElement(XNamespace.Get(core) + "BpaConnection", new XAttribute("type", "{6441D52B-BABE-4A69-A21F-A5ED9B62FAAE}"),
+            new XElement(smtp + "Connection",
+                new XElement(smtp + "Parameters",
+                    new XElement(smtp + "Identifiers", new XElement(ids + "Identifiers",
+                        new XElement(ids + "DisplayName", "Office mail"), new XElement(ids + "InternalGlobalIdentifier", Guid.NewGuid()))),
+                    new XElement(smtp + "Port", 25),
+                    new XElement(smtp + "ServerName", "mail.example")),
+                new XElement(smtp + "SourceObjects", new XElement(smtp + "ConnectionEntry", "")))));
+
+        using (var session = NewLoginService("admin").LoginUser("localhost", Secure("secret"), LogonType.Internal, true))
+        {
+            session.ToolConnectionXmls.SaveAll(new[] { connection });
+            var smtpConnections = new ExportedItems(session).GetConnections(new ExportContext(null)).Single(t => t.DisplayName == "Smtp");
+            Assert.Equal("Office mail", smtpConnections.Children.Single().DisplayName);
         }
     }
 

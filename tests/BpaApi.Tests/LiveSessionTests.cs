@@ -4,7 +4,9 @@ using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using FennoRen.Bpa.BpaApi;
+using FennoRen.Bpa.BpaApi.CoreInfrastructure;
 using FennoRen.Bpa.BpaApi.NoExternalDependencies;
+using Microsoft.Win32;
 using Xunit;
 
 // Every BPA API object attaches the assembly resolver, whose cache is process-wide and not made
@@ -347,6 +349,31 @@ public class LiveSessionTests : IDisposable
                 sink.RequestStatusList();
             }
             Assert.Empty(running);
+        }
+    }
+
+    [Fact]
+    public void ToolConnectionsAreAddedListedUpdatedAndDeleted()
+    {
+        // The file management tool (017) registered as a provider whose class is the key scope its
+        // repository gives its connections, with the assembly that keeps them.
+        var tool = new Guid("{A031340C-3F9D-4FBD-8E33-3813B376D60B}");
+        var machine = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32);
+        using (var provider = machine.CreateSubKey(@"SOFTWARE\Allador Software\TaskCentre\Providers\" + tool.ToString("B")))
+            provider.SetValue("ProviderGlobalCLSID", tool.ToString("B"));
+        using (var stub = machine.CreateSubKey(@"CLSID\" + tool.ToString("B") + @"\ToolStub"))
+            stub.SetValue("AssemblyPath", typeof(Tool.ToolConnectionInfo).Assembly.Location);
+        using (var session = LogOn("secret"))
+        {
+            var connections = ((BpaSessionBase)session).ToolConnections;
+            connections.NewConnection(tool, new Tool.ToolConnectionInfo { Name = "Share" }).Add();
+            var listed = connections.GetConnectionsForProvider(tool).Single().Connection;
+            Assert.Equal("Share", listed.Header.DisplayName);
+            ((Tool.ToolConnectionInfo)listed.Settings).Name = "Archive";
+            listed.Update();
+            Assert.Equal("Archive", connections.GetConnectionsForProvider(tool).Single().Connection.Header.DisplayName);
+            listed.Delete();
+            Assert.Empty(connections.GetConnectionsForProvider(tool));
         }
     }
 

@@ -229,7 +229,15 @@ namespace FennoRen.Bpa.BpaApi.Data
 
         public object GetField(string fieldName)
         {
-            return _data.GetField(fieldName);
+            // Tools catch the SDK's FieldNotFoundException for a field the entry does not hold.
+            try
+            {
+                return _data.GetField(fieldName);
+            }
+            catch (FennoRen.Bpa.BpaApi.FieldNotFoundException e)
+            {
+                throw new RALVANO.StrongTypes.FieldNotFoundException(e.Message);
+            }
         }
 
         public object GetField(int fieldID)

@@ -85,41 +85,16 @@ namespace FennoRen.Bpa.BpaApi.CoreInfrastructure.Infrastructure.ScopesRegistrati
             // last one registered, while resolving IEnumerable of it returns all, so the order of
             // these lines can matter.
             registrar.RegisterType<OleDbRepository>().AsImplementedInterfaces().SingleInstance();
-            registrar.RegisterType<OdbcRepository>().AsImplementedInterfaces().SingleInstance();
             registrar.RegisterType<SmsRepository>().AsImplementedInterfaces().SingleInstance();
             registrar.RegisterType<SmtpRepository>().AsImplementedInterfaces().SingleInstance();
-            registrar.RegisterType<FtpRepository>().AsImplementedInterfaces().SingleInstance();
             registrar.RegisterType<FileManagementRepository>().AsImplementedInterfaces().SingleInstance();
             registrar.RegisterType<CallTaskRepository>().AsImplementedInterfaces().SingleInstance();
             registrar.RegisterType<ApplicationPlatformsRepository>().AsImplementedInterfaces().SingleInstance();
-            registrar.RegisterType<ExchangeRepository>().AsImplementedInterfaces().SingleInstance();
-            registrar.RegisterType<WooCommerceRepository>().AsImplementedInterfaces().SingleInstance();
-            registrar.RegisterType<MailChimpRepository>().AsImplementedInterfaces().SingleInstance();
-            registrar.RegisterType<PrestaShopRepository>().AsImplementedInterfaces().SingleInstance();
-            registrar.RegisterType<ShopifyRepository>().AsImplementedInterfaces().SingleInstance();
-            registrar.RegisterType<SysProRepository>().AsImplementedInterfaces().SingleInstance();
-            registrar.RegisterType<MagentoRepository>().AsImplementedInterfaces().SingleInstance();
             registrar.RegisterType<MsrsRepositoryRepository>().AsImplementedInterfaces().SingleInstance();
-            registrar.RegisterType<WsctRepository>().AsImplementedInterfaces().SingleInstance();
             registrar.RegisterType<AmazonRepository>().AsImplementedInterfaces().SingleInstance();
-            registrar.RegisterType<DynamicsCrmRepository>().AsImplementedInterfaces().SingleInstance();
-            registrar.RegisterType<Sage300Repository>().AsImplementedInterfaces().SingleInstance();
-            registrar.RegisterType<Sage200Repository>().AsImplementedInterfaces().SingleInstance();
-            registrar.RegisterType<Sage50Repository>().AsImplementedInterfaces().SingleInstance();
-            registrar.RegisterType<SageCrmRepository>().AsImplementedInterfaces().SingleInstance();
             registrar.RegisterType<RollbaseRepository>().AsImplementedInterfaces().SingleInstance();
-            registrar.RegisterType<SageErp1000Repository>().AsImplementedInterfaces().SingleInstance();
-            registrar.RegisterType<SalesForceRepository>().AsImplementedInterfaces().SingleInstance();
-            registrar.RegisterType<SapBusinessOneRepository>().AsImplementedInterfaces().SingleInstance();
-            registrar.RegisterType<SapBusinessOneDIAPIRepository>().AsImplementedInterfaces().SingleInstance();
             registrar.RegisterType<InforCrmRepository>().AsImplementedInterfaces().SingleInstance();
-            registrar.RegisterType<Sage50200ReportRepository>().AsImplementedInterfaces().SingleInstance();
-            registrar.RegisterType<RetrieveTextMessageRepository>().AsImplementedInterfaces().SingleInstance();
-            registrar.RegisterType<ExactGlobeRepository>().AsImplementedInterfaces().SingleInstance();
-            registrar.RegisterType<SapCsRepository>().AsImplementedInterfaces().SingleInstance();
             registrar.RegisterType<SapBusinessOneXmlToRecordsetRepository>().AsImplementedInterfaces().SingleInstance();
-            registrar.RegisterType<HanaRepository>().AsImplementedInterfaces().SingleInstance();
-            registrar.RegisterType<DynamicsBusinessCentralRepository>().AsImplementedInterfaces().SingleInstance();
         }
     }
 }
