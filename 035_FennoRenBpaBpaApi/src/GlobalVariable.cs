@@ -6,7 +6,7 @@ using FennoRen.Bpa.BpaApi.Resources;
 
 namespace FennoRen.Bpa.BpaApi
 {
-    internal class GlobalVariable : VariableBase<IGlobalVariableBehaviour>, IGlobalVariable
+    internal class GlobalVariable : VariableBase<IGlobalVariableBehaviour>, IGlobalVariable, IEntryOriginProvider
     {
         public GlobalVariable(IStoreEdgeId storeEdgeId, IGlobalVariableChunksSet chunksSet,
             IGlobalVariableDataRepository variableDataRepository, IGlobalVariablesAccessor variableAccessor,

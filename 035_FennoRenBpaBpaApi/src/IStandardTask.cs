@@ -15,7 +15,7 @@ using FennoRen.Sdk.ShellWrapper;
 
 namespace FennoRen.Bpa.BpaApi
 {
-    internal interface IStandardTask : global::FennoRen.Bpa.BpaApi.ITask, global::FennoRen.Bpa.BpaApi.ITaskFlowRepository
+    internal interface IStandardTask : global::FennoRen.Bpa.BpaApi.ITask, global::FennoRen.Bpa.BpaApi.ITaskFlowRepository, IEntryOriginProvider
     {
         ITaskCopyright Copyright { get; }
         IEntryId EntryId { get; }
@@ -40,7 +40,6 @@ namespace FennoRen.Bpa.BpaApi
         ITaskFunctions Functions { get; }
         ITaskVariables Variables { get; }
         ITaskLastRun LastRun { get; }
-        IEntryOrigin Origin { get; }
         ITaskRun NewTaskRun();
         ITaskDesign LoadTaskDesignFromStore();
         ITaskEditor GetTaskEditor();

@@ -4,7 +4,7 @@ using System.Linq;
 
 namespace FennoRen.Bpa.BpaApi
 {
-    internal class RegularFolder : IRegularFolder
+    internal class RegularFolder : IRegularFolder, IEntryOriginProvider
     {
         private readonly IConfigStore _configStore;
         private readonly IEntryIdFactory _entryIdFactory;

@@ -6,7 +6,7 @@ namespace FennoRen.Bpa.BpaApi.Scopes.Subroutines
   /// Base for stored subroutines; changes stay in the in-memory model until Save, and Load discards
   /// them.
   /// </summary>
-  internal abstract class GlobalSubroutine<TChunksSet> : IGlobalSubroutine
+  internal abstract class GlobalSubroutine<TChunksSet> : IGlobalSubroutine, IEntryOriginProvider
     where TChunksSet : IGlobalSubroutineChunksSet
   {
     private readonly IStoreEdgeId _storeEdgeId;
