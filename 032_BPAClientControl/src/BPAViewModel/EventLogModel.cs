@@ -70,7 +70,7 @@ namespace BPAClientControl.BPAViewModel
         /// <summary>Runs the query (limited to the task's entries when opened from a task).</summary>
         public void Load()
         {
-            _entries.TaskLoggingGuid = IsOpenedFromTask ? _task.LoggingGuid : (Guid?)null;
+            _entries.TaskLoggingGuid = IsOpenedFromTask ? _entries.GuidConverter(_task.EntryId.Id) : (Guid?)null;
             _entries.Init();
             Items = _entries.IncrementalItemsSource;
         }

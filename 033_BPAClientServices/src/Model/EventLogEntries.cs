@@ -63,7 +63,7 @@ namespace BPAClientServices.Model
         {
             var view = _session.EventLog.NewQueryView();
             var conditions = BuildConditions(view).ToArray();
-            _entries = view.GetEntries(conditions.Length == 0 ? null : view.NewLogicalAndCondition(conditions));
+            _entries = view.GetEntries(view.NewLogicalAndCondition(conditions));
             _pages = new EventLogPages(_entries.Count);
             IncrementalItemsSource = new IncrementalList<EventLogEntry>(LoadMoreItems) { MaxItemCount = (int)_entries.Count };
         }
