@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Security;
+using System.Text;
 using System.ServiceModel.Description;
 using BPAClientServices;
 using BPAClientServices.Model;
@@ -10,6 +11,9 @@ using BPAClientServices.Model.Workspace;
 using BPAClientServices.Wrappers;
 using Syncfusion.Data;
 using FennoRen.Bpa.BpaApi;
+using IWCLTCPLib;
+using ENTRYTYPE = IWTYPESLib.ENTRYTYPE;
+using IWENTRYID = IWTYPESLib.IWENTRYID;
 using Xunit;
 
 /// <summary>
@@ -113,6 +117,75 @@ public class AdminClientTests : IDisposable
             var entry = Assert.Single(log.IncrementalItemsSource);
             Assert.Equal("Orders", entry.Source);
             Assert.Contains("completed", entry.Description);
+        }
+    }
+
+    /// <summary>
+    /// Stores a decision step named <paramref name="name"/> below the task in the server's config
+    /// store, with the given chunks added to its data (the step editors need tool connection
+    /// registrations that are not built).
+    /// </summary>
+    private static void AddStep(ITask task, string name, params KeyValuePair<string, byte[]>[] chunks)
+    {
+        var data = new ChunkData();
+        data.Add("NAME", Encoding.Default.GetBytes(name + "\0"));
+        foreach (var chunk in chunks)
+            data.Add(chunk.Key, chunk.Value);
+        var store = ServerState.Get("localhost").ConfigStore;
+        store.CreateEntry(ENTRYTYPE.ET_CONDITION, Guid.NewGuid(), out var step);
+        store.Save(step, new IWENTRYID { etEntryType = (ENTRYTYPE)task.EntryId.Scope, guidEntryType = task.EntryId.Type, dwSeqID = task.EntryId.Id }, 0, data.ToBytes());
+    }
+
+    [Fact]
+    public void PastedTasks_AppearWithTheirSteps()
+    {
+        var login = NewLoginService("admin");
+        using (var session = login.LoginUser("localhost", Secure("secret"), LogonType.Internal, true))
+        {
+            var finance = session.RootFolder.CreateSubFolder("Finance");
+            foreach (var name in new[] { "Payroll", "Ledger" })
+            {
+                var task = finance.CreateEmptyTask(name);
+                task.Save();
+                AddStep(task, "Check " + name);
+            }
+            var archive = new FolderApiModel(session.RootFolder.CreateSubFolder("Archive"), tasks => { });
+
+            archive.CopyTasks(new FolderApiModel(finance, tasks => { }).Tasks);
+        }
+
+        using (var session = login.LoginUser("localhost", Secure("secret"), LogonType.Internal, true))
+        {
+            var copies = session.RootFolder.Folders["Archive"].Tasks.OrderBy(t => t.Name).ToList();
+            Assert.Equal(new[] { "Ledger", "Payroll" }, copies.Select(t => t.Name));
+            Assert.Equal(new[] { "Check Ledger", "Check Payroll" }, copies.Select(t => t.LoadTaskDesignFromStore().Steps.Single().Name));
+        }
+    }
+
+    [Fact]
+    public void EventLog_OfOneTaskAndWithoutFilter()
+    {
+        var login = NewLoginService("admin");
+        using (var session = login.LoginUser("localhost", Secure("secret"), LogonType.Internal, true))
+        {
+            var invoices = session.RootFolder.CreateEmptyTask("Invoices");
+            invoices.Save();
+            var receipts = session.RootFolder.CreateEmptyTask("Receipts");
+            receipts.Save();
+            invoices.NewTaskRun().RunSync();
+            receipts.NewTaskRun().RunSync();
+            var log = new EventLogEntries(session);
+
+            // The event log model names the task it was opened for by this guid.
+            log.TaskLoggingGuid = log.GuidConverter(invoices.EntryId.Id);
+            log.Init();
+            log.IncrementalItemsSource.LoadMoreItems(10);
+            Assert.Equal(new[] { "Invoices" }, log.IncrementalItemsSource.Select(e => e.Source).Distinct());
+
+            log.TaskLoggingGuid = null;
+            log.Init();
+            log.IncrementalItemsSource.LoadMoreItems(10);
+            Assert.Superset(new HashSet<string> { "Invoices", "Receipts" }, new HashSet<string>(log.IncrementalItemsSource.Select(e => e.Source)));
         }
     }
 
