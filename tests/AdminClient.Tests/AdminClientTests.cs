@@ -189,6 +189,41 @@ public class AdminClientTests : IDisposable
         }
     }
 
+    /// <summary>Chunked data as the stores keep it: id, length, bytes, padded to four bytes.</summary>
+    private static byte[] Chunks(params KeyValuePair<int, byte[]>[] chunks) =>
+        chunks.SelectMany(c => BitConverter.GetBytes(c.Key).Concat(BitConverter.GetBytes(c.Value.Length)).Concat(c.Value).Concat(new byte[(4 - c.Value.Length % 4) % 4])).ToArray();
+
+    /// <summary>A memory provider definition of a step that names a repository (RPIN).</summary>
+    private static KeyValuePair<int, byte[]> Provider(int number, IEntryId repository) =>
+        new KeyValuePair<int, byte[]>(8000 + number, Chunks(
+            new KeyValuePair<int, byte[]>(ChunkData.ChunkId("MPCL"), Guid.NewGuid().ToByteArray()),
+            new KeyValuePair<int, byte[]>(ChunkData.ChunkId("RPIN"), BitConverter.GetBytes((int)repository.Scope).Concat(repository.Type.ToByteArray()).Concat(BitConverter.GetBytes(repository.Id)).ToArray())));
+
+    [Fact]
+    public void SelectingATaskForExport_SelectsTheRepositoriesItsStepsUse()
+    {
+        var login = NewLoginService("admin");
+        using (var session = login.LoginUser("localhost", Secure("secret"), LogonType.Internal, true))
+        {
+            var customers = session.Repositories.Create("Customers");
+            var products = session.Repositories.Create("Products");
+            session.Repositories.Create("Suppliers");
+            var task = session.RootFolder.CreateEmptyTask("Shipping");
+            task.Save();
+            AddStep(task, "Look up", new KeyValuePair<string, byte[]>("MEMD", Chunks(
+                new KeyValuePair<int, byte[]>(ChunkData.ChunkId("MPNM"), BitConverter.GetBytes(2)),
+                Provider(0, customers.EntryId),
+                Provider(1, products.EntryId))));
+            var items = new ExportedItems(session);
+            var context = new ExportContext(null);
+            var repositories = items.GetRepositories(context);
+
+            items.GetFoldersAndTasks(context)[0].Children.Single(c => c.Name == "Shipping").Selected = true;
+
+            Assert.Equal(new[] { "Customers", "Products" }, repositories.Where(r => r.Selected).Select(r => r.Name));
+        }
+    }
+
     [Fact]
     public void StoredPasswords_DecryptToWhatWasEncrypted()
     {

@@ -111,7 +111,7 @@ namespace BPAClientServices.Model
             _selected = selected;
             OnPropertyChanged(nameof(Selected));
             if (IsTask)
-                RepositoriesCheckRequested?.Invoke(this, new CheckRepositoriesArgs { Repositories = Enumerable.Empty<FennoRen.Bpa.BpaApi.IEntryId>(), Selected = selected });
+                RepositoriesCheckRequested?.Invoke(this, new CheckRepositoriesArgs { Repositories = ((FennoRen.Bpa.BpaApi.ITask)BpaItem).LoadTaskDesignFromStore().Steps.SelectMany(s => s.Repositories).ToList(), Selected = selected });
             if (Children == null)
                 return;
             foreach (var child in Children)
