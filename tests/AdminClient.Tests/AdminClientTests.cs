@@ -8,6 +8,7 @@ using System.ServiceModel.Description;
 using BPAClientServices;
 using BPAClientServices.Model;
 using BPAClientServices.Model.Workspace;
+using BPAClientServices.ViewModelBase.Services;
 using BPAClientServices.Wrappers;
 using Syncfusion.Data;
 using FennoRen.Bpa.BpaApi;
@@ -221,6 +222,31 @@ public class AdminClientTests : IDisposable
             items.GetFoldersAndTasks(context)[0].Children.Single(c => c.Name == "Shipping").Selected = true;
 
             Assert.Equal(new[] { "Customers", "Products" }, repositories.Where(r => r.Selected).Select(r => r.Name));
+        }
+    }
+
+    [Fact]
+    public void ImportIntoAFolderTakesTheTasks_WithoutAFolderNoTasks()
+    {
+        var login = NewLoginService("admin");
+        var file = Path.Combine(_dir, "billing.tks");
+        using (var session = login.LoginUser("localhost", Secure("secret"), LogonType.Internal, true))
+        {
+            var billing = session.RootFolder.CreateSubFolder("Billing");
+            var tasks = new[] { billing.CreateEmptyTask("Dunning"), billing.CreateEmptyTask("Statements") };
+            foreach (var task in tasks)
+                task.Save();
+            session.ImportExport.NewExporter(tasks.Select(t => t.EntryId)).Export(file);
+            var import = new ImportedItemsValueExtractor(new FolderUtils(session), session);
+
+            import.Import(file, (IRegularFolder)session.RootFolder.CreateSubFolder("Imported"));
+            import.Import(file, null);
+        }
+
+        using (var session = login.LoginUser("localhost", Secure("secret"), LogonType.Internal, true))
+        {
+            Assert.Equal(new[] { "Dunning", "Statements" }, session.RootFolder.Folders["Imported"].Tasks.Select(t => t.Name).OrderBy(n => n));
+            Assert.DoesNotContain(session.RootFolder.Tasks, t => t.Name == "Dunning" || t.Name == "Statements");
         }
     }
 

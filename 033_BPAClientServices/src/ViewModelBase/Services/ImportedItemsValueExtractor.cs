@@ -9,15 +9,18 @@ namespace BPAClientServices.ViewModelBase.Services
     /// <summary>
     /// Imports an export file into a folder through the folder's task set importer and passes the
     /// importer's progress, the question which existing objects to replace, and the end of the
-    /// import on to the import dialog.
+    /// import on to the import dialog. With no folder only the file's global objects are imported
+    /// (no tasks), through the importer of the root folder.
     /// </summary>
     public class ImportedItemsValueExtractor : IImportedItemsValueExtractor
     {
         private readonly IFolderUtils _folderUtils;
+        private readonly IBpaSession _session;
 
-        public ImportedItemsValueExtractor(IFolderUtils folderUtils)
+        public ImportedItemsValueExtractor(IFolderUtils folderUtils, IBpaSession session)
         {
             _folderUtils = folderUtils;
+            _session = session;
         }
 
         public event Func<bool> OnDisableOnImport;
@@ -29,7 +32,7 @@ namespace BPAClientServices.ViewModelBase.Services
 
         public void Import(string path, IRegularFolder folder)
         {
-            var importer = folder.NewTaskSetImporter();
+            var importer = (folder ?? (IRegularFolder)_session.RootFolder).NewTaskSetImporter();
             var progress = importer.ImportProgressHandlers;
             progress.OnStepIt = n => OnStepIt?.Invoke(n);
             progress.OnSetRange = (min, max) => OnSetRange?.Invoke(min, max);
@@ -45,7 +48,7 @@ namespace BPAClientServices.ViewModelBase.Services
                 var objects = entries.Select(e => new ObjectToReplace(e)).ToList();
                 handler(folderPath, objects, ref cancelImport);
             };
-            importer.Import(path, true);
+            importer.Import(path, folder != null);
         }
     }
 }
