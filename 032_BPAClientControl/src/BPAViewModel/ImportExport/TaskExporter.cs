@@ -26,14 +26,14 @@ namespace BPAClientControl.BPAViewModel.ImportExport
 
         public event EventHandler OnEmptySet;
 
-        /// <summary>The ids of the selected items, parents before their children.</summary>
+        /// <summary>The ids of the selected items; a selected folder's items go with it and are not named again.</summary>
         public static IEnumerable<IEntryId> SelectedIds(IEnumerable<ExportedItem> items)
         {
             foreach (var item in items)
             {
                 if (item.Selected && item.Id != null)
                     yield return item.Id;
-                if (item.Children != null)
+                else if (item.Children != null)
                     foreach (var id in SelectedIds(item.Children))
                         yield return id;
             }
