@@ -33,7 +33,7 @@ FILEREF = '  <data name="{0}" type="System.Resources.ResXFileRef, System.Windows
 
 os.makedirs(os.path.join(src, "Resources"), exist_ok=True)
 out = [HEAD]
-pat = re.compile(r"/// <summary>\s*\n((?:\s*///.*\n)*?)\s*/// </summary>\s*\n\s*internal static (string|System\.Drawing\.Bitmap) (\w+) \{")
+pat = re.compile(r"/// <summary>\s*\n((?:\s*///.*\n)*?\s*///.*?)</summary>\s*\n\s*internal static (string|System\.Drawing\.Bitmap) (\w+) \{")
 for m in pat.finditer(designer):
     doc, kind, name = m.groups()
     if kind == "string":
