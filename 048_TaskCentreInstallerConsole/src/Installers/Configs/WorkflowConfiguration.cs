@@ -13,7 +13,7 @@ namespace TaskCentre_Installer_Console.Installers.Configs
         public bool IsConfigured()
         {
             if (!InstallationData.IsWorkflowAgentInstalled)
-                return true;
+                return InstallationData.IsAnyWorkflowComponentInstalled;
             try
             {
                 return ServiceController.GetServices().Any(s => s.ServiceName.ToLowerInvariant().Contains("tcwfevprocessor"));
