@@ -11,6 +11,6 @@ bin="$here/bin/Debug"
 mono "$bin/BurnEngine.exe" --make-setup "$TC_STANDIN_STATE/setup" --install "$TC_STANDIN_STATE/install" \
   --configurator "$here/../../049_MeltaTorHostApp/bin/Debug"
 cd "$bin"
-# The console runs "net start|stop W3SVC"; the stand-in next to the host answers.
+# The console runs "net start|stop W3SVC" and, for Help, "iexplore.exe <address>"; the stand-ins next to the host answer.
 export PATH="$bin:$PATH"
 exec xvfb-run -a -s "-screen 0 1024x768x24" mono BurnEngine.exe --setup "$TC_STANDIN_STATE/setup" -- "$@"

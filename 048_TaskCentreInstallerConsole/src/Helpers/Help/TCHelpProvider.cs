@@ -7,7 +7,8 @@ namespace TaskCentre_Installer_Console.Helpers.Help
     internal static class TCHelpProvider
     {
         /// <summary>
-        /// Opens the component's help page in the default browser.
+        /// Opens the component's help page in the default browser; when no program is registered for
+        /// the address, in Internet Explorer, as the product's other help launchers do.
         /// </summary>
         public static void OpenHelp(string url)
         {
@@ -15,7 +16,14 @@ namespace TaskCentre_Installer_Console.Helpers.Help
                 return;
             try
             {
-                Process.Start(url);
+                try
+                {
+                    Process.Start(url);
+                }
+                catch (System.ComponentModel.Win32Exception ex) when (ex.ErrorCode == -2147467259)
+                {
+                    Process.Start("iexplore.exe", url);
+                }
             }
             catch (Exception ex)
             {
