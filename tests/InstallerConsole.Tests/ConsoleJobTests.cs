@@ -47,7 +47,7 @@ namespace InstallerConsole.Tests
 
                 Click(Tile("ClientServer"), "pbRemove_Click");
                 Assert.Contains("uninstall", session.Answer("Yes"));
-                Assert.Contains("uninstallation", session.Answer("OK"));
+                Assert.Contains("uninstallation of these Server and Client of", session.Answer("OK"));
 
                 Assert.Empty(MsiState.ReadProducts());
                 ConsoleSession.WaitUntil(() => Console["ClientServer"]?.ComponentState == ComponentState.NotInstalled);
@@ -83,7 +83,7 @@ namespace InstallerConsole.Tests
                 Microsoft.Win32.Registry.SetValue(@"HKEY_LOCAL_MACHINE\Software\Allador Software\TaskCentre", "LicensingURL", "http://127.0.0.1:9");
                 session.Start();
                 Click(Tile("ClientServer"), "pbInstall_Click");
-                session.Answer("Cancel", f => f.Text.Contains("End User Licence"));
+                Assert.Contains("View the EULA here.", session.Answer("Cancel", f => f.Text.Contains("End User Licence")));
 
                 Assert.Equal(new[] { "SMTPEventInstaller.msi", "TaskCentre_Core.msi" }, MsiState.ReadProducts().Select(p => p.PackageId).OrderBy(p => p));
             }
@@ -129,6 +129,7 @@ namespace InstallerConsole.Tests
                 Assert.Equal("/ParentWindowHandle:" + handle, args);
                 // The console stays locked while the Configurator runs and is given back when it exits.
                 ConsoleSession.WaitUntil(() => Console.componentContainer.Enabled);
+                Assert.Equal(ComponentState.NotInstalled, Console["Workflow"].ComponentState);
             }
         }
 
@@ -142,7 +143,7 @@ namespace InstallerConsole.Tests
                 session.Start();
                 Click(Tile("Workflow"), "pbRepair_Click");
                 Assert.Contains("restart IIS", session.Answer("Yes"));
-                Assert.Contains("maintain", session.Answer("Yes"));
+                Assert.Contains("maintain the installation of multiple components of TaskCentre:\nWorkflow Components", session.Answer("Yes"));
                 Assert.Contains("Repair completed", session.Answer("OK"));
 
                 var workflow = MsiState.ReadProducts().Single(p => p.PackageId == "WorkflowComponents.msi");
@@ -190,7 +191,7 @@ namespace InstallerConsole.Tests
         }
 
         [Fact]
-        public void UnlicensedAgent_TellsTheLicenceDoesNotCoverItsUpgrade()
+        public void DeclinedUpgrade_UnlicensedAgentIsRefusedAndATileUpgradesEverything()
         {
             using (var session = new ConsoleSession(
                 ConsoleSession.Product("TaskCentre_Core.msi", "10.0.6400.0", "Core"),
@@ -209,6 +210,24 @@ namespace InstallerConsole.Tests
                 Click(Tile("SQLTriggerAgent"), "pbInstall_Click");
                 Assert.Contains("not valid", session.Answer("OK"));
                 Assert.All(MsiState.ReadProducts(), p => Assert.Equal(new Version(10, 0, 6400, 0), p.Version));
+
+                Click(Tile("ClientServer"), "pbInstall_Click");
+                Assert.Contains("upgrade", session.Answer("Yes"));
+                Assert.Contains("Upgrade Complete", session.Answer("OK"));
+                Assert.All(MsiState.ReadProducts(), p => Assert.Equal(new Version(10, 0, 6500, 0), p.Version));
+            }
+        }
+
+        [Fact]
+        public void Help_StartsTheHelpAddressOfTheComponent()
+        {
+            using (var session = new ConsoleSession())
+            {
+                session.Start();
+                Click(Tile("SQLTriggerAgent"), "pbHelp_Click");
+                string log = System.IO.Path.Combine(session.State, "browser.log");
+                Assert.Equal("http://www.help-portal.example/help/content/microsoft-sql-server-trigger/configurator/summary.htm",
+                    ConsoleSession.WaitFor(() => System.IO.File.Exists(log) ? System.IO.File.ReadAllText(log).Trim() : null));
             }
         }
 

@@ -4,8 +4,9 @@ using System.Windows.Forms;
 namespace TaskCentre_Installer_Console.Dialogs
 {
     /// <summary>
-    /// The console's message box: the product name replaces [PRODUCTDISPLAYNAME] and the dialog is
-    /// owned by the console window when there is one.
+    /// The console's message box: the product name replaces [PRODUCTDISPLAYNAME], the names the
+    /// caller gives replace [COMPONENTNAMELIST], and the dialog is owned by the console window when
+    /// there is one.
     /// </summary>
     public class MessageDialog : Form
     {
@@ -65,14 +66,15 @@ namespace TaskCentre_Installer_Console.Dialogs
             }
         }
 
-        internal static string Brand(string text)
+        internal static string Brand(string text, params string[] componentNames)
         {
-            return (text ?? string.Empty).Replace("[PRODUCTDISPLAYNAME]", OemData.Instance.ProductName);
+            return (text ?? string.Empty).Replace("[PRODUCTDISPLAYNAME]", OemData.Instance.ProductName)
+                .Replace("[COMPONENTNAMELIST]", string.Join(", ", componentNames));
         }
 
-        public static DialogResult Show(string text, MessageBoxButtons buttons)
+        public static DialogResult Show(string text, MessageBoxButtons buttons, params string[] componentNames)
         {
-            return Show(text, string.Empty, buttons);
+            return Show(text, string.Empty, buttons, componentNames);
         }
 
         public static DialogResult Show(string text, string caption, string unused)
@@ -80,14 +82,14 @@ namespace TaskCentre_Installer_Console.Dialogs
             return Show(text, caption, MessageBoxButtons.OK);
         }
 
-        public static DialogResult Show(string text, string caption, MessageBoxButtons buttons)
+        public static DialogResult Show(string text, string caption, MessageBoxButtons buttons, params string[] componentNames)
         {
             var owner = DialogOwner;
             if (owner != null && owner.InvokeRequired)
             {
-                return (DialogResult)owner.Invoke(new System.Func<DialogResult>(() => Show(text, caption, buttons)));
+                return (DialogResult)owner.Invoke(new System.Func<DialogResult>(() => Show(text, caption, buttons, componentNames)));
             }
-            using (var dialog = new MessageDialog(Brand(text), caption, buttons))
+            using (var dialog = new MessageDialog(Brand(text, componentNames), caption, buttons))
             {
                 return owner != null && !owner.IsDisposed && owner.Visible ? dialog.ShowDialog(owner) : dialog.ShowDialog();
             }

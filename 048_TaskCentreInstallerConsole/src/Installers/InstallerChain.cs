@@ -41,6 +41,8 @@ namespace TaskCentre_Installer_Console.Installers
 
         public string ComponentId => GetMainInstaller().ComponentId;
 
+        public string[] ComponentNames => _installers.Where(i => i.IsComponentInstaller).Select(i => InstallationData.GetComponentNameById(i.ComponentId)).ToArray();
+
         public bool IsUpgrade { get; set; }
 
         public int UpgradedFromBuild { get; set; }

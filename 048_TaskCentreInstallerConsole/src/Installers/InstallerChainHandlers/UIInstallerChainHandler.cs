@@ -47,7 +47,7 @@ namespace TaskCentre_Installer_Console.Installers.InstallerChainHandlers
             UIInvoker.CallInvokeAvare(_console, () =>
             {
                 Finish();
-                MessageDialog.Show(GetFinishedMessage(args, upgrade), MessageBoxButtons.OK);
+                MessageDialog.Show(GetFinishedMessage(args, upgrade), MessageBoxButtons.OK, chain.ComponentNames);
             });
         }
 

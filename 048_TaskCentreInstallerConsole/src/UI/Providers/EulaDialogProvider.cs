@@ -1,7 +1,10 @@
 using System;
+using System.Drawing;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using TaskCentre_Installer_Console.Dialogs;
 using TaskCentre_Installer_Console.Helpers;
+using TaskCentre_Installer_Console.Helpers.Help;
 using TaskCentre_Installer_Console.Installer;
 
 namespace TaskCentre_Installer_Console.UI.Providers
@@ -35,7 +38,15 @@ namespace TaskCentre_Installer_Console.UI.Providers
             Text = Resources1.ShowEULA_Title;
             btnNext.Text = Resources1.Accept;
             EulaText = new TextBox { Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Vertical, Dock = DockStyle.Fill };
-            var footer = new Label { Dock = DockStyle.Bottom, Height = 56, Text = MessageDialog.Brand(standalone ? Resources1.ShowEULA_FooterStandalone : Resources1.ShowEULA_Footer) };
+            var footer = new LinkLabel { Dock = DockStyle.Bottom, Height = 56 };
+            // The footer marks its link as <font color="...">text</font>: shown as that text, a link
+            // in that colour to the EULA of the licensing service.
+            string text = MessageDialog.Brand(standalone ? Resources1.ShowEULA_FooterStandalone : Resources1.ShowEULA_Footer);
+            var link = Regex.Match(text, "<font color=\"(\\w+)\">(.*?)</font>", RegexOptions.IgnoreCase);
+            footer.Text = link.Success ? text.Remove(link.Index, link.Length).Insert(link.Index, link.Groups[2].Value) : text;
+            footer.LinkArea = link.Success ? new LinkArea(link.Index, link.Groups[2].Length) : new LinkArea(0, 0);
+            footer.LinkColor = link.Success ? Color.FromName(link.Groups[1].Value) : footer.LinkColor;
+            footer.LinkClicked += (s, e) => TCHelpProvider.OpenHelp(string.Format(EULAProvider.EulaURL, OemData.Instance.ProductCode, OemData.Instance.VendorCode, OemData.Instance.Lang));
             ContentPanel.Controls.Add(EulaText);
             ContentPanel.Controls.Add(footer);
         }

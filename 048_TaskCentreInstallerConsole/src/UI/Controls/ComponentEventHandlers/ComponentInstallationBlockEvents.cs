@@ -145,7 +145,7 @@ namespace TaskCentre_Installer_Console.UI.Controls.ComponentEventHandlers
 
 			if (MessageDialog.Show(MessageFactory.GetQuestionMessage(GetInstallationComponent(sender),
                 Resources1.AreYouSureToMaintain, Resources1.AreYouSureToMaintainNoComponent, Resources1.AreYouSureToMaintainMultipleComponents),
-				System.Windows.Forms.MessageBoxButtons.YesNo) == System.Windows.Forms.DialogResult.Yes)
+				System.Windows.Forms.MessageBoxButtons.YesNo, GetComponentName(sender)) == System.Windows.Forms.DialogResult.Yes)
 			{
 				SetupAction(sender);
 				// Only Workflow gets the maintenance run; every other component is repaired
