@@ -79,7 +79,7 @@ namespace TaskCentre_Installer_Console
                 Margin = new Padding(0)
             };
 
-            var footer = new Panel { Dock = DockStyle.Bottom, Height = FooterHeight, Padding = new Padding(12, 8, 12, 8) };
+            var footer = new Panel { Dock = DockStyle.Bottom, Height = FooterHeight, Padding = new Padding(12, 8, 12, 8), ForeColor = OemData.Instance.BorderColor };
             _installationPanel = new Panel { Dock = DockStyle.Top, Height = 52, Visible = false };
             _status = new Label { Dock = DockStyle.Top, Height = 20, Text = Resources1.InstallationReadyToStart };
             _progress = new ProgressBar { Dock = DockStyle.Top, Height = 18, Minimum = 0, Maximum = 100 };

@@ -63,6 +63,7 @@ namespace InstallerConsole.Tests
                 Click(Tile("ClientServer"), "pbInstall_Click");
                 var dialog = session.OpenForm(f => f is TaskCentre_Installer_Console.Dialogs.GetTaskCentreKeyDialog);
                 var boxes = ConsoleSession.All(dialog).OfType<CustomTextBox>().OrderBy(b => b.Name).ToList();
+                Assert.All(boxes, b => Assert.True(Math.Abs(b.ForeColor.GetBrightness() - b.BackColor.GetBrightness()) > 0.5f));
                 dialog.Invoke(new Action(() => boxes.ForEach(b => b.Text = new string('A', b.MaxLength))));
                 session.Answer("Next", f => f == dialog);
                 Assert.Contains("Invalid Key", ConsoleSession.All(dialog).OfType<System.Windows.Forms.Label>().Select(l => l.Text));

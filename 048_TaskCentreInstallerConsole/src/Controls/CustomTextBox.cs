@@ -19,7 +19,7 @@ namespace TaskCentre_Installer_Console.Controls
             InitializeComponent();
 
             BackColor = OemData.Instance.TextColor;
-            ForeColor = OemData.Instance.BackgroundColor;
+            ForeColor = OemData.Instance.BorderColor;
         }
 
         protected override void WndProc(ref Message m)

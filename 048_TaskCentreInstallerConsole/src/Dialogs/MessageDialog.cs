@@ -27,7 +27,9 @@ namespace TaskCentre_Installer_Console.Dialogs
                 Text = text,
                 Dock = DockStyle.Fill,
                 Padding = new Padding(16),
-                ForeColor = OemData.Instance.TextColor
+                // The OEM text colour is meant for the border colour's bars; on the background the
+                // border colour is the text colour.
+                ForeColor = OemData.Instance.BorderColor
             };
             var panel = new FlowLayoutPanel { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, Height = 44, Padding = new Padding(8) };
             foreach (var result in ResultsFor(buttons))
