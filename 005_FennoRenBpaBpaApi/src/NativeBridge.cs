@@ -75,14 +75,26 @@ namespace FennoRen.Bpa.BpaApi
     }
 
     /// <summary>
-    /// Builds the variable values chunk of a task run. The native bridge asks the server's
-    /// client connector to encode the values; without that bridge the run cannot carry values.
+    /// Builds the variable values chunk (TVVD) of a task's disabled-state entry: a chunk set whose
+    /// chunk -1 holds the number of values as a DWORD (the default TVVD is the same set with 0),
+    /// and whose chunks 0 to n-1 each hold one variable's value as a chunk set with the variable's
+    /// name (NAME) and its value as text (VVAL), the text form TaskVariable.Save stores. An
+    /// encrypted variable's value is left out (NAME only): it is not written in plain text.
     /// </summary>
     partial class BuildVarValsChunkBuilder
     {
         public byte[] BuildVarVals(IntPtr clientConnector, IEntryId entryId, ITaskVariable[] variables)
         {
-            throw new NotSupportedException("Building the variable values of a task run needs the server's native bridge.");
+            var varVals = new ManagedCData();
+            varVals.AddDWORDChunk(-1, variables.Length);
+            for (var i = 0; i < variables.Length; i++)
+            {
+                var varVal = new ManagedCData().AddName(variables[i].Name);
+                if (!variables[i].IsEncrypted)
+                    varVal.AddTextChunk("VVAL", (variables[i].Value ?? "").ToString());
+                varVals.AddChunk(i, varVal.GetChunkData());
+            }
+            return varVals.GetChunkData();
         }
     }
 }
