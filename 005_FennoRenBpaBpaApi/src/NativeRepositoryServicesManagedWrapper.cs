@@ -45,7 +45,7 @@ namespace FennoRen.Bpa.BpaApi
             IInProcessComRepositoryStoreProvider nativeRepositoryStore,
             ICurrentUserProvider currentUserProvider)
         {
-            var clientConnectorPtr = Marshal.GetComInterfaceForObject(getClientConnector(), typeof(IClientConnector));
+            var clientConnectorPtr = Marshal.GetIUnknownForObject(getClientConnector());
             var chunkStorePtr = Marshal.GetComInterfaceForObject(nativeConfigStore.Store, typeof(IStoreMain));
             var entryStorePtr = Marshal.GetComInterfaceForObject(nativeRepositoryStore.Store, typeof(IStoreMain));
             var iwSchemaId = entryIdFactory.CreateTcIwEntryId(schema.Id).ToInterop();

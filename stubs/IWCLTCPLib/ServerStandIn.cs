@@ -675,9 +675,13 @@ namespace IWCLTCPLib
             return new COMException("Entry not found", SM_E_NOTFOUND);
         }
 
+        // An entry whose type GUID no other entry has (a repository schema) is also found by that
+        // GUID with sequence 0, the way the repository rows name their schema.
         private Entry Find(IWENTRYID id)
         {
-            return _entries.FirstOrDefault(e => Same(e.Id, id)) ?? throw new COMException("Entry not found " + id.etEntryType + " " + id.guidEntryType + " " + id.dwSeqID, SM_E_NOTFOUND);
+            return _entries.FirstOrDefault(e => Same(e.Id, id))
+                ?? (id.dwSeqID == 0 && _entries.Where(e => e.Id.etEntryType == id.etEntryType && e.Id.guidEntryType == id.guidEntryType).Take(2).ToList() is var same && same.Count == 1 ? same[0] : null)
+                ?? throw new COMException("Entry not found " + id.etEntryType + " " + id.guidEntryType + " " + id.dwSeqID, SM_E_NOTFOUND);
         }
 
         public void InitStore(_STORETYPE StoreType) { }

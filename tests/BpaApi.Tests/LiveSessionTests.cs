@@ -332,6 +332,65 @@ public class LiveSessionTests : IDisposable
     }
 
     [Fact]
+    public void NewTaskWithVariablesIsSavedOnItsFirstSave()
+    {
+        using (var session = LogOn("secret"))
+        {
+            var task = session.RootFolder.NewEmptyTask("Invoice");
+            var customer = task.Variables.New("Customer");
+            customer.IsTaskInstance = false;
+            customer.Value = "ACME";
+            customer.Save();
+            task.Save();
+        }
+        using (var session = LogOn("secret"))
+        {
+            Assert.False(session.RootFolder.Tasks["Invoice"].Variables.Single(v => v.Name == "Customer").IsTaskInstance);
+        }
+    }
+
+    private static IRepositorySchema NewCustomerSchema(IRepository repository)
+    {
+        var schema = repository.Schemas.New();
+        schema.Name = "Customer";
+        foreach (var name in new[] { "Id", "Name" })
+        {
+            var property = schema.Properties.New();
+            property.Name = name;
+            property.Type = RepositoryPropertyType.String;
+            property.IsKey = name == "Id";
+            schema.Properties.Add(property);
+        }
+        schema.Save();
+        return schema;
+    }
+
+    [Fact]
+    public void RepositoryRowsAreAddedSearchedExportedAndImported()
+    {
+        var csv = Path.Combine(_dir, "customers.csv");
+        using (var session = LogOn("secret"))
+        {
+            var schema = NewCustomerSchema(session.Repositories.Create("Customers"));
+            var row = schema.NewManualRow();
+            row["Id"] = "C1";
+            row["Name"] = "ACME; Ltd";
+            row.Save();
+            Assert.Equal("ACME; Ltd", schema.FindRows("c1", false, true).Single().OpenEntry().Values["Name"]);
+            schema.ExportCsv(csv, ';', '"', true, null);
+
+            var copy = NewCustomerSchema(session.Repositories.Create("Copy"));
+            copy.ImportCsv(csv, ";", null, true, null);
+            var term = copy.NewFindRowsTerm();
+            term.Column = "Name";
+            term.Operator = "LIKE";
+            term.Value = "ACME%";
+            Assert.Equal("C1", copy.FindRows(new[] { term }).Single().OpenEntry().Values["Id"]);
+            Assert.Equal(1, copy.EntryCount);
+        }
+    }
+
+    [Fact]
     public void ServerStatusGivesTimeAndLoggedOnUsers()
     {
         using (var session = LogOn("secret"))

@@ -316,3 +316,14 @@ internal class NativeTksBasedImporter
         }
     }
 }
+
+namespace FennoRen.Bpa.BpaApi
+{
+    /// <summary>Solution export callback used when no UI is shown; forwards to the given delegate.</summary>
+    internal class ExportDialogNoUICallback
+    {
+        private readonly Func<object, object, string> _callback;
+        public ExportDialogNoUICallback(Func<object, object, string> callback) { _callback = callback; }
+        public string Invoke(object parameters, object root) => _callback?.Invoke(parameters, root);
+    }
+}
