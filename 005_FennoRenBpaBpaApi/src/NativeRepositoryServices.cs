@@ -55,9 +55,9 @@ namespace FennoRen.Bpa.BpaApi
         {
             var text = new string(key);
             var comparison = isCaseSensitive ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase;
+            bool matches(string value) => isExactMatch ? string.Equals(value, text, comparison) : value.IndexOf(text, comparison) >= 0;
             return Rows()
-                .Where(row => (isKeySearch ? row.Data.GetTextChunk("LKP2", "") : Values(row.Id)[columnNumber] ?? "") is var value
-                    && (isExactMatch ? string.Equals(value, text, comparison) : value.IndexOf(text, comparison) >= 0))
+                .Where(row => matches(isKeySearch ? row.Data.GetTextChunk("LKP2", "") : Values(row.Id)[columnNumber] ?? ""))
                 .Select(row => row.Id).ToList();
         }
 
