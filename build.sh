@@ -19,7 +19,8 @@ for t in "${tests[@]}"; do
   set +e
   # MONO_PATH: the assembly's folder plays the program folder for the AppDomains the code
   # creates (Mono gives a new domain the default domain's base, here the runner's folder).
-  MONO_PATH="$(dirname "$t")" timeout 900 xvfb-run -a mono "$runner" "$t" -noshadow -parallel none 2>&1 | tee -a "$log"
+  # MONO_REGISTRY_PATH: each assembly gets a machine registry (HKLM) of its own.
+  MONO_PATH="$PWD/$(dirname "$t")" MONO_REGISTRY_PATH="$(mktemp -d)" timeout 900 xvfb-run -a mono "$runner" "$t" -noshadow -parallel none 2>&1 | tee -a "$log"
   r=${PIPESTATUS[0]}
   set -e
   if [ "$r" -ne 0 ]; then echo "FAILED: $t (exit $r)"; rc=1; fi

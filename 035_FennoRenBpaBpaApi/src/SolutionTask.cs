@@ -7,7 +7,7 @@ namespace FennoRen.Bpa.BpaApi
     /// Wraps a standard task belonging to a package; edits that change the task are refused while
     /// the package is locked, reads pass through.
     /// </summary>
-    internal class SolutionTask : SolutionMember, ISolutionTask
+    internal class SolutionTask : SolutionMember, ISolutionTask, IEntryOriginProvider
     {
         private readonly IStandardTask _inner;
         private readonly SolutionTaskDesignFactory _solutionTaskDesignFactory;
