@@ -7,16 +7,40 @@ using SQLitePCL;
 namespace ZennoRen
 {
     /// <summary>
-    /// Registers the native e_sqlite3 library as the SQLitePCL provider before any connection is
-    /// opened.
+    /// Loads the native e_sqlite3 library by hand and registers it as the SQLitePCL provider before
+    /// any connection is opened.
     /// </summary>
     internal class ZennoRenBatteries
     {
         public static void Init()
         {
-            // The bundle finds the native e_sqlite3 library for the running platform and
-            // architecture (Windows x86/x64/Arm, Linux, macOS) and registers it as the provider.
-            Batteries_V2.Init();
+            // The copy next to this assembly is tried first, so it wins over one found on the
+            // normal DLL search path.
+            IntPtr dll = NativeMethods.LoadLibrary(
+                Path.Combine(
+                    Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location),
+                    "e_sqlite3.dll"));
+
+            if (dll == IntPtr.Zero)
+            {
+                // Fallback: let the system search path find the library.
+                dll = NativeMethods.LoadLibrary("e_sqlite3.dll");
+            }
+
+            if (dll == IntPtr.Zero)
+            {
+                throw new Exception("Failed to load library: e_sqlite3");
+            }
+
+            // SQLitePCL resolves each sqlite3 entry point through GetProcAddress on the loaded
+            // handle.
+            var getFunctionPointer = new GetFunctionPointer(dll);
+            
+            SQLite3Provider_dynamic_cdecl.Setup("e_sqlite3", getFunctionPointer);
+            raw.SetProvider(new SQLite3Provider_dynamic_cdecl());
+            // Freezing stops any later SetProvider call from replacing this provider for the rest
+            // of the process.
+            raw.FreezeProvider(true);
         }
 
         private static class NativeMethods

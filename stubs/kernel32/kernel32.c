@@ -1,10 +1,25 @@
 /*
- * Stand-in for the Windows kernel32.dll calls the BPA API makes under Mono (FileTimeToSystemTime),
- * built as libkernel32-standin.so and mapped by FennoRen.Bpa.BpaApi.dll.config. A FILETIME counts
- * 100-nanosecond intervals since 1601-01-01 UTC; the SYSTEMTIME is the same instant, broken down
- * in the proleptic Gregorian calendar.
+ * Stand-in for the Windows kernel32.dll calls made under Mono: FileTimeToSystemTime (the BPA API,
+ * mapped by FennoRen.Bpa.BpaApi.dll.config) and LoadLibrary/GetProcAddress/FreeLibrary (010's
+ * e_sqlite3 loader, mapped by ZennoRen.dll.config), built as libkernel32-standin.so. A FILETIME
+ * counts 100-nanosecond intervals since 1601-01-01 UTC; the SYSTEMTIME is the same instant, broken
+ * down in the proleptic Gregorian calendar. LoadLibrary("<dir>/<name>.dll") loads the platform's
+ * lib<name>.so where NuGet puts it beside an assembly (<dir>/runtimes/<rid>/native); a bare
+ * "<name>.dll" loads lib<name>.so from the library search path.
  */
+#include <dlfcn.h>
 #include <stdint.h>
+#include <stdio.h>
+#include <string.h>
+#include <strings.h>
+
+#if defined(__aarch64__)
+#define RID "linux-arm64"
+#elif defined(__i386__)
+#define RID "linux-x86"
+#else
+#define RID "linux-x64"
+#endif
 
 typedef struct {
     uint32_t dwLowDateTime;
@@ -60,4 +75,30 @@ int32_t FileTimeToSystemTime(const FILETIME *fileTime, SYSTEMTIME *systemTime)
     systemTime->wSecond = (uint16_t)(rem % 60);
     systemTime->wMilliseconds = (uint16_t)(ms % 1000);
     return 1;
+}
+
+void *LoadLibrary(const char *fileName)
+{
+    const char *slash = strrchr(fileName, '/');
+    const char *name = slash ? slash + 1 : fileName;
+    size_t len = strlen(name);
+    char path[4096];
+    if (len > 4 && strcasecmp(name + len - 4, ".dll") == 0)
+        len -= 4;
+    if (slash)
+        snprintf(path, sizeof path, "%.*sruntimes/" RID "/native/lib%.*s.so",
+                 (int)(name - fileName), fileName, (int)len, name);
+    else
+        snprintf(path, sizeof path, "lib%.*s.so", (int)len, name);
+    return dlopen(path, RTLD_NOW);
+}
+
+void *GetProcAddress(void *module, const char *procName)
+{
+    return dlsym(module, procName);
+}
+
+int32_t FreeLibrary(void *module)
+{
+    return dlclose(module) == 0;
 }
