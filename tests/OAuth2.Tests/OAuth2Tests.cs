@@ -41,10 +41,12 @@ namespace OAuth2.Tests
             Assert.InRange(connection.Tokens().AccessTokenExpiry, DateTime.Now.AddMinutes(59), DateTime.Now.AddMinutes(61));
         }
 
+        // Code redemption, then two refreshes: the third token call to one provider answers too
+        // (each call gives its connection back).
         [Fact]
         public void RefreshTokenReturnsNewTokens()
         {
-            var old = IssueRefreshToken();
+            var old = new TokenRefresher().RefreshToken(ClientId, _server.TokenEndpoint, IssueRefreshToken()).RefreshToken;
 
             var tokens = new TokenRefresher().RefreshToken(ClientId, _server.TokenEndpoint, old);
 

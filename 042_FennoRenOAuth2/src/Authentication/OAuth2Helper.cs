@@ -182,7 +182,12 @@ namespace FennoRen.OAuth2.Authentication
           {
               // Non-success HTTP statuses arrive as WebException; the body is read to get the
               // provider's error.
-              var errorText = new StreamReader(webException.Response.GetResponseStream()).ReadToEnd();
+              string errorText;
+              using (var errorResponse = webException.Response)
+              using (var errorStream = errorResponse.GetResponseStream())
+              {
+                  errorText = new StreamReader(errorStream).ReadToEnd();
+              }
 
               try
               {
@@ -209,24 +214,28 @@ namespace FennoRen.OAuth2.Authentication
               throw new ApplicationException("An error occurred while requesting a new access token", exception);
           }
 
-          var responseText = new StreamReader(webResponse.GetResponseStream()).ReadToEnd();
+          using (webResponse)
+          using (var responseStream = webResponse.GetResponseStream())
+          {
+              var responseText = new StreamReader(responseStream).ReadToEnd();
 
-          // Check to see what content type the token request responded with
-          var contentType = new ContentType(webResponse.ContentType);
+              // Check to see what content type the token request responded with
+              var contentType = new ContentType(webResponse.ContentType);
 
-          // MediaType has no parameters, so "application/json; charset=utf-8" matches here.
-          if (contentType.MediaType == "application/json")
-          {
-              return JsonConvert.DeserializeObject<TokenResponse>(responseText);
-          }
-          else if (contentType.MediaType == "text/plain")
-          {
-              // Plain-text replies are form-encoded key/value pairs.
-              return TokenStringToTokenResponse(responseText);
-          }
-          else
-          {
-              throw new ApplicationException("The returned content was not in the expected format (JSON or Plain Text)");
+              // MediaType has no parameters, so "application/json; charset=utf-8" matches here.
+              if (contentType.MediaType == "application/json")
+              {
+                  return JsonConvert.DeserializeObject<TokenResponse>(responseText);
+              }
+              else if (contentType.MediaType == "text/plain")
+              {
+                  // Plain-text replies are form-encoded key/value pairs.
+                  return TokenStringToTokenResponse(responseText);
+              }
+              else
+              {
+                  throw new ApplicationException("The returned content was not in the expected format (JSON or Plain Text)");
+              }
           }
       }
 
@@ -282,7 +291,12 @@ namespace FennoRen.OAuth2.Authentication
           }
           catch (WebException webException)
           {
-              var errorText = new StreamReader(webException.Response.GetResponseStream()).ReadToEnd();
+              string errorText;
+              using (var errorResponse = webException.Response)
+              using (var errorStream = errorResponse.GetResponseStream())
+              {
+                  errorText = new StreamReader(errorStream).ReadToEnd();
+              }
 
               try
               {
@@ -305,18 +319,22 @@ namespace FennoRen.OAuth2.Authentication
               throw new ApplicationException("An error occurred while refreshing the access token", exception);
           }
 
-          var responseText = new StreamReader(webResponse.GetResponseStream()).ReadToEnd();
-
-          // Check to see what content type the token request responded with
-          var contentType = new ContentType(webResponse.ContentType);
-
-          if (contentType.MediaType == "application/json")
+          using (webResponse)
+          using (var responseStream = webResponse.GetResponseStream())
           {
-              return JsonConvert.DeserializeObject<TokenResponse>(responseText);
-          }
-          else
-          {
-              throw new ApplicationException("The returned content was not in the expected format (JSON)");
+              var responseText = new StreamReader(responseStream).ReadToEnd();
+
+              // Check to see what content type the token request responded with
+              var contentType = new ContentType(webResponse.ContentType);
+
+              if (contentType.MediaType == "application/json")
+              {
+                  return JsonConvert.DeserializeObject<TokenResponse>(responseText);
+              }
+              else
+              {
+                  throw new ApplicationException("The returned content was not in the expected format (JSON)");
+              }
           }
       }
 
