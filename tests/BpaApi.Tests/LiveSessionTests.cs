@@ -349,16 +349,4 @@ public class LiveSessionTests : IDisposable
             Assert.Empty(running);
         }
     }
-
-    [Fact(Skip = "EventLogSettings reads its password chunk with the placeholder key <PS_USRPASS_KEY>, which the chunk codec refuses (keys are 21 characters); no key is made up")]
-    public void ServerOptionsAreRead()
-    {
-        using (var session = LogOn("secret"))
-        {
-            var options = session.Options;
-            Assert.Equal(4, options.ServerSettings.TaskThreads);
-            Assert.Equal(336, options.RunTimeAndMaintSettings.RuntimeData.RgbAllowedTimeSlice.Length);
-            Assert.Equal(string.Empty, options.NotificationSettings.FromAddress);
-        }
-    }
 }
