@@ -1092,7 +1092,7 @@ namespace BPAClientControl.BPAViewModel
     public async Task PasteAsync(FolderViewModel target)
     {
       // Nothing is pasted when the clipboard holds no copy or cut.
-      if (this._clipboardManager.Operation == ClipboardOperation.None)
+      if (this._clipboardManager.Operation == ClipboardOperation.NotSet)
         return;
       if (this._clipboardManager.Tasks.Any<TaskViewModel>((Func<TaskViewModel, bool>) (e => e.IsDeleted)))
       {
