@@ -14,8 +14,8 @@ using Xunit;
 
 /// <summary>
 /// The admin client's services (033) that run without WPF, against the task server stand-in
-/// (stubs/IWCLTCPLib): logon (J12) and the stored password encryption. The folder tree models
-/// (J13) implement an interface with a WPF type (Visibility) and do not load under Mono.
+/// (stubs/IWCLTCPLib): logon and the stored password encryption. The folder tree models
+/// of the task tree implement an interface with a WPF type (Visibility) and do not load under Mono.
 /// </summary>
 public class AdminClientTests : IDisposable
 {

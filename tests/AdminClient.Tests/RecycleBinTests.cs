@@ -9,7 +9,7 @@ using Xunit;
 using Task = System.Threading.Tasks.Task;
 
 /// <summary>
-/// The recycle bin of the task tree (J13): recycled tasks are listed newest first, emptying the
+/// The recycle bin of the task tree: recycled tasks are listed newest first, emptying the
 /// bin clears it. API calls go through the task processor, here one that runs them at once.
 /// </summary>
 public class RecycleBinTests

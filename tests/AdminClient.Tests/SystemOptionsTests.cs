@@ -9,7 +9,7 @@ using OAuth2CCW;
 using Xunit;
 
 /// <summary>
-/// System options with SMTP and OAuth2 (J14): the options model reads the server options, the
+/// System options with SMTP and OAuth2: the options model reads the server options, the
 /// SMTP dialog's values are taken over and OK writes them back, where a new options model reads
 /// them again. The server options are a property bag (any interface: properties keep their
 /// values, interface-typed properties are bags themselves, lists are empty).

@@ -11,7 +11,7 @@ using Xunit;
 /// <summary>
 /// The admin client's view library (032) where it runs without WPF (Mono has no
 /// PresentationFramework): the export of tool connections and the event log's saved filters
-/// (J14). The view models that hold WPF types (ClientModel, designer, dialogs) are followed
+/// (dialogs). The view models that hold WPF types (ClientModel, designer, dialogs) are followed
 /// through the code only (see the README).
 /// </summary>
 public class AdminViewsTests

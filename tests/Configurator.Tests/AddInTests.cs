@@ -38,7 +38,7 @@ namespace Configurator.Tests
             });
         }
 
-        // J5: the runtimes are installed only after their licence is accepted, and removed again.
+        // MSRS: the runtimes are installed only after their licence is accepted, and removed again.
         [Fact]
         public void Msrs_InstallsAfterTheLicenceIsAcceptedAndUninstalls()
         {
@@ -96,7 +96,7 @@ namespace Configurator.Tests
             }
         }
 
-        // J6: an earlier release's runtime is told apart, and the built-in one is installed and removed.
+        // Crystal: an earlier release's runtime is told apart, and the built-in one is installed and removed.
         [Fact]
         public void Crystal_TellsRuntimesApartAndInstallsTheBuiltInOne()
         {
@@ -130,7 +130,7 @@ namespace Configurator.Tests
             }
         }
 
-        // J7: the global page and one page per SQL Server instance, each with its own state.
+        // SQL Trigger: the global page and one page per SQL Server instance, each with its own state.
         [Fact]
         public void SqlTrigger_ShowsOnePagePerInstanceWithItsState()
         {

@@ -38,7 +38,7 @@ namespace Configurator.Tests
             Product.Ensure();
         }
 
-        // J1: the add-ins beside the exe are loaded, ordered, initialised and shown as one tree.
+        // Start: the add-ins beside the exe are loaded, ordered, initialised and shown as one tree.
         [Fact]
         public void Start_LoadsTheAddInsAndShowsTheirModuleTree()
         {
@@ -97,7 +97,7 @@ namespace Configurator.Tests
             Assert.Equal(604u, error.ResourceId);
         }
 
-        // J2: the Client pages, and UPGRADE rewriting the iwntypen redirects.
+        // Client add-in: the Client pages, and UPGRADE rewriting the iwntypen redirects.
         [Fact]
         public void Client_UpgradeRewritesTheIwntypenRedirects()
         {
@@ -123,7 +123,7 @@ namespace Configurator.Tests
             }
         }
 
-        // J4: the SMS prerequisites follow the features DISM reports, and enabling one updates the page.
+        // SMS add-in: the SMS prerequisites follow the features DISM reports, and enabling one updates the page.
         [Fact]
         public void Sms_EnablingAFeatureThroughTheFlowUpdatesThePage()
         {
@@ -229,7 +229,7 @@ namespace Configurator.Tests
             Assert.Throws<ArgumentException>(() => language.GetDisplayDescription("NoSuchOperation"));
         }
 
-        // J8: the new store password must have the edition's minimum length.
+        // Shared: the new store password must have the edition's minimum length.
         [Fact]
         public void SetCredentials_RefusesAPasswordShorterThanTheEditionMinimum()
         {

@@ -43,7 +43,7 @@ namespace Configurator.Tests
             Product.Ensure();
         }
 
-        // J8: IIS is detected, and a web application is created, found and removed again.
+        // Shared: IIS is detected, and a web application is created, found and removed again.
         [Fact]
         public void Iis_DetectsAndCreatesAndRemovesAWebApplication()
         {
@@ -75,7 +75,7 @@ namespace Configurator.Tests
             Assert.False(Directory.Exists(storage.Location));
         }
 
-        // J8: service and interactive logons are checked against the account's rights.
+        // Shared: service and interactive logons are checked against the account's rights.
         [Fact]
         public void Logon_ChecksTheAccountTheWayItIsWritten()
         {
