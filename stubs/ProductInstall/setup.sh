@@ -1,7 +1,9 @@
 #!/usr/bin/env bash
 # Stand-in for the product's setup (outside the project): lays out a sample product install that
 # the Configurator (049, TCConfig.exe) works on, and registers it in Mono's registry the way setup
-# registers it (HKLM\SOFTWARE\Allador Software\TaskCentre: OEMEXEPath, InsDefPath).
+# registers it (HKLM\SOFTWARE\Allador Software\TaskCentre: OEMEXEPath, InsDefPath); HKLM is in
+# $MONO_REGISTRY_PATH when set, as Mono reads it (start the Configurator with the same), otherwise in
+# Mono's one shared folder.
 #   usage: stubs/ProductInstall/setup.sh [install folder]   (default: /tmp/tcinstall)
 # The folder gets empty program files (client, server, regtool, SMS add-in), the client and
 # regtool .exe.config files with an iwntypen binding redirect, a stand-in iwntypen.dll, the
@@ -58,4 +60,4 @@ MinPasswordLength=8
 LicenseFile.ENG=licence.rtf
 INI
 csharp -e "Microsoft.Win32.Registry.SetValue(@\"HKEY_LOCAL_MACHINE\\SOFTWARE\\Allador Software\\TaskCentre\", \"OEMEXEPath\", \"$install/iwtskcntr.exe\"); Microsoft.Win32.Registry.SetValue(@\"HKEY_LOCAL_MACHINE\\SOFTWARE\\Allador Software\\TaskCentre\", \"InsDefPath\", \"$install/insdef.dat\");"
-echo "Sample product registered at $install"
+echo "Sample product registered at $install (HKLM: ${MONO_REGISTRY_PATH:-the shared registry folder of Mono})"
