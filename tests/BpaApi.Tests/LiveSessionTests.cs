@@ -4,7 +4,9 @@ using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using FennoRen.Bpa.BpaApi;
+using FennoRen.Bpa.BpaApi.CoreInfrastructure;
 using FennoRen.Bpa.BpaApi.NoExternalDependencies;
+using Microsoft.Win32;
 using Xunit;
 
 // Every BPA API object attaches the assembly resolver, whose cache is process-wide and not made
@@ -344,6 +346,65 @@ public class LiveSessionTests : IDisposable
     }
 
     [Fact]
+    public void NewTaskWithVariablesIsSavedOnItsFirstSave()
+    {
+        using (var session = LogOn("secret"))
+        {
+            var task = session.RootFolder.NewEmptyTask("Invoice");
+            var customer = task.Variables.New("Customer");
+            customer.IsTaskInstance = false;
+            customer.Value = "ACME";
+            customer.Save();
+            task.Save();
+        }
+        using (var session = LogOn("secret"))
+        {
+            Assert.False(session.RootFolder.Tasks["Invoice"].Variables.Single(v => v.Name == "Customer").IsTaskInstance);
+        }
+    }
+
+    private static IRepositorySchema NewCustomerSchema(IRepository repository)
+    {
+        var schema = repository.Schemas.New();
+        schema.Name = "Customer";
+        foreach (var name in new[] { "Id", "Name" })
+        {
+            var property = schema.Properties.New();
+            property.Name = name;
+            property.Type = RepositoryPropertyType.String;
+            property.IsKey = name == "Id";
+            schema.Properties.Add(property);
+        }
+        schema.Save();
+        return schema;
+    }
+
+    [Fact]
+    public void RepositoryRowsAreAddedSearchedExportedAndImported()
+    {
+        var csv = Path.Combine(_dir, "customers.csv");
+        using (var session = LogOn("secret"))
+        {
+            var schema = NewCustomerSchema(session.Repositories.Create("Customers"));
+            var row = schema.NewManualRow();
+            row["Id"] = "C1";
+            row["Name"] = "ACME; Ltd";
+            row.Save();
+            Assert.Equal("ACME; Ltd", schema.FindRows("c1", false, true).Single().OpenEntry().Values["Name"]);
+            schema.ExportCsv(csv, ';', '"', true, null);
+
+            var copy = NewCustomerSchema(session.Repositories.Create("Copy"));
+            copy.ImportCsv(csv, ";", null, true, null);
+            var term = copy.NewFindRowsTerm();
+            term.Column = "Name";
+            term.Operator = "LIKE";
+            term.Value = "ACME%";
+            Assert.Equal("C1", copy.FindRows(new[] { term }).Single().OpenEntry().Values["Id"]);
+            Assert.Equal(1, copy.EntryCount);
+        }
+    }
+
+    [Fact]
     public void ServerStatusGivesTimeAndLoggedOnUsers()
     {
         using (var session = LogOn("secret"))
@@ -359,6 +420,31 @@ public class LiveSessionTests : IDisposable
                 sink.RequestStatusList();
             }
             Assert.Empty(running);
+        }
+    }
+
+    [Fact]
+    public void ToolConnectionsAreAddedListedUpdatedAndDeleted()
+    {
+        // The file management tool (017) registered as a provider whose class is the key scope its
+        // repository gives its connections, with the assembly that keeps them.
+        var tool = new Guid("{A031340C-3F9D-4FBD-8E33-3813B376D60B}");
+        var machine = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32);
+        using (var provider = machine.CreateSubKey(@"SOFTWARE\Allador Software\TaskCentre\Providers\" + tool.ToString("B")))
+            provider.SetValue("ProviderGlobalCLSID", tool.ToString("B"));
+        using (var stub = machine.CreateSubKey(@"CLSID\" + tool.ToString("B") + @"\ToolStub"))
+            stub.SetValue("AssemblyPath", typeof(Tool.ToolConnectionInfo).Assembly.Location);
+        using (var session = LogOn("secret"))
+        {
+            var connections = ((BpaSessionBase)session).ToolConnections;
+            connections.NewConnection(tool, new Tool.ToolConnectionInfo { Name = "Share" }).Add();
+            var listed = connections.GetConnectionsForProvider(tool).Single().Connection;
+            Assert.Equal("Share", listed.Header.DisplayName);
+            ((Tool.ToolConnectionInfo)listed.Settings).Name = "Archive";
+            listed.Update();
+            Assert.Equal("Archive", connections.GetConnectionsForProvider(tool).Single().Connection.Header.DisplayName);
+            listed.Delete();
+            Assert.Empty(connections.GetConnectionsForProvider(tool));
         }
     }
 }
