@@ -431,6 +431,8 @@ namespace IWCLTCPLib
     public class ServerConnector
     {
         private const int E_NOTFOUND = unchecked((int)0x80041205);
+        /// <summary>HRESULT of a variable the context does not hold (the BPA API's accessors catch it).</summary>
+        private const int VARIABLE_NOT_FOUND = unchecked((int)0x80041501);
         /// <summary>HRESULT with which the server refuses a licence key it does not accept.</summary>
         public const int LIC_E_INVALIDKEY = unchecked((int)0x80041191);
         private readonly ServerState _server;
@@ -631,7 +633,7 @@ namespace IWCLTCPLib
         public void GetVariable(string bstrContext, string bstrVarName, out object pVarVal)
         {
             if (!_variables.TryGetValue(bstrContext + "\\" + bstrVarName, out pVarVal))
-                throw new COMException("Variable not found: " + bstrVarName, E_NOTFOUND);
+                throw new COMException("Variable not found: " + bstrVarName, VARIABLE_NOT_FOUND);
         }
 
         public void RenameVariable(string bstrContext, string bstrVarName, string bstrNewVarName)

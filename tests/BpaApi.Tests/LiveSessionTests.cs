@@ -359,7 +359,9 @@ public class LiveSessionTests : IDisposable
         }
         using (var session = LogOn("secret"))
         {
-            Assert.False(session.RootFolder.Tasks["Invoice"].Variables.Single(v => v.Name == "Customer").IsTaskInstance);
+            var customer = session.RootFolder.Tasks["Invoice"].Variables.Single(v => v.Name == "Customer");
+            Assert.False(customer.IsTaskInstance);
+            Assert.Equal("ACME", customer.Value);
         }
     }
 

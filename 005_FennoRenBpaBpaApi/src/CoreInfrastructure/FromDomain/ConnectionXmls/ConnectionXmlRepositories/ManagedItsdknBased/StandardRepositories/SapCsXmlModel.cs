@@ -1,7 +1,8 @@
 namespace FennoRen.Bpa.BpaApi.CoreInfrastructure.FromDomain.ConnectionXmls.ConnectionXmlRepositories.ManagedItsdknBased.StandardRepositories
 {
     /// <summary>
-    /// Stand-in for the SAP Business One tool's connection model (the tool is not in the sources).
+    /// The SAP Business One tool's connection model as its repository builds it: empty, since the
+    /// tool and its fields are not in the sources.
     /// </summary>
     internal static class SapCsXmlModel
     {
