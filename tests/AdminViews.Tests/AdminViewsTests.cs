@@ -24,6 +24,20 @@ public class AdminViewsTests
     }
 
     [Fact]
+    public void ViewDictionaries_AreWhereThePackUrisOfTheCodeName()
+    {
+        // 034's App.xaml merges /BPAClientControl;component/Themes/Generic.xaml, 033 loads
+        // .../BPAView/Templates/BPATools/DecisionTool.xaml; WPF finds them by these resource names.
+        var assembly = typeof(ConnectionExporter).Assembly;
+        using (var reader = new System.Resources.ResourceReader(assembly.GetManifestResourceStream("BPAClientControl.g.resources")))
+        {
+            var names = reader.Cast<System.Collections.DictionaryEntry>().Select(e => (string)e.Key).ToList();
+            Assert.Contains("themes/generic.baml", names);
+            Assert.Contains("bpaview/templates/bpatools/decisiontool.baml", names);
+        }
+    }
+
+    [Fact]
     public void ConnectionExport_WritesTheSelectedConnectionsOnly()
     {
         var context = new ExportContext(a => a());
