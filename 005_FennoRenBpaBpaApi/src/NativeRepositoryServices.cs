@@ -68,7 +68,7 @@ namespace FennoRen.Bpa.BpaApi
         /// </summary>
         public IEnumerable<IWENTRYID> FindRowDataEntriesAdvanced(IntPtr[] terms, CancellationToken ct, Action<IWENTRYID> onFoundRow)
         {
-            var read = terms.Select(t => Marshal.PtrToStructure<TERM>(t)).ToList();
+            var read = terms.Select(t => Marshal.PtrToStructure<NativeRepositoryServicesManagedWrapper.TERM>(t)).ToList();
             var found = new List<IWENTRYID>();
             foreach (var row in Rows())
             {
@@ -280,30 +280,6 @@ namespace FennoRen.Bpa.BpaApi
             var text = Marshal.PtrToStringBSTR(bstr) ?? "";
             Marshal.FreeBSTR(bstr);
             return text;
-        }
-
-        /// <summary>A search term as NativeRepositoryServicesManagedWrapper lays it out.</summary>
-        private struct TERM
-        {
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 512)]
-            public string szColumn;
-
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 32)]
-            public string szOperator;
-
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 512)]
-            public string szValue;
-
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 32)]
-            public string szLinkingOperator;
-
-            public IntPtr pNext;
-            public IntPtr pPrev;
-
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 32)]
-            public string szBracket;
-
-            public int TermResult;
         }
     }
 

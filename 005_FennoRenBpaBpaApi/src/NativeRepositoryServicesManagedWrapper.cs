@@ -247,7 +247,7 @@ namespace FennoRen.Bpa.BpaApi
         /// Sequential layout that native code reads directly. Field order and every SizeConst must
         /// match the native structure.
         /// </summary>
-        private struct TERM
+        internal struct TERM
         {
             [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 512)]
             public string szColumn;
