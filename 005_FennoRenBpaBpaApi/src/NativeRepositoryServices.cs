@@ -213,6 +213,9 @@ namespace FennoRen.Bpa.BpaApi
 
         private void AddRow(string[] values)
         {
+            var data = _columns.Select((column, i) => values.ElementAtOrDefault(i) is string text
+                ? column.bEncrypted ? throw new NotSupportedException("Encrypted repository values need the product's native cryptor, which is not part of this build.")
+                : VariantStringifier.ToVariantData(column.vteColumn, text) : null).ToArray();
             var key = Array.FindIndex(_columns, c => c.bKey);
             var keyValue = values.ElementAtOrDefault(Math.Max(key, 0)) ?? "";
             var row = new ManagedCData()
@@ -227,9 +230,8 @@ namespace FennoRen.Bpa.BpaApi
             for (var i = 0; i < _columns.Length; i++)
             {
                 var value = new ManagedCData();
-                var text = values.ElementAtOrDefault(i);
-                if (text != null)
-                    value.AddChunk("RDDA", VariantStringifier.ToVariantData(_columns[i].vteColumn, text));
+                if (data[i] != null)
+                    value.AddChunk("RDDA", data[i]);
                 _store.CreateEntry(ValueType, _repositoryGuid, out var valueId);
                 Save(valueId, rowId, value);
             }

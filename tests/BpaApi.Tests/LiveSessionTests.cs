@@ -365,7 +365,7 @@ public class LiveSessionTests : IDisposable
         }
     }
 
-    private static IRepositorySchema NewCustomerSchema(IRepository repository)
+    private static IRepositorySchema NewCustomerSchema(IRepository repository, Action<IRepositoryProperty> second = null)
     {
         var schema = repository.Schemas.New();
         schema.Name = "Customer";
@@ -375,6 +375,8 @@ public class LiveSessionTests : IDisposable
             property.Name = name;
             property.Type = RepositoryPropertyType.String;
             property.IsKey = name == "Id";
+            if (!property.IsKey)
+                second?.Invoke(property);
             schema.Properties.Add(property);
         }
         schema.Save();
@@ -403,6 +405,38 @@ public class LiveSessionTests : IDisposable
             term.Value = "ACME%";
             Assert.Equal("C1", copy.FindRows(new[] { term }).Single().OpenEntry().Values["Id"]);
             Assert.Equal(1, copy.EntryCount);
+        }
+    }
+
+    [Fact]
+    public void RepositoryRowWithAValueItsColumnDoesNotTakeLeavesNothing()
+    {
+        var csv = Path.Combine(_dir, "stores.csv");
+        File.WriteAllText(csv, "Id;Capacity\nW2;5\nW3;many\n");
+        using (var session = LogOn("secret"))
+        {
+            var schema = NewCustomerSchema(session.Repositories.Create("Stores"), p => { p.Name = "Capacity"; p.Type = RepositoryPropertyType.Integer; });
+            var row = schema.NewManualRow();
+            row["Id"] = "W1";
+            row["Capacity"] = "lots";
+            Assert.Contains(Causes(Record.Exception(() => row.Save())), e => e is FormatException);
+            Assert.Contains(Causes(Record.Exception(() => schema.ImportCsv(csv, ";", null, true, null))), e => e is FormatException);
+            Assert.Equal(1, schema.EntryCount);
+            Assert.Equal("W2", schema.FindRows("W", false, false).Single().OpenEntry().Values["Id"]);
+        }
+    }
+
+    [Fact]
+    public void RepositoryRowWithAValueForAnEncryptedColumnIsRefused()
+    {
+        using (var session = LogOn("secret"))
+        {
+            var schema = NewCustomerSchema(session.Repositories.Create("Accounts"), p => p.IsEncrypted = true);
+            var row = schema.NewManualRow();
+            row["Id"] = "A1";
+            row["Name"] = "hidden";
+            Assert.Contains(Causes(Record.Exception(() => row.Save())), e => e is NotSupportedException);
+            Assert.Equal(0, schema.EntryCount);
         }
     }
 
