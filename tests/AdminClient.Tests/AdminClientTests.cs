@@ -7,6 +7,7 @@ using System.Text;
 using System.ServiceModel.Description;
 using System.Xml.Linq;
 using BPAClientServices;
+using BPAClientServices.Communications.DirectAPI;
 using BPAClientServices.Model;
 using BPAClientServices.Model.Workspace;
 using BPAClientServices.ViewModelBase.Services;
@@ -64,9 +65,17 @@ public class AdminClientTests : IDisposable
         using (var session = login.LoginUser("localhost", Secure("secret"), LogonType.Internal, true))
             Assert.Equal("admin", session.CurrentUser.Name, ignoreCase: true);
 
-        // The session logs on when it is first used; the client reads the user first.
-        var refused = Assert.ThrowsAny<Exception>(() => login.LoginUser("localhost", Secure("wrong"), LogonType.Internal, true).CurrentUser);
+        var refused = Assert.ThrowsAny<Exception>(() => login.LoginUser("localhost", Secure("wrong"), LogonType.Internal, true));
         Assert.Contains("logon attempt failed", refused.GetBaseException().Message);
+    }
+
+    [Fact]
+    public void OldPasswordCheck_LogonRefusesAWrongPasswordAtOnce()
+    {
+        // The change password dialog's check: a refused logon means a wrong current password.
+        Assert.ThrowsAny<Exception>(() => ConnectionOperations.LoginBPA("localhost", "admin", "not-the-password"));
+        using (var session = ConnectionOperations.LoginBPA("localhost", "admin", "secret"))
+            Assert.NotNull(session);
     }
 
     [Fact]

@@ -10,7 +10,7 @@ namespace BPAClientServices.Communications.DirectAPI
     {
         public static IBpaSession LoginBPA(string server, string user, string password)
         {
-            return new BpaApi().SessionFromTcLogon(server, user, password);
+            return LoggedOn(new BpaApi().SessionFromTcLogon(server, user, password));
         }
 
         /// <summary>
@@ -18,7 +18,25 @@ namespace BPAClientServices.Communications.DirectAPI
         /// </summary>
         public static IBpaSession LoginWindows(string server, string user, string password, string domain)
         {
-            return new BpaApi().SessionFromWindowsLogon(server, user, password, domain);
+            return LoggedOn(new BpaApi().SessionFromWindowsLogon(server, user, password, domain));
+        }
+
+        /// <summary>
+        /// A session logs on at its first use; reading the current user does that here, so a
+        /// refused logon throws now and its session is closed.
+        /// </summary>
+        private static IBpaSession LoggedOn(IBpaSession session)
+        {
+            try
+            {
+                _ = session.CurrentUser;
+                return session;
+            }
+            catch
+            {
+                session.Dispose();
+                throw;
+            }
         }
     }
 }
