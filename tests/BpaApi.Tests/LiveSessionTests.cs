@@ -365,6 +365,27 @@ public class LiveSessionTests : IDisposable
         }
     }
 
+    [Fact]
+    public void TaskWithAStepOpensInTheEditor()
+    {
+        using (var session = LogOn("secret"))
+        {
+            var task = session.RootFolder.CreateEmptyTask("Import Orders");
+            task.Save();
+            var editor = task.GetTaskEditor();
+            editor.IsAutoChoosingStart = false;
+            editor.AddDecisionStep("Check");
+            editor.UpdateOwnerTaskNoFlowError();
+            task.Save();
+        }
+        using (var session = LogOn("secret"))
+        {
+            var step = session.RootFolder.Tasks["Import Orders"].GetTaskEditor().Steps.Single();
+            Assert.Equal("Check", step.Name);
+            Assert.Equal("Decision", step.ToolType.DisplayName);
+        }
+    }
+
     private static IRepositorySchema NewCustomerSchema(IRepository repository)
     {
         var schema = repository.Schemas.New();

@@ -70,7 +70,7 @@ namespace FennoRen.Bpa.BpaApi.Scopes.Steps
 
         public IEntryChunksSet Data => _chunksSet;
 
-        public bool IsStart => _chunksSet.GetBOOLChunk("STRT");
+        public bool IsStart => _chunksSet.GetBOOLChunk("STRT", false);
 
         public IEnumerable<IEntryId> Repositories => _repositoryFactory.GetRepositories(this.Data);
 
