@@ -373,7 +373,6 @@ public class LiveSessionTests : IDisposable
             var task = session.RootFolder.CreateEmptyTask("Import Orders");
             task.Save();
             var editor = task.GetTaskEditor();
-            editor.IsAutoChoosingStart = false;
             editor.AddDecisionStep("Check");
             editor.UpdateOwnerTaskNoFlowError();
             task.Save();
