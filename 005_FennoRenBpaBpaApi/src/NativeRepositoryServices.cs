@@ -213,9 +213,17 @@ namespace FennoRen.Bpa.BpaApi
 
         private void AddRow(string[] values)
         {
-            var data = _columns.Select((column, i) => values.ElementAtOrDefault(i) is string text
-                ? column.bEncrypted ? throw new NotSupportedException("Encrypted repository values need the product's native cryptor, which is not part of this build.")
-                : VariantStringifier.ToVariantData(column.vteColumn, text) : null).ToArray();
+            // Every value is converted (and an encrypted one encrypted) before anything is saved.
+            var data = new byte[_columns.Length][];
+            for (var i = 0; i < _columns.Length; i++)
+            {
+                var text = values.ElementAtOrDefault(i);
+                if (text == null)
+                    continue;
+                data[i] = VariantStringifier.ToVariantData(_columns[i].vteColumn, text);
+                if (_columns[i].bEncrypted)
+                    data[i] = new NativeCryptor().Encrypt(data[i]);
+            }
             var key = Array.FindIndex(_columns, c => c.bKey);
             var keyValue = values.ElementAtOrDefault(Math.Max(key, 0)) ?? "";
             var row = new ManagedCData()
@@ -294,7 +302,11 @@ namespace FennoRen.Bpa.BpaApi
     /// <summary>Encrypted repository values use the product's native cryptor, whose key is not in the sources.</summary>
     internal class NativeCryptor
     {
-        public byte[] Decrypt(byte[] data) => throw new NotSupportedException("Encrypted repository values need the product's native cryptor, which is not part of this build.");
+        private const string Missing = "Encrypted repository values need the product's native cryptor, which is not part of this build.";
+
+        public byte[] Decrypt(byte[] data) => throw new NotSupportedException(Missing);
+
+        public byte[] Encrypt(byte[] data) => throw new NotSupportedException(Missing);
     }
 
     /// <summary>
