@@ -32,16 +32,26 @@ namespace Autofac
             }
 
             var proxyThis = this as IProxyTargetAccessor;
-            // Null target falls back to this, so Equals and GetHashCode still work on an empty
+            // Null target falls back to object equality, so Equals and GetHashCode still work on an empty
             // proxy.
-            var target = proxyThis?.DynProxyGetTarget() ?? this;
+            var target = proxyThis?.DynProxyGetTarget();
+            if (target == null)
+            {
+                return base.Equals(obj) || base.Equals(objCheck);
+            }
+
             return target.Equals(objCheck);
         }
 
         public override int GetHashCode()
         {
             var proxyThis = this as IProxyTargetAccessor;
-            var target = proxyThis?.DynProxyGetTarget() ?? this;
+            var target = proxyThis?.DynProxyGetTarget();
+            if (target == null)
+            {
+                return base.GetHashCode();
+            }
+
             return target.GetHashCode();
         }
 
