@@ -18,17 +18,20 @@ namespace FennoRen.Bpa.BpaApi.CoreInfrastructure.Infrastructure.InterceptorExten
                 objCheck = ((IProxyTargetAccessor)obj)?.DynProxyGetTarget();
             }
 
-            return GetTargetFirstOrThis().Equals(objCheck);
+            object target = GetTargetFirstOrThis();
+            return ReferenceEquals(target, this) ? base.Equals(obj) || base.Equals(objCheck) : target.Equals(objCheck);
         }
 
         public override int GetHashCode()
         {
-            return GetTargetFirstOrThis().GetHashCode();
+            object target = GetTargetFirstOrThis();
+            return ReferenceEquals(target, this) ? base.GetHashCode() : target.GetHashCode();
         }
 
         public override string ToString()
         {
-            return GetTargetFirstOrThis().ToString();
+            object target = GetTargetFirstOrThis();
+            return ReferenceEquals(target, this) ? base.ToString() : target.ToString();
         }
 
         private object GetTargetFirstOrThis()
