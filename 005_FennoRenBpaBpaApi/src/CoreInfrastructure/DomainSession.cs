@@ -1,5 +1,6 @@
 using IWCLTCPLib;
 using System.Collections;
+using System.Collections.Generic;
 
 namespace FennoRen.Bpa.BpaApi.CoreInfrastructure
 {
@@ -9,6 +10,30 @@ namespace FennoRen.Bpa.BpaApi.CoreInfrastructure
     internal class DomainSession : IDomainSession, ITCAPISessionDomain, ITCAPISessionEventsDomain, IObjectDirectContainer<ITCAPISession>
     {
         private readonly ITCAPISession _inner;
+
+        private readonly Dictionary<System.Delegate, Stack<System.Delegate>> _wrappers = new Dictionary<System.Delegate, Stack<System.Delegate>>();
+
+        private void AddWrapper(System.Delegate handler, System.Delegate wrapper)
+        {
+            if (handler == null) return;
+            lock (_wrappers)
+            {
+                if (!_wrappers.TryGetValue(handler, out var stack)) _wrappers[handler] = stack = new Stack<System.Delegate>();
+                stack.Push(wrapper);
+            }
+        }
+
+        private System.Delegate TakeWrapper(System.Delegate handler)
+        {
+            if (handler == null) return null;
+            lock (_wrappers)
+            {
+                if (!_wrappers.TryGetValue(handler, out var stack)) return null;
+                var wrapper = stack.Pop();
+                if (stack.Count == 0) _wrappers.Remove(handler);
+                return wrapper;
+            }
+        }
 
         public DomainSession(ITCAPISession session)
         {
@@ -24,15 +49,17 @@ namespace FennoRen.Bpa.BpaApi.CoreInfrastructure
         {
             add
             {
-                // Each add and remove creates a new lambda wrapper. Because the remove wrapper is
-                // never the one that was added, -= on the inner event does not detach an earlier
-                // subscription.
-                _inner.NotifyAsyncCallComplete += new ITCAPISessionEvents_NotifyAsyncCallCompleteEventHandler(i => value(i));
+                // Each add creates a new lambda wrapper, which is remembered per handler so that
+                // remove detaches the same wrapper from the inner event.
+                var wrapper = new ITCAPISessionEvents_NotifyAsyncCallCompleteEventHandler(i => value(i));
+                AddWrapper(value, wrapper);
+                _inner.NotifyAsyncCallComplete += wrapper;
             }
 
             remove
             {
-                _inner.NotifyAsyncCallComplete -= new ITCAPISessionEvents_NotifyAsyncCallCompleteEventHandler(i => value(i));
+                var wrapper = TakeWrapper(value);
+                if (wrapper != null) _inner.NotifyAsyncCallComplete -= (ITCAPISessionEvents_NotifyAsyncCallCompleteEventHandler)wrapper;
             }
         }
 
@@ -40,12 +67,15 @@ namespace FennoRen.Bpa.BpaApi.CoreInfrastructure
         {
             add
             {
-                _inner.APINotify += new ITCAPISessionEvents_APINotifyEventHandler(i => value(i));
+                var wrapper = new ITCAPISessionEvents_APINotifyEventHandler(i => value(i));
+                AddWrapper(value, wrapper);
+                _inner.APINotify += wrapper;
             }
 
             remove
             {
-                _inner.APINotify -= new ITCAPISessionEvents_APINotifyEventHandler(i => value(i));
+                var wrapper = TakeWrapper(value);
+                if (wrapper != null) _inner.APINotify -= (ITCAPISessionEvents_APINotifyEventHandler)wrapper;
             }
         }
 
@@ -53,12 +83,15 @@ namespace FennoRen.Bpa.BpaApi.CoreInfrastructure
         {
             add
             {
-                _inner.NotifyAsyncCallComplete2 += new ITCAPISessionEvents_NotifyAsyncCallComplete2EventHandler((i, j) => value(i, j));
+                var wrapper = new ITCAPISessionEvents_NotifyAsyncCallComplete2EventHandler((i, j) => value(i, j));
+                AddWrapper(value, wrapper);
+                _inner.NotifyAsyncCallComplete2 += wrapper;
             }
 
             remove
             {
-                _inner.NotifyAsyncCallComplete2 -= new ITCAPISessionEvents_NotifyAsyncCallComplete2EventHandler((i, j) => value(i, j));
+                var wrapper = TakeWrapper(value);
+                if (wrapper != null) _inner.NotifyAsyncCallComplete2 -= (ITCAPISessionEvents_NotifyAsyncCallComplete2EventHandler)wrapper;
             }
         }
 
