@@ -340,9 +340,9 @@ namespace FennoRen.Bpa.BpaApi.CoreInfrastructure.Threaded
 
 		public void DoSysTaskEx(uint dwSysTaskCmd, ref uint lpcbData, IntPtr ppData)
 		{
-			// The incoming lpcbData is ignored and zero is passed to the native call; the value it
+			// The incoming lpcbData is passed to the native call; the value it
 			// sets is copied back.
-			uint pcbDataOut = 0;
+			uint pcbDataOut = lpcbData;
 
 			RunVoid(() => ((IWTYPESLib.IClientConnector3) Inner).DoSysTaskEx(dwSysTaskCmd, ref pcbDataOut, ppData));
 			lpcbData = pcbDataOut;
