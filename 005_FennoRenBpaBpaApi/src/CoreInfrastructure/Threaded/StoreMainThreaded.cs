@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Threading.Tasks;
 using FennoRen.Bpa.BpaApi.CoreInfrastructure.FromDomain.EventLog.EventEntriesCollection;
@@ -239,11 +240,12 @@ namespace FennoRen.Bpa.BpaApi.CoreInfrastructure.Threaded
 
 		public void OpenMultipleEntries(uint dwEntries, ref IWENTRYID prgEntryIDs, IntPtr pprgEntries)
 		{
-			// Only the first element is copied by value and written back, so an array whose start
-			// is passed by ref does not keep its memory address across the thread hop.
-			var prgEntryIDsRef = prgEntryIDs;
-			this.RunVoid(() => this.Inner.OpenMultipleEntries(dwEntries, ref prgEntryIDsRef, pprgEntries));
-			prgEntryIDs = prgEntryIDsRef;
+			// All dwEntries elements starting at the ref are copied into an array, passed by ref
+			// on the COM thread, and copied back so the caller's array sees any changes.
+			var prgEntryIDsRef = new IWENTRYID[Math.Max(dwEntries, 1u)];
+			for (var i = 0; i < prgEntryIDsRef.Length; i++) prgEntryIDsRef[i] = Unsafe.Add(ref prgEntryIDs, i);
+			this.RunVoid(() => this.Inner.OpenMultipleEntries(dwEntries, ref prgEntryIDsRef[0], pprgEntries));
+			for (var i = 0; i < prgEntryIDsRef.Length; i++) Unsafe.Add(ref prgEntryIDs, i) = prgEntryIDsRef[i];
 		}
 	}
 }
