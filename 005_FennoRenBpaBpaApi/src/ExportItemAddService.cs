@@ -20,9 +20,8 @@ namespace FennoRen.Bpa.BpaApi
         public void Add(IEntryId entryId, IEntryId parentId, Func<IExportItem> exportItemFactory, ref IEnumerable<IExportItem> exportItems)
         {
             IExportItem parent = null;
-            // If the item turns up before its parent it is already present and nothing is added.
-            // The scan stops at the parent, so any items after the parent are not checked for
-            // duplicates.
+            // If the item is already present anywhere in the list, nothing is added.
+            // The scan covers the whole list and keeps the first matching parent.
             foreach (var item in exportItems)
             {
                 if (_comparer.Equals(item.OriginalEntryId, entryId))
@@ -30,10 +29,10 @@ namespace FennoRen.Bpa.BpaApi
                     return;
                 }
 
-                if (_comparer.Equals(item.OriginalEntryId, parentId))
+                if (parent == null && _comparer.Equals(item.OriginalEntryId, parentId))
                 {
                     parent = item;
-                    break;
+                    continue;
                 }
             }
             // The new Id equals the count before appending. With three items it gets Id 3, which
