@@ -30,14 +30,16 @@ namespace FennoRen.Bpa.BpaApi
             var itemsByParentId = newItems.ToLookup(e => e.ParentId);
 
             // Children of an already-present item are re-pointed to that item's Id in the original
-            // list. This happens before renumbering, so those ParentIds get remapped again below.
+            // list. Those children are skipped when the new items' ParentIds are remapped below.
             var existingItemsGroupedByParent = itemGroups[true].ToList();
+            var repointedChildren = new HashSet<IExportItem>();
             foreach (var item in existingItemsGroupedByParent)
             {
                 uint existingItemParentId = entryIdToOriginalExportItem[GetItemKey(item)].Id;
                 foreach (var child in itemsByParentId[item.Id])
                 {
                     child.ParentId = existingItemParentId;
+                    repointedChildren.Add(child);
                 }
             }
 
@@ -55,7 +57,7 @@ namespace FennoRen.Bpa.BpaApi
             {
                 item.Id = updatedIdMap[item.Id];
 
-                if(item.ParentId != uint.MaxValue)
+                if(item.ParentId != uint.MaxValue && !repointedChildren.Contains(item))
                 {
                     item.ParentId = updatedIdMap[item.ParentId];
                 }
@@ -69,7 +71,7 @@ namespace FennoRen.Bpa.BpaApi
             {
                 item.Id += offsetId;
 
-                if (item.ParentId != uint.MaxValue)
+                if (item.ParentId != uint.MaxValue && !repointedChildren.Contains(item))
                 {
                     item.ParentId += offsetId;
                 }
