@@ -129,9 +129,14 @@ namespace FennoRen.Bpa.BpaApi
 
 			var connections = database.Root;
 
-			// The edited element is appended, not matched by Id, so an existing connection with
-			// the same Id stays in the list beside the new one.
-			connections.Add(conn);
+			// The edited element replaces an existing connection with the same Id, or is appended
+			// when no such connection exists.
+			var existing = connections.Elements("ToolConnection")
+				.FirstOrDefault(e => Guid.TryParse((string)e.Element("Id"), out var existingId) && existingId == parms.Identifiers.InternalGlobalIdentifier);
+			if (existing != null)
+				existing.ReplaceWith(conn);
+			else
+				connections.Add(conn);
 
 			var saveXml = database.ToString(SaveOptions.DisableFormatting);
 
