@@ -1,5 +1,5 @@
 using FennoRen.Bpa.BpaApi.Interfaces;
-using ItsdknToolXmlModel;
+using static FennoRen.Bpa.BpaApi.ItsdknToolXmlModel;
 
 namespace FennoRen.Bpa.BpaApi
 {

@@ -80,7 +80,6 @@ namespace FennoRen.Bpa.SolutionAccelerator.Infrastructure.ConfigEntry.Models { }
 namespace FennoRen.Common.Infrastructure { }
 namespace FennoRen.Platform.Interfaces.Tasks { }
 namespace FennoRen.Sdk.ShellWrapper { }
-namespace ItsdknToolXmlModel { }
 namespace SolutionLib { }
 namespace SolutionLib.DataModel { }
 namespace SolutionLib.DataObjects.Interfaces { }
