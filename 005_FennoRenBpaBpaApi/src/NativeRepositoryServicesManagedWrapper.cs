@@ -63,10 +63,10 @@ namespace FennoRen.Bpa.BpaApi
                 {
                     var entries = n.FindRowDataEntries(
                         pKey,
-                        true,
+                        isKeySearch,
                         isCaseSensitive,
                         isExactMatch,
-                        0
+                        (int)columnNumber
                     );
                     var results = entries.Select(i => entryIdFactory.CreateEntryId(i.FromInterop()));
 
