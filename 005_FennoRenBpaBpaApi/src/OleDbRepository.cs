@@ -16,8 +16,7 @@ namespace FennoRen.Bpa.BpaApi
   class OleDbRepository : ConnectionXmlRepositoryBase
     {
         /// <summary>
-        /// Differs from the provider id passed to the base only in its last digit; Save uses it to
-        /// look up whether a connection already exists.
+        /// Differs from the provider id passed to the base only in its last digit.
         /// </summary>
         private readonly Guid _characteristicConnectionEntryType =
             Guid.Parse("6441D52B-AA26-5689-A21F-A5ED9B62FAA0");
@@ -161,7 +160,7 @@ namespace FennoRen.Bpa.BpaApi
             var existingConnection =
                 LookupItemByString1OrDefault(
                     connection.Parameters.Identifiers.InternalGlobalIdentifier.ToString("D"),
-                    EntryScopeEnum.ENTRYSCOPE_CHARACTERISTIC, _characteristicConnectionEntryType);
+                    EntryScopeEnum.ENTRYSCOPE_CHARACTERISTIC, _characteristicEntryType);
 
             // Thrown before any entry is created, so a duplicate leaves the store unchanged.
             if (existingConnection != null) throw new ApplicationException("Connection already exists");
