@@ -34,6 +34,7 @@ namespace FennoRen.Bpa.BpaApi
             // on it.
             var schemaGuid = Guid.Parse(entryChunksSetWithId.Data.GetTextChunk("LKP4"));
             var schemaEntryId = entryIdFactory.CreateEntryId(EntryScopeEnum.ESCP_RR_SCHEMA, schemaGuid, 0);
+            SchemaId = schemaEntryId;
             var schemaIdAndData = new ChunksSetWithId(schemaEntryId, repositoryStore.OpenEntry(schemaEntryId));
             var schema = repositorySchemaFactory(repository, schemaIdAndData);
 
