@@ -38,9 +38,11 @@ namespace FennoRen.Bpa.BpaApi
             repositoryProperty.IsStored = columnInfo.bStoredFlag;
             repositoryProperty.IsDisplay = columnInfo.bDisplay;
             repositoryProperty.IsEncrypted = columnInfo.bEncrypted;
-            // The native compression value is not read, so a loaded property always reports
-            // Uncompressed.
-            repositoryProperty.CompressionMode = CompressionMode.Uncompressed;
+            // The native compression value is read so a loaded property keeps its setting; an
+            // unset value (a new column) stays Uncompressed.
+            repositoryProperty.CompressionMode = columnInfo.Compression == 0
+                ? CompressionMode.Uncompressed
+                : (CompressionMode)columnInfo.Compression;
             repositoryProperty.Guid = columnInfo.guidColumn;
 
             // An unknown code leaves Type unchanged, but the raw code is still kept in VariantType
