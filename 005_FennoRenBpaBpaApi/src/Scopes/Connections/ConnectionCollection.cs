@@ -50,10 +50,11 @@ namespace FennoRen.Bpa.BpaApi.Scopes.Connections
 
         public IToolConnection NewConnection(Guid toolGuid)
         {
-            // Here the guid goes straight to the repository provider without the provider lookup
-            // done in GetGlobalConnectionRepositoryForTool.
-            var connectionStore = _toolConnectionRepositoryProvider.GetConnectionRepository(toolGuid);
-            var settings = connectionStore.NewSettingsInstance();
+            // The repository is resolved through the same provider lookup as GetGlobalConnectionRepositoryForTool.
+            object settings;
+            using (var connectionStore = GetGlobalConnectionRepositoryForTool(toolGuid)) {
+                settings = connectionStore.NewSettingsInstance();
+            }
 
             return NewConnection(toolGuid, settings);
         }
