@@ -102,6 +102,7 @@ namespace FennoRen.Bpa.BpaApi.Scopes.Connections {
 			// This result is not passed on; the entity receives a delegate that fetches the
 			// repository again when invoked.
 			var theStore = _toolConnectionCollection.GetGlobalConnectionRepositoryForTool(entity.Header.Id.KeyScope);
+			(theStore as System.IDisposable)?.Dispose();
 
 			var connectionDataEntity = _toolConnectionDataEntityFactory(
 				connectionDataHeader,
