@@ -36,6 +36,8 @@ namespace FennoRen.Bpa.BpaApi.TksxStorage {
 				seekOrigin == SeekOrigin.End ?
 					// -1 is to get offset from last element index
 					initialStreamLength - 1 - offset :
+				seekOrigin == SeekOrigin.Current ?
+					targetStream.Position + offset :
 					offset;
 
 			// Shrinking pulls the tail left and then truncates. Growing first extends the stream
