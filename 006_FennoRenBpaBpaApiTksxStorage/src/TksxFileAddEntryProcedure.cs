@@ -42,7 +42,7 @@ namespace FennoRen.Bpa.BpaApi.TksxStorage
             if (WriteOnExistingNextEntry())
             {
                 // On this path the new entry header is returned. The new-file path below returns
-                // the data element instead.
+                // it as well.
                 return incommingEntryHeader;
             }
 
@@ -117,7 +117,7 @@ namespace FennoRen.Bpa.BpaApi.TksxStorage
                 _entryContentStore.Save(newInnerFileElement, incommingEntryDataElement);
                 incommingEntryHeader.SetFileId(newInnerFileElement.Id());
 
-                usedTargetEntryHeader = incommingEntryDataElement;
+                usedTargetEntryHeader = incommingEntryHeader;
             }
         }
 
