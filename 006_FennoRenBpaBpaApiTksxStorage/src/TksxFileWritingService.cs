@@ -85,7 +85,7 @@ namespace FennoRen.Bpa.BpaApi.TksxStorage
             if (existingEntryHeader != null)
             {
                 UpdateEntry(incommingEntryHeader, newParentHeader, existingEntryHeader);
-                usedHeader = existingEntryHeader;
+                usedHeader = _tksxHeaders.GetRawConfigStoreEntryHeaderByIdOrDefault(entryId);
             }
             else
             {
