@@ -96,8 +96,8 @@ namespace FennoRen.Bpa.BpaApi.TksxStorage
                 }
 
                 // Example with a 1000 byte file, a result of 99 and a marker element of 56 bytes:
-                // 1000 - 99 - 1 - 56 = 844.
-                long headerOffset = (allContent.Length - marker - 1  - beforeMarker.Length);
+                // 1000 - 99 - 56 = 845.
+                long headerOffset = (allContent.Length - marker - beforeMarker.Length);
                 return headerOffset;
             }
         }
