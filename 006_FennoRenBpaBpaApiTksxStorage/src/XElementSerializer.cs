@@ -20,9 +20,8 @@ namespace FennoRen.Bpa.BpaApi.TksxStorage
             // whitespace.
             var preprocesed = element.ToString(SaveOptions.DisableFormatting);
 
-            // ASCII turns any non-ASCII character into '?'. The content must be ASCII-only to
-            // round-trip.
-            var preprocesedAsBytes = Encoding.ASCII.GetBytes(preprocesed);
+            // UTF-8 keeps every character and matches ASCII for ASCII-only content.
+            var preprocesedAsBytes = Encoding.UTF8.GetBytes(preprocesed);
 
             using (var memStream = new MemoryStream())
             {
@@ -45,7 +44,7 @@ namespace FennoRen.Bpa.BpaApi.TksxStorage
             using (var memStream = new MemoryStream())
             {
                 _tksxInnerFileContent.DecodeInnerFileContent(encodedElementAsBytes).CopyTo(memStream);
-                return XElement.Parse(Encoding.ASCII.GetString(memStream.ToArray()));
+                return XElement.Parse(Encoding.UTF8.GetString(memStream.ToArray()));
             }
         }
     }
