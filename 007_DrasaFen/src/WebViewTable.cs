@@ -95,7 +95,7 @@ namespace DrasaFen
 
                     WebViewTableRow headRow = new WebViewTableRow
                     (
-                        details.Columns.Select(e => new WebViewTableCell(WebViewValue.FromText(FieldMarker.Wrap(e.Field.Name)))),
+                        details.Columns.Select(e => new WebViewTableCell(WebViewValue.FromText(FieldMarker.Wrap(e.Field.Name)), 1, FahClassesBuilder.New().Build())),
                         FahClassesBuilder.New().ForNode(details.Id).ForRow().Build()
                     );
 
@@ -115,7 +115,8 @@ namespace DrasaFen
                                 (Index, Column) => new WebViewTableCell
                                 (
                                     MakeValue(Index, Column),
-                                    (Index == 0 ? (columnCount - node.Columns.Count) : 0) + 1
+                                    (Index == 0 ? (columnCount - node.Columns.Count) : 0) + 1,
+                                    FahClassesBuilder.New().Build()
                                 )
                             ),
                             FahClassesBuilder.New().ForNode(node.Id).ForRow().Build()
@@ -144,7 +145,7 @@ namespace DrasaFen
 
                     if (rowedChilden.Any())
                     {
-                        bodyEnum.AddRange(rowedChilden.Select(e => new WebViewTableBody(new[] { MakeRow(e) })));
+                        bodyEnum.AddRange(rowedChilden.Select(e => new WebViewTableBody(new[] { MakeRow(e) }, FahClassesBuilder.New().Build())));
                     }
                     bodies = bodyEnum;
                 }
@@ -183,7 +184,7 @@ namespace DrasaFen
 
             // Field placeholders come first, then one nested-table cell per child, in the same
             // order as headerCells.
-            IEnumerable<WebViewTableCell> rowCells = columns.Select(e => new WebViewTableCell(WebViewValue.FromText(FieldMarker.Wrap(e.Field.Name))))
+            IEnumerable<WebViewTableCell> rowCells = columns.Select(e => new WebViewTableCell(WebViewValue.FromText(FieldMarker.Wrap(e.Field.Name)), 1, FahClassesBuilder.New().Build()))
                     .Concat
                     (
                         rows.Select(e => MakeChildTableColumnCell(e, recursive))
@@ -197,14 +198,14 @@ namespace DrasaFen
 
             IEnumerable<WebViewTableRow> concatRows =
                 children.Where(e => ProducesRow(e))
-                .Select(e => new WebViewTableRow(new[] { new WebViewTableCell(MakeTable(e, recursive), totalColumns) }));
+                .Select(e => new WebViewTableRow(new[] { new WebViewTableCell(MakeTable(e, recursive), totalColumns, FahClassesBuilder.New().Build()) }, FahClassesBuilder.New().Build()));
 
-            return new WebViewTable(new WebViewTableHead(headerCells), new[] { new WebViewTableBody(new[] { headRow }.Concat(concatRows)) });
+            return new WebViewTable(new WebViewTableHead(headerCells), new[] { new WebViewTableBody(new[] { headRow }.Concat(concatRows), FahClassesBuilder.New().Build()) });
         }
 
         private static WebViewTableCell MakeChildTableColumnCell(NodeModel e, bool recursive)
         {
-            return new WebViewTableCell(MakeTable(e, recursive));
+            return new WebViewTableCell(MakeTable(e, recursive), 1, FahClassesBuilder.New().Build());
         }
 
         /// <summary>
@@ -218,12 +219,13 @@ namespace DrasaFen
                 .Select(row => new WebViewTableRow
                 (
                     Enumerable.Range(0, w)
-                    .Select(col => new WebViewTableCell(WebViewValue.FromText(string.Format("Cell{0}{1}", row, col))))
+                    .Select(col => new WebViewTableCell(WebViewValue.FromText(string.Format("Cell{0}{1}", row, col)), 1, FahClassesBuilder.New().Build())),
+                    FahClassesBuilder.New().Build()
                 ));
             return new WebViewTable
             (
                 new WebViewTableHead(Enumerable.Range(0, w).Select(e => WebViewValue.FromText(string.Format("Header{0}", e)))),
-                new WebViewTableBody[] { new WebViewTableBody(rows) }
+                new WebViewTableBody[] { new WebViewTableBody(rows, FahClassesBuilder.New().Build()) }
             );
         }
     }
