@@ -26,7 +26,7 @@ namespace LandeTor
 
         protected void WriteAttributeValue(string thingy, int startPostion, object value, int endValue, int dealyo, bool yesno)
         {
-            Options?.WriteLiteral(value.ToString());
+            Options?.WriteLiteral(value?.ToString() ?? string.Empty);
         }
 
         protected void EndWriteAttribute()
