@@ -9,7 +9,7 @@ namespace DalraRa {
 		private int HResult { get; }
 
 		public DocumentDispatchException(Exception inner) : base("Failed to dispatch document", inner) {
-			HResult = inner.HResult;
+			HResult = base.HResult = inner.HResult;
 		}
 	}
 }
