@@ -12,7 +12,7 @@ namespace DalraRa {
 		private int HResult { get; }
 
 		public FormatterException(Exception inner) : base($"Failed to format document - {inner.Message}", inner) {
-			HResult = APC_E_FORMATPROV_ERROR;
+			base.HResult = HResult = APC_E_FORMATPROV_ERROR;
 		}
 	}
 }
