@@ -89,9 +89,11 @@ namespace ZennoRen
                 }
                 else
                 {
-                    // Uses the current culture, so for example decimals may be written with a
-                    // comma separator.
-                    return Convert.ToString(value);
+                    // Uses the invariant culture, so decimals use a dot separator; DateTime keeps
+                    // its fractional seconds and kind via the round-trip format.
+                    return value is DateTime dt
+                        ? dt.ToString("o", CultureInfo.InvariantCulture)
+                        : Convert.ToString(value, CultureInfo.InvariantCulture);
                 }
             }
         }
@@ -151,7 +153,9 @@ namespace ZennoRen
             {
                 // With a null type (a column that was all nulls) this throws for any non-null
                 // value.
-                return Convert.ChangeType(value, type);
+                return type == typeof(DateTime)
+                    ? DateTime.Parse((string)value, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind)
+                    : Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
             }
         }
 
