@@ -119,7 +119,8 @@ namespace ZennoRen
 
 
             /// <summary>
-            /// Types listed here are sorted by value through a CAST; any other type sorts as text.
+            /// Types mapped here to a non-text type are sorted by value through a CAST; any other
+            /// type sorts as text.
             /// </summary>
             private static readonly System.Collections.Generic.IReadOnlyDictionary<Type, SqliteDataType> mappings =
                 new System.Collections.Generic.Dictionary<Type, SqliteDataType>
@@ -135,8 +136,8 @@ namespace ZennoRen
                     { typeof(uint), SqliteDataType.Integer },
                     { typeof(long), SqliteDataType.Integer },
                     { typeof(ulong), SqliteDataType.Integer },
-                    { typeof(bool), SqliteDataType.Integer },
-                    { typeof(char), SqliteDataType.Integer },
+                    { typeof(bool), SqliteDataType.Text },
+                    { typeof(char), SqliteDataType.Text },
                     { typeof(decimal), SqliteDataType.Numeric },
                 };
 
@@ -166,8 +167,9 @@ namespace ZennoRen
 
             private static SqliteDataType GetSqliteDataType(ColumnData column)
             {
-                // A null column Type would throw here.
-                if (!mappings.TryGetValue(column.Type, out SqliteDataType value))
+                // A null column Type sorts as text.
+                SqliteDataType value;
+                if (column.Type == null || !mappings.TryGetValue(column.Type, out value))
                 {
                     value = SqliteDataType.Text;
                 }
