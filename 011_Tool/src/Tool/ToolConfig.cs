@@ -321,9 +321,9 @@ namespace Tool
                 form.DialogResult = logic.Handle(form.DialogResult, e);
                 if (!e.Cancel)
                 {
-                    // Refreshes the baseline after closing, so the next save compares against this
-                    // config. It runs on cancel as well.
-                    InitTaskScopeModel(tool);
+                    // Refreshes the baseline from the stored config after closing, so the next save
+                    // compares against what was saved. It runs on cancel as well.
+                    InitTaskScopeModel(DeserializeToolData());
                     // Unhooks the handlers so a closed editor no longer notifies the host.
                     // PropertyChanged stays attached.
                     config.DataSourceMapped -= Config_DataSourceMapped;
