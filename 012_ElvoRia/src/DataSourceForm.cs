@@ -50,7 +50,11 @@ namespace ElvoRia
         /// <summary>
         /// Columns are added before child tables, so column nodes always come first under a table.
         /// </summary>
-        public DataSourceTableTreeNode(DataTableModel table, bool recursive) : base(table.Name, Images.Table, Images.Table)
+        public DataSourceTableTreeNode(DataTableModel table, bool recursive) : this(table, recursive, new HashSet<DataTableModel>())
+        {
+        }
+
+        private DataSourceTableTreeNode(DataTableModel table, bool recursive, HashSet<DataTableModel> ancestors) : base(table.Name, Images.Table, Images.Table)
         {
             Table = table;
             foreach (var column in table.Columns)
@@ -59,16 +63,18 @@ namespace ElvoRia
             }
             if (recursive)
             {
+                ancestors.Add(table);
                 foreach (var relationship in table.ChildRelationships)
                 {
                     // Self-referencing relationships are skipped, because recursing into the same
-                    // table would never end. Longer cycles between tables are not checked.
-                    if (relationship.ChildTable != relationship.ParentTable)
+                    // table would never end. Tables already on the current path are skipped too.
+                    if (relationship.ChildTable != relationship.ParentTable && !ancestors.Contains(relationship.ChildTable))
                     {
-                        var node = new DataSourceTableTreeNode(relationship.ChildTable, recursive);
+                        var node = new DataSourceTableTreeNode(relationship.ChildTable, recursive, ancestors);
                         Nodes.Add(node);
                     }
                 }
+                ancestors.Remove(table);
             }
         }
     }
