@@ -22,6 +22,7 @@ namespace ElvoRia
         private Splitter splitter1;
         private Panel panel3;
         private ToolTipControl toolTipControl1;
+        private LayoutEventHandler splitterLayout;
 
         /// <summary>
         /// This sizes the docked-left fields panel. splitter1 keeps that panel at least 175 wide
@@ -37,13 +38,12 @@ namespace ElvoRia
         }
 
         /// <summary>
-        /// This lets a host react when the splitter lays out, for example to read SplitterPosition
-        /// after the divider moves.
+        /// This lets a host react after the divider moves, for example to read SplitterPosition.
         /// </summary>
         public event LayoutEventHandler SplitterLayout
         {
-            add => splitter1.Layout += value;
-            remove => splitter1.Layout -= value;
+            add => splitterLayout += value;
+            remove => splitterLayout -= value;
         }
 
         public event EventHandler ResourcesFocusRequested
@@ -165,6 +165,7 @@ namespace ElvoRia
         {
             this.InitializeComponent();
 
+            splitter1.SplitterMoved += (s, e) => splitterLayout?.Invoke(splitter1, new LayoutEventArgs(splitter1, nameof(SplitterPosition)));
             viewTemplateEditor.PropertyChanged += ViewTemplateEditor_PropertyChanged;
         }
 
