@@ -102,10 +102,13 @@ namespace ElvoRia
                     break;
 
                 case ListChangedType.ItemMoved:
-                    // Only Items is reordered here; the tree's Nodes collection is left as it is.
+                    // Items and the tree's Nodes collection are reordered together so they stay
+                    // index-aligned.
                     var item = context.Items[e.OldIndex];
                     context.Items.RemoveAt(e.OldIndex);
                     context.Items.Insert(e.NewIndex, item);
+                    context.Nodes.RemoveAt(e.OldIndex);
+                    context.Nodes.Insert(e.NewIndex, item);
                     break;
 
                 case ListChangedType.Reset:
