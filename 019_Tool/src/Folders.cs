@@ -26,6 +26,8 @@ namespace Tool
             // A null folder has nothing to release.
             if(_folder != null)
                 Marshal.ReleaseComObject(_folder);
+            _folder = null;
+            GC.SuppressFinalize(this);
         }
     }
 }
