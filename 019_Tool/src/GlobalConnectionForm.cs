@@ -166,8 +166,10 @@ namespace Tool
     {
       if(_tcapiFactory != null)
         Marshal.ReleaseComObject(_tcapiFactory);
+      _tcapiFactory = null;
       if(_tcapiSession != null)
         Marshal.ReleaseComObject(_tcapiSession);
+      _tcapiSession = null;
       
       this.Close();
     }
@@ -191,7 +193,7 @@ namespace Tool
           String relFolder = Regex.Replace(task.Folder, "^" + Regex.Escape(_folderSelected), String.Empty);          
           String taskName = string.Format("{0}{1}", relFolder, task.TaskName);
           String taskData = string.Format("{0}\\{1}\\", task.TaskItem.TaskID.ToString(), taskName);
-          Marshal.ReleaseComObject(task.TaskItem);
+          task.Dispose();
           tasks.Append(taskData);
         }
         tasksList.Clear();
@@ -246,6 +248,7 @@ namespace Tool
       properties.SetField("Folder", _folderSelected);
       String processes = getCurrFolderTasks();
       properties.SetField("Processes", processes);      
+      _xmlProperties = properties.Data;
     }
 
     /// <summary>
@@ -474,8 +477,11 @@ namespace Tool
 
       }
       Marshal.ReleaseComObject(_taskFolders);
+      _taskFolders = null;
       Marshal.ReleaseComObject(_tcapiSession);
+      _tcapiSession = null;
       Marshal.ReleaseComObject(_tcapiFactory);
+      _tcapiFactory = null;
     }
 
    
@@ -485,7 +491,8 @@ namespace Tool
       _folderSelected = getSelectedFolder();
       labelCurrFolder.Text = _tasksFolder.Name + _folderSelected;
       ITCAPITaskFolder selectedNode = e.Node.Tag as ITCAPITaskFolder;
-      _unmanagedTaskFolderList.Add(selectedNode);
+      if (selectedNode != _tasksFolder && !_unmanagedTaskFolderList.Contains(selectedNode))
+        _unmanagedTaskFolderList.Add(selectedNode);
       if (selectedNode != null)
       {
         refreshTaskListView(selectedNode, _folderSelected);
@@ -495,6 +502,10 @@ namespace Tool
     private void clearTasksList()
     {
       if(_taskItemWrapperList != null) {
+        foreach (TaskItemWrapper tiw in _taskItemWrapperList)
+        {
+          tiw.Dispose();
+        }
         _taskItemWrapperList.Clear();
         foreach (Object taskItem in _unmanagedTaskItemList)
         {
@@ -521,7 +532,6 @@ namespace Tool
       {
         ITCAPITaskItem taskItem = taskItems[index];
         _taskItemWrapperList.Add(new TaskItemWrapper(taskItem, folder));
-        _unmanagedTaskItemList.Add(taskItem);
       }
       BuildTaskList(_taskItemWrapperList.SortOrdinal());
     }
