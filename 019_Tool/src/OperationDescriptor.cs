@@ -251,7 +251,8 @@ namespace Tool
         /// <returns>The SchemaGen object containing the schema definition.</returns>
         private static SchemaGen GetSchemaForQueue(ConnectionProperties connectionProperties, string objectName, string operation, bool outputSchema)
         {            
-            var helper = GetTaskContentHelper(connectionProperties);
+            using (var helper = GetTaskContentHelper(connectionProperties))
+            {
             
             //getting all tasks
             var allTasks = helper.RetrieveAllTaskEntities();
@@ -285,6 +286,7 @@ namespace Tool
                 }
             }           
             return schemaObj;
+            }
         }
         #endregion
 
