@@ -9,8 +9,9 @@ namespace Tool
 {
     /// <summary>
     /// Logs on to the task server and lists tasks under the configured folder path. Every server
-    /// object it touches goes into _unmanagedObjectsList, and every wrapper into
-    /// _managedObjectsList. Dispose releases both, so returned wrappers are only usable until then.
+    /// object it touches goes into _unmanagedObjectsList, unless a wrapper owns it, and every
+    /// wrapper into _managedObjectsList. Dispose releases both, so returned wrappers are only
+    /// usable until then.
     /// </summary>
     public class TaskContentHelper : IDisposable {
         private struct FoldersInfo {
@@ -75,6 +76,7 @@ namespace Tool
             // caller never does.
             session = api.Logon((LOGONTYPE)1, _server, _credential.UserName, _credential.Password, Type.Missing);
             _unmanagedObjectsList.Add(session);
+            _unmanagedObjectsList.Remove(api);
             Marshal.ReleaseComObject(api);
             return session;
         }
@@ -163,7 +165,6 @@ namespace Tool
 
             for (processed = 0; processed < optionCount; processed++) {
                 ITCAPITaskVariable variable = variables[processed];
-                _unmanagedObjectsList.Add(variable);
                 TaskParamWrapper entity = new TaskParamWrapper(variable);
                 _managedObjectsList.Add(entity);
                 entities.Add(entity);
@@ -206,18 +207,20 @@ namespace Tool
 
                     for (processed = 0; processed < optionCount; processed++) {
                         ITCAPITaskItem taskItem = taskItems[processed];
-                        _unmanagedObjectsList.Add(taskItem);
                         TaskItemWrapper entity = new TaskItemWrapper(taskItem, strFolderName);
                         _managedObjectsList.Add(entity);
                         entities.Add(entity);
                     }
                 }
-                Marshal.ReleaseComObject(folder._folder);
+                _unmanagedObjectsList.RemoveAll(o => ReferenceEquals(o, folder._folder));
+                folder.Dispose();
             }
             // folders is the same list as _folderItems, so Dispose will not touch these entries
             // again.
             folders.Clear();
 
+            _unmanagedObjectsList.RemoveAll(o => ReferenceEquals(o, session));
+            _unmanagedObjectsList.RemoveAll(o => ReferenceEquals(o, rootFolders));
             Marshal.ReleaseComObject(session);
             Marshal.ReleaseComObject(rootFolders);
             if (!folderfound) {
