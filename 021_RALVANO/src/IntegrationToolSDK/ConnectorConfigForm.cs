@@ -661,7 +661,7 @@ namespace RALVANO.IntegrationToolSDK
             object outputschemaObj = _stepSettings.GetField("OutputSchema");
             if (outputschemaObj == null)
             {
-              outputschemaObj = destinationSchema;
+              outputSchema = destinationSchema;
             }
             else
             {
@@ -817,11 +817,12 @@ namespace RALVANO.IntegrationToolSDK
         }
         // Free text is a dynamic connection expression. ConfigConnection records the connection
         // chosen for it at design time, which LoadData uses to configure the form again.
-        // configConnectionConfig must be set on this path, as a drop or the load prompt does.
+        // configConnectionConfig is set by a drop or the load prompt; a typed expression saves it
+        // empty.
         _stepSettings.SetField("Connection", cmbConnections.Text);
         if (Utilities.GetDynamicDataType(cmbConnections.Text) != DynamicDataTypes.None)
         {
-          _stepSettings.SetField("ConfigConnection", configConnectionConfig.ToString());
+          _stepSettings.SetField("ConfigConnection", configConnectionConfig != null ? configConnectionConfig.ToString() : "");
         }
         else
         {
