@@ -76,7 +76,7 @@ namespace RALVANO.IntegrationToolSDK
                             XmlElement filterFieldsElement = theDocument.CreateElement("FilterFields");
 
                             // iterate through all filter fields within this object
-                            foreach (XmlNode filterNode in selectList)
+                            foreach (XmlNode filterNode in new List<XmlNode>(System.Linq.Enumerable.Cast<XmlNode>(selectList)))
                             {
                                 // find ancestry
                                 List<string> filterFieldAncestry = new List<string>();
