@@ -416,8 +416,7 @@ namespace RALVANO.IntegrationToolSDK
 
             // find nth degree parent of lowermost node that cascaded valid collapsed state downwards to our start node.
             // if all parents expanded (that is, none of the expanded are collapsed),
-            // then we just the use the top node in the list since the top node would have 
-            // to be valid (not filtered out)
+            // then we just use the start node itself, the last node in the list
             TreeNode collapsedNode = null;
             foreach (TreeNode node in nodePath)
             {
@@ -429,7 +428,7 @@ namespace RALVANO.IntegrationToolSDK
             }
             if (collapsedNode == null)
             {
-                fromNode = nodePath[0];
+                fromNode = startNode;
             }
             else
             {
