@@ -16,8 +16,8 @@ namespace RALVANO.SchemaGenerator
     public class SchemaObject
     {
         /// <summary>
-        /// Stays null until AddProperty runs, so reading XmlSchemaDocument on an object with no
-        /// properties and no schema set fails when the property list is enumerated.
+        /// The property list starts empty, so reading XmlSchemaDocument on an object with no
+        /// properties and no schema set builds a schema with no property elements.
         /// </summary>
         private string _name;
         private string _friendlyName;
@@ -37,6 +37,7 @@ namespace RALVANO.SchemaGenerator
         public SchemaObject()
         {
             _operationList = new List<Operation>();
+            _propertyList = new List<Property>();
         }
 
         /// <summary>
