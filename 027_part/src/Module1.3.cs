@@ -419,7 +419,7 @@ internal partial class Module1
 
     /// <summary>
     /// Lists the child properties of a custom object as a CoTaskMem array of 128-byte entries,
-    /// which the caller frees. Names are cut to 127 characters plus a terminator by lstrcpynW.
+    /// which the caller frees. Names are cut to 63 characters plus a terminator by lstrcpynW.
     /// </summary>
     internal static unsafe int brq(CConfigWrap* e, char* bstrPropertyName, uint* lpdwChildPropertyCount, CUSTOMOBJPROPERTYINFO** ppChildPropertyList)
     {
@@ -461,7 +461,7 @@ internal partial class Module1
                         // CoTaskMemAlloc returned, which is not zeroed.
                         if (((uint)ptr2) != 0)
                         {
-                            lstrcpynW((char*)((byte*)ptr + (int)(num2 * 128u)), ptr2, 128);
+                            lstrcpynW((char*)((byte*)ptr + (int)(num2 * 128u)), ptr2, 64);
                             CoTaskMemFree((void*)ptr2);
                         }
                         num2++;
