@@ -447,7 +447,10 @@ internal partial class CEntryData : RALVANO.StrongTypes.IEntryData, System.Runti
 	{
 		CData* data = this.m_pData;
 		data->m_cbData = 0;
-		Module1.CoTaskMemFree((void*)data->m_pData);
+		if(data->m_bOwnsData != 0)
+		{
+			Module1.CoTaskMemFree((void*)data->m_pData);
+		}
 		data->m_pData = null;
 
 		data = this.m_pData;
