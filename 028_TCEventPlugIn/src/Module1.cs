@@ -188,7 +188,7 @@ internal partial class Module1 {
                         IntPtr nameMemory = Marshal.StringToCoTaskMemUni(properties.GetProperty((int)index));
                         name = (char*)nameMemory.ToPointer();
                         if (name != null) {
-                            lstrcpynW((char*)((nint)list + (int)(index * 128u)), name, 128);
+                            lstrcpynW((char*)((nint)list + (int)(index * 128u)), name, 64);
                             CoTaskMemFree((void*)name);
                         }
                         index = index + 1u;
