@@ -45,6 +45,7 @@ namespace TCEventPlugIn
 			if (pc != null)
 			{
                 CoreSystemPlugIn.SysFreeString(pc);
+				this._bstrPropertyName = null;
 			}
 		}
 
