@@ -188,10 +188,16 @@ namespace MSRSAddIn
                 }
 
             }
-            catch (Exception ex) { TraceHelper.Debug(ex.Message); }
+            catch (Exception ex)
+            {
+                TraceHelper.Debug(ex.Message);
+                storage.CompletionMessage = LanguageManager.Text(LanguageConstants.IDS_ADDIN_MSRS_LIB_FAILED_INSTALL);
+                progressObject.UpdateProgress("", 0);
+                RefreshConfiguration(storage, operations, language, progressObject);
+                return;
+            }
 
-            // Also reached after an exception is caught and logged above, so a thrown install
-            // still reports success.
+            // Reached only when the install and the presence check both succeed.
             storage.CompletionMessage = LanguageManager.Text(LanguageConstants.IDS_ADDIN_MSRS_LIB_INSTALLED_SUCCESSFULLY);
 
             // Close and refresh data, do not uninstall
@@ -292,9 +298,16 @@ namespace MSRSAddIn
                 }
 
             }
-            catch (Exception ex) { TraceHelper.Debug(ex.Message); }
+            catch (Exception ex)
+            {
+                TraceHelper.Debug(ex.Message);
+                storage.CompletionMessage = LanguageManager.Text(LanguageConstants.IDS_ADDIN_MSRS_LIB_FAILED_INSTALL);
+                progressObject.UpdateProgress("", 0);
+                RefreshConfiguration(storage, operations, language, progressObject);
+                return;
+            }
 
-            // As with ReportViewer, a swallowed exception still ends with the success message.
+            // As with ReportViewer, reached only when the install and the presence check succeed.
             storage.CompletionMessage = LanguageManager.Text(LanguageConstants.IDS_ADDIN_MSRS_CLR_TYPES_INSTALLED_SUCCESSFULLY);
 
             // Close and refresh data, do not uninstall
