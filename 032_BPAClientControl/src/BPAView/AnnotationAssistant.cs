@@ -62,7 +62,11 @@ namespace BPAClientControl.BPAView
             {
                 var annotation = ((DiagramEventArgs)args).Item as TextAnnotationViewModel;
                 if (annotation == null)
+                {
+                    _currentAnnotationText = null;
+                    _canChangeText = false;
                     return;
+                }
 
                 // Null means no text was captured during this edit, so the annotation keeps its
                 // own text.
