@@ -480,6 +480,7 @@ namespace Syncfusion.UI.Xaml.Diagram.Controls
         public ICommand Command { get; set; }
         public object CommandParameter { get; set; }
         public bool IsCheckable { get; set; }
+        public bool IsChecked { get; set; }
         public ObservableCollection<DiagramMenuItem> Items { get; set; } = new ObservableCollection<DiagramMenuItem>();
     }
 

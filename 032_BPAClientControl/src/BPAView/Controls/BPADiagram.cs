@@ -49,9 +49,9 @@ namespace BPAClientControl.BPAView.Controls
             get { return (bool)GetValue(IsAutoChoosingStartUIProperty); }
             set
             {
-                if (_autoItem.IsCheckable != value)
+                if (IsAutoChoosingStartUI != value)
                 {
-                    _autoItem.IsCheckable = value;
+                    _autoItem.IsChecked = value;
                     SetValue(IsAutoChoosingStartUIProperty, value);
                 }
             }
@@ -131,7 +131,7 @@ namespace BPAClientControl.BPAView.Controls
 
             PageSettings.PageBorderBrush = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Colors.White);
 
-            // The menu item's IsCheckable carries the checked state and is kept in step by the
+            // The menu item's IsChecked carries the checked state and is kept in step by the
             // IsAutoChoosingStartUI setter.
             _autoItem = new DiagramMenuItem
             {
@@ -140,7 +140,8 @@ namespace BPAClientControl.BPAView.Controls
                 {
                     IsAutoChoosingStartUI = !IsAutoChoosingStartUI;
                 }, _ => true),
-                IsCheckable = IsAutoChoosingStart
+                IsCheckable = true,
+                IsChecked = IsAutoChoosingStart
             };
             Menu = new DiagramMenu
             {
@@ -161,10 +162,10 @@ namespace BPAClientControl.BPAView.Controls
 
             var svm = (SelectorViewModel)SelectedItems;
 
-            // Removes every selector constraint except Resizer. Constraints that were off stay
-            // off.
+            // Removes every selector constraint except Resizer and QuickCommands. Constraints that
+            // were off stay off.
             svm.SelectorConstraints &= ~(SelectorConstraints.All &
-                                         ~SelectorConstraints.Resizer);
+                                         ~(SelectorConstraints.Resizer | SelectorConstraints.QuickCommands));
 
             // Called after the constraints change so the default quick commands it copies from are
             // already in place.
