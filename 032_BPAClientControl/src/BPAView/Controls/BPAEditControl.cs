@@ -53,8 +53,8 @@ namespace BPAClientControl.BPAView.Controls
             {
                 // In function mode the caret's line is 1-based here: lines 1 and 2 are the header
                 // and the last line is the footer, so drops there are ignored but still marked
-                // handled below.
-                if (LineNumber < 3 || LineNumber == Lines.Count) { return; }
+                // handled.
+                if (LineNumber < 3 || LineNumber == Lines.Count) { e.Handled = true; return; }
             }
 
             if (!HandleVBDrop(e))
