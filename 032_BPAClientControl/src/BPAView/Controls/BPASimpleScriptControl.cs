@@ -19,7 +19,36 @@ namespace BPAClientControl.BPAView.Controls
         /// </summary>
         internal int LineNumber
         {
-            get { return GetLineIndexFromCharacterIndex(this.CaretIndex); }
+            get { return LogicalLineOf(this.CaretIndex); }
+        }
+
+        private int LogicalLineOf(int index)
+        {
+            int line = 0;
+            for (int i = 0; i < index && i < Text.Length; i++)
+            {
+                if (Text[i] == '\n')
+                {
+                    line++;
+                }
+            }
+            return line;
+        }
+
+        private int LogicalLineCount()
+        {
+            return LogicalLineOf(Text.Length) + 1;
+        }
+
+        private int LogicalLineStart(int index)
+        {
+            return index == 0 ? 0 : Text.LastIndexOf('\n', index - 1) + 1;
+        }
+
+        private bool SelectionTouchesProtectedLines()
+        {
+            return SelectionLength > 0 &&
+                (LogicalLineOf(SelectionStart) < 2 || LogicalLineOf(SelectionStart + SelectionLength) == LogicalLineCount() - 1);
         }
 
         public BPASimpleScriptControl()
@@ -44,18 +73,25 @@ namespace BPAClientControl.BPAView.Controls
 
             // On the last line only the arrows and Enter at the line's start with no selection
             // pass; that Enter pushes a new line above the footer.
-            if (this.LineNumber == this.LineCount - 1 &&
+            if (this.LineNumber == LogicalLineCount() - 1 &&
                 !this.AnArrow(e) &&
                 !IsEnterAtTheBeggining(e))
             {
                 e.Handled = true;
                 return;
             }
+
+            // Delete at the end of the line above the footer would pull the footer up.
+            if (e.Key == Key.Delete && string.IsNullOrEmpty(SelectedText) && this.LineNumber == LogicalLineCount() - 2 &&
+                CaretIndex < Text.Length && (Text[CaretIndex] == '\r' || Text[CaretIndex] == '\n'))
+            {
+                e.Handled = true;
+            }
         }
 
         private bool IsEnterAtTheBeggining(KeyEventArgs e)
         {
-            return GetCharacterIndexFromLineIndex(LineNumber) == CaretIndex && string.IsNullOrEmpty(SelectedText) && e.Key == Key.Return;
+            return LogicalLineStart(CaretIndex) == CaretIndex && string.IsNullOrEmpty(SelectedText) && e.Key == Key.Return;
         }
 
         private bool AnArrow(KeyEventArgs e)
@@ -80,7 +116,7 @@ namespace BPAClientControl.BPAView.Controls
             }
 
             // Header is lines 0 and 1; Backspace at the start of line 2 would merge into it.
-            if (LineNumber < 2 || (LineNumber == 2 && this.CaretIndex == GetCharacterIndexFromLineIndex(LineNumber) && e.Key == Key.Back))
+            if (LineNumber < 2 || SelectionTouchesProtectedLines() || (LineNumber == 2 && this.CaretIndex == LogicalLineStart(this.CaretIndex) && e.Key == Key.Back))
             {
                 if (!AnArrow(e))
                 {
@@ -107,8 +143,8 @@ namespace BPAClientControl.BPAView.Controls
                 // Uses the drop point rather than the caret, since the drop lands where the mouse
                 // is.
                 int cursorPosition = GetCharacterIndexFromPoint(e.GetPosition(this), true);
-                int lineNumber = GetLineIndexFromCharacterIndex(cursorPosition);
-                if (lineNumber < 2 || lineNumber == this.LineCount - 1)
+                int lineNumber = LogicalLineOf(cursorPosition);
+                if (lineNumber < 2 || lineNumber == LogicalLineCount() - 1)
                 {
                     e.Handled = true; //Do not allow insert in header/last line of function
                     return;
