@@ -94,10 +94,14 @@ namespace BPAClientControl.BPAView.Controls
             set { SetValue(ShowTabToolsProperty, value); }
         }
 
+        private static readonly DependencyProperty PropertyFilteredStepsProperty =
+            DependencyProperty.Register("PropertyFilteredSteps", typeof (bool), typeof (Browser),
+                new FrameworkPropertyMetadata(false));
+
         public bool PropertyFilteredSteps
         {
-            get { return (bool) GetValue(FilteredStepsProperty); }
-            set { SetValue(FilteredStepsProperty, value); }
+            get { return (bool) GetValue(PropertyFilteredStepsProperty); }
+            set { SetValue(PropertyFilteredStepsProperty, value); }
         }
 
         public IList<IToolStepConfig> FilteredSteps
@@ -841,7 +845,7 @@ namespace BPAClientControl.BPAView.Controls
             // further move events.
             _dragDrop.TryExecute(() =>
             {
-                if (e.LeftButton != MouseButtonState.Pressed)
+                if (e.LeftButton != MouseButtonState.Pressed || _captured)
                    return;
 
                 // The drag only starts once the mouse passes the system drag distance. This keeps
