@@ -37,14 +37,13 @@ namespace BPAClientControl.BPAView.Controls
             // Maps the brick's X offset onto 48 half-hour columns, using the span from the first
             // brick to the right edge of the last hour button as the full width.
             int hc = (int)Math.Round((double)(48 * st.X) / (lh.X + btnLastHour.ActualWidth - fh.X));
-            // Fractional day row; AddDays below adds it unrounded, so only its whole part should
-            // shift the day.
+            // Day row; AddDays below adds it rounded to a whole day, so only the day shifts.
             double dc = 7 * st.Y / (lh.Y + (sender as FrameworkElement).ActualHeight - fh.Y);
 
             // Base date chosen so that adding 0 days prints the day name shown for row 0; the year
             // itself is never displayed.
             DateTime st1 = new DateTime(1800, 1, 5);
-            st1 = st1.AddDays(dc);
+            st1 = st1.AddDays(Math.Round(dc));
             // Each column is half an hour, so column 3 adds 1.5 hours and shows 01:30.
             st1 = st1.AddHours(hc / 2.0);
             tbToolTip.Text = st1.ToString("dddd HH:mm");
