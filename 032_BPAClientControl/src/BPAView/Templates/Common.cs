@@ -38,6 +38,7 @@ namespace BPAClientControl.BPAView.Templates
             // Placed below the box and opened at once instead of waiting for hover.
             ToolTip tooltip = new ToolTip
             {
+                Content = "Caps Lock is on",
                 PlacementTarget = passwordBox,
                 Placement = System.Windows.Controls.Primitives.PlacementMode.Bottom
             };
