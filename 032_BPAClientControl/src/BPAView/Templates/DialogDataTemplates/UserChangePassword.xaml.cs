@@ -110,6 +110,12 @@ namespace BPAClientControl.BPAView.Templates.DialogDataTemplates
         {
             // The old password's icon is always shown, even when the box is blank, so its errors
             // stay visible after the box is cleared.
+            if (oldPasswordErrors == null)
+            {
+                // The old password has not been checked yet, so check it now.
+                return OldPasswordValid(oldPasswordSecureString, oldPasswordValidation, newPasswordSecureString,
+                    newPasswordValidation, confirmNewPasswordSecureString, confirmNewPasswordValidation);
+            }
             var validPassword = ValidPassword(oldPasswordSecureString.Length, oldPasswordValidation, oldPasswordErrors, true, true);
 
             ICollection<string> newPasswordErrors = new List<string>();
