@@ -295,10 +295,9 @@ namespace BPAClientControl.BPAView.Templates
                     double primaryScreenHeight = SystemParameters.PrimaryScreenHeight;
                     // The stored position is kept only if it lies inside the virtual screen,
                     // otherwise the window moves to its left or top edge. The check compares
-                    // against the virtual width and height, not the right and bottom edge, so a
-                    // left of 2000 with a virtual width of 3840 is kept.
-                    this.Left = layout.Left > virtualScreenLeft && layout.Left < virtualScreenWidth ? layout.Left : virtualScreenLeft;
-                    this.Top = layout.Top > virtualScreenTop && layout.Top < virtualScreenHeight ? layout.Top : virtualScreenTop;
+                    // against the right and bottom edge of the virtual screen.
+                    this.Left = layout.Left > virtualScreenLeft && layout.Left < virtualScreenLeft + virtualScreenWidth ? layout.Left : virtualScreenLeft;
+                    this.Top = layout.Top > virtualScreenTop && layout.Top < virtualScreenTop + virtualScreenHeight ? layout.Top : virtualScreenTop;
                     // A stored size at least as large as the virtual screen falls back to half the
                     // primary screen, e.g. a width of 4000 on a 3840-wide desktop becomes 960 on a
                     // 1920-wide primary screen.
