@@ -1059,7 +1059,7 @@ namespace BPAClientControl.BPAViewModel
     {
       Func<IReadOnlyList<FolderViewModel>, IReadOnlyList<TaskViewModel>, FolderViewModel> askToMove = (Func<IReadOnlyList<FolderViewModel>, IReadOnlyList<TaskViewModel>, FolderViewModel>) ((foldersList, tasksList) => ClientModel.AskMoveToFolder(destinationFolder, foldersList, tasksList) ? destinationFolder : (FolderViewModel) null);
       MoveToFolderService service = new MoveToFolderService(askToMove);
-      await service.Execute(folders, tasks);
+      await service.Execute(folders, taskFilter == null ? tasks : tasks.Where<TaskViewModel>((Func<TaskViewModel, bool>) (e => taskFilter(e))));
     }
 
     private static bool AskMoveToFolder(FolderViewModel destinationFolder, IReadOnlyList<FolderViewModel> foldersList, IReadOnlyList<TaskViewModel> tasksList)
