@@ -64,6 +64,7 @@ namespace BPAClientControl.Services.Commands
             }
             if (execute)
             {
+                bcompleted = null;
                 base.Execute(parameter);
             }
             else
@@ -71,7 +72,7 @@ namespace BPAClientControl.Services.Commands
         }
 
         /// <summary>
-        /// Once set, this stays in force for later Execute calls because nothing resets it.
+        /// Set when the user declines; cleared again when a later Execute runs the base command.
         /// </summary>
         public override bool IsCompleted => bcompleted == null ? base.IsCompleted : bcompleted.Value;
     }
@@ -123,6 +124,7 @@ namespace BPAClientControl.Services.Commands
             }
             if (execute)
             {
+                _bCompleted = null;
                 base.Execute(parameter);
             }
             else
