@@ -166,7 +166,14 @@ namespace BPAClientControl.Services.Commands
                         dlgTpl.IsModal = Modal;
                         // A non-modal dialog returns at once, so saving and refresh run from its
                         // Closed event instead.
-                        tpl.Closed += RefreshContainerForNonModalDialog;
+                        var objectForDialog = objToConfigure;
+                        var isNewForDialog = _isNewItem;
+                        tpl.Closed += (s, args) =>
+                        {
+                            ObjectToConfigure = objectForDialog;
+                            _isNewItem = isNewForDialog;
+                            RefreshContainerForNonModalDialog(s, args);
+                        };
                         if (itemToConfigureConfigurable is SystemItem systemItem)
                         {
                             dlgTpl.ResizeMode = systemItem.ResizeMode;
