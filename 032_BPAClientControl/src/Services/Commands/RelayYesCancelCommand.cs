@@ -42,7 +42,7 @@ namespace BPAClientControl.Services.Commands
             {
                 _cancelAction((T)parameter);
             }
-            if (result == System.Windows.MessageBoxResult.Yes)
+            if (result == System.Windows.MessageBoxResult.OK)
             {
                 _exec((T)parameter);
             }
