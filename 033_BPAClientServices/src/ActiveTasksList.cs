@@ -54,6 +54,22 @@ namespace BPAClientServices
             }
         }
 
+        protected override void ClearItems()
+        {
+            base.ClearItems();
+            UpdateCurrentItem();
+        }
+
+        protected override void SetItem(int index, IServerStatusMonitorStatusInfo item)
+        {
+            var replaced = this[index];
+            base.SetItem(index, item);
+            if (CurrentTask == null || replaced == CurrentTask)
+            {
+                UpdateCurrentItem();
+            }
+        }
+
         private void UpdateCurrentItem()
         {
             CurrentTask = Count > 0 ? this[0] : null;
