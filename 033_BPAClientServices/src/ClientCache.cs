@@ -82,7 +82,9 @@ namespace BPAClientServices
                                          // The 32-pixel handle is preferred, with the 16-pixel
                                          // handle used when it is zero.
                                          var handle = provider.Category.dwIcon32 != 0 ? provider.Category.dwIcon32 : provider.Category.dwIcon16;
-                                         loader.Raster = Icon.FromHandle(new IntPtr(handle));
+                                         if (handle != 0) {
+                                             loader.Raster = Icon.FromHandle(new IntPtr(handle));
+                                         }
                                      }
                                  }
                              }
