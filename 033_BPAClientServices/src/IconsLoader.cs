@@ -101,6 +101,11 @@ namespace BPAClientServices
                     return () => null;
             }
 
+            if (p == IntPtr.Zero)
+            {
+                return () => null;
+            }
+
             var img = Icon.FromHandle(p);
 
             // Conversion to an image source is deferred until the delegate is invoked, and runs
