@@ -195,9 +195,8 @@ namespace BPAClientServices.Model
 
             using (RegistryKey key = Registry.LocalMachine.OpenSubKey(@"Software\Allador Software\TaskCentre"))
             {
-                // The default 0 stands in for a missing value. The cast needs a DWORD value, and
-                // the key is expected to exist.
-                int build = (int)key.GetValue("BuildNumber", 0); // This will return 0 if BuildNumber isn't found
+                // The default 0 stands in for a missing value or key. The cast needs a DWORD value.
+                int build = key == null ? 0 : (int)key.GetValue("BuildNumber", 0); // This will return 0 if BuildNumber isn't found
                 // A build of 0 is shown as an empty string rather than "0".
                 buildNo = build == 0 ? string.Empty : build.ToString();
             }
@@ -232,7 +231,7 @@ namespace BPAClientServices.Model
             {
                 // A non-empty Path wins. Otherwise the MSInfo value under Shared Tools Location is
                 // used, and that may be empty too.
-                path = (string)key.GetValue("Path", string.Empty);
+                path = (string)key?.GetValue("Path", string.Empty);
                 if (!string.IsNullOrEmpty(path))
                     return path;
             }
