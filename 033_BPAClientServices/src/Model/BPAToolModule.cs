@@ -154,7 +154,8 @@ namespace BPAClientServices.Model
                 {
                     // Reverts the shown name to the step's current name before reporting the
                     // clash.
-                    DisplayName = _step.Name;
+                    if (_step != null)
+                        DisplayName = _step.Name;
                     throw new BPAClientServices.Exceptions.UIValidationException("There is already another step with the same name", "Step");
                 }
                 catch (NameBlankException)
