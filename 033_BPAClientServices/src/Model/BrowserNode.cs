@@ -145,15 +145,16 @@ namespace BPAClientServices.Model
         public BrowserNode(string name, IObjectSelectorProvider_Client prov) : base(name)
         {
             Provider = prov;
+            _isExpanded = DisplayName != "RecordSet";
         }
 
         public bool IsExpanded
         {
             get
             {
-                // Reads as expanded for every node except one named "RecordSet". The setter raises
+                // Starts expanded for every node except one named "RecordSet". The setter raises
                 // a change notification only when the stored value changes.
-                return DisplayName != "RecordSet";
+                return _isExpanded;
             }
             set
             {
