@@ -169,7 +169,7 @@ namespace BPAClientServices.Model.Containers
                 throw new COMException("Unable to obtain COM interface", hr);
             }
 
-            *(int*)ppUnk.ToPointer() = (int)pUnk;
+            *(IntPtr*)ppUnk.ToPointer() = pUnk;
         }
 
         public void GetRepositoryStore(out IStoreMain ppReposStore)
@@ -568,12 +568,12 @@ namespace BPAClientServices.Model.Containers
         }
 
         /// <summary>
-        /// dwType is cast to both the button and the image enums, and the box is owned by the
-        /// caller's hWnd.
+        /// The button bits of dwType give the button enum and its icon bits the image enum; the
+        /// box is owned by the caller's hWnd.
         /// </summary>
         int IConfigMessageBox_Client.Show(uint hWnd, string strText, string strCaption, uint dwType)
         {
-            var result = BpaMessageBox.ShowWindow(strCaption, strText, string.Empty, (MessageBoxButton)dwType, (MessageBoxImage)dwType, MessageBoxResult.OK, window =>
+            var result = BpaMessageBox.ShowWindow(strCaption, strText, string.Empty, (MessageBoxButton)(dwType & 0x0F), (MessageBoxImage)(dwType & 0xF0), MessageBoxResult.OK, window =>
             {
                 var helper = new System.Windows.Interop.WindowInteropHelper(window);
                 helper.Owner = new IntPtr(hWnd);
