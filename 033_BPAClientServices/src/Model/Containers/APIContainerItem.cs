@@ -81,7 +81,7 @@ namespace BPAClientServices.Model.Containers
                 {
                     // Result blocks until the previous task finishes; a fault surfaces as
                     // AggregateException and is recorded instead of thrown.
-                    lastTaskRes = new ObservableCollection<ISystemItem>(apiTask.Result);
+                    lastTaskRes = apiTask.Result == null ? null : new ObservableCollection<ISystemItem>(apiTask.Result);
                 }
                 catch (AggregateException ae)
                 {
