@@ -533,7 +533,7 @@ namespace BPAClientServices.Model.Containers
             {
                 // The owning group is the first child group whose loaded children contain the
                 // shortcut. This throws if no loaded group holds it.
-                return RelayCmdFactory.CreateConfirmationCommand<SystemItem>(i => _childitems.Cast<ContainerShortcuts>().First(s => s._childitems.Contains(i)).DeleteChildItem(i), item => true, "Confirm shortcut delete",
+                return RelayCmdFactory.CreateConfirmationCommand<SystemItem>(i => _childitems.Cast<ContainerShortcuts>().First(s => s._childitems != null && s._childitems.Contains(i)).DeleteChildItem(i), item => true, "Confirm shortcut delete",
                     item => $"Do you want to delete the shortcut '{item.DisplayName}'?");
             }
         }
