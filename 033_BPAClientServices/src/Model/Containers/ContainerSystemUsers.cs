@@ -41,7 +41,7 @@ namespace BPAClientServices.Model.Containers
                 // Ids of users the server reports as logged in, gathered once per delete.
                 var activeUsers = ((IInternalBpaSession)_session).ServerStatus.ActiveUsers().Select(e => e.User.UserId.Id).ToHashSet();
                 //we cannot delete the default administrater
-                if (list.Cast<SystemUser>().FirstOrDefault(e => activeUsers.Contains(e.APIID.Id) && e.IsDefaultAdmin) != null)
+                if (list.Cast<SystemUser>().FirstOrDefault(e => e.IsDefaultAdmin) != null)
                     throw new UIValidationException("The default administrator account cannot be deleted", "Delete Users");
                 //we cannot delete the acive user
                 var active = list.Cast<SystemUser>().FirstOrDefault(e => activeUsers.Contains(e.APIID.Id));
