@@ -4,18 +4,17 @@ using System.Runtime.InteropServices;
 namespace BPAClientServices.Model
 {
     /// <summary>
-    /// Explicit layout: the provider reference sits at byte 4, directly after the 4-byte cbStruct.
+    /// Sequential layout: the provider reference follows the 4-byte cbStruct at pointer alignment
+    /// (byte 4 in a 32-bit process, byte 8 in a 64-bit one).
     /// </summary>
-    [StructLayout(LayoutKind.Explicit)]
+    [StructLayout(LayoutKind.Sequential)]
     public struct ParameterInfoExt
     {
         /// <summary>
         /// cbStruct holds the size of the structure, as interop structs usually do.
         /// </summary>
-        [FieldOffset(0)]
         public int cbStruct;
 
-        [FieldOffset(4)]
         public IObjectSelectorProvider_Client Provider;
     }
 }
