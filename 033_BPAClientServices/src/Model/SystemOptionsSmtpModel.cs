@@ -74,11 +74,22 @@ namespace BPAClientServices.Model
             {
                 if (_authenticationType == value) return;
                 _authenticationType = value;
+                if (IsOAuth2)
+                {
+                    _useSecureSmtp = true;
+                    _requireSecureSmtp = true;
+                }
                 OnPropertyChanged(nameof(AuthenticationType));
                 OnPropertyChanged(nameof(IsWindowsAuth));
                 OnPropertyChanged(nameof(IsPlainAuth));
                 OnPropertyChanged(nameof(IsOAuth2));
+                OnPropertyChanged(nameof(UseSecureSmtp));
+                OnPropertyChanged(nameof(RequireSecureSmtp));
+                OnPropertyChanged(nameof(RequireSecureSmtpEnabled));
+                OnPropertyChanged(nameof(PasswordDomainArea));
+                OnPropertyChanged(nameof(OAuth2Area));
                 OnPropertyChanged(nameof(SmtpAuthenticateUserDetailsArea));
+                OnPropertyChanged(nameof(Authenticated));
             }
         }
 
