@@ -287,12 +287,12 @@ namespace BPAClientServices.Model
                     }
 
                     // Type 5 turns encryption on but leaves IsSetEnabled as it was; every other
-                    // type re-enables setting, including 256, which was just disabled.
+                    // type except 256 re-enables setting.
                     if (_vartype == 5)
                     {
                         IsEncrypted = true;
                     }
-                    else
+                    else if (_vartype != 256)
                     {
                         IsSetEnabled = true;
                     }
@@ -408,8 +408,8 @@ namespace BPAClientServices.Model
         }
 
         /// <summary>
-        /// Loading runs only for existing items, yet the method always ends by throwing
-        /// NotSupportedException afterwards.
+        /// Loading runs only for existing items. Every call ends by throwing NotSupportedException,
+        /// which tells the configure commands to open the dialog template.
         /// </summary>
         public virtual void Configure()
         {
