@@ -205,8 +205,7 @@ namespace BPAClientServices.Model
         /// <returns>Hashcode reference to the tool module</returns>
         public override int GetHashCode()
         {
-            // The hash is taken from the config CLSID alone, while Equals also accepts a match on
-            // the global CLSID.
+            // The hash is taken from the config CLSID alone, which Equals always requires to match.
             return _providerRegistryData.ProviderConfigCLSID.GetHashCode();
         }
 
@@ -245,10 +244,10 @@ namespace BPAClientServices.Model
                 return false;
             }
             var other = (ToolModuleDescriptor)value;
-            // Two descriptors count as equal when either the global or the config CLSID matches;
-            // they need not match on both. For example, descriptors with the same global CLSID but
-            // different config CLSIDs are equal.
-            return _providerRegistryData.ProviderGlobalCLSID == other._providerRegistryData.ProviderGlobalCLSID ||
+            // Two descriptors count as equal only when both the global and the config CLSID match.
+            // For example, descriptors with the same global CLSID but different config CLSIDs are
+            // not equal.
+            return _providerRegistryData.ProviderGlobalCLSID == other._providerRegistryData.ProviderGlobalCLSID &&
                 _providerRegistryData.ProviderConfigCLSID == other._providerRegistryData.ProviderConfigCLSID;
         }
 
