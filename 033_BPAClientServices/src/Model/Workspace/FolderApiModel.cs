@@ -83,7 +83,7 @@ namespace BPAClientServices.Model.Workspace
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return new { Model.EntryId.Id, Model.EntryId.Scope, Model.EntryId.Type }.GetHashCode();
         }
 
         internal void MoveTask(ITask task)
