@@ -44,11 +44,11 @@ namespace BPAClientServices.Model.Workspace
         }
 
         /// <summary>
-        /// Returns the reference-based hash rather than one built from the fields Equals compares.
+        /// Returns a hash built from the fields Equals compares.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return Tuple.Create(Model.EntryId.Id, Model.EntryId.Scope, Model.EntryId.Type).GetHashCode();
         }
 
         public void MoveTo(FolderApiModel target)
