@@ -41,8 +41,10 @@ namespace BPAClientServices.Storage
             {
                 using (RegistryKey subKey = key.OpenSubKey(path))
                 {
-                    foreach (string valueName in key.GetValueNames())
-                        yield return key.GetValue(valueName);
+                    if (subKey == null)
+                        yield break;
+                    foreach (string valueName in subKey.GetValueNames())
+                        yield return subKey.GetValue(valueName);
                 }
             }
         }
