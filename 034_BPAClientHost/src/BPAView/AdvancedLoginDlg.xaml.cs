@@ -22,9 +22,13 @@ namespace BPAClientHost.BPAView
       }
 
       // Parse succeeds only on digit-only text; PreviewTextInput filters typed characters, but
-      // pasted text is not filtered and an out-of-range value overflows and throws here.
-      var commandPortNum = int.Parse(txtCommandPort.Text);
-      var callbackPortNum = int.Parse(txtCallbackPort.Text);
+      // pasted text is not filtered, so unparsable or out-of-range values are rejected here.
+      if (!int.TryParse(txtCommandPort.Text, out var commandPortNum) || !int.TryParse(txtCallbackPort.Text, out var callbackPortNum))
+      {
+        BpaMessageBox.ShowWarning(Application.Current.MainWindow?.Title + " - Warning", "Invalid port number",
+           MessageBoxButton.OK);
+        return;
+      }
 
       // Only the upper bound is checked; a value of 0 is accepted.
       if (commandPortNum > 65535 || callbackPortNum > 65535)
