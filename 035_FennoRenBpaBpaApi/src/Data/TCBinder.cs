@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Runtime.Serialization;
@@ -10,6 +11,7 @@ namespace FennoRen.Bpa.BpaApi.Data
     {
         private readonly string _tcTypesDir;
         private readonly IProductSystemRegistryRootKey _productRootKey;
+        private static readonly HashSet<string> _resolveDirs = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 
         public TCBinder(string tcTypesDir, IProductSystemRegistryRootKey productRootKey)
         {
@@ -50,16 +52,22 @@ namespace FennoRen.Bpa.BpaApi.Data
                 name = "iwntypen";
                 typeName = typeName.Replace("RALVANO.Types", "FennoRen.Bpa.BpaApi.NativeStructures.IWNTYPENLib");
             }
-            AppDomain.CurrentDomain.AssemblyResolve += delegate (object sender, ResolveEventArgs args)
+            lock (_resolveDirs)
             {
-                string path = Path.Combine(dllPath, new AssemblyName(args.Name).Name + ".dll");
-                if (File.Exists(path))
+                if (_resolveDirs.Add(dllPath ?? string.Empty))
                 {
-                    return Assembly.LoadFrom(path);
-                }
+                    AppDomain.CurrentDomain.AssemblyResolve += delegate (object sender, ResolveEventArgs args)
+                    {
+                        string path = Path.Combine(dllPath, new AssemblyName(args.Name).Name + ".dll");
+                        if (File.Exists(path))
+                        {
+                            return Assembly.LoadFrom(path);
+                        }
 
-                return null;
-            };
+                        return null;
+                    };
+                }
+            }
             Assembly a = Assembly.LoadFrom(Path.Combine(dllPath, Path.ChangeExtension(name, "dll")));
 
             incomingType = a.GetType(typeName);
