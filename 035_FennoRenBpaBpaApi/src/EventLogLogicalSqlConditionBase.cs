@@ -17,7 +17,7 @@ namespace FennoRen.Bpa.BpaApi
         public string ToWhereClauseSqlCondition()
         {
             // ToArray renders every child once per call, in the given order.
-            var nestedConditions = _conditions.Select(c => c.ToWhereClauseSqlCondition()).ToArray();
+            var nestedConditions = _conditions.Select(c => c.ToWhereClauseSqlCondition()).Where(s => !string.IsNullOrWhiteSpace(s)).ToArray();
             var joinedConditions = string.Join(" " + SqlOperator + " ", nestedConditions);
 
             // With no children the join is empty and is returned without parentheses, so an empty
