@@ -123,8 +123,7 @@ namespace FennoRen.Bpa.BpaApi
         /// </summary>
         public IEventQueryDateTimeCondition NewEventTimeCondition()
         {
-            // Time values are rendered through DateTime.ToString, so their text follows the
-            // current culture.
+            // Time values are rendered as quoted invariant text, e.g. '2024-05-01 13:45:00'.
             var condition = _eventQueryDateTimeSqlConditionFactory("EventTime");
             return condition;
         }

@@ -6,7 +6,7 @@ namespace FennoRen.Bpa.BpaApi
     class EventQueryDateTimeSqlCondition : EventQueryLinerFieldSqlConditionBase<DateTime>, IEventQueryDateTimeSqlCondition
     {
         /// <summary>
-        /// Ordering filter over DateTime values rendered by ToString.
+        /// Ordering filter over DateTime values rendered as quoted invariant text.
         /// </summary>
         public EventQueryDateTimeSqlCondition(string fieldName) : base(fieldName)
         {

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace FennoRen.Bpa.BpaApi
 {
@@ -36,10 +37,13 @@ namespace FennoRen.Bpa.BpaApi
 
         /// <summary>
         /// Uses ToString without quotes, e.g. 42 for a long; the result goes into the clause as it
-        /// is.
+        /// is. A DateTime is written quoted as yyyy-MM-dd HH:mm:ss in the invariant culture.
         /// </summary>
         protected override string GetSqlSafeValue(TValue value)
         {
+            object boxed = value;
+            if (boxed is DateTime)
+                return "'" + ((DateTime)boxed).ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) + "'";
             return value.ToString();
         }
     }
