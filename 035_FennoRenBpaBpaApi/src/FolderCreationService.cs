@@ -174,7 +174,7 @@ namespace FennoRen.Bpa.BpaApi
         }
 
         /// <summary>
-        /// Copies the whole source subtree under targetId and renames only folder entries.
+        /// Copies the whole source subtree under targetId and renames only the copied root folder.
         /// </summary>
         public IFolder CreateFromFolder(IEntryId targetId, string targetName, IFolder sourceFolder)
         {
@@ -192,10 +192,10 @@ namespace FennoRen.Bpa.BpaApi
                 sourceFolder.EntryId,
                 (tid, tdata, sid) =>
                 {
-                    // Only entries in the folder scope with the folder type get targetName, so
-                    // every copied folder in the tree gets it; tasks and solution entries keep
-                    // their names.
-                    if (tid.Scope == EntryScopeEnum.ES_FOLDERS && tid.Type == EntryType.ETGUID_FOLDER)
+                    // Only the copy of the source folder itself gets targetName; subfolders,
+                    // tasks and solution entries keep their names.
+                    if (tid.Scope == EntryScopeEnum.ES_FOLDERS && tid.Type == EntryType.ETGUID_FOLDER
+                        && Equals(sid, sourceFolder.EntryId))
                     {
                         tdata.AddName(targetName);
                     }
