@@ -101,6 +101,7 @@ namespace FennoRen.Bpa.BpaApi
             // The IsNew flag is captured up front so a failed save can restore it in the catch
             // block.
             var isNew = _chunksSet.IsNew;
+            var valueSetDetached = false;
             try
             {
                 var now = _currentTime.Now;
@@ -121,12 +122,12 @@ namespace FennoRen.Bpa.BpaApi
                 {
                     CopyValueChunkSet();
                     _chunksSet.InnerValueChunksSet = null;
+                    valueSetDetached = true;
                 }
                 _chunksSet.IsNew = false;
                 _variableDataRepository.Save(_storeEdgeId, _chunksSet);
-                // This always reassigns the value set. For an existing variable it puts back
-                // whatever was last copied aside, which is null if nothing was copied.
-                RestoreValueChunkSet();
+                // The value set is reassigned only if it was detached above.
+                if (valueSetDetached) RestoreValueChunkSet();
                 if (_isNewValuePending)
                 {
                     _newPendingValue = null;
@@ -136,6 +137,7 @@ namespace FennoRen.Bpa.BpaApi
             catch (Exception)
             {
                 _chunksSet.IsNew = isNew;
+                if (valueSetDetached) RestoreValueChunkSet();
                 throw;
             }
 
