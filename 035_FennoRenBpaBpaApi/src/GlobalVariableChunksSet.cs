@@ -96,8 +96,7 @@ namespace FennoRen.Bpa.BpaApi
         }
 
         /// <summary>
-        /// The getter reads the value set, but the setter writes the config set's "TIME" chunk, the
-        /// same one CreatedAt uses.
+        /// The getter and the setter both use the value set's "TIME" chunk.
         /// </summary>
         public DateTime? ValueCreatedAt
         {
@@ -117,13 +116,17 @@ namespace FennoRen.Bpa.BpaApi
             }
             set
             {
+                if (InnerValueChunksSet == null)
+                {
+                    return;
+                }
                 if (value == null)
                 {
-                    InnerConfigChunksSet.RemoveChunk("TIME");
+                    InnerValueChunksSet.RemoveChunk("TIME");
                 }
                 else
                 {
-                    InnerConfigChunksSet.AddFileTimeChunk("TIME", value.Value);
+                    InnerValueChunksSet.AddFileTimeChunk("TIME", value.Value);
                 }
             }
         }
