@@ -88,12 +88,12 @@ namespace FennoRen.Bpa.BpaApi
             {
                 settings.AddDWORDChunk("NHNM", _holidays.Count);
                 var data = new byte[_holidays.Count * 128 * 2 + _holidays.Count * 16];
-                foreach (var nationalHoliday in _holidays)
+                for (int i = 0; i < _holidays.Count; i++)
                 {
-                    var holiday = nationalHoliday.ToByteArray();
-                    // IndexOf finds the first equal item, so a holiday added twice is written to
-                    // the first slot only and the later slot stays zeroed.
-                    Array.Copy(holiday, 0, data, _holidays.IndexOf(nationalHoliday) * 128 * 2 + _holidays.IndexOf(nationalHoliday) * 16, 128 * 2 + 16);
+                    var holiday = _holidays[i].ToByteArray();
+                    // Each holiday is written to the slot at its list position, so a holiday added
+                    // twice fills both slots.
+                    Array.Copy(holiday, 0, data, i * 128 * 2 + i * 16, 128 * 2 + 16);
                 }
                 settings.AddChunk("NHDT", data);
             }
