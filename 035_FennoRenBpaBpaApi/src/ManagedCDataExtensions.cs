@@ -84,7 +84,10 @@ namespace FennoRen.Bpa.BpaApi
                 FileTimeToSystemTime(ref ftime, out systemTime);
 
                 var time = new DateTime(systemTime.Year, systemTime.Month, systemTime.Day,
-                    systemTime.Hour, systemTime.Minute, systemTime.Second, systemTime.Milliseconds, kind);
+                    systemTime.Hour, systemTime.Minute, systemTime.Second, systemTime.Milliseconds,
+                    kind == DateTimeKind.Local ? DateTimeKind.Utc : kind);
+                if (kind == DateTimeKind.Local)
+                    time = time.ToLocalTime();
 
                 return time;
             }
