@@ -293,7 +293,7 @@ namespace FennoRen.Bpa.BpaApi
 
         /// <summary>
         /// The byte layout must match TCUSER_DOMAIN field for field. Text is null-padded to
-        /// 256/256/128/128 characters, each boolean is a 4-byte int, and a missing login time is
+        /// 256/256/128/128 bytes, each boolean is a 4-byte int, and a missing login time is
         /// written as the file time of zero.
         /// </summary>
         public byte[] ToByteArray()
@@ -312,12 +312,12 @@ namespace FennoRen.Bpa.BpaApi
                 IdentifierAuthority = new _SID_IDENTIFIER_AUTHORITY_DOMAIN()
             };
             sidMax.IdentifierAuthority.Value = Sid.IdentifierAuthorityValue;
-            // Names up to 127 characters still fit in the padded slot after validation, because
-            // UTF-8 may use several bytes per character.
-            var ret = Encoding.UTF8.GetBytes(Name.PadRight(256, '\0'))
-                .Concat(Encoding.UTF8.GetBytes(Domain.PadRight(256, '\0')))
-                .Concat(Encoding.UTF8.GetBytes(_password.PadRight(128, '\0')))
-                .Concat(Encoding.UTF8.GetBytes(EmailAddress.PadRight(128, '\0')))
+            // Each text field is encoded first and then null-padded to its slot size in bytes,
+            // because UTF-8 may use several bytes per character.
+            var ret = ToPaddedBytes(Name, 256)
+                .Concat(ToPaddedBytes(Domain, 256))
+                .Concat(ToPaddedBytes(_password, 128))
+                .Concat(ToPaddedBytes(EmailAddress, 128))
                 .Concat(BitConverter.GetBytes((LastLoggedIn ?? DateTime.FromFileTimeUtc(0)).ToFileTime()))
                 .Concat(_convertionService.StructureToByteArray(idomain))
                 .Concat(BitConverter.GetBytes(Convert.ToInt32(IsSystemAdministrator)))
@@ -335,6 +335,13 @@ namespace FennoRen.Bpa.BpaApi
                 .Concat(BitConverter.GetBytes(Convert.ToInt32(IsDefaultAdministratorAccount)))
                 .ToArray();
                 return ret;
+        }
+
+        private static byte[] ToPaddedBytes(string value, int size)
+        {
+            var bytes = Encoding.UTF8.GetBytes(value);
+            Array.Resize(ref bytes, size);
+            return bytes;
         }
 
         /// <summary>
