@@ -5,9 +5,10 @@ namespace FennoRen.Bpa.BpaApi
 {
     /// <summary>
     /// Wrapper that forwards reads, lookups, locking and transaction calls to the wrapped store.
-    /// CreateEntry, SaveEntry, SaveMultipleEntries and DeleteEntry throw ApplicationException
-    /// instead. It also implements IStoreMainDomain, so it can be passed wherever a full store is
-    /// expected. Callers must then expect those write calls to throw rather than do nothing.
+    /// CreateEntry, SaveEntry, SaveMultipleEntries, DeleteEntry and RecursiveDelete throw
+    /// ApplicationException instead. It also implements IStoreMainDomain, so it can be passed
+    /// wherever a full store is expected. Callers must then expect those write calls to throw
+    /// rather than do nothing.
     /// </summary>
     class ReadOnlyStoreMain : IReadOnlyStoreMain, IStoreMainDomain
     {
@@ -149,7 +150,7 @@ namespace FennoRen.Bpa.BpaApi
 
         public void RecursiveDelete(IWENTRYID_DOMAIN eidParent, IntPtr lpetEntryType, IntPtr lpguidEntryType)
         {
-            _inner.RecursiveDelete(eidParent, lpetEntryType, lpguidEntryType);
+            throw new ApplicationException("The store is read-only");
         }
 
         public void IsChildEntry(IWENTRYID_DOMAIN eidParent, IWENTRYID_DOMAIN eidEntry)
