@@ -25,7 +25,7 @@ namespace FennoRen.Bpa.BpaApi.Scopes.Agents
         /// Gets the agent type.
         /// </summary>
         /// <value>Agent type.</value>
-        public string Type => _entry.Data.GetTextChunk("TYPE");
+        public string Type => _entry.Data.GetTextChunk("TYPE").TrimEnd('\0');
 
         public IEntryId EntryId => _entry.Id;
     }
