@@ -80,7 +80,7 @@ namespace FennoRen.Bpa.BpaApi.Scopes.ServerOptions
         {
             return $"Purge Log Entries: {PurgeLogEntriesEnabled} \nPurge Log Entries over {PurgeLogEntriesDaysOld} days old \n\n"
                 + $"Run User-Defined Script: {RunUserDefinedScriptEnbaled} \nUser Defined Script: {UserDefinedScript} \n\n"
-                + $"Authentication Enabled: {AuthenticationEnabled} \nUser Name: {Username} \nPassword: {Password}";
+                + $"Authentication Enabled: {AuthenticationEnabled} \nUser Name: {Username} \nPassword: {(string.IsNullOrEmpty(Password) ? string.Empty : "********")}";
         }
     }
 }
