@@ -47,11 +47,10 @@ namespace FennoRen.Bpa.BpaApi.Scopes.Subroutines
             }
 
             var newItem = _functionParameterFactory(name, _paramatersProvider, this);
-            // The name check below is case-sensitive, while renames compare names ignoring case;
-            // "x" can be added beside "X" but not renamed to it.
+            // The name check below ignores case, as renames do; "x" cannot be added beside "X".
             var list = _paramatersProvider().Parameters.Select(p => _functionParameterFactory(p.szName, _paramatersProvider, this)).ToList();
 
-            if (list.Any(p => p.Name == name))
+            if (list.Any(p => string.Compare(p.Name, name, ignoreCase: true) == 0))
             {
                 throw _nameNotUniqueExceptionFactory(name, "functionParameter", NameNotUniqueExceptionObjectClass.Function);
             }
@@ -103,8 +102,13 @@ namespace FennoRen.Bpa.BpaApi.Scopes.Subroutines
                 return;
             }
 
-            // The uniqueness test runs over every live handle before any handle is renamed, so a
-            // clash leaves the model untouched.
+            // The uniqueness test runs over the model's names and every live handle before any
+            // handle is renamed, so a clash leaves the model untouched.
+            if (_paramatersProvider().Parameters.Any(p => string.Compare(p.szName, newName, ignoreCase: true) == 0))
+            {
+                throw _nameNotUniqueExceptionFactory(newName, "functionParameter", NameNotUniqueExceptionObjectClass.Function);
+            }
+
             ForEachParameterValidReference(parameter =>
             {
                 if (string.Compare(parameter.Name, newName, ignoreCase: true) == 0)
