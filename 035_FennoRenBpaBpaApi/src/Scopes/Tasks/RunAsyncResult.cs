@@ -48,7 +48,10 @@ namespace FennoRen.Bpa.BpaApi.Scopes.Tasks
         private void TcapiSession_NotifyAsyncCallComplete2(int InstanceID, int lTaskRunStatus)
         {
             _notifyAsyncCallComplete(InstanceID, lTaskRunStatus);
-            SafeUnsubsribeNotifyAsync();
+            if (_status != -1)
+            {
+                SafeUnsubsribeNotifyAsync();
+            }
         }
 
         private void SafeUnsubsribeNotifyAsync()
