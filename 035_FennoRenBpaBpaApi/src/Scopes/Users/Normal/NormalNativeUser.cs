@@ -161,8 +161,8 @@ namespace FennoRen.Bpa.BpaApi.Scopes.Users.Normal
         public bool IsDefaultAdministratorAccount
         {
             get => _inner.IsDefaultAdministratorAccount;
-            // The default-administrator flag is writable through this view, unlike the role flags.
-            set => _inner.IsDefaultAdministratorAccount = value;
+            // The default-administrator flag, like the role flags, cannot be set through this view.
+            set => throw new SecurityException();
         }
 
         public void SetPassword(string password)
