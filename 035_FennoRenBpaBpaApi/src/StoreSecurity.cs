@@ -86,7 +86,7 @@ namespace FennoRen.Bpa.BpaApi
                         throw new System.Security.SecurityException("Access to entry not allowed - folder is not changable");
                 }
                 else
-                    RaiseIfActionNotAllowed(parentId, folderId => _folderOperationPolicy.CanChangeFolderContent(parentId));
+                    RaiseIfActionNotAllowed(parentId, folderId => _folderOperationPolicy.CanChangeFolderContent(_entryIdComparer.IsFolderEntry(parentId) ? parentId : folderId));
             }
            
         }
