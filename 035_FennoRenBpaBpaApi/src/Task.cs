@@ -210,9 +210,9 @@ namespace FennoRen.Bpa.BpaApi
             get
             {
                 var modifiedBy = _taskData.ModifiedBy;
-                // Match is by reference on the entry id, so an equal but separate id object does
-                // not match; First throws when no user matches.
-                return _bpaSession.Users.Where(u => ReferenceEquals(u.NativeUser.EntryId, modifiedBy)).First();
+                // Match uses the entry id comparer, so an equal but separate id object matches;
+                // First throws when no user matches.
+                return _bpaSession.Users.Where(u => _entryIdComparer.Equals(u.NativeUser.EntryId, modifiedBy)).First();
             }
             private set
             {
