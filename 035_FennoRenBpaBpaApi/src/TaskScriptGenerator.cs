@@ -478,7 +478,7 @@ namespace FennoRen.Bpa.BpaApi
 					bool bOutputConsumed = false;
 					prgScriptEntry.DoEntryTypeJob<ActionEntry>(delegate (ActionEntry actCurrentScriptEntry)
 					{
-						int num = SearchParamMapFromField(actCurrentScriptEntry.prgParamMap, entryName);
+						int num = (actCurrentScriptEntry.prgParamMap == null) ? -1 : SearchParamMapFromField(actCurrentScriptEntry.prgParamMap, entryName);
 						bOutputConsumed = num >= 0;
 					});
 					if (bOutputConsumed)
