@@ -19,12 +19,12 @@ namespace FennoRen.Bpa.BpaApi
             _vbsValidator = vbsValidator;
 
             // When another item is renamed and saved, an item still keyed by that old name adopts
-            // its own current Name as its key.
+            // the new name as its key.
             eventAggreagator.OnNameChanged += (oldName, newName) =>
                 {
                     if (_originalName == oldName)
                     {
-                        _originalName = Name;
+                        _originalName = newName;
                     }
                 };
         }
