@@ -97,7 +97,7 @@ namespace FennoRen.Bpa.BpaApi
                 var oldAllowedActions = _allowedActions;
                 _allowedActions = new Lazy<IAllowedActions>(() => new ReadOnlyAllowedActions(oldAllowedActions.Value));
                 _scriptObjectsData = ()=>scriptObjectsFactory(userDataInternal, false).ToByteArray();
-                _allowedActionsData =()=>allowedActionsFactory(this.NativeUser.IsDefaultAdministratorAccount,userDataInternal).ToByteArray();
+                _allowedActionsData =()=>allowedActionsFactory(this.NativeUser.IsSystemAdministrator,userDataInternal).ToByteArray();
             }
 
             // This runs last so the factory sees the final wrapped NativeUser and access state.
