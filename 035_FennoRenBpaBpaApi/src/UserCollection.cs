@@ -10,7 +10,7 @@ using System.Security;
 namespace FennoRen.Bpa.BpaApi
 {
     /// <summary>
-    /// Manages user entries in the config store; every operation except deletion and the Everyone
+    /// Manages user entries in the config store; every operation except the Everyone
     /// lookup requires the current user to be an administrator of one of three kinds.
     /// </summary>
     internal class UserCollection : IUsers
@@ -116,6 +116,7 @@ namespace FennoRen.Bpa.BpaApi
 
         public void Delete(IUser user)
         {
+            ThrowIfListingUsersNotAllowed();
             // Throws instead of returning a result; deletion proceeds only if no exception was
             // raised.
             CanDelete(user);
@@ -124,7 +125,7 @@ namespace FennoRen.Bpa.BpaApi
 
         private void CanDelete(IUser user)
         {
-            // Deletion has no admin check of its own; it is refused only for a logged-in account
+            // Beyond the admin check in Delete, deletion is refused for a logged-in account
             // or the default administrator.
             var activeUsers = _getActiveUsers();
             if (activeUsers.Any(u => _entryIdComparer.Equals(u.User.NativeUser.EntryId, user.NativeUser.EntryId)))
