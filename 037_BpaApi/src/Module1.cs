@@ -2762,7 +2762,7 @@ internal partial class Module1
 			{
 				return 0;
 			}
-			void* ptr = CoTaskMemAlloc(num3);
+			void* ptr = CoTaskMemAlloc(num3 + 1u);
 			if (ptr != null)
 			{
 				sbyte* ptr2 = (sbyte*)ptr;
@@ -2783,12 +2783,13 @@ internal partial class Module1
 					}
 					while (num4 < (uint)(*(int*)pcbLine));
 				}
+				ptr2[num2] = 0;
 				// Flag bit 2 trims trailing spaces, counting backwards from the stored length. The
 				// index wraps to the maximum value to stop at the start.
 				if ((*(int*)unchecked((nint)p + 4L) & 2) != 0)
 				{
-					uint num5 = num2;
-					if (num2 != uint.MaxValue)
+					uint num5 = num2 - 1u;
+					if (num5 != uint.MaxValue)
 					{
 						while (ptr2[num5] == 32)
 						{
@@ -2803,6 +2804,7 @@ internal partial class Module1
 					}
 				}
 				lstrcpyA(lpszLine, ptr2);
+				CoTaskMemFree(ptr);
 				*(int*)pcbLine = (int)num2;
 			}
 			else
@@ -3489,7 +3491,7 @@ internal partial class Module1
 							void* ptr4 = intPtr2.ToPointer();
 							ptr3 = (delegate*<void>*)((nint)ptr4 - (nint)ptr2 + (nint)ptr3);
 							ptr2 = (delegate*<void>*)ptr4;
-							*__pexit_list_size = *__pexit_list_size + 4u;
+							*__pexit_list_size = *__pexit_list_size + 2u;
 						}
 					}
 					*ptr3 = func;
