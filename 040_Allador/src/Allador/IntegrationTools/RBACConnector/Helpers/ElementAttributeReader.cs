@@ -14,6 +14,9 @@ namespace Allador.IntegrationTools.RBACConnector.Helpers
         /// <returns></returns>
         public static string ReadAttributeValue(this XmlSchemaElement context, string attributeName)
         {
+            if (context.UnhandledAttributes == null)
+                return null;
+
             XmlAttribute attr = context.UnhandledAttributes.FirstOrDefault(attr2 => attr2.Name == attributeName);
             if (attr != null)
                 return attr.Value;
