@@ -188,8 +188,7 @@ namespace Allador.IntegrationTools.RBACConnector.Helpers
                     //Do a cache lookup first
                     string cachedValue = lookupCache.LookupCache(objectName, rollbaseField.RollbaseFieldName, value);
 
-                    // A cache hit on the name branch skips this block and falls through to the
-                    // final return of the raw value, not the cached id.
+                    // A cache hit on the name branch skips this block and returns the cached id.
                     if (cachedValue == null)
                     {
                         //Name value so we can do a query and retrive the value
@@ -227,6 +226,7 @@ namespace Allador.IntegrationTools.RBACConnector.Helpers
                             });
                         }
                     }
+                    return cachedValue;
                 }
             }
 
@@ -268,8 +268,8 @@ namespace Allador.IntegrationTools.RBACConnector.Helpers
         {
             if(fieldType == "boolean")
             {
-                // Any value other than exactly "true", including "True", converts to "False".
-                return Convert.ToString(fieldValue == "true");
+                // Any value other than "true", in any letter case, converts to "False".
+                return Convert.ToString(string.Equals(fieldValue, "true", StringComparison.OrdinalIgnoreCase));
             }
             
             if(fieldType == "dateTime")
