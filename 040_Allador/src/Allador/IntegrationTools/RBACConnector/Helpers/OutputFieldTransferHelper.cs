@@ -129,9 +129,9 @@ namespace Allador.IntegrationTools.RBACConnector.Helpers
                             else if (rollbaseField.RollbaseFieldType == "ReminderSelect")
                             {
                                 // 90 days 
-                                string[] duration = Convert.ToString(inputField.value).Split(' ');
+                                string[] duration = Convert.ToString(inputField.value ?? string.Empty).Split(' ');
                                 // Take the Reminder days
-                                string remind = duration[0];
+                                string remind = inputField.value == null ? null : duration[0];
                                 // Keeps only the first token, e.g. "90 days" gives "90".
                                 output = remind;
                             }
