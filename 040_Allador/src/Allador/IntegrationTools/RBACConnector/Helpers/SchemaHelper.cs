@@ -84,9 +84,11 @@ namespace Allador.IntegrationTools.RBACConnector.Helpers
         {
             var particle = GetSchemaMainParticle(objectElement);
 
-            // Null unless the particle is a sequence or an all group, and enumerating a null
-            // collection throws here.
+            // Null unless the particle is a sequence or an all group, in which case no fields
+            // are returned.
             var objects = GetElementsInParticle(particle);
+            if (objects == null)
+                yield break;
 
             foreach (var schemaObject in objects)
             {
@@ -96,7 +98,7 @@ namespace Allador.IntegrationTools.RBACConnector.Helpers
 
                 // Only simple-typed children become fields; complex children are skipped without a
                 // trace.
-                if (propertyElement.ElementSchemaType is XmlSchemaSimpleType)
+                if (propertyElement != null && propertyElement.ElementSchemaType is XmlSchemaSimpleType)
                 {
                     string isKey = ElementAttributeReader.ReadAttributeValue(propertyElement, "tc:Key");
 
@@ -182,7 +184,7 @@ namespace Allador.IntegrationTools.RBACConnector.Helpers
         {
             // A simple-typed or unresolved element has no particle, so this returns null and the
             // caller gets no fields.
-            if (objectElement.ElementSchemaType is XmlSchemaComplexType)
+            if (objectElement != null && objectElement.ElementSchemaType is XmlSchemaComplexType)
             {
                 //A normal element is defined for this Data Object. We expect one group node inside it.
                 XmlSchemaComplexType complexObjectType = objectElement.ElementSchemaType as XmlSchemaComplexType;
