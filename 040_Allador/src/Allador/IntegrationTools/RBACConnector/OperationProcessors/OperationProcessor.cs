@@ -124,6 +124,7 @@ namespace Allador.IntegrationTools.RBACConnector.OperationProcessors {
                 _rollbaseConnection = new Helpers.RollbaseConnection(server, user, password, useHttps, customTimeOut, rollbaseSession);
             }
             catch (Exception) {
+                throw;
             }
         }
 
