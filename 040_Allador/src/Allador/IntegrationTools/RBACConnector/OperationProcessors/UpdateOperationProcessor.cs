@@ -123,7 +123,14 @@ namespace Allador.IntegrationTools.RBACConnector.OperationProcessors
                 // order and count as the request objects.
                 batchItems.Add(batchItem);
 
-                batchItem.EntityId = InputFieldTransferHelper.GetPrimaryKeyValueFromLinkedProperties(inputSchemaHelper, objectName, requestObject.LinkedProperties);
+                try
+                {
+                    batchItem.EntityId = InputFieldTransferHelper.GetPrimaryKeyValueFromLinkedProperties(inputSchemaHelper, objectName, requestObject.LinkedProperties);
+                }
+                catch (Exception)
+                {
+                    batchItem.EntityId = null;
+                }
                 if (batchItem.EntityId == null)
                 {
                     var error = new IntegrationError()
