@@ -59,10 +59,10 @@ namespace MeltaTor.Shared.Helpers
 				
 			RegistryKey myKey;
 
-			myKey = localMachine.OpenSubKey(keyPath, true);
+			myKey = localMachine.OpenSubKey(keyPath, false);
 				
-			//Open a subKey as writable
-			myKey = localMachine.OpenSubKey(keyPath, true);
+			//Open a subKey as read-only
+			myKey = localMachine.OpenSubKey(keyPath, false);
 			//If the RegistrySubKey doesn't exist -> (null)
 			if(myKey == null) {
 				// A missing key and a missing value both give "".
