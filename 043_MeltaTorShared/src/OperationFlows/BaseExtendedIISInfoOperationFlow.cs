@@ -18,7 +18,7 @@ namespace MeltaTor.Shared.OperationFlows
 
         public override void FlowImpl(TStorage storage, IProgressObject progressObject)
         {
-            var currentType = MethodBase.GetCurrentMethod().DeclaringType;
+            var currentType = typeof(BaseExtendedIISInfoOperationFlow<TStorage>);
 
             // Runs the inherited flow unless the stack limit is this type or derives from it. In
             // that case the inherited steps are skipped in progress, so the totals still add up.
