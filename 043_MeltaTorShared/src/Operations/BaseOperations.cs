@@ -69,11 +69,12 @@ namespace MeltaTor.Shared.Operations
             finally
 
             {
+                uint detectedMajor = major;
                 // treat Windows 8.1 and any future OS as Windows 8
                 if (major > 6 || (major == 6 && minor > 2))
                 {
-                    // Clamping means kernel flags above 6.2 never come out true:
-                    // IsWinKernel10OrGreater is always false here, and Windows 10 reports as 6.2.
+                    // Clamping means kernel flags above 6.2 must read the detected major:
+                    // IsWinKernel10OrGreater uses it, and Windows 10 otherwise reports as 6.2.
                     // Example: 10.0 becomes 6.2.
                     major = 6;
                     minor = 2;
@@ -83,7 +84,7 @@ namespace MeltaTor.Shared.Operations
                 _storage.IsWinKernel60OrGreater = major >= 6;
                 _storage.IsWinKernel61OrGreater = major > 6 || (major >= 6 && minor >= 1);
                 _storage.IsWinKernel62OrGreater = major > 6 || (major >= 6 && minor >= 2);
-                _storage.IsWinKernel10OrGreater = major >= 10;
+                _storage.IsWinKernel10OrGreater = detectedMajor >= 10;
 
                 // These server and edition checks use the clamped numbers.
                 _storage.IsWindows2008Svr = major == 6 && minor == 0 && productType != WindowsProductType.Workstation;
