@@ -147,9 +147,9 @@ namespace MeltaTor.Shared.Operations
         [CoreDisplayDescriptionAttr(568, "<Getting web sites>")]
         public void GetWebSites()
         {
-            // The condition is the same as the IIS7 branch in the flows, so the site list matches
-            // the IIS version that was checked.
-            if (_storage.IsWinKernel60OrGreater && _storage.IsWindowsServer)
+            // The condition is the same IIS7 flag that create and destroy use, so the site list
+            // matches the IIS version that was checked.
+            if (_storage.IsIIS7Installed)
             {
                 _storage.WebSites = IISHelper.GetSitesIIS7();
             }
