@@ -176,10 +176,11 @@ namespace TaskCentre_Installer_Console.Bootstrappers
 
         /// <summary>
         /// Resets per-run state before detecting, because handlers append to _packages and would
-        /// otherwise keep entries from an earlier detection. _relatedPackages is not cleared here.
+        /// otherwise keep entries from an earlier detection. _relatedPackages is cleared as well.
         /// </summary>
         public void DetectInstallation() {
             _packages.Clear();
+            _relatedPackages.Clear();
             _packageID = string.Empty;
             m_uninstallation = false;
 
