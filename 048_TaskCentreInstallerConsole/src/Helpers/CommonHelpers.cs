@@ -653,9 +653,8 @@ namespace TaskCentre_Installer_Console.Helpers
 
         internal static string GetStoreLocation()
         {
-            // A missing value makes the default boxed int 0, and casting that to string throws
-            // InvalidCastException.
-            return (string)Registry.GetValue(TC_REGISTRY_PATH, "StorePath", 0);
+            // A missing value returns null, the same as a missing key.
+            return (string)Registry.GetValue(TC_REGISTRY_PATH, "StorePath", null);
         }
 
         internal static string GetUpgradeCode()
