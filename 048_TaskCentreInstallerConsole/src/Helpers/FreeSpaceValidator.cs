@@ -21,7 +21,7 @@ namespace TaskCentre_Installer_Console.Helpers
                 {
                     // Drive names end with a separator, such as "C:\", which matches the form
                     // GetPathRoot returns for a rooted path.
-                    if (drive.Name == installationDiskRoot)
+                    if (string.Equals(drive.Name, installationDiskRoot, System.StringComparison.OrdinalIgnoreCase))
                     {
                         return IsEnoughSpaceOnDrive(drive, spaceRequired);
                     }
