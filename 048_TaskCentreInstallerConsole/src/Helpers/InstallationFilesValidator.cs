@@ -29,6 +29,10 @@ namespace TaskCentre_Installer_Console.Helpers
                 if (InstallationData.IsInstalled(packageInfo.PackageId))
                 {
                     var msiPath = GetMSIPath(packageInfo.PackageId);
+                    if (msiPath == null)
+                    {
+                        continue;
+                    }
                     
                     // Stops at the first package that has a mismatch.
                     result = IsPacakgeInstallationValid(msiPath);
@@ -126,6 +130,7 @@ namespace TaskCentre_Installer_Console.Helpers
                     }
                 }
             }
+            view.Execute();
             return result;
         }
 
@@ -157,11 +162,11 @@ namespace TaskCentre_Installer_Console.Helpers
             else if (installPath.ParentPath.TargetName.ToLowerInvariant().StartsWith(TASKCENTRE))
             {
                 // For a parent named "taskcentre" plus one separator character and a suffix, the
-                // suffix after 11 characters is used as the path. For example, "taskcentre\bin"
-                // gives "bin".
+                // suffix after 11 characters is used as the folder of the file. For example,
+                // "taskcentre\bin" gives "bin" combined with the file name.
                 var startIndex = TASKCENTRE.Length + 1;
                 var difference = installPath.ParentPath.TargetName.Substring(startIndex);
-                return GetFileVersionAtPath(difference);
+                return GetFileVersionAtPath(Path.Combine(difference, installPath.TargetName));
             }
             else
             {
