@@ -41,11 +41,15 @@ namespace TaskCentre_Installer_Console.Installers.InstallerChainHandlers
         private void InstallerChain_ActionChainFailed(InstallerChain chain, InstallerChainEventArgs args)
         {
             Logger.LogError(GetErrorMessage(args));
+            if (ShouldRestartIIS())
+            {
+                CommonHelpers.StartIIS();
+            }
         }
 
         /// <summary>
         /// Restarts IIS only when the workflow components package was in the chain, matching the
-        /// stop done when actions begin; nothing restarts it after a failure.
+        /// stop done when actions begin; the failure handler restarts it the same way.
         /// </summary>
         private void InstallerChain_ActionChainFinished(InstallerChain chain, InstallerChainEventArgs args)
         {
