@@ -176,10 +176,10 @@ namespace FennoRen.ToolSchemaBuilder
                 case "Object":
                     return "anyAtomicType";
                 case "XmlQualifiedName":
-                    // This case alone returns a prefixed name. Because callers build the qualified
-                    // name with the schema namespace, a value like "xs:QName" becomes the local
+                    // Like every other case, this returns an unprefixed name. Because callers build
+                    // the qualified name with the schema namespace, the value becomes the local
                     // part as it stands.
-                    return "xs:QName";
+                    return "QName";
                 default:
                     return "string";
             }
