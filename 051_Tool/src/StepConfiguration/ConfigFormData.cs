@@ -65,7 +65,8 @@ namespace Tool.StepConfiguration
             if (tc.Compare
                 (savedTransformation, this.DtlConfiguration.Transformation) != 0)
                 return -1;
-                        // StepFailOptions is not compared, so a change to it alone returns 0.
+                        // StepFailOptions is compared like the other settings.
+                        if (b.StepFailOptions != StepFailOptions)          return -1;
                         if (b.StepDescription != StepDescription)          return -1;
             if (b.TaskFailOptions != TaskFailOptions)          return -1;
             if (b.StepName != StepName)                        return -1;
