@@ -201,8 +201,9 @@ namespace FennoRen.Bpa.BpaApi.CoreInfrastructure.Infrastructure
 
         public void OpenMultipleEntries(uint dwEntries, ref IWENTRYID_DOMAIN prgEntryIDs, IntPtr pprgEntries)
         {
-            var id = prgEntryIDs.ToInterop();
-            Store.OpenMultipleEntries(dwEntries, ref id, pprgEntries);
+            var ids = new IWENTRYID[Math.Max(dwEntries, 1u)];
+            for (var i = 0; i < ids.Length; i++) ids[i] = System.Runtime.CompilerServices.Unsafe.Add(ref prgEntryIDs, i).ToInterop();
+            Store.OpenMultipleEntries(dwEntries, ref ids[0], pprgEntries);
         }
     }
 
