@@ -461,6 +461,18 @@ public class LiveSessionTests : IDisposable
     }
 
     [Fact]
+    public void RepositoryColumnKeepsItsCompressionMode()
+    {
+        using (var session = LogOn("secret"))
+        {
+            var schema = NewCustomerSchema(session.Repositories.Create("Notes"), p => p.CompressionMode = CompressionMode.Compress);
+            var properties = schema.Properties.ToDictionary(p => p.Name);
+            Assert.Equal(CompressionMode.Compress, properties["Name"].CompressionMode);
+            Assert.False(properties["Id"].IsCompressed);
+        }
+    }
+
+    [Fact]
     public void ServerStatusGivesTimeAndLoggedOnUsers()
     {
         using (var session = LogOn("secret"))
