@@ -22,10 +22,14 @@ namespace FennoRen.Bpa.BpaApi
         public byte[] ToByteArray()
         {
             var structure = new _ITEM_CATEGORY_DOMAIN();
-            // Each string is padded to 256 characters before encoding, so non-ASCII text gives
-            // more than 256 bytes; the length expected by the structure is not shown here.
-            structure.szName = (sbyte[])(object)Encoding.UTF8.GetBytes(Name.PadRight(256, '\0'));
-            structure.szDescription = (sbyte[])(object)Encoding.UTF8.GetBytes(Description.PadRight(256, '\0'));
+            // Each string is encoded first and then null-padded to 256 bytes, because UTF-8 may
+            // use several bytes per character.
+            var name = Encoding.UTF8.GetBytes(Name);
+            Array.Resize(ref name, 256);
+            var description = Encoding.UTF8.GetBytes(Description);
+            Array.Resize(ref description, 256);
+            structure.szName = (sbyte[])(object)name;
+            structure.szDescription = (sbyte[])(object)description;
             return _convertionService.StructureToByteArray(structure);
         }
 
