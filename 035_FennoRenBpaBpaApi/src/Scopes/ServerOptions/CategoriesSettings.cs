@@ -69,11 +69,11 @@ namespace FennoRen.Bpa.BpaApi.Scopes.ServerOptions
             {
                 cdata.AddDWORDChunk("ICTN", _categories.Count);
                 byte[] buffer = new byte[_categories.Count * 516];
-                foreach (var item in _categories)
+                for (int i = 0; i < _categories.Count; i++)
                 {
-                    // IndexOf finds the first equal item, so two equal categories in the list land
-                    // in the same slot and leave the later slot zeroed.
-                    Array.Copy(item.ToByteArray(), 0, buffer, _categories.IndexOf(item) * 516, 516);
+                    // Each category is written to the slot at its list position, so a category
+                    // added twice fills both slots.
+                    Array.Copy(_categories[i].ToByteArray(), 0, buffer, i * 516, 516);
                 }
                 cdata.AddChunk("ICTD", buffer);
             }
