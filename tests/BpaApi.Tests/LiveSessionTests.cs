@@ -322,6 +322,25 @@ public class LiveSessionTests : IDisposable
     }
 
     [Fact]
+    public void EventTimeConditionSelectsTheRowsFromAGivenTime()
+    {
+        using (var session = LogOn("secret"))
+        {
+            var invoice = session.RootFolder.CreateEmptyTask("Invoice");
+            invoice.Save();
+            invoice.NewTaskRun().RunSync();
+
+            var view = session.EventLog.NewQueryView();
+            var time = view.NewEventTimeCondition();
+            time.Operator = EventQueryLinerOrderOperator.GreaterThanOrEqual;
+            time.Value = DateTime.UtcNow.AddDays(-1);
+            Assert.NotEqual(0u, view.GetEntries(time).Count);
+            time.Value = DateTime.UtcNow.AddDays(1);
+            Assert.Equal(0u, view.GetEntries(time).Count);
+        }
+    }
+
+    [Fact]
     public void FoldersAndTasksAreMovedAndDeleted()
     {
         using (var session = LogOn("secret"))
