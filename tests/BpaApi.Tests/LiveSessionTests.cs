@@ -341,6 +341,23 @@ public class LiveSessionTests : IDisposable
     }
 
     [Fact]
+    public void StoredGlobalVariableIsSavedTwice()
+    {
+        using (var session = LogOn("secret"))
+            session.Variables.New("Region").Save();
+        using (var session = LogOn("secret"))
+        {
+            var region = session.Variables.Single(v => v.Name == "Region");
+            region.Description = "Sales region";
+            region.Save();
+            region.Description = "North";
+            region.Save();
+        }
+        using (var session = LogOn("secret"))
+            Assert.Equal("North", session.Variables.Single(v => v.Name == "Region").Description);
+    }
+
+    [Fact]
     public void FoldersAndTasksAreMovedAndDeleted()
     {
         using (var session = LogOn("secret"))
