@@ -543,13 +543,13 @@ namespace BPAClientControl.BPAView.Templates.DialogDataTemplates
                     var systemPrimaryWidth = SystemParameters.PrimaryScreenWidth;
                     var systemPrimaryHeight = SystemParameters.PrimaryScreenHeight;
 
-                    // Stored positions are compared against the virtual screen's size rather than
-                    // its right or bottom edge, and a position exactly on the left or top edge
+                    // Stored positions are compared against the virtual screen's right and bottom
+                    // edge, and a position exactly on the left or top edge
                     // counts as out of range and is reset to that edge. A width or height not
                     // smaller than the virtual screen falls back to half the primary screen, for
                     // example 1920 becomes 960.
-                    Left = size.Left > systemWindowsLeft && size.Left < systemWindowsWidth ? size.Left : systemWindowsLeft;
-                    Top = size.Top > systemWindows && size.Top < systemWindowsHeight ? size.Top : systemWindows;
+                    Left = size.Left > systemWindowsLeft && size.Left < systemWindowsLeft + systemWindowsWidth ? size.Left : systemWindowsLeft;
+                    Top = size.Top > systemWindows && size.Top < systemWindows + systemWindowsHeight ? size.Top : systemWindows;
                     Width = size.Width < systemWindowsWidth ? size.Width : systemPrimaryWidth / 2;
                     Height = size.Height < systemWindowsHeight  ? size.Height : systemPrimaryHeight / 2;
 
