@@ -55,10 +55,10 @@ namespace BPAClientHost.BPAView
 
 
                 // The saved position is kept only when it is greater than the virtual screen
-                // origin and less than its width or height; otherwise the window moves to the
+                // origin and less than its right or bottom edge; otherwise the window moves to the
                 // origin.
-                Left = windLayout.Left > vsLeft && windLayout.Left < vsWidth ? windLayout.Left : vsLeft;
-                Top = windLayout.Top > vsTop && windLayout.Top < vsHeight ? windLayout.Top : vsTop;
+                Left = windLayout.Left > vsLeft && windLayout.Left < vsLeft + vsWidth ? windLayout.Left : vsLeft;
+                Top = windLayout.Top > vsTop && windLayout.Top < vsTop + vsHeight ? windLayout.Top : vsTop;
                 // A saved size that is not smaller than the virtual screen falls back to half the
                 // primary screen, e.g. a width of 1920 or more on a 1920 screen becomes 960.
                 Width = windLayout.Width < vsWidth ? windLayout.Width : psWith / 2;
