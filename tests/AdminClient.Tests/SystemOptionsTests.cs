@@ -128,4 +128,20 @@ public class SystemOptionsTests
         Assert.Equal(new[] { 1 }, Enumerable.Range(0, 336).Where(i => runTimes[i]));
         Assert.Equal(new[] { 0, 2 }, Enumerable.Range(0, 336).Where(i => maintenance[i]));
     }
+
+    [Fact]
+    public void SmtpDialog_SwitchedToOAuth2ByType_UsesSecureSmtpAndShowsTheOAuth2Area()
+    {
+        var dialog = new SystemOptionsSmtpModel(null, null) { Authenticate = true };
+        var changed = new List<string>();
+        dialog.PropertyChanged += (s, e) => changed.Add(e.PropertyName);
+
+        dialog.AuthenticationType = 2;
+
+        Assert.True(dialog.IsOAuth2);
+        Assert.True(dialog.UseSecureSmtp);
+        Assert.True(dialog.RequireSecureSmtp);
+        Assert.Contains(nameof(SystemOptionsSmtpModel.OAuth2Area), changed);
+        Assert.Contains(nameof(SystemOptionsSmtpModel.UseSecureSmtp), changed);
+    }
 }
