@@ -140,7 +140,7 @@ namespace Tool
                     string taskPattern = string.Format("{0}\\{1}\\", taskItemW.TaskItem.TaskID.ToString(), rootfolded);
                     // The COM task object is released as soon as its id has been read, so it must
                     // not be used after this line.
-                    Marshal.ReleaseComObject(taskItemW.TaskItem);
+                    taskItemW.Dispose();
                     sb.Append(taskPattern);
                 }
                 taskList.Clear();
