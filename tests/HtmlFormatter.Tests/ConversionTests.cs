@@ -42,5 +42,18 @@ namespace HtmlFormatter.Tests
                 Assert.Equal(new object[] { null, 9, 10 }, rows);
             }
         }
+
+        [Fact]
+        public void Cache_KeepsTheMillisecondsOfDates()
+        {
+            var when = new System.DateTime(2024, 3, 5, 14, 30, 15, 250);
+            var rs = new TestRecordset(new[] { "When" }, new[] { ColumnType.DateTime }, new object[] { when });
+            using (var cache = new SqliteDataSource())
+            {
+                var table = cache.AddRecordset(rs, new[] { "When" });
+
+                Assert.Equal(when, table.Single()["When"]);
+            }
+        }
     }
 }
