@@ -22,6 +22,7 @@ namespace MeltaTor.AddIns.Crystal
         public static IEnumerable<string> GetAbsolutePaths()
         {
             string basePath = ProductPath.Get();
+            if (basePath == null) return Enumerable.Empty<string>();
 
             // Determine absolute paths
             return ConfigurableExecutables.Values.Select(e => Path.Combine(basePath, e));
