@@ -11,7 +11,7 @@ namespace MeltaTor.Shared.OperationFlows
     {
         public override void FlowImpl(TStorage storage, IProgressObject progressObject)
         {
-            var currentType = MethodBase.GetCurrentMethod().DeclaringType;
+            var currentType = typeof(BaseIISInfoOperationFlow<TStorage>);
 
             // Same stack-limit rule as the derived flow, but without skipping progress when the
             // inherited flow is not called.
