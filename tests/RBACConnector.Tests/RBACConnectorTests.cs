@@ -278,6 +278,19 @@ public class RBACConnectorTests : IDisposable
     }
 
     [Fact]
+    public void UpdateBatchWithOneNonNumericIdStillUpdatesTheOtherRecords()
+    {
+        AddConnection();
+        ConfigureStep("UpdateBatch", "Batch Update", false, Map("Id", "id"), Map("Status", "status_code"));
+
+        RunResult batch = Run("UpdateBatch", "<Accounts><Account><Id>abc</Id><Status>ACT</Status></Account><Account><Id>1002</Id><Status>ACT</Status></Account></Accounts>");
+
+        Assert.Equal(1, batch.SuccessCount);
+        Assert.Equal(1, batch.FailureCount);
+        Assert.Equal("101", Record("Bolt").Values["status"]);
+    }
+
+    [Fact]
     public void DeleteAndDeleteBatchRemoveTheRecords()
     {
         AddConnection();
