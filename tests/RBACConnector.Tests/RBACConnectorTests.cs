@@ -27,12 +27,13 @@ public class RBACConnectorTests : IDisposable
 <DataFieldDef fieldName='status' dataName='FieldLong' uiClass='SelectList'><columnName>STATUS</columnName><SelectListItem id='101' code='ACT' name='Active' /><SelectListItem id='102' code='HLD' name='On hold' /></DataFieldDef>
 <DataFieldDef fieldName='balance' dataName='FieldDecimal' uiClass='DecimalField'><columnName>BALANCE</columnName></DataFieldDef>
 <DataFieldDef fieldName='logo' dataName='FieldFile' uiClass='FileUpload'><columnName>LOGO</columnName></DataFieldDef>
+<DataFieldDef fieldName='vip' dataName='FieldBoolean' uiClass='CheckBox'><columnName>VIP</columnName></DataFieldDef>
 </DataFieldDefs></DataObjectDef>
 <Record objDefName='account' id='1001'><Field name='name'>Acme</Field><Field name='status'>101</Field><Field name='balance'>10.5</Field><File name='logo' fileName='acme.txt'>aGVsbG8=</File></Record>
 <Record objDefName='account' id='1002'><Field name='name'>Bolt</Field><Field name='status'>102</Field><Field name='balance'>3</Field></Record>
 </Platform>";
     private const string AccountsSchema = "<xs:schema xmlns:xs=\"http://www.w3.org/2001/XMLSchema\"><xs:element name=\"Accounts\"><xs:complexType><xs:sequence><xs:element name=\"Account\" maxOccurs=\"unbounded\"><xs:complexType><xs:sequence>" +
-        "<xs:element name=\"Id\" type=\"xs:string\" minOccurs=\"0\" /><xs:element name=\"Name\" type=\"xs:string\" minOccurs=\"0\" /><xs:element name=\"Status\" type=\"xs:string\" minOccurs=\"0\" /><xs:element name=\"Balance\" type=\"xs:string\" minOccurs=\"0\" /><xs:element name=\"Folder\" type=\"xs:string\" minOccurs=\"0\" />" +
+        "<xs:element name=\"Id\" type=\"xs:string\" minOccurs=\"0\" /><xs:element name=\"Name\" type=\"xs:string\" minOccurs=\"0\" /><xs:element name=\"Status\" type=\"xs:string\" minOccurs=\"0\" /><xs:element name=\"Balance\" type=\"xs:string\" minOccurs=\"0\" /><xs:element name=\"Folder\" type=\"xs:string\" minOccurs=\"0\" /><xs:element name=\"Vip\" type=\"xs:string\" minOccurs=\"0\" />" +
         "</xs:sequence></xs:complexType></xs:element></xs:sequence></xs:complexType></xs:element></xs:schema>";
 
     private readonly string _dir;
@@ -227,6 +228,18 @@ public class RBACConnectorTests : IDisposable
         Assert.Null(batch.Error);
         Assert.Equal(2, batch.SuccessCount);
         Assert.Equal("101", Record("Echo").Values["status"]);
+    }
+
+    [Fact]
+    public void CreateStoresABooleanWrittenAsDotNetWritesIt()
+    {
+        AddConnection();
+        ConfigureStep("Create", "Create", false, Map("Name", "name"), Map("Vip", "vip"));
+
+        RunResult result = Run("Create", "<Accounts><Account><Name>Juliet</Name><Vip>True</Vip></Account></Accounts>");
+
+        Assert.Null(result.Error);
+        Assert.Equal("True", Record("Juliet").Values["vip"]);
     }
 
     [Fact]
