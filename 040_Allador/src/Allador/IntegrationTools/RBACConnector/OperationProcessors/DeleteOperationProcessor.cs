@@ -83,7 +83,14 @@ namespace Allador.IntegrationTools.RBACConnector.OperationProcessors
                 // The item is added before validation so that each request object gets a matching
                 // response slot in the same order.
                 batchEntities.Add(item);
-                item.EntityId = Helpers.InputFieldTransferHelper.GetPrimaryKeyValueFromLinkedProperties(inputHelper, objectName, requestObject.LinkedProperties);
+                try
+                {
+                    item.EntityId = Helpers.InputFieldTransferHelper.GetPrimaryKeyValueFromLinkedProperties(inputHelper, objectName, requestObject.LinkedProperties);
+                }
+                catch (Exception)
+                {
+                    item.EntityId = null;
+                }
 
                 if (!item.EntityId.HasValue)
                 {
