@@ -1,5 +1,5 @@
 // Object selector host extensions the admin client's object browser (032 Browser) calls when a
-// node is dragged into or dropped on a legacy tool's dialog. As in IWTYPESLib.5.cs the type
+// node is dragged into or dropped on a legacy tool's dialog. As in IWTYPESLib.ObjectSelectorAndToolConfig.cs the type
 // library is not available, so the interface GUIDs are local ones; each interface repeats its
 // base's members first (COM vtable order).
 using System.Runtime.InteropServices;

@@ -1,5 +1,5 @@
 // Interop declarations of the server's type library that the admin client (033) calls and that
-// were missing here, written from the client's calls and implementations. As in IWTYPESLib.4.cs
+// were missing here, written from the client's calls and implementations. As in IWTYPESLib.StoreTypesAndServices.cs
 // the type library is not available, so the interface GUIDs are local ones and the member lists
 // hold what the callers use.
 namespace IWTYPESLib
