@@ -74,7 +74,7 @@ namespace Tool
             _unmanagedObjectsList.Add(api);
             // The session is kept in _unmanagedObjectsList so Dispose can release it even if the
             // caller never does.
-            session = api.Logon((LOGONTYPE)1, _server, _credential.UserName, _credential.Password, Type.Missing);
+            session = api.Logon(LOGONTYPE.MWLOGON_TYPE_UI, _server, _credential.UserName, _credential.Password, Type.Missing);
             _unmanagedObjectsList.Add(session);
             _unmanagedObjectsList.Remove(api);
             Marshal.ReleaseComObject(api);
