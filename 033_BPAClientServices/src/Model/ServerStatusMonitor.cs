@@ -63,7 +63,7 @@ namespace BPAClientServices.Model
                 .ToList()
                 .Select(taskRun => new {taskRun, seconds = (DateTime.Now - _statusArrivalTime[taskRun]).TotalSeconds })
                 .Select(a => new { a.taskRun, a.seconds, status = ((ITaskStatusInfo)a.taskRun.Task).Status })
-                .Where(a => a.seconds > refreshInterval && ((a.status != (TaskActionStatusInfo)0 && a.status != (TaskActionStatusInfo)1) || a.taskRun.MarkedForDeletion))
+                .Where(a => a.seconds > refreshInterval && ((a.status != TaskActionStatusInfo.IW_STATUS_PENDING && a.status != TaskActionStatusInfo.IW_STATUS_PROCESSING) || a.taskRun.MarkedForDeletion))
                 .Select(a => a.taskRun);
 
             foreach (ServerStatusMonitorStatusInfo t in forDeletion)
