@@ -463,11 +463,11 @@ namespace BPAClientServices.Model
             {
                 // A lookup that throws is taken to mean no child exists yet, and a new entry is
                 // created instead.
-                sm.CtxLookupByParent(out entryPtr, entryID, (ENTRYTYPE)5, module, 1, streamName, out childId);
+                sm.CtxLookupByParent(out entryPtr, entryID, ENTRYTYPE.ET_ACTIONPROVDATA, module, 1, streamName, out childId);
             }
             catch (Exception)
             {
-                sm.CreateEntry((ENTRYTYPE)5, module, out childId);
+                sm.CreateEntry(ENTRYTYPE.ET_ACTIONPROVDATA, module, out childId);
             }
             finally
             {
