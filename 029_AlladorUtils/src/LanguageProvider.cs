@@ -31,42 +31,40 @@ namespace Allador.Utils
 
         public string GetHashString(string hashString)
 		{
-			string[] array = hashString.Split(new char[]
+			string[] parts = hashString.Split(new char[]
 			{
 				'#'
 			});
-			bool flag = array.Length == 1;
 			string result;
-			if (flag)
+			if (parts.Length == 1)
 			{
 					result = hashString;
 			}
 			else
 			{
-					uint num;
+					uint number;
 					try
 					{
-							num = uint.Parse(array[1]);
+							number = uint.Parse(parts[1]);
 					}
 					catch (FormatException)
 					{
 							// If the part after '#' is not a number, fall back to the text before
 							// it.
-							result = array[0];
+							result = parts[0];
 							return result;
 					}
 					// Splits the number into a group and an index: 12034 gives 12 and 34.
-					uint num2 = num / 1000U;
-					result = this.GetStringDefault(num2, num - num2 * 1000U, array[0]);
+					uint group = number / 1000U;
+					result = this.GetStringDefault(group, number - group * 1000U, parts[0]);
 			}
 			return result;
 		}
 
 		[HandleProcessCorruptedStateExceptions]
-		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
-			bool flag = A_0;
-			if (flag)
+			if (disposing)
 			{
                 this.ReleaseNativeDll();
 				GC.SuppressFinalize(this);

@@ -24,9 +24,9 @@ internal partial class TokenManagerWrapper : ITokenManager, IDisposable
     /// Explicit disposal and finalization both end in TearDown; only the route differs.
     /// </summary>
     [HandleProcessCorruptedStateExceptions]
-    protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+    protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
     {
-        if (A_0)
+        if (disposing)
         {
             UninitialiseUnmanagedResources();
             return;
