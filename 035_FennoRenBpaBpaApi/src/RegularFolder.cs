@@ -172,14 +172,14 @@ namespace FennoRen.Bpa.BpaApi
                     return _mixedFolderFoldersFactory(Enumerable.Empty<IRegularFolder>());
                 }
 
-                IEnumerable<IRegularFolder> enumerable1 = (from e in FoldersGuids
+                IEnumerable<IRegularFolder> folders = (from e in FoldersGuids
                         from t in _configStore.ListItemsByParent(
                                                                  currentEntryId,
                                                                  EntryScopeEnum.ES_FOLDERS,
                                                                  e)
                         select _folderFactory(_storeEdgeFactory(t.Id, currentEntryId), t.Data));
 
-                return _mixedFolderFoldersFactory(enumerable1);
+                return _mixedFolderFoldersFactory(folders);
             }
         }
         

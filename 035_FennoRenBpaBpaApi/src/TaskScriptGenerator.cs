@@ -449,20 +449,17 @@ namespace FennoRen.Bpa.BpaApi
 		{
 			if (act.prgParamMap != null)
 			{
-                foreach (ParameterMap item in act.prgParamMap)
+                foreach (ParameterMap cMap in act.prgParamMap)
                 {
-                    ParameterMap cMap = item;
                     // When both sides are passed by reference an object assignment is needed, so a
                     // comment line and "Set " prefix the assignment.
                     if (!cMap.FromParamInfo.bByValue && !cMap.DestParamInfo.bByValue)
                     {
-                        string str = "'<Set the " + cMap.DestParamInfo.szParamName + " of '" + cMap.DestParamInfo.szActionName + "' to " + cMap.FromParamInfo.szParamName + " of '" + cMap.FromParamInfo.szActionName + "'>" + Environment.NewLine;
-                        string str2 = _languageProvider.ResolveStringDefault(26u, 432u, str, cMap.DestParamInfo.szParamName, cMap.DestParamInfo.szActionName, cMap.FromParamInfo.szParamName, cMap.FromParamInfo.szActionName);
-                        AppendScript(str2);
+                        string defaultComment = "'<Set the " + cMap.DestParamInfo.szParamName + " of '" + cMap.DestParamInfo.szActionName + "' to " + cMap.FromParamInfo.szParamName + " of '" + cMap.FromParamInfo.szActionName + "'>" + Environment.NewLine;
+                        AppendScript(_languageProvider.ResolveStringDefault(26u, 432u, defaultComment, cMap.DestParamInfo.szParamName, cMap.DestParamInfo.szActionName, cMap.FromParamInfo.szParamName, cMap.FromParamInfo.szActionName));
                         AppendScript("Set ");
                     }
-                    string str3 = "Steps(\"" + cMap.DestParamInfo.szActionName + "\")." + cMap.DestParamInfo.szParamName + " = Steps(\"" + cMap.FromParamInfo.szActionName + "\")." + cMap.FromParamInfo.szParamName + Environment.NewLine;
-                    AppendScript(str3);
+                    AppendScript("Steps(\"" + cMap.DestParamInfo.szActionName + "\")." + cMap.DestParamInfo.szParamName + " = Steps(\"" + cMap.FromParamInfo.szActionName + "\")." + cMap.FromParamInfo.szParamName + Environment.NewLine);
                 }
             }
 		}

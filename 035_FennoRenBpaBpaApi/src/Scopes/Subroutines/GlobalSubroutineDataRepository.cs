@@ -42,12 +42,11 @@ namespace FennoRen.Bpa.BpaApi.Scopes.Subroutines
 
       // The list is materialized so each wrapped chunk set is built once per call.
       var list = _configStore.ListItemsByParent(_rootLocator.GetRoot(), Scope, Type, (_, __) => true).ToList();
-      var list2 = list.Select(i =>
+      return list.Select(i =>
       {
         var chunksSet = ChunksSetFactory(i.Data);
         return new Tuple<IStoreEdgeId, TChunksSet>(_storeEdgeFactory(i.Id, rootId), chunksSet);
       }).ToList();
-      return list2;
     }
 
     public TChunksSet Load(IEntryId entryId)
