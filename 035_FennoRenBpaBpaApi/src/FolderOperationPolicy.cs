@@ -81,8 +81,8 @@ namespace FennoRen.Bpa.BpaApi
     public bool CanReadContentFolder(IEntryChunksSet folderChunksSet)
     {
       // Unlike the overload that takes an ID, this one checks read rights, not visibility.
-      bool isVisible = GetEffectivePermissionsForCurrentUser(folderChunksSet).bRead;
-      return isVisible;
+      bool canRead = GetEffectivePermissionsForCurrentUser(folderChunksSet).bRead;
+      return canRead;
     }
 
     public bool CanChangeFolderItself(IEntryId folderId)
