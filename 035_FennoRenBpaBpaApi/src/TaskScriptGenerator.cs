@@ -48,8 +48,8 @@ namespace FennoRen.Bpa.BpaApi
 			// Arrow counts drive the verify and inlining rules, so each arrow must be registered
 			// exactly once.
 			scriptEntry.dwOutArrows++;
-			ScriptEntry scriptEntry2 = FindEntryById(dwToId);
-			scriptEntry2.dwInArrows++;
+			ScriptEntry targetEntry = FindEntryById(dwToId);
+			targetEntry.dwInArrows++;
 		}
 
 		public void SetActionOrEventEntryFlow(int dwEntryId, int dwToId)
@@ -173,13 +173,13 @@ namespace FennoRen.Bpa.BpaApi
 
 		private bool VerifyScriptObjects(bool throwFlowErrors)
 		{
-			int num = m_prgScriptEntries.Count();
-			if (num == 0)
+			int entryCount = m_prgScriptEntries.Count();
+			if (entryCount == 0)
 			{
 				throw _noStepsExceptionFactory();
 			}
 			// A task made only of one decision has nothing to run.
-			if (num == 1 && m_prgScriptEntries[0].Entry is ConditionEntry)
+			if (entryCount == 1 && m_prgScriptEntries[0].Entry is ConditionEntry)
 			{
 				if (!throwFlowErrors)
 				{
@@ -187,7 +187,7 @@ namespace FennoRen.Bpa.BpaApi
 				}
 				throw _decisionOnlyTaskExceptionFactory();
 			}
-			else if (num > 1)
+			else if (entryCount > 1)
 			{
 				int dwPos = 0;
 				while (dwPos < m_prgScriptEntries.Count())
@@ -325,8 +325,8 @@ namespace FennoRen.Bpa.BpaApi
 			{
 				InsertParams(act);
 				InsertStepMode(pEntry.szName, act);
-				string str = _languageProvider.ResolveStringDefault(CID_IWTSKCNTR2, IDS_SCRIPTCOMMENT_RUNACTION, "'<Run Action '" + pEntry.szName + "'>" + Environment.NewLine, pEntry.szName);
-				AppendScript(str);
+				string runActionComment = _languageProvider.ResolveStringDefault(CID_IWTSKCNTR2, IDS_SCRIPTCOMMENT_RUNACTION, "'<Run Action '" + pEntry.szName + "'>" + Environment.NewLine, pEntry.szName);
+				AppendScript(runActionComment);
 				AppendScript("Steps(\"");
 				AppendScript(pEntry.szName);
 				AppendScript("\").Run" + Environment.NewLine);
@@ -363,31 +363,30 @@ namespace FennoRen.Bpa.BpaApi
 			});
 			pEntry.DoEntryTypeJob<ConditionEntry>(delegate (ConditionEntry cond)
 			{
-				int num = int.MaxValue;
+				int elseIndex = int.MaxValue;
 				pEntry.bIncluded = true;
-				bool flag = true;
+				bool isFirstBranch = true;
 				for (int i = 0; i < cond.prgExpr.Length; i++)
 				{
 					BranchExpression branchExpression = cond.prgExpr[i];
 					if (branchExpression.bIsElse)
 					{
-						num = i;
+						elseIndex = i;
 						continue;
 					}
-					if (flag)
+					if (isFirstBranch)
 					{
 						AppendScript("If ");
-						flag = false;
+						isFirstBranch = false;
 					}
 					else
 					{
 						AppendScript("ElseIf ");
 					}
-					BranchExpression branchExpression2 = branchExpression;
-					AppendScript(branchExpression2.bstrExpression);
+					AppendScript(branchExpression.bstrExpression);
 					AppendScript(" Then" + Environment.NewLine);
 					m_dwIndent++;
-					ScriptEntry scriptEntry = FindEntryById(branchExpression2.dwToId);
+					ScriptEntry scriptEntry = FindEntryById(branchExpression.dwToId);
 					if (scriptEntry == null)
 					{
 						throw new ApplicationException("SG_E_ENTRYNOTFOUND");
@@ -406,24 +405,24 @@ namespace FennoRen.Bpa.BpaApi
 				}
 				// int.MaxValue marks "no else branch"; when it is present the else target is
 				// emitted after all the If/ElseIf arms regardless of where it sits in prgExpr.
-				if (num != int.MaxValue)
+				if (elseIndex != int.MaxValue)
 				{
 					AppendScript("Else" + Environment.NewLine);
 					m_dwIndent++;
-					BranchExpression expr = cond.prgExpr[num];
-					ScriptEntry scriptEntry2 = FindEntryById(expr.dwToId);
-					if (scriptEntry2 == null)
+					BranchExpression expr = cond.prgExpr[elseIndex];
+					ScriptEntry elseTarget = FindEntryById(expr.dwToId);
+					if (elseTarget == null)
 					{
 						throw new ApplicationException("SG_E_ENTRYNOTFOUND");
 					}
-					if (scriptEntry2.dwInArrows <= 1 && (scriptEntry2.dwInArrows <= 0 || scriptEntry2.dwId != m_dwStartID))
+					if (elseTarget.dwInArrows <= 1 && (elseTarget.dwInArrows <= 0 || elseTarget.dwId != m_dwStartID))
 					{
-						BuildScriptChunk(scriptEntry2);
+						BuildScriptChunk(elseTarget);
 					}
 					else
 					{
 						AppendScript("NextStep = \"");
-						AppendScript(scriptEntry2.szName);
+						AppendScript(elseTarget.szName);
 						AppendScript("\"" + Environment.NewLine);
 					}
 					m_dwIndent--;
@@ -475,8 +474,8 @@ namespace FennoRen.Bpa.BpaApi
 					bool bOutputConsumed = false;
 					prgScriptEntry.DoEntryTypeJob<ActionEntry>(delegate (ActionEntry actCurrentScriptEntry)
 					{
-						int num = (actCurrentScriptEntry.prgParamMap == null) ? -1 : SearchParamMapFromField(actCurrentScriptEntry.prgParamMap, entryName);
-						bOutputConsumed = num >= 0;
+						int mapIndex = (actCurrentScriptEntry.prgParamMap == null) ? -1 : SearchParamMapFromField(actCurrentScriptEntry.prgParamMap, entryName);
+						bOutputConsumed = mapIndex >= 0;
 					});
 					if (bOutputConsumed)
 					{
@@ -489,17 +488,16 @@ namespace FennoRen.Bpa.BpaApi
 
 		private int SearchParamMapFromField(IEnumerable<ParameterMap> prgParamMap, string szActionName)
 		{
-			int num = 0;
-			foreach (ParameterMap item in prgParamMap)
+			int mapIndex = 0;
+			foreach (ParameterMap paramMap in prgParamMap)
 			{
-				ParameterMap current = item;
 				// Returns the index of the first mapping fed by the named step, or -1 when none
 				// is; prgParamMap must not be null.
-				if (current.FromParamInfo.szActionName == szActionName)
+				if (paramMap.FromParamInfo.szActionName == szActionName)
 				{
-					return num;
+					return mapIndex;
 				}
-				num++;
+				mapIndex++;
 			}
 			return -1;
 		}
@@ -510,8 +508,7 @@ namespace FennoRen.Bpa.BpaApi
 			// whose output is consumed is left as is.
 			if (act.bHasOutput)
 			{
-				bool flag = IsStepOutputConsumed(entryName, act);
-				if (!flag)
+				if (!IsStepOutputConsumed(entryName, act))
 				{
 					string szComment = "'<Set the step's ActiveMode property to run the loop>" + Environment.NewLine;
 					szComment = _languageProvider.ResolveStringDefault(26u, 449u, szComment);
@@ -535,20 +532,20 @@ namespace FennoRen.Bpa.BpaApi
 
 		private void GenerateScriptRecursiveMode()
 		{
-			bool flag = false;
+			bool startInLoop = false;
 			AppendScript("Sub Task_Run()" + Environment.NewLine);
 			m_dwIndent++;
 			AppendScript(Environment.NewLine);
 			AppendScript("Dim NextStep" + Environment.NewLine);
 			AppendScript(Environment.NewLine);
-			ScriptEntry scriptEntry = FindEntryById(m_dwStartID);
-			if (scriptEntry == null)
+			ScriptEntry startEntry = FindEntryById(m_dwStartID);
+			if (startEntry == null)
 			{
 				throw new ApplicationException("SG_E_ENTRYNOTFOUND");
 			}
 			// With a single entry point and no arrow back into the start, the start chain is
 			// written above the Do loop instead of as a Case inside it.
-			if (!m_bSingleEntryPoint || scriptEntry.dwInArrows > 0)
+			if (!m_bSingleEntryPoint || startEntry.dwInArrows > 0)
 			{
 				bool bTriggeredByEvent = false;
 				foreach (ScriptEntry prgScriptEntry in m_prgScriptEntries)
@@ -577,30 +574,30 @@ namespace FennoRen.Bpa.BpaApi
 							{
 								// Events whose target is not in the list are skipped rather than
 								// raising, so an unresolved event emits no Case.
-								ScriptEntry scriptEntry5 = FindEntryById(evnt.dwToId, false);
-								if (scriptEntry5 != null)
+								ScriptEntry eventTarget = FindEntryById(evnt.dwToId, false);
+								if (eventTarget != null)
 								{
 									AppendScript("Case \"");
 									AppendScript(cESE.szName);
 									AppendScript("\"" + Environment.NewLine);
 									m_dwIndent++;
 									AppendScript("NextStep = \"");
-									AppendScript(scriptEntry5.szName);
+									AppendScript(eventTarget.szName);
 									AppendScript("\"" + Environment.NewLine);
 									m_dwIndent--;
 								}
 							});
 						}
 					}
-					ScriptEntry scriptEntry2 = FindEntryById(m_dwStartID);
+					ScriptEntry fallbackEntry = FindEntryById(m_dwStartID);
 					AppendScript("Case Else" + Environment.NewLine);
 					m_dwIndent++;
 					AppendScript("NextStep = \"");
-					AppendScript(scriptEntry2.szName);
+					AppendScript(fallbackEntry.szName);
 					AppendScript("\"" + Environment.NewLine);
 					m_dwIndent--;
 					AppendScript("End Select" + Environment.NewLine + Environment.NewLine);
-					flag = true;
+					startInLoop = true;
 					// This decrement offsets the indent raised for the Select Case FiredBy block;
 					// the Sub-level indent from the start is still in effect.
 					m_dwIndent--;
@@ -608,39 +605,39 @@ namespace FennoRen.Bpa.BpaApi
 				else
 				{
 					AppendScript("NextStep = \"");
-					AppendScript(scriptEntry.szName);
+					AppendScript(startEntry.szName);
 					AppendScript("\"" + Environment.NewLine + Environment.NewLine);
-					flag = true;
+					startInLoop = true;
 				}
 			}
 			else
 			{
-				BuildScriptChunk(scriptEntry);
+				BuildScriptChunk(startEntry);
 			}
 			AppendScript("Do" + Environment.NewLine);
 			m_dwIndent++;
 			AppendScript("Select Case NextStep" + Environment.NewLine);
 			m_dwIndent++;
-			if (flag)
+			if (startInLoop)
 			{
-				BuildScriptChunk(scriptEntry);
+				BuildScriptChunk(startEntry);
 			}
-			foreach (ScriptEntry prgScriptEntry2 in m_prgScriptEntries)
+			foreach (ScriptEntry prgScriptEntry in m_prgScriptEntries)
 			{
 				bool bEventTarget = false;
-				prgScriptEntry2.DoEntryTypeJob<ConditionEntry>(delegate (ConditionEntry cond)
+				prgScriptEntry.DoEntryTypeJob<ConditionEntry>(delegate (ConditionEntry cond)
 				{
-					if (prgScriptEntry2.dwOutArrows == 0)
+					if (prgScriptEntry.dwOutArrows == 0)
 					{
 						throw new ApplicationException("SG_E_INCOMPLETE_FLOW");
 					}
 				});
 				for (int i = 0; i < m_prgScriptEntries.Count && !bEventTarget; i++)
 				{
-					ScriptEntry scriptEntry3 = m_prgScriptEntries[i];
-					scriptEntry3.DoEntryTypeJob<EventEntry>(delegate (EventEntry evnt)
+					ScriptEntry scriptEntry = m_prgScriptEntries[i];
+					scriptEntry.DoEntryTypeJob<EventEntry>(delegate (EventEntry evnt)
 					{
-						if (evnt.dwToId == prgScriptEntry2.dwId)
+						if (evnt.dwToId == prgScriptEntry.dwId)
 						{
 							bEventTarget = true;
 						}
@@ -649,9 +646,9 @@ namespace FennoRen.Bpa.BpaApi
 				// The | binds tighter than &&, so this reads !bIncluded && (dwInArrows > 1 |
 				// bEventTarget): only join points and event targets not yet emitted get their own
 				// Case.
-				if (!prgScriptEntry2.bIncluded && prgScriptEntry2.dwInArrows > 1 | bEventTarget)
+				if (!prgScriptEntry.bIncluded && prgScriptEntry.dwInArrows > 1 | bEventTarget)
 				{
-					BuildScriptChunk(prgScriptEntry2);
+					BuildScriptChunk(prgScriptEntry);
 				}
 			}
 			m_dwIndent--;
@@ -681,13 +678,13 @@ namespace FennoRen.Bpa.BpaApi
 
 		private void AppendScript(string szScript)
 		{
-			string text = "    ";
+			string indentUnit = "    ";
 			int length;
 			if (m_bDoIndent)
 			{
 				for (int i = 0; i < m_dwIndent; i++)
 				{
-					m_strScript.Append(text);
+					m_strScript.Append(indentUnit);
 				}
 			}
 			m_strScript.Append(szScript);
