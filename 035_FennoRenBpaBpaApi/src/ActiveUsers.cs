@@ -43,27 +43,27 @@ namespace FennoRen.Bpa.BpaApi
 		/// </summary>
 		private IEnumerable<IActiveUser> ListActiveUsers()
 		{
-			byte[] array = _getNativeActiveUsersBytes();
-			if (array == null)
+			byte[] activeUsersBuffer = _getNativeActiveUsersBytes();
+			if (activeUsersBuffer == null)
 			{
 				return Enumerable.Empty<IActiveUser>();
 			}
 
-			List<ACTIVEUSERENTRY_DOMAIN> list = _byteConverter.ByteArrayToStructures<ACTIVEUSERENTRY_DOMAIN>(array).ToList();
+			List<ACTIVEUSERENTRY_DOMAIN> nativeActiveUsers = _byteConverter.ByteArrayToStructures<ACTIVEUSERENTRY_DOMAIN>(activeUsersBuffer).ToList();
 			// Users are fetched once and listed so each native entry is matched against the same
 			// snapshot.
 			List<IUser> users = _getUsers().ToList();
-			return (from nativeUser in list
+			return (from nativeUser in nativeActiveUsers
 							 select new
 							 {
 								 User = users.FirstOrDefault((IUser u) => _entryIdComparer.Equals(nativeUser.eidEntry, u.NativeUser.EntryId)),
 								 NativeActiveUser = nativeUser
 							 }
-							 into i
-							 where i.User != null
-							 select i).Select(i =>
+							 into match
+							 where match.User != null
+							 select match).Select(match =>
 							 {
-								 IActiveUser result = _activeUserFactory(i.User, i.NativeActiveUser);
+								 IActiveUser result = _activeUserFactory(match.User, match.NativeActiveUser);
 								 // The result is materialized, so enumerating again queries the
 								 // logged-on users anew.
 								 return result;
