@@ -36,13 +36,13 @@ namespace FennoRen.Bpa.BpaApi
 
         public byte[] ToByteArray()
         {
-            var ret = new _SCRIPT_ALLOWED_OBJECT();
-            ret.clsid = Clsid;
-            ret.szProgID = ProgID;
-            ret.szDescription = Description;
-            ret.dwReserved1 = Reserved1;
-            ret.dwReserved2 = Reserved2;
-            var bytes = _convertionService.StructureToByteArray(ret);
+            var nativeObject = new _SCRIPT_ALLOWED_OBJECT();
+            nativeObject.clsid = Clsid;
+            nativeObject.szProgID = ProgID;
+            nativeObject.szDescription = Description;
+            nativeObject.dwReserved1 = Reserved1;
+            nativeObject.dwReserved2 = Reserved2;
+            var bytes = _convertionService.StructureToByteArray(nativeObject);
             return bytes;
         }
 
