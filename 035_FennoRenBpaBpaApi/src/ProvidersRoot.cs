@@ -49,9 +49,9 @@ internal class ProvidersRoot : IProvidersRoot
     {
         var tcRoot = @"SOFTWARE\Allador Software\TaskCentre";
 
-        var items = new[] {providerKey}.SelectMany((string subKey) => _systemRegistry32.GetSubKeyNames(tcRoot + @"\" + subKey));
+        var subKeyNames = new[] {providerKey}.SelectMany((string subKey) => _systemRegistry32.GetSubKeyNames(tcRoot + @"\" + subKey));
 
-        var stepTypes = items.Select((stepTypeGuidAsString) =>
+        var stepTypes = subKeyNames.Select((stepTypeGuidAsString) =>
         {
             if (Guid.TryParse(stepTypeGuidAsString, out var stepTypeGuid))
             {
