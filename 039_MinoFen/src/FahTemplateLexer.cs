@@ -57,7 +57,7 @@ namespace MinoFen
         /// </summary>
         public Token GetNext()
         {
-            var t0 = this.pos;
+            var start = this.pos;
 
             if (this.pos >= this.str.Length) return new Token(TokenKind.Eof, this.str, this.pos, this.pos);
 
@@ -68,13 +68,12 @@ namespace MinoFen
                     return fieldName.Value;
             }
 
-            var t1 = t0;
             while (this.pos < this.str.Length && !IsBeginFieldMarker(this.str, this.pos))
             {
                 ++this.pos;
             }
 
-            return new Token(TokenKind.Value, this.str, t1, this.pos);
+            return new Token(TokenKind.Value, this.str, start, this.pos);
         }
 
         /// <summary>
@@ -87,7 +86,7 @@ namespace MinoFen
 
             if (this.pos >= this.str.Length) return null;
 
-            var t2 = this.pos;
+            var nameStart = this.pos;
             while (this.str[this.pos] != '}')
             {
                 if (!StringExtensions.IsSimpleNameChar(this.str[this.pos]))
@@ -117,12 +116,12 @@ namespace MinoFen
 
             ++this.pos;
             // An empty name, as in "{{}}", is not a field.
-            if (this.pos == (t2 + 2))
+            if (this.pos == (nameStart + 2))
             {
                 return null;
             }
 
-            return new Token(TokenKind.Field, this.str, t2, this.pos - 2);
+            return new Token(TokenKind.Field, this.str, nameStart, this.pos - 2);
         }
     }
 }
