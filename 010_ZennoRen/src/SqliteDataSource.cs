@@ -26,13 +26,13 @@ namespace ZennoRen
         /// </summary>
         public SqliteDataSource()
         {
-            string str = new SqliteConnectionStringBuilder
+            string connectionString = new SqliteConnectionStringBuilder
             {
                 DataSource = string.Empty,
                 Cache = SqliteCacheMode.Shared,
             }.ToString();
 
-            conn = new SqliteConnection(str);
+            conn = new SqliteConnection(connectionString);
             conn.Open();
         }
 
@@ -109,14 +109,14 @@ namespace ZennoRen
                 value = null;
             }
 
-            object res = InternalToSqliteValue(value, type);
+            object sqliteValue = InternalToSqliteValue(value, type);
 
-            if (res == null)
+            if (sqliteValue == null)
             {
-                res = DBNull.Value;
+                sqliteValue = DBNull.Value;
             }
 
-            return res;
+            return sqliteValue;
         }
 
         /// <summary>
@@ -180,7 +180,7 @@ namespace ZennoRen
         {
             var queries = names
                 .Distinct()
-                .Zip(Enumerable.Range(0, names.Count()), (a, b) => new { Index = b, Name = a })
+                .Zip(Enumerable.Range(0, names.Count()), (name, position) => new { Index = position, Name = name })
                 .Select(e => new { e.Index, Alias = "c" + e.Index, e.Name })
                 .ToArray();
             // Table names are "t1", "t2", ... and are unique only within this instance.
@@ -230,7 +230,7 @@ namespace ZennoRen
         {
             var nameToItem = rs
                 .Columns
-                .Zip(Enumerable.Range(0, rs.Columns.Count), (a, b) => new { Index = b, Column = a })
+                .Zip(Enumerable.Range(0, rs.Columns.Count), (column, position) => new { Index = position, Column = column })
                 .ToDictionary(e => e.Column.Name, e => e);
             var queries = names
                 .Distinct()
