@@ -624,9 +624,9 @@ namespace ElvoRia
                 this.ItalicState = TryQueryState(txtRange, Commands.Italic);
                 this.BoldEnabled = TryQueryEnabled(txtRange, Commands.Bold);
                 this.ItalicEnabled = TryQueryEnabled(txtRange, Commands.Italic);
-                var domrang = txtRange.parentElement() as IHTMLElement3;
+                var rangeParent = txtRange.parentElement() as IHTMLElement3;
                 // A parent that does not expose IHTMLElement3 counts as unable to hold HTML.
-                this.CanHaveHTMLState = domrang != null ? domrang.canHaveHTML : false;
+                this.CanHaveHTMLState = rangeParent != null ? rangeParent.canHaveHTML : false;
             }
             else
             {
@@ -871,9 +871,9 @@ namespace ElvoRia
                     {
                         range.pasteHTML(value.Html);
                     }
-                    catch (Exception ex2)
+                    catch (Exception retryEx)
                     {
-                        Trace.TraceError(ex2.ToString());
+                        Trace.TraceError(retryEx.ToString());
                     }
                 }
                 // Selecting the range after the paste puts the caret after the inserted markup.
