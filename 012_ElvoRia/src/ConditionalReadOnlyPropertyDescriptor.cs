@@ -27,12 +27,12 @@ namespace ElvoRia
 				var readOnly = parent.IsReadOnly;
 				if (!readOnly)
 				{
-					var t = obj.GetType();
+					var objType = obj.GetType();
 					// Each named condition property must be public and return bool. Otherwise
 					// GetProperty yields null or the cast fails, and this throws.
 					readOnly = parent.Attributes
 						.OfType<ConditionalReadOnlyAttribute>()
-						.Any(e => !(bool)t.GetProperty(e.ConditionProperty).GetValue(obj));
+						.Any(e => !(bool)objType.GetProperty(e.ConditionProperty).GetValue(obj));
 				}
 				return readOnly;
 			}
