@@ -249,8 +249,8 @@ namespace BPAClientControl.BPAViewModel
         RunAsync = (Func<string, Func<Task>, Task>) (async (header, cb) => await this._asyncTasks.RunAsync(this.MakeLoaderTask(header, Application.Current.MainWindow, cb))),
         ConfirmItemsDelete = (Func<IList, bool, bool>) ((list, permanent) =>
         {
-          string str = permanent ? ClientModel.GetDeleteMessage(list) : ClientModel.GetRecycleMessage(list);
-          return BpaMessageBox.ShowQuestion("Confirm items to delete", str, MessageBoxButton.YesNo, Application.Current.MainWindow) == MessageBoxResult.Yes;
+          string message = permanent ? ClientModel.GetDeleteMessage(list) : ClientModel.GetRecycleMessage(list);
+          return BpaMessageBox.ShowQuestion("Confirm items to delete", message, MessageBoxButton.YesNo, Application.Current.MainWindow) == MessageBoxResult.Yes;
         }),
         ConfirmDisableTree = (Func<bool>) (() => BpaMessageBox.ShowQuestion("Confirm action", "Selecting this option will affect tasks within any child folders. Do you want to continue?", MessageBoxButton.YesNo) == MessageBoxResult.Yes),
         ConfirmEnableTree = (Func<bool>) (() => BpaMessageBox.ShowQuestion("Confirm action", "Selecting this option will affect tasks within any child folders. Do you want to continue?", MessageBoxButton.YesNo) == MessageBoxResult.Yes),
@@ -500,9 +500,9 @@ namespace BPAClientControl.BPAViewModel
           List<ContainerRecycleBinTask> tasksList = tasks.ToList<ContainerRecycleBinTask>();
           BPAView.Templates.DialogDataTemplates.RestoreToFolder window = new BPAView.Templates.DialogDataTemplates.RestoreToFolder();
           window.Owner = Application.Current.MainWindow;
-          string str = tasksList.Count == 1 ? "task" : "tasks";
+          string itemsName = tasksList.Count == 1 ? "task" : "tasks";
           FolderViewModel target = (FolderViewModel) null;
-          BPAClientServices.Model.RestoreToFolder model = new BPAClientServices.Model.RestoreToFolder(str, (Func<IEnumerable<FolderViewModel>>) (() => (IEnumerable<FolderViewModel>) new FolderViewModel[1]
+          BPAClientServices.Model.RestoreToFolder model = new BPAClientServices.Model.RestoreToFolder(itemsName, (Func<IEnumerable<FolderViewModel>>) (() => (IEnumerable<FolderViewModel>) new FolderViewModel[1]
           {
             this.Workspace
           }))
@@ -529,11 +529,11 @@ namespace BPAClientControl.BPAViewModel
         }),
         DeleteRecycleBinItemsAsync = (Func<IEnumerable<ContainerRecycleBinTask>, Task>) (async items =>
         {
-          List<ContainerRecycleBinTask> list = items.ToList<ContainerRecycleBinTask>();
-          string question = list.Count == 1 ? "Are you sure you want to permanently delete '" + list[0].DisplayName + "'?" : string.Format("Are you sure you want to permanently delete these {0} tasks?", (object) list.Count);
+          List<ContainerRecycleBinTask> tasksList = items.ToList<ContainerRecycleBinTask>();
+          string question = tasksList.Count == 1 ? "Are you sure you want to permanently delete '" + tasksList[0].DisplayName + "'?" : string.Format("Are you sure you want to permanently delete these {0} tasks?", (object) tasksList.Count);
           if (BpaMessageBox.ShowQuestion(Application.Current.MainWindow?.Title, question, MessageBoxButton.YesNo) == MessageBoxResult.No)
             return;
-          await this._asyncTasks.RunAsync(this.MakeLoaderTask("Deleting...", (Window) Application.Current.MainWindow, (Func<Task>) (async () => await this.DeleteRecycleBinTasksAsync((IList<ContainerRecycleBinTask>) list))));
+          await this._asyncTasks.RunAsync(this.MakeLoaderTask("Deleting...", (Window) Application.Current.MainWindow, (Func<Task>) (async () => await this.DeleteRecycleBinTasksAsync((IList<ContainerRecycleBinTask>) tasksList))));
         })
       };
       this.SelectTaskRepositories = (Func<Func<BPAClientServices.Model.TaskRepositories>, bool>) (getTaskRepositories =>
@@ -719,10 +719,10 @@ namespace BPAClientControl.BPAViewModel
           // Its return value is not used here. Any exception it raises ends the selection before
           // the confirmation question is shown.
           MoveToFolderService.ItemsPreventingMove((IEnumerable<FolderViewModel>) folders, target, (IEnumerable<TaskViewModel>) tasks);
-          bool flag = ClientModel.AskMoveToFolder(target, folders, tasks);
-          if (flag)
+          bool confirmed = ClientModel.AskMoveToFolder(target, folders, tasks);
+          if (confirmed)
             selected = target;
-          return flag;
+          return confirmed;
         }))
       }))
       {
@@ -759,17 +759,16 @@ namespace BPAClientControl.BPAViewModel
     /// </summary>
     private static string MakeMoveCopySourceName(int folders, int tasks)
     {
-      List<string> list = new List<string>();
+      List<string> kinds = new List<string>();
       if (tasks == 1)
-        list.Add("task");
+        kinds.Add("task");
       else if (tasks > 1)
-        list.Add("tasks");
+        kinds.Add("tasks");
       if (folders == 1)
-        list.Add("folder");
+        kinds.Add("folder");
       else if (folders > 1)
-        list.Add("folders");
-      string str = "selected " + string.Join(" and ", (IEnumerable<string>) list);
-      return str;
+        kinds.Add("folders");
+      return "selected " + string.Join(" and ", (IEnumerable<string>) kinds);
     }
 
     /// <summary>
@@ -781,13 +780,13 @@ namespace BPAClientControl.BPAViewModel
     {
       if (list.Count == 1)
       {
-        object obj = list[0];
-        switch (obj)
+        object item = list[0];
+        switch (item)
         {
           case TaskViewModel _:
-            return "Do you want to move task '" + ((TaskViewModel) obj).Name + "' to the Recycle Bin?";
+            return "Do you want to move task '" + ((TaskViewModel) item).Name + "' to the Recycle Bin?";
           case FolderViewModel _:
-            return "Do you want to delete folder '" + ((FolderViewModel) obj).Name + "' and move all tasks to the Recycle Bin?";
+            return "Do you want to delete folder '" + ((FolderViewModel) item).Name + "' and move all tasks to the Recycle Bin?";
           default:
             return (string) null;
         }
@@ -803,13 +802,13 @@ namespace BPAClientControl.BPAViewModel
     {
       if (list.Count == 1)
       {
-        object obj = list[0];
-        switch (obj)
+        object item = list[0];
+        switch (item)
         {
           case TaskViewModel _:
-            return "Do you want to permanently delete the selected task '" + ((TaskViewModel) obj).Name + "'?";
+            return "Do you want to permanently delete the selected task '" + ((TaskViewModel) item).Name + "'?";
           case FolderViewModel _:
-            return "Do you want to permanently delete the selected folder '" + ((FolderViewModel) obj).Name + "' and its contents?";
+            return "Do you want to permanently delete the selected folder '" + ((FolderViewModel) item).Name + "' and its contents?";
           default:
             return (string) null;
         }
@@ -825,14 +824,14 @@ namespace BPAClientControl.BPAViewModel
       // other type give false.
       if (items == null || !items.Cast<object>().Any<object>())
         return false;
-      object obj = items[0];
-      if (obj is SystemVariableItem && this.Variables != null)
+      object firstItem = items[0];
+      if (firstItem is SystemVariableItem && this.Variables != null)
         return this.Variables.CmdDeleteItems.CanExecute((object) items);
       // Same type order as the Delete command, so CanExecute is asked of the container that would
       // actually delete.
-      if (obj is SystemFormulaItem && !(obj is SystemFunctionItem) && this.Formulas != null)
+      if (firstItem is SystemFormulaItem && !(firstItem is SystemFunctionItem) && this.Formulas != null)
         return this.Formulas.CmdDeleteItems.CanExecute((object) items);
-      return obj is SystemFunctionItem && this.Functions != null && this.Functions.CmdDeleteItems.CanExecute((object) items);
+      return firstItem is SystemFunctionItem && this.Functions != null && this.Functions.CmdDeleteItems.CanExecute((object) items);
     }
 
     private static void TerminateTask(IEnumerable<ServerStatusMonitorStatusInfo> infos, Action<ServerStatusMonitorStatusInfo> act)
@@ -1034,25 +1033,25 @@ namespace BPAClientControl.BPAViewModel
 
     internal bool AskCopyTasks(IReadOnlyList<TaskViewModel> tasksList)
     {
-      bool flag = false;
+      bool shouldCopy = false;
       // An empty list returns false without a prompt. Tasks without internal memory return true
       // without a prompt, so the question is asked only when at least one task uses internal
       // memory.
       if (tasksList != null && tasksList.Count == 0)
       {
-        flag = false;
+        shouldCopy = false;
       }
       else
       {
         if (tasksList.Any<TaskViewModel>((Func<TaskViewModel, bool>) (e => e.GetUsesInternalMemory())))
         {
           string messageBoxText = tasksList.Count == 1 ? "One or more existing internal memory repositories detected. The task should be reconfigured if a different repository is required." : "One or more tasks containing internal memory detected. Tasks should be reconfigured if different repositories are required.";
-          flag = BpaMessageBox.ShowWarning(Application.Current.MainWindow?.Title, messageBoxText, MessageBoxButton.OKCancel) == MessageBoxResult.OK;
+          shouldCopy = BpaMessageBox.ShowWarning(Application.Current.MainWindow?.Title, messageBoxText, MessageBoxButton.OKCancel) == MessageBoxResult.OK;
         }
         else
-          flag = true;
+          shouldCopy = true;
       }
-      return flag;
+      return shouldCopy;
     }
 
     internal async Task MoveToFolderAsync(IEnumerable<TaskViewModel> tasks, IEnumerable<FolderViewModel> folders, FolderViewModel destinationFolder, Predicate<TaskViewModel> taskFilter)
