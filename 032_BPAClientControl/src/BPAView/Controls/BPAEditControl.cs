@@ -89,13 +89,13 @@ namespace BPAClientControl.BPAView.Controls
 
                     if (!string.IsNullOrEmpty(nodeName))
                     {
-                        string text = nodeName + ".Run";
+                        string runStatement = nodeName + ".Run";
                         // Inserts a comment line and then "Name.Run" on the next line, e.g. "'Run
                         // Action 'Send'" followed by "Send.Run".
-                        Text = InsertTextIntoCurrentPosition($"'Run Action '{nodeName}'{Environment.NewLine}{text}");
+                        Text = InsertTextIntoCurrentPosition($"'Run Action '{nodeName}'{Environment.NewLine}{runStatement}");
                         // With 0-based indexes, LineNumber is the line after the caret's, which is
                         // where "Name.Run" lands; the caret goes to its end.
-                        SelectLines(LineNumber, LineNumber, text.Length, text.Length);
+                        SelectLines(LineNumber, LineNumber, runStatement.Length, runStatement.Length);
                     }
                 }
             }
