@@ -7,24 +7,24 @@ namespace BPAClientServices.Helpers
     {
         public static string GetTypeDescription(int varType, bool isEncrypted, bool isArray)
         {
-            string text;
+            string description;
             switch (varType)
             {
                 case 5:
-                    text = "Password";
+                    description = "Password";
                     break;
                 case 256:
-                    text = "Datafile";
+                    description = "Datafile";
                     break;
                 default:
-                    text = "Variant";
+                    description = "Variant";
                     break;
             }
             if (isEncrypted && varType != 5)
-                text += " (encrypted)";
+                description += " (encrypted)";
             if (isArray)
-                text += " array";
-            return text;
+                description += " array";
+            return description;
         }
     }
 }
