@@ -172,8 +172,8 @@ namespace Tool
         {
             var rawInputData = "";
 
-            var sT = DttLanguageProvider.GetString(38, 2, "<Triggered, reading inputs...>");
-            _statusUpdater.UpdateStepProgress(sT);
+            var progressText = DttLanguageProvider.GetString(38, 2, "<Triggered, reading inputs...>");
+            _statusUpdater.UpdateStepProgress(progressText);
 
             _logger.LogEvent(LogEventType.Trace, DttLanguageProvider.GetString(38, 60, "<Step Started.>"), 0);
 
@@ -184,7 +184,7 @@ namespace Tool
 
             try
             {
-                string str;
+                string transformedXml;
                 // Source type decides whether the input comes from XML data, a recordset or a variable
 
                 if (_inputStepSourceType == TaskStepSourceTypes.XmlDataSource)
@@ -219,32 +219,32 @@ namespace Tool
                 }
 
                 // Get the transformed output
-                str = _dtlEngineWrapper.TransformedXml;
+                transformedXml = _dtlEngineWrapper.TransformedXml;
 
                 // Ensure output is at least an empty root element
-                if (string.IsNullOrEmpty(str))
+                if (string.IsNullOrEmpty(transformedXml))
                 {
                     // An empty result becomes an OutputData root, so validation always gets
                     // well-formed XML; against a stored schema without that root it fails.
-                    str = "<OutputData/>";
+                    transformedXml = "<OutputData/>";
                 }
 
                 // Validate the output against the output schema
-                ValidateOutputXmlOrThrow(str);
+                ValidateOutputXmlOrThrow(transformedXml);
 
-                _outputXml.SetXmlContents(str);
+                _outputXml.SetXmlContents(transformedXml);
 
                 // Check to see if we have some output and given the schema determine whether we need to set the custom output format
-                if (string.IsNullOrEmpty(str) || _outputRawXML == false)
+                if (string.IsNullOrEmpty(transformedXml) || _outputRawXML == false)
                 {
-                    // The empty-string test is always false here because str was replaced above;
+                    // The empty-string test is always false here because transformedXml was replaced above;
                     // only _outputRawXML decides this branch.
                     _customOutputXml = string.Empty;
                 }
                 else
                 {
                     XmlDocument dummyOutputXmlDocument = new();
-                    dummyOutputXmlDocument.LoadXml(str);
+                    dummyOutputXmlDocument.LoadXml(transformedXml);
 
                     if (_useCustomOutputHeader == false || string.IsNullOrEmpty(_customOutputHeader))
                     {
