@@ -90,9 +90,9 @@ namespace Allador.IntegrationTools.RBACConnector.Helpers
                                 }
                                 else
                                 {
-                                    long rbchilds = 0;
+                                    long durationMilliseconds = 0;
                                     // If is just numbers we are lucky
-                                    if (!Int64.TryParse(inputField.value, out rbchilds))
+                                    if (!Int64.TryParse(inputField.value, out durationMilliseconds))
                                     {
                                         string[] duration = Convert.ToString(inputField.value).Split(' ');
                                         // we have "<number> <unit>" pairs, convert them ourselves
@@ -120,10 +120,10 @@ namespace Allador.IntegrationTools.RBACConnector.Helpers
                                                     multi = 1;
                                                     break;
                                             }
-                                            rbchilds += long.Parse(duration[i]) * multi;
+                                            durationMilliseconds += long.Parse(duration[i]) * multi;
                                         }
                                     }
-                                    output = rbchilds.ToString();
+                                    output = durationMilliseconds.ToString();
                                 }
                             }
                             else if (rollbaseField.RollbaseFieldType == "ReminderSelect")
@@ -193,15 +193,15 @@ namespace Allador.IntegrationTools.RBACConnector.Helpers
         /// Splits at the last underscore: "a_b_id" gives "a_b" and "id". Returns false with both
         /// outputs empty when no underscore exists.
         /// </summary>
-        static bool SplitAtLastUnderscore(string input, out string output1, out string output2)
+        static bool SplitAtLastUnderscore(string input, out string prefix, out string postfix)
         {
             StringBuilder sb = new StringBuilder();
             string[] parts = input.Split('_');
-            bool output1completed = false;
+            bool prefixCompleted = false;
             int count = parts.Count();
             int index = 0;
-            output1 = string.Empty;
-            output2 = string.Empty;
+            prefix = string.Empty;
+            postfix = string.Empty;
 
             if (count < 2)
             {
@@ -211,7 +211,7 @@ namespace Allador.IntegrationTools.RBACConnector.Helpers
 
             foreach (var part in parts)
             {
-                if (!output1completed)
+                if (!prefixCompleted)
                 {
                     sb.Append(part);
                     // Underscores are put back between all parts except the last two, so that
@@ -223,13 +223,13 @@ namespace Allador.IntegrationTools.RBACConnector.Helpers
                     }
                     else
                     {
-                        output1 = sb.ToString();
-                        output1completed = true;
+                        prefix = sb.ToString();
+                        prefixCompleted = true;
                     }
                 }
                 else
                 {
-                    output2 = part;
+                    postfix = part;
                 }
             }                        
             return true;
