@@ -36,13 +36,13 @@ namespace MeltaTor.AddIns.ServerAddIn.Modules.SQLLoginDetails
                 return;
             }
             Storage storage = _component.Storage as Storage;
-            string text = storage.UISQLServer;
+            string serverName = storage.UISQLServer;
             cmbServer.Items.Clear();
             foreach (string instance in storage.SQLInstances)
             {
                 cmbServer.Items.Add(instance);
             }
-            cmbServer.Text = text;
+            cmbServer.Text = serverName;
             txtLogin.Enabled = txtPassword.Enabled = storage.UIIsSQLAuthentication;
         }
 
