@@ -13,7 +13,7 @@ using std;
 /// layer calls. Sizes and handles typed uint are 32 bits wide, so these signatures match size_t,
 /// ULONG_PTR and handle types only in a 32-bit process.
 /// </summary>
-internal class Module1{
+internal partial class Module1{
 /// <summary>
 /// Each FixedAddressValueType static keeps one address for its whole lifetime, so native code may
 /// hold a pointer to it. Turning one into an instance field or property would leave such pointers
