@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
 using System.Xml;
 using System.Xml.Schema;
 using RALVANO.IntegrationToolSDK;
@@ -72,5 +74,40 @@ public class SdkTests
         Assert.Equal("xs:complexType", line.FirstChild.Name);
         XmlElement qty = (XmlElement)hierarchical.SelectSingleNode("//xs:element[@name='Qty']", ns);
         Assert.False(qty.HasChildNodes);
+    }
+
+    private static object Call(object o, string name, params object[] args)
+    {
+        return o.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(o, args);
+    }
+
+    private static TreeView Tree(object mapper, string name)
+    {
+        return (TreeView)mapper.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(mapper);
+    }
+
+    private static XmlDocument Doc(string xml)
+    {
+        XmlDocument doc = new XmlDocument();
+        doc.LoadXml(xml);
+        return doc;
+    }
+
+    [Fact]
+    public void AutoLinkingTwoSourceBranchesOntoOneDestinationBranchLinksEachDestinationNodeOnce()
+    {
+        object mapper = Activator.CreateInstance(typeof(SchemaUtils).Assembly.GetType("RALVANO.IntegrationToolSDK.XMLtoXMLMapperControl"), true);
+        Call(mapper, "InitializeControl", Doc("<Order><Billing><Name /></Billing><Shipping><Name /></Shipping></Order>"), Doc("<Customer><Name /></Customer>"), null, null);
+        mapper.GetType().GetProperty("OutputDataSchema").SetValue(mapper, Read(
+            "<xs:schema xmlns:xs=\"http://www.w3.org/2001/XMLSchema\"><xs:element name=\"Customer\"><xs:complexType><xs:sequence>" +
+            "<xs:element name=\"Name\" type=\"xs:string\" /></xs:sequence></xs:complexType></xs:element></xs:schema>"));
+        TreeNode order = Tree(mapper, "sourceTree").Nodes["Order"];
+        TreeNode customer = Tree(mapper, "destinationTree").Nodes["Customer"];
+
+        Call(mapper, "AutoLinkChildren", order.Nodes["Billing"], customer, false);
+        Call(mapper, "AutoLinkChildren", order.Nodes["Shipping"], customer, false);
+
+        Assert.Equal(1, ((System.Collections.IList)mapper.GetType().GetProperty("MappingLinks").GetValue(mapper)).Count);
+        Assert.Contains("select=\"./Billing\"", (string)Call(mapper, "GenerateXSLT"));
     }
 }

@@ -1197,8 +1197,9 @@ namespace RALVANO.IntegrationToolSDK
 		}
 
 		/// <summary>
-		/// Under FilterOnly, every new link is a filter. A duplicate is detected only among the
-		/// source node's tagged links with the same destination, and in that case nothing is added.
+		/// Under FilterOnly, every new link is a filter. Nothing is added when the destination node
+		/// already carries a link, as GenerateXSLT keys links by destination index, or when the
+		/// source node's tagged links already hold this destination.
 		/// </summary>
 		private void CreateMappingLink(TreeNode sourceNode, TreeNode destinationNode, bool doLinkLineCalc)
 		{
@@ -1209,6 +1210,8 @@ namespace RALVANO.IntegrationToolSDK
 				filterFlag = false;
 
 			// Make sure there isn't already a link here...return if one exists...
+			if (destinationNode.Tag != null && ((XmlTreeNodeTag)destinationNode.Tag).MappingLinks.Count > 0)
+				return;
 			if (sourceNode.Tag != null)
 			{
 				foreach (MappingLink link in ((XmlTreeNodeTag)sourceNode.Tag).MappingLinks)
@@ -1938,7 +1941,7 @@ namespace RALVANO.IntegrationToolSDK
 				}
 
 				// Only one link per destination node fits here, because a second link to the same
-				// node would make Add throw. The destination drag handlers refuse nodes that
+				// node would make Add throw. CreateMappingLink refuses destination nodes that
 				// already carry a link.
 				nodeIndexedLinks.Add(link.DestinationNode.Index, link);
 			}
