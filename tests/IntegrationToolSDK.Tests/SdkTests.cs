@@ -110,4 +110,30 @@ public class SdkTests
         Assert.Equal(1, ((System.Collections.IList)mapper.GetType().GetProperty("MappingLinks").GetValue(mapper)).Count);
         Assert.Contains("select=\"./Billing\"", (string)Call(mapper, "GenerateXSLT"));
     }
+
+    [Fact]
+    public void AVariableDroppedUnderANodeWithAFriendlyNameIsKeptOnReload()
+    {
+        object mapper = Activator.CreateInstance(typeof(SchemaUtils).Assembly.GetType("RALVANO.IntegrationToolSDK.XMLtoXMLMapperControl"), true);
+        XmlDocument source = Doc("<Orders FriendlyName=\"All orders\"><Order Key=\"True\"><Customer /></Order></Orders>");
+        using (Form form = new Form())
+        {
+            form.Controls.Add((Control)mapper);
+            form.Show();
+            Call(mapper, "InitializeControl", source, Doc("<Customer><Name /></Customer>"), null, null);
+            TreeView sourceTree = Tree(mapper, "sourceTree");
+            TreeNode order = sourceTree.Nodes["Orders"].Nodes["Order"];
+            sourceTree.ExpandAll();
+            Application.DoEvents();
+            System.Drawing.Point at = sourceTree.PointToScreen(new System.Drawing.Point(order.Bounds.X + 2, order.Bounds.Y + order.Bounds.Height / 2));
+            string marker = "{=Variables(\"Qty\")}";
+            Call(mapper, "sourceTree_DragDrop", sourceTree, new DragEventArgs(new System.Windows.Forms.DataObject(DataFormats.Text, marker), 0, at.X, at.Y, DragDropEffects.Copy, DragDropEffects.Copy));
+            Assert.True(order.Nodes.ContainsKey(marker));
+
+            mapper.GetType().GetMethod("SetSourceTreeXML").Invoke(mapper, new object[] { source });
+
+            Assert.True(sourceTree.Nodes["Orders"].Nodes["Order"].Nodes.ContainsKey(marker));
+            Assert.Equal(1, ((System.Collections.IList)mapper.GetType().GetProperty("DynamicDataList").GetValue(mapper)).Count);
+        }
+    }
 }

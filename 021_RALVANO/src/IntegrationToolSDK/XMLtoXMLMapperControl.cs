@@ -346,7 +346,7 @@ namespace RALVANO.IntegrationToolSDK
 					removeLinks.Clear();
 				}
 				// pull up the dynamic data object
-				DynamicData dynData = new DynamicData(dynamicDataNode.Name, dynamicDataNode.FullPath);
+				DynamicData dynData = new DynamicData(dynamicDataNode.Name, GetNodeKeyPath(dynamicDataNode));
 				_dynamicData.Remove(dynData);
 				dynData = null;
 
@@ -447,10 +447,10 @@ namespace RALVANO.IntegrationToolSDK
                     TreeNode addedMarker = dropNode.Nodes.Insert(0, markerName, markerName);
                     dropNode.Expand();
 
-                    // FullPath is read after insertion so it includes the marker.
+                    // The key path is read after insertion so it includes the marker.
                     // AddDynamicDataToTree later walks all but this last segment to find the
                     // parent.
-                    DynamicData dynData = new DynamicData(markerName, addedMarker.FullPath);
+                    DynamicData dynData = new DynamicData(markerName, GetNodeKeyPath(addedMarker));
                     _dynamicData.Add(dynData);
 
                     RecalculateAllLinkLines();
@@ -1624,6 +1624,18 @@ namespace RALVANO.IntegrationToolSDK
 					_dynamicData.Remove(purge);
 				}
 			}
+		}
+
+		/// <summary>
+		/// Like FullPath, but from the Name keys, which hold the element names, instead of the
+		/// display text with friendly names and " [Key]".
+		/// </summary>
+		private static string GetNodeKeyPath(TreeNode node)
+		{
+			string path = node.Name;
+			for (TreeNode parent = node.Parent; parent != null; parent = parent.Parent)
+				path = parent.Name + "\\" + path;
+			return path;
 		}
 
 		// Sets the tree Treeview with the schema provided filling it with the contents of the collection provided (ie WCF:Actions).
