@@ -55,6 +55,21 @@ namespace OAuth2.Tests
             Assert.InRange(tokens.AccessTokenExpiry, DateTime.Now.AddMinutes(59), DateTime.Now.AddMinutes(61));
         }
 
+        // Many providers issue codes and tokens in plain base64 (+, / and =); the stand-in's are
+        // base64url, so one it issued is filed again under such a name.
+        [Fact]
+        public void CodeAndRefreshTokenWithBase64CharactersAreRedeemed()
+        {
+            var issued = HttpUtility.ParseQueryString(new Uri(Redirected(_server.AuthorizeEndpoint + "?client_id=" + ClientId + "&response_type=code&redirect_uri=" + HttpUtility.UrlEncode(RedirectUrl))).Query)["code"];
+            var code = Rename("_codes", issued, "c0de+x/y=");
+            var helper = new OAuth2Helper(ClientId, _server.AuthorizeEndpoint, _server.TokenEndpoint, string.Empty, string.Empty, string.Empty, RedirectUrl, RedirectMethodType.RedirectURLExtract, FennoRen.OAuth2.Authentication.Enums.OAuth2GrantType.AuthorisationCodeGrant, PromptType.Standard);
+            var refreshToken = Rename("_refreshTokens", helper.RequestNewAccessToken(code).Refresh_token, "r3fresh+x/y=");
+
+            var tokens = new TokenRefresher().RefreshToken(ClientId, _server.TokenEndpoint, refreshToken);
+
+            Assert.True(_server.IsAccessTokenValid(tokens.AccessToken));
+        }
+
         [Fact]
         public void ExpiredRefreshTokenIsRefusedWithTheRefreshComError()
         {
@@ -147,6 +162,14 @@ namespace OAuth2.Tests
             var document = typeof(HtmlDocument).GetConstructors(flags).Single(c => c.GetParameters().Length == 3).Invoke(new object[] { browser, null, null });
             typeof(WebBrowser).GetField("document", flags).SetValue(browser, document);
             typeof(BrowserForm).GetMethod("WebBrowser_DocumentCompleted", flags).Invoke(form, new object[] { browser, new WebBrowserDocumentCompletedEventArgs(new Uri(url)) });
+        }
+
+        private string Rename(string field, string key, string newKey)
+        {
+            var map = (System.Collections.IDictionary)typeof(IdentityServer).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(_server);
+            map[newKey] = map[key];
+            map.Remove(key);
+            return newKey;
         }
 
         private string IssueRefreshToken()

@@ -146,12 +146,12 @@ namespace FennoRen.OAuth2.Authentication
           // be set.
           var requestStream = webRequest.GetRequestStream();
 
-          authBody.Add("code=" + authorisationCode);
-          authBody.Add("client_id=" + _clientId);
+          authBody.Add("code=" + HttpUtility.UrlEncode(authorisationCode));
+          authBody.Add("client_id=" + HttpUtility.UrlEncode(_clientId));
 
           if (!string.IsNullOrEmpty(_clientSecret))
           {
-              authBody.Add("client_secret=" + _clientSecret);
+              authBody.Add("client_secret=" + HttpUtility.UrlEncode(_clientSecret));
           }
 
           if (!string.IsNullOrEmpty(_resource))
@@ -263,12 +263,12 @@ namespace FennoRen.OAuth2.Authentication
 
           var requestStream = webRequest.GetRequestStream();
 
-          authBody.Add("refresh_token=" + refreshToken);
-          authBody.Add("client_id=" + _clientId);
+          authBody.Add("refresh_token=" + HttpUtility.UrlEncode(refreshToken));
+          authBody.Add("client_id=" + HttpUtility.UrlEncode(_clientId));
 
           if (!string.IsNullOrEmpty(_clientSecret))
           {
-              authBody.Add("client_secret=" + _clientSecret);
+              authBody.Add("client_secret=" + HttpUtility.UrlEncode(_clientSecret));
           }
 
           authBody.Add("grant_type=" + grantType);
