@@ -187,8 +187,14 @@ namespace BPAClientControl.BPAView.Templates.DialogDataTemplates
                 // state the OK command should not rely on.
                 _model.Password = NewPasswordBox.SecurePassword;
                 _model.ConfirmPassword = ConfirmNewPasswordBox.SecurePassword;
+                // Success is shown only when the model reports the password saved.
+                var saved = false;
+                System.EventHandler onSaved = (s, a) => saved = true;
+                _model.OnSaved += onSaved;
                 _model.CmdOK?.Execute(e);
-                ShowChangePasswordSuccess();
+                _model.OnSaved -= onSaved;
+                if (saved)
+                    ShowChangePasswordSuccess();
             }
             else
             {
