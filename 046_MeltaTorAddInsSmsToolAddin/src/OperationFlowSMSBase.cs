@@ -162,9 +162,8 @@ namespace MeltaTor.AddIns.SmsToolAddin
         extProcess.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
         extProcess.Start();
         extProcess.WaitForExit();
-        // Only negative exit codes are errors here; other non-zero codes besides 3010 pass
-        // silently.
-        if (extProcess.ExitCode < 0)
+        // Any exit code other than 0 and 3010 (success, restart required) is an error.
+        if (extProcess.ExitCode != 0 && extProcess.ExitCode != 3010)
         {
           throw new Exception(string.Format("Error {0:X} during installation", extProcess.ExitCode));
         }
@@ -222,7 +221,7 @@ namespace MeltaTor.AddIns.SmsToolAddin
         // process.
         string strResult = extProcess.StandardOutput.ReadToEnd();
         extProcess.WaitForExit();
-        if (extProcess.ExitCode < 0)
+        if (extProcess.ExitCode != 0)
         {
           throw new Exception(string.Format("Error {0:X} during Windows Message Queueing check.", extProcess.ExitCode));
         }

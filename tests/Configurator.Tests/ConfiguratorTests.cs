@@ -160,6 +160,31 @@ namespace Configurator.Tests
             }
         }
 
+        // SMS add-in: DISM failing with a positive exit code (740, elevation required) is an error,
+        // both when switching a feature and when querying it.
+        [Fact]
+        public void Sms_DismFailingWithAPositiveCodeIsReported()
+        {
+            var component = new SmsComponent();
+            TestRuntime runtime = Product.Host(component);
+            string windir = Environment.GetEnvironmentVariable("windir");
+            string failing = Path.Combine(Product.Root, "failing-windir");
+            Directory.CreateDirectory(Path.Combine(failing, "sysnative"));
+            File.WriteAllText(Path.Combine(failing, "sysnative", "dism.exe"), "#!/bin/sh\nexit 740\n");
+            System.Diagnostics.Process.Start("chmod", "755 " + Path.Combine(failing, "sysnative", "dism.exe")).WaitForExit();
+            Environment.SetEnvironmentVariable("windir", failing);
+            try
+            {
+                component.OnRequestDisableMSMQServiceFeature();
+                component.Update();
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("windir", windir);
+            }
+            Assert.Equal(2, runtime.Errors.Count);
+        }
+
         // The flow runs the handler of the event set in the storage, after the base flow, and
         // reports both levels' steps as progress of the one run.
         [Fact]
