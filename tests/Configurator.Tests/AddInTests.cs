@@ -169,8 +169,8 @@ namespace Configurator.Tests
             Product.Host(component);
 
             Assert.Equal(ModuleStateEnum.STATE_MET, component.Modules.Single(m => m.Id == "SQLTRIGGER.PREREQUISITES").ModuleState);
-            IModule current = component.Modules.Single(m => m.Id == "SQLAGENT.PREREQUSITE_INSTANCE_MSSQLSERVER_MSSQLSERVER");
-            IModule old = component.Modules.Single(m => m.Id == "SQLAGENT.PREREQUSITE_INSTANCE_OLDSQL_OLDSQL");
+            IModule current = component.Modules.Single(m => m.Id == MeltaTor.AddIns.SQLTriggerAddIn.Modules.PreRequsitesInstance.PreRequsitesInstance.BuildModuleID(SQLTriggerComponent.ModuleIdSuffix("MSSQLSERVER")));
+            IModule old = component.Modules.Single(m => m.Id == MeltaTor.AddIns.SQLTriggerAddIn.Modules.PreRequsitesInstance.PreRequsitesInstance.BuildModuleID(SQLTriggerComponent.ModuleIdSuffix("OLDSQL")));
             Assert.Equal(ModuleStateEnum.STATE_MET, current.ModuleState);
             Assert.Equal(ModuleStateEnum.STATE_UNMET, old.ModuleState);
 

@@ -6,12 +6,8 @@ namespace MeltaTor.AddIns.SQLTriggerAddIn.Modules.PreRequsitesInstance
 {
     public class PreRequsitesInstance : BasePreRequisitesModule<PreRequsitesInstanceUI, Storage>
     {
-        /// <summary>
-        /// The module ID repeats the suffix: BuildModuleID already appends it, then it is added
-        /// again. A suffix "_2" gives "SQLAGENT.PREREQUSITE_INSTANCE_2_2".
-        /// </summary>
         public PreRequsitesInstance(string idSuffix, string parentID) 
-            : base(BuildModuleID(idSuffix) + idSuffix, parentID, 1.0, "microsoft-sql-server-trigger/configurator/agent-instance-prerequisites.htm")
+            : base(BuildModuleID(idSuffix), parentID, 1.0, "microsoft-sql-server-trigger/configurator/agent-instance-prerequisites.htm")
         {
         }
 
