@@ -23,6 +23,7 @@ namespace Configurator.Tests
         public bool IsIIS5NETAccessible { get; set; }
         public bool IsIIS6NETAccessible { get; set; }
         public bool IsIIS7NETAccessible { get; set; }
+        public bool AreIIS5NETPermissionsSet { get; set; }
         public bool AreIIS6NETPermissionsSet { get; set; }
         public bool AreIIS7NETPermissionsSet { get; set; }
         public bool IsIIS6ManagementCompatibility { get; set; }

@@ -204,6 +204,7 @@ namespace MeltaTor.Shared.Interfaces
         bool IsIIS5NETAccessible { get; set; }
         bool IsIIS6NETAccessible { get; set; }
         bool IsIIS7NETAccessible { get; set; }
+        bool AreIIS5NETPermissionsSet { get; set; }
         bool AreIIS6NETPermissionsSet { get; set; }
         bool AreIIS7NETPermissionsSet { get; set; }
         bool IsIIS6ManagementCompatibility { get; set; }

@@ -45,9 +45,7 @@ namespace MeltaTor.Shared.Operations
         [CoreDisplayDescriptionAttr(544, "<Checking if .NET permissions are set correctly in IIS5>")]
         public void CheckIIS5NETPermissions()
         {
-            // Runs the IIS6 permission check but stores the result in the IIS5 accessibility flag,
-            // overwriting the CheckIIS5NETAcccessibility result.
-            _storage.IsIIS5NETAccessible = IISHelper.CheckNETPermissionsIIS6();
+            _storage.AreIIS5NETPermissionsSet = IISHelper.CheckNETPermissionsIIS6();
         }
 
         [CoreDisplayDescriptionAttr(545, "<Checking if .NET permissions are set correctly in IIS6>")]
