@@ -144,8 +144,8 @@ namespace MeltaTor.AddIns.SmsToolAddin
         {
           // Desktop editions need the MSMQ-Container parent named; other non-2008 servers need
           // MSMQ-Services.
-          if (storage.IsWindows7 || storage.IsWindows8 || storage.IsWindows10 || storage.IsWindows10)
-            // Windows 7, 8, 10
+          if (storage.IsWindows7 || storage.IsWindows8 || storage.IsWindows81 || storage.IsWindows10)
+            // Windows 7, 8, 8.1, 10
             strArgs += " /FeatureName:MSMQ-Container";
           else if (!storage.IsWindows2008Svr && !storage.IsWindows2008R2Svr)
             strArgs += " /FeatureName:MSMQ-Services";
