@@ -53,12 +53,12 @@ namespace FennoRen.Bpa.BpaApi.Data
 
             _storeMain.OpenEntry(entryId, IntPtr.Zero, pParentId, pUdata, plendataBuf, pBuf);
 
-            // The array length comes from lendataBuf, so a zero-length payload gives an empty
-            // array and copies nothing.
+            // The array length comes from lendataBuf, so a zero-length payload (null buffer) gives
+            // an empty array and copies nothing.
             byte[] byteArray = new byte[lendataBuf];
-            Marshal.Copy(buf, byteArray, 0, (int)lendataBuf);
             if (buf != IntPtr.Zero)
             {
+                Marshal.Copy(buf, byteArray, 0, (int)lendataBuf);
                 // The buffer came from the COM allocator, so it has to be freed with FreeCoTaskMem
                 // once it has been copied.
                 Marshal.FreeCoTaskMem(buf);
