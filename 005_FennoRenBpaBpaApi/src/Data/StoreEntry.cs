@@ -116,11 +116,10 @@ namespace FennoRen.Bpa.BpaApi.Data
                 }
 
                 byteArray = new byte[dataLen];
-                // Marshal.Copy runs before the null check on buf, so a null buffer with a non-zero
-                // length would fail at this point.
-                Marshal.Copy(buf, byteArray, 0, (int)dataLen);
+                // An empty payload comes back as a null buffer, which leaves the array empty.
                 if (buf != IntPtr.Zero)
                 {
+                    Marshal.Copy(buf, byteArray, 0, (int)dataLen);
                     Marshal.FreeCoTaskMem(buf);
                     buf = IntPtr.Zero;
                 }
@@ -159,9 +158,9 @@ namespace FennoRen.Bpa.BpaApi.Data
                 _storeMain.CtxFindNext(_hCtx, out childId, out dataLen, pBuf);
 
                 byteArray = new byte[dataLen];
-                Marshal.Copy(buf, byteArray, 0, (int)dataLen);
                 if (buf != IntPtr.Zero)
                 {
+                    Marshal.Copy(buf, byteArray, 0, (int)dataLen);
                     Marshal.FreeCoTaskMem(buf);
                     buf = IntPtr.Zero;
                 }
