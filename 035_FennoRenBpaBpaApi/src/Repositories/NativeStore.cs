@@ -183,7 +183,8 @@ namespace FennoRen.Bpa.BpaApi.Repositories
 
             var data = new byte[dataByteCount];
 
-            Marshal.Copy(ppvData, data, 0, (int)dataByteCount);
+            if (ppvData != IntPtr.Zero)
+                Marshal.Copy(ppvData, data, 0, (int)dataByteCount);
             Marshal.FreeCoTaskMem(ppvData);
             return _chunksSetFactory(data);
         }
@@ -235,9 +236,9 @@ namespace FennoRen.Bpa.BpaApi.Repositories
                     pppvData);
 
                 parentChunksBuffer = new byte[parentDataByteCount];
-                Marshal.Copy(ppvData, parentChunksBuffer, 0, (int) parentDataByteCount);
                 if (ppvData != IntPtr.Zero)
                 {
+                    Marshal.Copy(ppvData, parentChunksBuffer, 0, (int) parentDataByteCount);
                     Marshal.FreeCoTaskMem(ppvData);
                     ppvData = IntPtr.Zero;
                 }
@@ -466,9 +467,9 @@ namespace FennoRen.Bpa.BpaApi.Repositories
             }
 
             buffer = new byte[ppDataSize];
-            Marshal.Copy(ppData, buffer, 0, (int)ppDataSize);
             if (ppData != IntPtr.Zero)
             {
+                Marshal.Copy(ppData, buffer, 0, (int)ppDataSize);
                 Marshal.FreeCoTaskMem(ppData);
                 ppData = IntPtr.Zero;
             }
