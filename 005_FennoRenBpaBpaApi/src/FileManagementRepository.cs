@@ -39,6 +39,10 @@ namespace FennoRen.Bpa.BpaApi
 		{
 			var globalRoot = GetGlobalRootByGlobalClassId(_inProviderGlobalClassGuid);
 
+			// A tool whose global settings were never saved has no connections.
+			if (globalRoot == null)
+				yield break;
+
 			var entries = BaseArgs.StoreMain
 				.ListItemsByParent(globalRoot.Id, EntryScopeEnum.esPrivate, CONNECTION_ENTRY_GUID)
 				.Select(e => e.Data)
