@@ -345,8 +345,9 @@ namespace FennoRen.Bpa.BpaApi.Repositories
                 {
                     Marshal.StructureToPtr(guidEntryType, pTypeGuid, false);
                     var pGuid = guidEntryType == Guid.Empty ? IntPtr.Zero : pTypeGuid;
-                    doEFailToNotFoundErrorTranslationJob(() => ContainedObject.CtxLookupEntry(
+                    doEFailToNotFoundErrorTranslationJob(() => ContainedObject.CtxLookupByParent(
                             out ctx,
+                            parentId,
                             (ENTRYTYPE_DOMAIN) type,
                             guidEntryType,
                             lookupNumber,
