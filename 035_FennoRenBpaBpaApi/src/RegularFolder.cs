@@ -8,7 +8,7 @@ namespace FennoRen.Bpa.BpaApi
     {
         private readonly IConfigStore _configStore;
         private readonly IEntryIdFactory _entryIdFactory;
-        private readonly IEntryChunksSet _chunksSet;
+        private IEntryChunksSet _chunksSet;
         private readonly RegularFolderFactory _folderFactory;
         private readonly ITaskFactory _taskFactory;
         private readonly IStoreEdgeId _folderEdgeId;
@@ -244,11 +244,11 @@ namespace FennoRen.Bpa.BpaApi
         }
 
         /// <summary>
-        /// The loaded data is discarded, so this folder's chunk set is not refreshed.
+        /// Replaces this folder's chunk set with the stored data, so unsaved changes are dropped.
         /// </summary>
         public void Load()
         {
-             _folderDataRepository.Load(_folderEdgeId.EntryId);
+             _chunksSet = _folderDataRepository.Load(_folderEdgeId.EntryId);
         }
 
         public void Delete()
