@@ -126,6 +126,7 @@ namespace FennoRen.Bpa.BpaApi
                 }
                 _chunksSet.IsNew = false;
                 _variableDataRepository.Save(_storeEdgeId, _chunksSet);
+                _originalName = Name;
                 // The value set is reassigned only if it was detached above.
                 if (valueSetDetached) RestoreValueChunkSet();
                 if (_isNewValuePending)
@@ -156,7 +157,7 @@ namespace FennoRen.Bpa.BpaApi
         public void Delete()
         {
             // The server-side variable is removed before the store entry.
-            _serverVariableSystemAccessor.RemoveVariable(Name);
+            _serverVariableSystemAccessor.RemoveVariable(_originalName);
             _variableDataRepository.Delete(_storeEdgeId.EntryId);
         }
 

@@ -189,10 +189,10 @@ namespace FennoRen.Bpa.BpaApi
 
         public void Delete()
         {
-            _itemsRepository.Delete(Name);
+            _itemsRepository.Delete(_originalName);
             _valueDataRepository.RemoveValue(this._taskVariableModel.InnerConfig.guidInstance);
             if (!IsTaskInstance)
-                _variableAccessor.RemoveVariable(Name);
+                _variableAccessor.RemoveVariable(_originalName);
         }
 
         public void Save()
