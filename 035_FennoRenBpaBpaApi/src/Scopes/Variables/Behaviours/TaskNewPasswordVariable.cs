@@ -41,7 +41,7 @@ namespace FennoRen.Bpa.BpaApi.Scopes.Variables.Behaviours
 				// unencrypted.
 				if(!value) throw new System.InvalidOperationException("Password must be encrypted");
 
-				_chunksSet.IsEncrypted = value;
+				base.IsEncrypted = value;
 			}
 		}
 
