@@ -30,8 +30,8 @@ namespace TaskCentre_Installer_Console.Helpers
             // only when none of the old ones qualifies.
             if (!result)
             {
-                // ClientOnlyInstaller.packageId appears twice in this list, and there is no entry
-                // for the client-server package.
+                // ClientOnlyInstaller.packageId, the client-server package, appears twice in this
+                // list.
                 result = ValidateInternal(new[] { EmailEventAgentInstaller.packageId, 
                                                   SQLServerTriggerInstaller.packageId,
                                                   WorkflowComponentsInstaller.packageId, 
